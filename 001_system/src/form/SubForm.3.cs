@@ -1,0 +1,831 @@
+#region
+
+using bririlin.unity.ui;
+using bririlin.unity.util;
+#endregion
+
+namespace form
+{
+    public partial class SubForm : MyFormBase, java.lang.JRunnable
+    {
+        private void DrawFlier(bririlin.unity.ui.Graphics g, int y, game.DataPack pack, int frame, System.Collections.Generic.List<game.DataPack> dataList = null)
+        {
+            if (pack == null)
+            {
+                return;
+            }
+
+            if (pack.type_ == 4)
+            {
+                if (pack.Get<data.ItemData>().saleNum_ <= 0)
+                {
+                    return;
+                }
+            }
+
+            float outlineWidth = bririlin.unity.ui.Graphics.GetOutlineWidth();
+            bririlin.unity.ui.Graphics.SetOutlineWidth(.5f);
+            int windowWidth = 224;
+            int windowHeight = TYPE_BUILD_INFO;
+            int x = TYPE_PARTS_INFO - windowWidth / 2;
+            int top = y;
+            int bannerX = x + TYPE_RESEARCH_GROUP;
+            int bannerY = top + windowHeight - 0xf;
+            int textX = x + TYPE_BUILD;
+            int textY = top + 20 - 2;
+            int size = 20;
+
+            if (pack.type_ == 17)
+            {
+                data.LimitedLotteryData lim_data = pack.Get<data.LimitedLotteryData>();
+                lim_data.read_ = true;
+                string names = string.Empty;
+                var service = system.BririlinService.GetInstance();
+                bool output = service.GetUserIdInt() % 2 == 0;
+
+                if (main.AppData.GetTimeMillis() - lim_data.startDate_ >= 3 * 24 * 3600 * 1000L)
+                {
+                    output = true;
+                }
+
+                if (lim_data.banner_[0].type_ == 0 && (int) lim_data.banner_[0].contents_ == TYPE_GARAGE && this.movieWait_ <= 0 && output)
+                {
+                    this.apdat_.resGame_.DrawSeb(g, x, top, TYPE_SPONSOR_REWARDS, 2);
+                    data.CarData carData_ = this.apdat_.carData_[(int) lim_data.banner_[0].contents_];
+                    names = carData_.GetName(0);
+
+                    if (this.movie_ == null)
+                    {
+                        this.movie_ = new game.Movie();
+                    }
+
+                    bool finished = this.movie_.Draw(g, x + 2 + 3, top + 9);
+
+                    if (finished)
+                    {
+                        this.movieWait_ = 1;
+                    }
+
+                    if (!carData_.acquired_)
+                    {
+                        this.apdat_.DrawNew(g, x + 18, top + TYPE_LEVELUP_MACHINE_PARTS, 2, 1.005f);
+                    }
+                }
+                else
+                {
+                    if (lim_data.banner_[0].type_ == 0 && (int) lim_data.banner_[0].contents_ == TYPE_GARAGE)
+                    {
+                        this.movieWait_ = (this.movieWait_ + 1) % TYPE_PARTS_INFO;
+                    }
+
+                    int sebFrame = (lim_data.banner_[0].type_ == 3) ? 1 : 0;
+                    this.apdat_.resGame_.DrawSeb(g, x, top, TYPE_SPONSOR_REWARDS, sebFrame);
+                    int balloonX = bannerX;
+                    int balloonY = bannerY - TYPE_MEMBER_MENU;
+
+                    for (int m = 0; m < lim_data.banner_.Length; m++)
+                    {
+                        data.LimitedLotteryData.Banner banner = lim_data.banner_[m];
+
+                        if (banner.type_ == 0)
+                        {
+                            data.CarData car = this.apdat_.carData_[(int) banner.contents_];
+                            game.paint.PaintChara chara = new game.paint.PaintChara();
+
+                            if (banner.chara_ != -1)
+                            {
+                                chara = new game.paint.PaintChara(this.apdat_.characters_[banner.chara_], 5, -1, 0, -1);
+                            }
+
+                            float carScale = 1.5f * banner.scale_ / 100f;
+                            int carX = bannerX + banner.x_;
+                            int carY = bannerY + banner.y_;
+                            g.PushMatrix(bririlin.unity.ui.Matrix.ScaleTemporary(carScale, carScale, 0f, 0f));
+                            g.BeginLocalCoordination(ref carX, ref carY);
+                            this.apdat_.DrawCar(g, carX, carY, new game.paint.PaintCar(car, 4, -1, -1, false, 0, 0, 0, 0), chara, 0, -1);
+
+                            if (!car.acquired_)
+                            {
+                                this.apdat_.DrawNew(g, carX - 5, carY, 2, 0.67f);
+                            }
+
+                            g.EndLocalCoordination();
+                            g.PopMatrix();
+
+                            if (names.Length > 0)
+                            {
+                                names += "\t";
+                            }
+
+                            names += car.GetName(0);
+                        }
+                        else if (banner.type_ == 3)
+                        {
+                            data.ItemData itemData = this.apdat_.itemData_[(int) banner.contents_];
+                            data.ChipModel chipModel = null;
+
+                            if (itemData.category_ == 12)
+                            {
+                                chipModel = this.apdat_.chipModels_[itemData.execsScript_[0][1]];
+                            }
+
+                            float itemScale = 1.5f * banner.scale_ / 100f;
+                            int itemX = bannerX + banner.x_;
+                            int itemY = bannerY + banner.y_;
+
+                            if (chipModel != null)
+                            {
+                                if (chipModel.GetWidthNum() == 2 && chipModel.GetHeightNum() == 1)
+                                {
+                                    itemX += 8;
+                                }
+
+                                if (chipModel.GetWidthNum() == 1 && chipModel.GetHeightNum() == 2)
+                                {
+                                    itemX -= 8;
+                                }
+
+                                if (chipModel.GetWidthNum() == 1 && chipModel.GetHeightNum() == 1)
+                                {
+                                    itemY -= 8;
+                                }
+                            }
+
+                            g.PushMatrix(bririlin.unity.ui.Matrix.ScaleTemporary(itemScale, itemScale, 0f, 0f));
+                            g.PushMatrix(bririlin.unity.ui.Matrix.TranslateTemporary(-15, -20));
+                            g.BeginLocalCoordination(ref itemX, ref itemY);
+
+                            if (chipModel != null)
+                            {
+                                this.apdat_.DrawChipModel(g, chipModel, itemX, itemY, false, chipModel.frame_, false, false);
+                            }
+                            else
+                            {
+                                this.apdat_.DrawIcon(g, itemX, itemY, itemData, true, false);
+                            }
+
+                            g.EndLocalCoordination();
+                            g.PopMatrix();
+                            g.PopMatrix();
+
+                            if (chipModel != null && chipModel.state_ == 0)
+                            {
+                                this.apdat_.DrawNew(g, bannerX + 11, bannerY, 2, 1f);
+                            }
+
+                            if (names.Length > 0)
+                            {
+                                names += "\t";
+                            }
+
+                            names += itemData.name_;
+                        }
+                        else if (banner.type_ == 2)
+                        {
+                            bririlin.unity.ui.Balloon balloon = new bririlin.unity.ui.Balloon(lim_data.fukidashi_, -15972869);
+                            balloon.Scale = banner.scale_ / 100f;
+                            balloon.Draw(g, balloonX + banner.x_, balloonY + banner.y_);
+                        }
+                    }
+
+                    if (lim_data.max_ != -1)
+                    {
+                        if (lim_data.banner_[0].type_ == 3)
+                        {
+                            data.ItemData limitedItem = this.apdat_.itemData_[(int) lim_data.banner_[0].contents_];
+                            int remaining = lim_data.max_ - limitedItem.stock_;
+                            bririlin.unity.ui.Balloon stockBalloon;
+
+                            if (remaining > 0)
+                            {
+                                stockBalloon = new bririlin.unity.ui.Balloon(MyFormBase.LT(string.Empty, (long) remaining), -15972869);
+                            }
+                            else
+                            {
+                                stockBalloon = new bririlin.unity.ui.Balloon(MyFormBase.LT("品切れ"), bririlin.unity.ui.Graphics.GetColorOfRGB(0xff, 0, 0));
+                            }
+
+                            stockBalloon.Draw(g, balloonX + 11, balloonY + 6);
+                        }
+                    }
+                }
+
+                string text = MyFormBase.LT("あの<0>が<br>期間限定で登場!!");
+
+                if (lim_data.banner_[0].type_ == 3)
+                {
+                    text = MyFormBase.LT("<0>が<br>お宝くじに登場!!");
+                }
+
+                if (lim_data.text_.Length > 0)
+                {
+                    text = lim_data.text_;
+                }
+
+                string[] lines = bririlin.unity.util.StringUtil.Split(text, "<br>");
+
+                if (lines.Length == 1)
+                {
+                    string line = MyFormBase.LT(lines[0], names);
+                    g.PushFont(0x10);
+                    int spacing = size - 16;
+                    int layoutWidth = TYPE_LOGIN_BONUS;
+                    int layoutHeight = TYPE_TALENT_MENU;
+                    bririlin.unity.ui.TextLayout.Draw(g, line, textX + 2, textY - 5 + 1, (float) layoutWidth, (float) layoutHeight, bririlin.unity.ui.Graphics.GetColorOfRGB(0, 0, 0), spacing, 0x20);
+                    bririlin.unity.ui.TextLayout.Draw(g, line, textX + 2, textY - 5, (float) layoutWidth, (float) layoutHeight, bririlin.unity.ui.Graphics.GetColorOfRGB(0xe6, 0, 0x12), spacing, 0x20);
+                    g.PopFont();
+                }
+                else
+                {
+                    string line1 = MyFormBase.LT(lines[0], names);
+                    string line2 = (1 < lines.Length) ? MyFormBase.LT(lines[1], names) : null;
+                    g.PushFont(0x10);
+                    g.SetColor(0, 0, 0);
+
+                    if (line1 != null)
+                    {
+                        g.DrawString(line1, textX + 2, textY + 2);
+                    }
+
+                    if (line2 != null)
+                    {
+                        g.DrawString(line2, textX + 2, textY + size + 2);
+                    }
+
+                    g.SetColor(0xe6, 0, 0x12);
+
+                    if (line1 != null)
+                    {
+                        g.DrawStringBold(line1, textX, textY, bririlin.unity.ui.Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
+                    }
+
+                    if (line2 != null)
+                    {
+                        g.DrawStringBold(line2, textX, textY + size, bririlin.unity.ui.Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
+                    }
+
+                    g.PopFont();
+                }
+
+                int[] calendar = this.apdat_.GetCalendar(lim_data.lastDate_, false);
+                g.PushFont(9);
+                g.SetColor(0, 0, 0);
+                g.DrawStringBold(MyFormBase.LT("抽選期間:<0>年<1>月<2>日まで", calendar[0] + "\t" + calendar[1] + "\t" + calendar[2]), textX + 5, top + windowHeight - 20, bririlin.unity.ui.Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
+                g.PopFont();
+                surface.GameView.AddTouch(g, TYPE_SCRAP, x, top, windowWidth, windowHeight, lim_data.id_, bririlin.unity.surface.TouchOption.Create(0x800));
+            }
+            else if (pack.type_ == 4)
+            {
+                data.ItemData saleItem = pack.Get<data.ItemData>();
+                this.apdat_.resGame_.DrawSeb(g, x, top, TYPE_SPONSOR_REWARDS, 1);
+
+                if (saleItem.id_ == 0x67)
+                {
+                    int dollX = bannerX + 12;
+                    int dollY = bannerY - 0x1a;
+                    this.apdat_.DrawChipModel(g, this.apdat_.chipModels_[0xfc], dollX - 0x16, dollY - 8, true, 0, true, true);
+                    this.apdat_.DrawChipModel(g, this.apdat_.chipModels_[0xfd], dollX + 0x16, dollY - 8, true, 0, true, true);
+                    this.apdat_.DrawChipModel(g, this.apdat_.chipModels_[0xfb], dollX, dollY + 6, true, 0, true, true);
+                    textX += 0x11;
+                    textY += 4;
+                    size += 2;
+                    string title = MyFormBase.LT("情熱のﾀﾞﾝｽ人形");
+                    string subtitle = "NOW ON SALE!!";
+                    g.PushFont(0x10);
+                    g.SetColor(0, 0, 0);
+                    g.DrawString(title, textX + 2, textY + 2);
+                    g.DrawString(subtitle, textX + 2, textY + size + 2);
+                    g.SetColor(0xe6, 0, 0x12);
+                    g.DrawStringBold(title, textX, textY, bririlin.unity.ui.Graphics.GetColorOfRGB(250, 0xf5, TYPE_OWNER_INFO));
+                    g.DrawStringBold(subtitle, textX, textY + size, bririlin.unity.ui.Graphics.GetColorOfRGB(250, 0xf5, TYPE_OWNER_INFO));
+                    g.PopFont();
+                    g.PushFont(8);
+                    g.SetColor(0, 0, 0);
+                    g.DrawStringBold(MyFormBase.LT("※買うとカイロ社が立派になる"), (x + windowWidth) - 8, (top + windowHeight) - 5, bririlin.unity.ui.Graphics.GetColorOfRGB(0xff, 0xff, 0xff), TYPE_DEVELOPED_PARTS);
+                    g.PopFont();
+                }
+                else
+                {
+                    this.apdat_.resGame_.DrawSeb(g, x + 0x16, top + 0x11, TYPE_RIVALRACE_ENTRY);
+                    this.apdat_.resGame_.DrawSeb(g, x + 0x66, top + 10, TYPE_RIVALRACE_RESULT);
+
+                    if (MyFormBase.Jp())
+                    {
+                        g.PushMatrix(bririlin.unity.ui.Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f));
+                        this.apdat_.resGame_.DrawSeb(g, x + TYPE_TRAINING, top + 0x13, TYPE_LICENSE_ACQUIRE);
+                        g.PopMatrix();
+                    }
+                    else
+                    {
+                        g.PushFont(0x12);
+                        int labelX = x + TYPE_GROUPINFO;
+                        int labelY = top - 2;
+                        string limitedText = MyFormBase.LT("限定１個！");
+                        g.SetColor(TYPE_MATCH_GIFT, TYPE_MATCH_GIFT, TYPE_MATCH_GIFT);
+                        g.DrawText(limitedText, labelX - 50, labelY + 2, 100f, 2);
+                        g.SetColor(0xff, 0xff, TYPE_RIVALRACE_RESULT);
+                        g.DrawTextBold(limitedText, labelX - 50, labelY, 100f, bririlin.unity.ui.Graphics.GetColorOfRGB(TYPE_BUILD_INFO, 8, 8), 2);
+                        g.PopFont();
+                    }
+
+                    game.DataPack[] billingGift = saleItem.GetBillingGift();
+                    int[] saleCalendar = this.apdat_.GetCalendar(saleItem.saleLastDate_, false);
+                    g.PushFont(9);
+                    g.SetColor(0xff, 0xff, 0xff);
+                    g.DrawString(saleItem.name_, x + 110, top + 14);
+                    g.DrawString(MyFormBase.LT("<0>年<1>月<2>日まで", saleCalendar[0] + "\t" + saleCalendar[1] + "\t" + saleCalendar[2]), x + 210, top + 0x18, 4);
+                    g.PopFont();
+                    system.billing.ui.BillingItem billingItem = system.billing.MyBilling.GetInstance().GetItem(saleItem.productId_);
+                    int value = billingItem.GetProvisionValue(0);
+
+                    if ((billingItem.GetProvisionType() == "bonus"))
+                    {
+                        value += 0x190;
+                    }
+
+                    if (billingGift.Length == 0)
+                    {
+                        string valueText = MyFormBase.LT(string.Empty, (long) value);
+                        string discountText = MyFormBase.LT("８割引!!");
+                        textX = (x + windowWidth) - TYPE_ENTRY_MENU;
+                        textY = top + TYPE_TRAINING;
+                        g.PushFont(14);
+                        g.SetColor(TYPE_LICENSE_ACQUIRE, TYPE_RIVALRACE_ENTRY, TYPE_OWNER_INFO);
+                        g.DrawString(valueText, textX + 2, textY + 2, 2);
+                        g.SetColor(0, 0, 0);
+                        g.DrawStringBold(valueText, textX, textY, bririlin.unity.ui.Graphics.GetColorOfRGB(0xf5, 0xf5, 0xf5), 2);
+                        g.PopFont();
+                        textY = top + TYPE_SALE_CAR;
+                        this.apdat_.DrawMedal(g, textX - TYPE_DUMMY5, textY - 5, 0.9f);
+                        g.PushFont(0x16);
+                        g.SetColor(0, 0, 0);
+                        g.DrawString(discountText, textX + 2, textY + 2, 2);
+                        g.SetColor(0xe6, 0, 0x12);
+                        g.DrawStringBold(discountText, textX, textY, bririlin.unity.ui.Graphics.GetColorOfRGB(250, 0xf5, TYPE_OWNER_INFO), 2);
+                        g.PopFont();
+                    }
+                    else
+                    {
+                        string giftValueText = MyFormBase.LT(string.Empty, (long) value);
+                        textX = (x + windowWidth) - TYPE_ENTRY_MENU - TYPE_SALE_CAR;
+                        textY = (top + TYPE_TRAINING) + 2;
+                        int giftTextX = textX + 20;
+                        int width = (view_.GetGameWidth() - 15) - giftTextX;
+                        this.apdat_.DrawMedal(g, textX, textY - 1, 0.5f);
+                        g.PushFont(14);
+                        g.SetColor(TYPE_LICENSE_ACQUIRE, TYPE_RIVALRACE_ENTRY, TYPE_OWNER_INFO);
+                        g.DrawText(giftValueText, giftTextX + 2, textY + 2, (float) width, 0);
+                        g.SetColor(0, 0, 0);
+                        g.DrawTextBold(giftValueText, giftTextX, textY, (float) width, bririlin.unity.ui.Graphics.GetColorOfRGB(0xf5, 0xf5, 0xf5), 0);
+                        g.PopFont();
+                        textY = (top + TYPE_SALE_CAR) + 4;
+
+                        for (int n = 0; n < billingGift.Length; n++)
+                        {
+                            game.DataPack gift = billingGift[n];
+
+                            if (gift.type_ == 4)
+                            {
+                                data.ItemData giftItem = gift.Get<data.ItemData>();
+                                this.apdat_.DrawIcon(g, textX, textY - 1, giftItem, false, false);
+                                string giftName = giftItem.name_;
+
+                                if (gift.num_ > 1)
+                                {
+                                    giftName = giftName + string.Empty + giftItem.GetNumText(gift.num_);
+                                }
+
+                                g.PushFont(14);
+                                g.SetColor(TYPE_LICENSE_ACQUIRE, TYPE_RIVALRACE_ENTRY, TYPE_OWNER_INFO);
+                                g.DrawText(giftName, giftTextX + 2, textY + 2, (float) width, 0);
+                                g.SetColor(0, 0, 0);
+                                g.DrawTextBold(giftName, giftTextX, textY, (float) width, bririlin.unity.ui.Graphics.GetColorOfRGB(0xf5, 0xf5, 0xf5), 0);
+                                g.PopFont();
+                                textY += 0x10;
+                            }
+                        }
+                    }
+                }
+
+                surface.GameView.AddTouch(g, TYPE_MEMBER, x, top, windowWidth, windowHeight, saleItem.id_, bririlin.unity.surface.TouchOption.Create(0x800));
+            }
+            else if (pack.type_ == 6)
+            {
+                if (this.apdat_.resLottery_ == null)
+                {
+                    this.apdat_.resLottery_ = new bririlin.unity.ui.ResourceManager(null, null, null, null, null, null, null);
+                    this.apdat_.resLottery_.Load(bririlin.unity.io.RecordStore.ReadRecord(1, 0x18), 3);
+                }
+
+                this.apdat_.resGame_.DrawSeb(g, x, top, TYPE_SPONSOR_REWARDS, 1);
+                data.PartsData goldParts = null;
+
+                foreach (data.PartsData parts in this.apdat_.partsData_)
+                {
+                    if (parts != null && parts.rare_ == 1 && parts.type_ == 1)
+                    {
+                        goldParts = parts;
+                        break;
+                    }
+                }
+
+                for (int k = ropeShines_.Count - 1; k >= 0; k--)
+                {
+                    int[] shine = ropeShines_[k];
+
+                    if (shine[0] == 1)
+                    {
+                        if ((shine[1] += 1) >= 10)
+                        {
+                            ropeShines_.RemoveAt(k);
+                        }
+                    }
+                }
+
+                g.PushClip(x, top + 4, windowWidth, windowHeight - 7);
+
+                for (int rope = 0; rope < 3; rope++)
+                {
+                    this.apdat_.resLottery_.DrawSeb(g, ((x + 10) + (rope * 10)), top, 13, 5);
+                    this.AddShineRopeEffect((x + 10) + (rope * 10), top + 5, windowHeight - 10, false);
+                }
+
+                g.PopClip();
+
+                for (int k = 0; k < ropeShines_.Count; k++)
+                {
+                    int[] shine = ropeShines_[k];
+
+                    if (shine[0] == 1)
+                    {
+                        int time = shine[1];
+                        int shineX = shine[2];
+                        int shineY = shine[3] - shine[4];
+                        float scale = main.Util.Easing2(0f, 1f, 8f, time, 40f);
+                        int alpha = main.Util.Easing2(0, 0xff, 8, time, TYPE_TRAINING);
+                        g.PushMatrix(bririlin.unity.ui.Matrix.Scale(scale, scale, 0f, 0f));
+                        g.SetRenderMode(1, alpha, 0xff);
+                        this.apdat_.resLottery_.DrawSeb(g, shineX, shineY, 6, 0);
+                        g.SetRenderMode();
+                        g.PopMatrix();
+                    }
+                }
+
+                g.SetRenderMode(1, TYPE_MATCHRACE_RESULT, TYPE_MATCHRACE_ENTRY);
+                this.apdat_.resLottery_.DrawSeb(g, x + TYPE_SALE_CAR, top + TYPE_SPONSOR_PAY, 11);
+                g.SetRenderMode();
+                this.apdat_.resLottery_.DrawSeb(g, x + TYPE_SALE_CAR, top + TYPE_SPONSOR_PAY, 14, 2);
+                this.apdat_.DrawParts(g, x + TYPE_SALE_CAR, (top + TYPE_SPONSOR_PAY) - 6, goldParts, 0, TYPE_RIVALRACE_RESULT, this.apdat_.GetDrawParts(false, false, true, false, true), true, false, -1);
+                this.apdat_.resGame_.DrawSeb(g, x + 0x66, top + 10, TYPE_RIVALRACE_RESULT);
+                g.PushMatrix(bririlin.unity.ui.Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f));
+                this.apdat_.resLottery_.DrawSebAnchor(g, (x + windowWidth) - TYPE_SPONSOR_PAY, top + 5, 0x18, 2, 2);
+                g.PopMatrix();
+                textX += 20;
+                textY += 20;
+                string goldText = MyFormBase.LT("金色のくじが<br>増えてます!!");
+                string[] goldLines = bririlin.unity.util.StringUtil.Split(goldText, "<br>");
+
+                if (goldLines.Length <= 1)
+                {
+                    g.PushFont(0x10);
+                    bririlin.unity.ui.TextLayout.Draw(g, goldText, textX, textY + 1, ((x + windowWidth) - 10 - textX), size + 0x10, bririlin.unity.ui.Graphics.GetColorOfRGB(0, 0, 0), size - 16, 0);
+                    bririlin.unity.ui.TextLayout.Draw(g, goldText, textX, textY, ((x + windowWidth) - 10 - textX), size + 0x10, bririlin.unity.ui.Graphics.GetColorOfRGB(0xe6, 0, 0x12), size - 16, 0);
+                    g.PopFont();
+                }
+                else
+                {
+                    string goldLine1 = goldLines[0];
+                    string goldLine2 = goldLines[1];
+                    g.PushFont(0x10);
+                    g.SetColor(0, 0, 0);
+
+                    if (goldLine1 != null)
+                    {
+                        g.DrawString(goldLine1, textX + 2, textY + 2);
+                    }
+
+                    if (goldLine2 != null)
+                    {
+                        g.DrawString(goldLine2, textX + 2, textY + size + 2);
+                    }
+
+                    g.SetColor(0xe6, 0, 0x12);
+
+                    if (goldLine1 != null)
+                    {
+                        g.DrawStringBold(goldLine1, textX, textY, bririlin.unity.ui.Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
+                    }
+
+                    if (goldLine2 != null)
+                    {
+                        g.DrawStringBold(goldLine2, textX, textY + size, bririlin.unity.ui.Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
+                    }
+
+                    g.PopFont();
+                }
+
+                surface.GameView.AddTouch(g, TYPE_SCRAP, x, top, windowWidth, windowHeight, 0x3e8, bririlin.unity.surface.TouchOption.Create(0x800));
+            }
+
+            if (dataList != null)
+            {
+                int index = dataList.IndexOf(pack);
+
+                if (index != -1 && dataList.Count > 1)
+                {
+                    surface.GameView.AddTouch(g, 0x18, ((x - 10) + 10) - (((loopCounter_ % 20) / 5)), top + TYPE_TRAINING, apdat_.resCom_.seb[5], 3, 0x1a);
+                    surface.GameView.AddTouch(g, 0x19, (x + 10) + windowWidth - 14 + (((loopCounter_ % 20) / 5)), top + TYPE_TRAINING, apdat_.resCom_.seb[5], 1, 0x1b);
+                }
+            }
+
+            bririlin.unity.ui.Graphics.SetOutlineWidth(outlineWidth);
+        }
+
+        private void DrawTable(bririlin.unity.ui.Graphics g, int x, int y, int row, int column, int[] widths, int[] columnColors, int lineColor)
+        {
+            int height = 18;
+            int offsetX = 0;
+
+            for (int i = 0; i < column; i++)
+            {
+                for (int j = 0; j < row; j++)
+                {
+                    g.SetColor(lineColor);
+                    g.DrawRect2(x + offsetX - i, y + (j * height) - j, widths[i], height);
+
+                    if (columnColors[i] != -1)
+                    {
+                        g.SetColor(columnColors[i]);
+                        g.FillRect((x + offsetX + 1) - i, y + (j * height) + 1 - j, widths[i] - 2, height - 2);
+                    }
+                }
+
+                offsetX += widths[i];
+            }
+        }
+
+        private void DrawTable(bririlin.unity.ui.Graphics g, int x, int y, int row, int column, int[] widths, int[] columnColors)
+        {
+            this.DrawTable(g, x, y, row, column, widths, columnColors, bririlin.unity.ui.Graphics.GetColorOfRGB(250, 220, TYPE_EVOLUTION_WINDOW));
+        }
+
+        private int[][] GetGroupAssignInfo()
+        {
+            if (this.GetGroupAssignInfo_tmp == null)
+            {
+                this.GetGroupAssignInfo_tmp = new int[apdat_.groups_.Length][] ;
+
+                for (int i = 0; i < this.GetGroupAssignInfo_tmp.Length; i++)
+                {
+                    this.GetGroupAssignInfo_tmp[i] = new int[2];
+                }
+            }
+
+            main.Util.ArrayInit(this.GetGroupAssignInfo_tmp, 0);
+            int[][] counts = this.GetGroupAssignInfo_tmp;
+
+            for (int j = 0; j < list2_.Length; j++)
+            {
+                if (list2_[j] == -1)
+                {
+                    continue;
+                }
+
+                int group = list2_[j];
+                data.Character chara = this.apdat_.characters_[list1_[j]];
+
+                if (chara.Check(4L))
+                {
+                    counts[group][0]++;
+                }
+                else
+                {
+                    counts[group][1]++;
+                }
+            }
+
+            return counts;
+        }
+
+
+        private void TYPE_CHINDON_Init()
+        {
+            this.process_ = new Process(new Process.Init(this.InitChindon), new Process.Update(this.ProChindon), new Process.Draw(this.DrawChindon));
+        }
+
+        private void TYPE_MARKET_RIREKI_Init()
+        {
+            system.coin.MyCoin service = system.coin.MyCoin.GetInstance();
+            system.billing.MyBilling billing = system.billing.MyBilling.GetInstance();
+            System.Collections.Generic.List<system.coin.ui.CoinSet> coinList = service.GetCoinList();
+            ary1_ = new java.util.Vector();
+
+            for (int i = 0; i < coinList.Count; i++)
+            {
+                system.coin.ui.CoinSet set = coinList[i];
+
+                if ((int) set.ItemId == -1)
+                {
+                    continue;
+                }
+
+                system.billing.ui.BillingItem item = billing.GetItem((int) set.ItemId);
+                value1_ += (int) set.Num;
+                value2_ += item.GetProvisionValue(0);
+                ary1_.Add(coinList[i]);
+            }
+        }
+
+        private static void TYPE_BUY_BILLING_ITEM_Init()
+        {
+            // ReSharper disable once UnusedVariable
+            var bririlinService = system.BririlinService.GetInstance();
+            // ReSharper disable once UnusedVariable
+            var instance = system.billing.MyBilling.GetInstance();
+        }
+
+        private void TYPE_BILLING_ERR_Init()
+        {
+            string text;
+
+            if (bririlin.common.cfg.Config.APPLI_TYPE == 0)
+            {
+                text = MyFormBase.LT("通信を許可し電波を確認して再起動してください。") + "\n" + MyFormBase.LT("おまかせロック等をご利用の方は解除をご確認ください。") + "\n" + MyFormBase.LT("ｷｯｽﾞiﾓｰﾄﾞﾌｨﾙﾀ設定中は一部機能がご利用頂けません。");
+            }
+            else
+            {
+                text = system.BririlinText.LT("通信を許可し電波を確認して再起動してください。\n通信OFFの場合は一部の機能がご利用頂けない場合がございます。");
+            }
+
+            this.textLay_ = new TextLayout();
+            this.textLay_.SetSize(166f, 124f);
+            this.textLay_.SetLineSpace(6);
+            this.textLay_.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
+            this.textLay_.SetText(text);
+            this.textLay_.Flush();
+        }
+
+        private bool TYPE_MARKET_NOTES_Init()
+        {
+            string str2 = (bririlin.common.cfg.Config.DEBUG) ? "http://test.portal.example/" : "http://portal.example/";
+
+            if (main.AppData.GetPlatform() == 3)
+            {
+                if (bririlin.unity.util.Language.Japanese())
+                {
+                    str2 = str2 + "iphone/policy/app_gm" + bririlin.common.cfg.Config.PID + "_kiyaku.html";
+                }
+                else
+                {
+                    str2 = str2 + "iphone/en/policy/app_gm" + bririlin.common.cfg.Config.PID + "_kiyaku.html";
+                }
+            }
+            else if (bririlin.unity.util.Language.Japanese())
+            {
+                str2 = str2 + "android/policy/app_gm" + bririlin.common.cfg.Config.PID + "_kiyaku.html";
+            }
+            else
+            {
+                str2 = str2 + "android/en/policy/app_gm" + bririlin.common.cfg.Config.PID + "_kiyaku.html";
+            }
+
+            bool flag = bririlin.unity.ui.Canvas.OpenBrowser(str2);
+
+            if (!flag)
+            {
+                base.Push(MakeDialog(system.BririlinText.LT("通信に失敗しました")));
+            }
+
+            return base.Pop();
+        }
+
+        private void TYPE_BOX_OPEN_Init()
+        {
+            this.apdat_.PlayJingle(5, 20);
+        }
+
+        private void TYPE_NEW_ENTRY_Init()
+        {
+            this.circuit_ = this.entry_.GetCircuit(-1);
+            this.imgCircuits_ = new bririlin.unity.ui.Image[1][] ;
+            this.imgCircuits_[0] = new Image[] { this.circuit_.GetChart(false) };
+            this.resEvents_ = new bririlin.unity.ui.ResourceManager[6];
+            this.eventIds_ = new int[] { 2 };
+            this.SetEvent(0);
+            this.jingle_ = 5;
+            this.GetDefaultCarDriver(out this.car_, out this.chara_);
+        }
+
+        private void TYPE_FRIENDAUB_EDIT_Init()
+        {
+            this.apdat_.ClearTouchGuide(0x17);
+            java.util.Vector vector = new java.util.Vector();
+
+            for (int i = 0; i < this.apdat_.aubBonusData_.Length; i++)
+            {
+                if (this.apdat_.aubBonusData_[i] != null)
+                {
+                    vector.Add(new java.lang.JInteger(i));
+                }
+            }
+
+            this.list1_ = main.Util.IntegerVectorToIntAry(vector);
+            this.list2_ = new int[this.apdat_.aubItemData_.Length];
+
+            for (int j = 0; j < this.list2_.Length; j++)
+            {
+                this.list2_[j] = this.apdat_.save_.ints[0x65 + j];
+            }
+
+            this.flist1_ = new float[this.apdat_.aubBonusData_.Length];
+
+            for (int k = 0; k < this.apdat_.aubBonusData_.Length; k++)
+            {
+                if (this.apdat_.aubBonusData_[k] != null)
+                {
+                    this.flist1_[k] = this.apdat_.aubBonusData_[k].GetValue();
+                }
+            }
+
+            this.selects_ = new int[] { 0, 0 };
+            ary1_ = new java.util.Vector();
+
+            if (!this.apdat_.CheckAlreadyEvent(0x1a2))
+            {
+                this.apdat_.ExecEvent(0x1a2, null, null);
+            }
+        }
+
+        private void TYPE_FRIENDAUB_GET_Init()
+        {
+            this.resEvents_ = new bririlin.unity.ui.ResourceManager[6];
+            this.eventIds_ = new int[] { 2 };
+            this.SetEvent(0);
+            this.jingle_ = 5;
+        }
+
+        private void TYPE_LICENSE_ACQUIRE_Init()
+        {
+            if (this.license_.Check(2L))
+            {
+                this.apdat_.resSociety_ = new bririlin.unity.ui.ResourceManager("img0.inf", null, null, null, null, null, null).SetRecordNameBits(0);
+                this.apdat_.resSociety_.Load(bririlin.unity.io.RecordStore.ReadRecord(1, 0x1c), 3);
+            }
+            else
+            {
+                this.apdat_.resSociety_ = new bririlin.unity.ui.ResourceManager("img1.inf", null, null, null, null, null, null).SetRecordNameBits(0);
+                this.apdat_.resSociety_.Load(bririlin.unity.io.RecordStore.ReadRecord(1, 0x1c), 3);
+            }
+
+            this.apdat_.PlayJingle(5, 20);
+        }
+
+        private void TYPE_USE_CHARA_TOOL_Init()
+        {
+            java.util.Vector vector = new java.util.Vector();
+
+            foreach (data.ItemData item in this.apdat_.useItemData_)
+            {
+                if (item == null)
+                {
+                    continue;
+                }
+
+                if (((item.useType_ != 0) && ((item.useType_ != 2) || !this.chara_.Check(4L))) ||
+                    (item.GetStock() <= 0))
+                {
+                    continue;
+                }
+
+                vector.Add(new java.lang.JInteger(item.id_));
+            }
+
+            this.list1_ = main.Util.IntegerVectorToIntAry(vector);
+            this.itemData_ = this.apdat_.itemData_[this.list1_[this.page_]];
+        }
+
+        private void TYPE_TECH_UPGRADE_Init()
+        {
+            java.util.Vector vector = new java.util.Vector();
+
+            foreach (data.TechnologyData tech in this.apdat_.technologyData_)
+            {
+                if (tech == null || tech.level_ >= tech.GetLevelLimit(null))
+                {
+                    continue;
+                }
+
+                vector.Add(new java.lang.JInteger(tech.id_));
+
+                if ((object) this.technology_ != tech)
+                {
+                    continue;
+                }
+
+                this.page_ = vector.Size() - 1;
+            }
+
+            this.list1_ = main.Util.IntegerVectorToIntAry(vector);
+        }
+    }
+}

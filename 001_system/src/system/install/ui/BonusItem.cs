@@ -1,0 +1,105 @@
+using bririlin.unity.system.item;
+using bririlin.unity.system.item.ui;
+using bririlin.unity.util;
+using System;
+
+namespace system.install.ui
+{
+    using Log = bririlin.unity.util.Log;
+    using java.io;
+
+    /// <summary>
+    /// Install bonus record decoded from a big-endian style stream: gid, value, time, state,
+    /// install data gid, then a counted list of (gid, flag) pairs.
+    /// </summary>
+    public class BonusItem {
+        private int gid_ = 0;
+        private int bonusValue_ = 0;
+        private long receivedTimeMillis_;
+        private int state_ = 0;           // 受け取ったか否か
+        private int installDataGid_ = 0;
+
+        public java.util.Vector<InstallManager.GameAppliState> gameAppliStateList_;
+
+        /// <summary>
+        /// INSTALL_BONUS_BUNDLE
+        /// </summary>
+        /// <param name="installBonusInfo"></param>
+        public BonusItem(String installBonusInfo) 
+        {
+            // Field order must match the sender exactly; any reorder shifts every later value.
+            byte[] data = IntentUtil.UnpackReceivedData(installBonusInfo);
+            ByteArrayInputStream input = new ByteArrayInputStream(data);
+            
+            gid_ = StreamUtil.ReadInt(input);
+            bonusValue_ = StreamUtil.ReadInt(input);
+            receivedTimeMillis_ = StreamUtil.ReadLong(input);
+            state_ = StreamUtil.ReadInt(input);
+            installDataGid_ = StreamUtil.ReadInt(input);
+            
+            gameAppliStateList_ = new java.util.Vector<InstallManager.GameAppliState>();
+            int gasl_size = StreamUtil.ReadInt(input);
+            // Each entry takes 8 bytes, so a count above Length / 8 cannot fit and is rejected
+            // before allocating a loop over garbage.
+            if (gasl_size < 0 || gasl_size > data.Length / 8)
+                throw new FormatException("Invalid install bonus state count.");
+            
+            for (int i = 0; i < gasl_size; i++) {
+                InstallManager.GameAppliState gas = new InstallManager.GameAppliState();
+                gas.gid_ = StreamUtil.ReadInt(input);
+                gas.flag_ = StreamUtil.ReadInt(input);
+                
+                gameAppliStateList_.Add(gas);
+            }
+            input.Close();
+        }
+
+        /// <summary>
+        /// GET_INSTALL_BONUS
+        /// </summary>
+        /// <param name="serverBonusInfo"></param>
+        public BonusItem(byte[] serverBonusInfo) 
+        {
+            ByteArrayInputStream input = new ByteArrayInputStream(serverBonusInfo);
+            gid_ = StreamUtil.ReadInt(input);
+            bonusValue_ = StreamUtil.ReadInt(input);
+            receivedTimeMillis_ = StreamUtil.ReadLong(input);
+            state_ = StreamUtil.ReadInt(input);
+            installDataGid_ = StreamUtil.ReadInt(input);
+            
+            gameAppliStateList_ = new java.util.Vector<InstallManager.GameAppliState>();
+            int gasl_size = StreamUtil.ReadInt(input);            
+            if (gasl_size < 0 || gasl_size > serverBonusInfo.Length / 8)
+                throw new FormatException("Invalid install bonus state count.");
+            for (int i = 0; i < gasl_size; i++) {
+                InstallManager.GameAppliState gas = new InstallManager.GameAppliState();
+                gas.gid_ = StreamUtil.ReadInt(input);
+                gas.flag_ = StreamUtil.ReadInt(input);
+                
+                gameAppliStateList_.Add(gas);
+            }
+
+            input.Close();
+        }
+
+        public int GetGid()             { return gid_; }
+
+        public int GetBonusValue()      { return bonusValue_; }
+        /// <summary>
+        /// Only lowers the value; a negative value is left as is.
+        /// </summary>
+        internal void ClampBonusValue(int max) { 
+            if (bonusValue_ > max) bonusValue_ = max;
+        }
+
+        public long GetReceivedTimeMillis() { return receivedTimeMillis_; }
+
+        public int GetState()           { return state_; }
+
+        /// <summary>
+        /// インストールデータgidの取得
+        /// </summary>
+        /// <returns></returns>
+        public int GetInstallDataGid() { return installDataGid_; }
+    }
+}

@@ -1,0 +1,48 @@
+using bririlin.common.sysmes;
+using bririlin.unity;
+using bririlin.unity.form;
+using bririlin.unity.system;
+using bririlin.unity.system.lineup;
+using bririlin.unity.system.lineup.ui;
+using bririlin.unity.system.shuffle;
+
+namespace system.lineup
+{
+    using ResourceUtil = bririlin.unity.util.ResourceUtil;
+    using TextureManager = bririlin.unity.util.TextureManager;
+    using AES = bririlin.unity.util.AES;
+
+    using SecureAES = bririlin.unity.util.SecureAES;
+    using SecureTexture = bririlin.unity.util.SecureTexture;
+    using SecureString = bririlin.unity.util.SecureString;
+
+    /// <summary>
+    /// Game-specific lineup; instance is shared through the base class field like the other
+    /// managers.
+    /// </summary>
+    public class MyLineup : LineupManager
+    {
+        internal MyLineup()
+        {
+        }
+
+        /// <summary>
+        /// 取得
+        /// </summary>
+        /// <returns></returns>
+        new public static MyLineup GetInstance()
+        {
+            if (instance_ == null) instance_ = new MyLineup();
+            return (MyLineup)instance_;
+        }
+        
+        public void Start()
+        {
+            // Passes the fixed argument 1 to the base start routine.
+            base.Start(1);
+        }
+
+    }
+
+    
+}
