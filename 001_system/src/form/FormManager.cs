@@ -1,18 +1,10 @@
 using System;
 using UnityEngine;
-using jp.dip;
 using main;
 using main.unity;
 using bririlin;
 using bririlin.unity;
 using bririlin.unity.form;
-using bririlin.domain;
-using bririlin.service;
-using bririlin.domain.model;
-using bririlin.domain.model.sms;
-using bririlin.domain.model.news;
-using kairoul.file;
-using kairoul.player;
 
 //--------------------------------------
 // フォームマネージャ

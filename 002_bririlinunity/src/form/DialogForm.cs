@@ -1,11 +1,8 @@
 using bririlin.unity.ui;
 using bririlin.unity.native;
 using bririlin.unity.util;
-using bririlin.unity.sound;
 using bririlin.unity.surface;
 using bririlin.common.cfg;
-using bririlin.unity.def;
-using bririlin.common.util;
 
 namespace bririlin.unity.form
 {

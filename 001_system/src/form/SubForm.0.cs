@@ -1,0 +1,19 @@
+namespace form
+{
+	/// <summary>The game's sub screens, menus and dialogs (form id 5), one partial part per group of screens.</summary>
+	public partial class SubForm : MyFormBase, java.lang.JRunnable
+	{
+		public int type_;
+		public int humanCharaIndex_;
+		public int wait_;
+
+		public SubForm(int type) : base(5)
+		{
+			type_ = type;
+		}
+
+		public void Run()
+		{
+		}
+	}
+}

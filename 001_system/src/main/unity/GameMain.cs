@@ -1,0 +1,53 @@
+using bririlin.unity.form;
+using bririlin.unity.surface;
+using bririlin.unity.ui;
+using UnityEngine;
+
+namespace main.unity
+{
+	/// <summary>
+	/// The game's start, which the host runs on its GameObject: Awake makes the application, the
+	/// screen and the form manager, Start shows the splash, and each Update is one frame.
+	/// </summary>
+	public class GameMain : MonoBehaviour
+	{
+		/// <summary>Width of the game's view in game units; the screen's width scales it.</summary>
+		public const int GAME_WIDTH = 320;
+
+		private MyApplication app_;
+		private form.FormManager formManager_;
+
+		void Awake()
+		{
+			app_ = new MyApplication();
+			float scale = Screen.width * 100f / GAME_WIDTH;
+			Canvas.GetInstance().GetSurfaceManager().AddSurface(new SurfaceBase(0, 0, GAME_WIDTH, (int)(Screen.height * 100 / scale), scale));
+			AppData.GetInstance();
+			formManager_ = form.FormManager.GetInstance();
+		}
+
+		void Start()
+		{
+			SplashForm splash = new SplashForm();
+			formManager_.Push(splash);
+		}
+
+		void Update()
+		{
+			app_.RunUiQueue();
+			formManager_.Update();
+			formManager_.Draw();
+		}
+
+		void OnApplicationQuit()
+		{
+			formManager_.RemoveAllForms();
+		}
+
+		/// <summary>Whether any form is left to run.</summary>
+		public bool IsRunning()
+		{
+			return formManager_.GetFormsNum() > 0;
+		}
+	}
+}

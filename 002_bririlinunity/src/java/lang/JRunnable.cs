@@ -1,0 +1,7 @@
+namespace java.lang
+{
+	public interface JRunnable
+	{
+		void Run();
+	}
+}

@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the game as the Player does, on a save folder of its own, and drives it by the Player's commands.</summary>
+public static class Game
+{
+	public static main.unity.GameMain Current;
+
+	public static main.unity.GameMain Start()
+	{
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "rt-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Application.persistentDataPath);
+		Current = Player.Start();
+		return Current;
+	}
+
+	public static void Do(params string[] commands)
+	{
+		foreach (string c in commands) {
+			Player.Command(c, Current);
+		}
+	}
+
+	public static string Screen()
+	{
+		return string.Join("\n", GUI.Drawn);
+	}
+
+	public static bririlin.unity.form.FormBase Top()
+	{
+		return form.FormManager.GetInstance().GetTopForm();
+	}
+}
