@@ -14,5 +14,9 @@ namespace bririlin.common.cfg
 		public static int APPLI_TYPE = 0;
 		public static string PID = "0";
 		public static string URL_SITE = "https://example.com/";
+		/// <summary>Base URL of the game server's CGIs; empty: no server.</summary>
+		public static string URL_SERVER = "";
+		/// <summary>This build's version number, compared with the server's latest.</summary>
+		public static int APPLI_VERSION = 1;
 	}
 }

@@ -1,0 +1,13 @@
+using bririlin.unity.util;
+
+namespace system.coin.ui
+{
+	/// <summary>One change of the medal count: its kind (an index of MyCoin.LOGTYPENAMES), the counts before and after, and its time in ms.</summary>
+	public class CoinLogRecord
+	{
+		public int Type { get; set; }
+		public SecureInt Before { get; set; }
+		public SecureInt After { get; set; }
+		public SecureLong Time { get; set; }
+	}
+}

@@ -1,0 +1,159 @@
+using java.io;
+using bririlin.unity.util;
+
+namespace system.friend
+{
+	/// <summary>
+	/// The player's entry on the game server (name and profile value, registered at each start once
+	/// the player has a user id) and the friend list: the friends the server keeps for the player,
+	/// topped up with random players while free slots are left.
+	/// </summary>
+	public class MyFriend
+	{
+		private const string FRIEND_CGI = "friend.php";
+
+		/// <summary>The friend save: strs[0] is the player's name, ints[1] the value shown to friends.</summary>
+		public class FriendSave
+		{
+			public SecureString[] strs = new SecureString[4];
+			public SecureInt[] ints = new SecureInt[4];
+		}
+
+		/// <summary>A friend: id, name and value, as in the server's reply blocks.</summary>
+		public class Friend
+		{
+			public int id_;
+			public string name_;
+			public int value_;
+
+			public static Friend Read(InputStream s)
+			{
+				Friend f = new Friend();
+				f.id_ = StreamUtil.ReadInt(s);
+				f.name_ = StreamUtil.ReadString(s);
+				f.value_ = StreamUtil.ReadInt(s);
+				return f;
+			}
+
+			public void Write(OutputStream os)
+			{
+				StreamUtil.WriteInt(os, id_);
+				StreamUtil.WriteString(os, name_);
+				StreamUtil.WriteInt(os, value_);
+			}
+		}
+
+		private static MyFriend instance_;
+
+		public int FRIEND_FREE_MAX = 5;
+		public FriendSave friSave_;
+		public java.util.Vector<Friend> friendList_ = new java.util.Vector<Friend>();
+
+		public static MyFriend GetInstance()
+		{
+			if (instance_ == null) {
+				instance_ = new MyFriend();
+			}
+			return instance_;
+		}
+
+		public void Init()
+		{
+			friSave_ = new FriendSave();
+			for (int i = 0; i < friSave_.strs.Length; i++) {
+				friSave_.strs[i] = new SecureString(string.Empty);
+				friSave_.ints[i] = new SecureInt(0);
+			}
+			friendList_.Clear();
+		}
+
+		/// <summary>Registration runs at start only for a player the server already knows who has a name.</summary>
+		public bool CheckRegistFriend()
+		{
+			return Service().CheckUserId() && friSave_.strs[0].Length() > 0;
+		}
+
+		/// <summary>Registers (or, with a user id, updates) the player; the server answers with the user id.</summary>
+		public void CgiRegistFriend(string name, int value)
+		{
+			system.BririlinService service = Service();
+			string cgi = FRIEND_CGI + service.MakeQuery("mode", "regist") + service.MakeQuery("friendid", service.GetFriendId())
+				+ service.MakeQuery("name", name) + service.MakeQuery("value", value);
+			byte[] bs = service.Connect(cgi, null, false, true)[0];
+			service.SetUserId(StreamUtil.ReadInt(new ByteArrayInputStream(bs)));
+			friSave_.strs[0] = new SecureString(name);
+			friSave_.ints[1] = new SecureInt(value);
+		}
+
+		public void RefreshFriendList()
+		{
+			friendList_.Clear();
+			AddFriends("list", 0);
+		}
+
+		public void UpdateRandomFriend()
+		{
+			AddFriends("random", FRIEND_FREE_MAX - friendList_.Size());
+		}
+
+		private void AddFriends(string mode, int num)
+		{
+			system.BririlinService service = Service();
+			string cgi = FRIEND_CGI + service.MakeQuery("mode", mode) + service.MakeQuery("friendid", service.GetFriendId()) + service.MakeQuery("num", num);
+			foreach (byte[] b in service.Connect(cgi, null, true, true)) {
+				friendList_.Add(Friend.Read(new ByteArrayInputStream(b)));
+			}
+		}
+
+		private static system.BririlinService Service()
+		{
+			return system.BririlinService.GetInstance();
+		}
+
+		public void Load(byte[] block)
+		{
+			ByteArrayInputStream bais = new ByteArrayInputStream(block);
+			for (int i = 0; i < friSave_.strs.Length; i++) {
+				friSave_.strs[i] = new SecureString(StreamUtil.ReadString(bais));
+				friSave_.ints[i] = new SecureInt(StreamUtil.ReadInt(bais));
+			}
+		}
+
+		public byte[] Write()
+		{
+			ByteArrayOutputStream os = new ByteArrayOutputStream();
+			for (int i = 0; i < friSave_.strs.Length; i++) {
+				StreamUtil.WriteString(os, friSave_.strs[i].Get());
+				StreamUtil.WriteInt(os, friSave_.ints[i].Get());
+			}
+			return os.ToByteArray();
+		}
+
+		/// <summary>A new game keeps the friend list only when it takes over the last one.</summary>
+		public void NewGame(bool take)
+		{
+			if (!take) {
+				friendList_.Clear();
+			}
+		}
+
+		public void LoadGame(byte[] block)
+		{
+			ByteArrayInputStream bais = new ByteArrayInputStream(block);
+			friendList_.Clear();
+			for (int n = StreamUtil.ReadInt(bais); n > 0; n--) {
+				friendList_.Add(Friend.Read(bais));
+			}
+		}
+
+		public byte[] WriteGame()
+		{
+			ByteArrayOutputStream os = new ByteArrayOutputStream();
+			StreamUtil.WriteInt(os, friendList_.Size());
+			for (int i = 0; i < friendList_.Size(); i++) {
+				friendList_.ElementAt(i).Write(os);
+			}
+			return os.ToByteArray();
+		}
+	}
+}

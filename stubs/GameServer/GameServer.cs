@@ -1,0 +1,204 @@
+// Stand-in for the game server: the CGIs that BririlinBase and the game call (login, version,
+// friend registration and lists, coin log, payment record, arena log), served over HTTP on
+// 127.0.0.1 at a free port. It keeps what it is sent in memory and answers from it, in the game's
+// stream format (big-endian ints and longs, strings and blocks with their length first).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+public class GameServer : IDisposable
+{
+	private class ArenaLog
+	{
+		public int friendId, vsFriendId, key, result, myScore, vsScore, time;
+		public string info;
+		public byte[] data;
+	}
+
+	public readonly string Url;
+	/// <summary>The version that version.php reports as the latest.</summary>
+	public int LatestVersion = 1;
+	/// <summary>Each request received: the CGI and its query.</summary>
+	public readonly List<string> Requests = new List<string>();
+
+	private readonly HttpListener listener_ = new HttpListener();
+	private readonly Dictionary<int, string> names_ = new Dictionary<int, string>();
+	private readonly Dictionary<int, int> values_ = new Dictionary<int, int>();
+	private readonly Dictionary<int, List<int>> friends_ = new Dictionary<int, List<int>>();
+	private readonly List<ArenaLog> arena_ = new List<ArenaLog>();
+	private readonly Dictionary<int, HashSet<string>> coinLogs_ = new Dictionary<int, HashSet<string>>();
+	private readonly Dictionary<int, byte[]> payments_ = new Dictionary<int, byte[]>();
+
+	private GameServer(int port)
+	{
+		Url = "http://127.0.0.1:" + port + "/";
+		listener_.Prefixes.Add(Url);
+		listener_.Start();
+		new Thread(Serve) { IsBackground = true }.Start();
+	}
+
+	public static GameServer Start()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return new GameServer(port);
+	}
+
+	public int CoinLogCount(int friendId)
+	{
+		lock (this) {
+			return coinLogs_.TryGetValue(friendId, out HashSet<string> s) ? s.Count : 0;
+		}
+	}
+
+	public void Dispose()
+	{
+		listener_.Close();
+	}
+
+	private void Serve()
+	{
+		while (listener_.IsListening) {
+			HttpListenerContext c;
+			try {
+				c = listener_.GetContext();
+			} catch (Exception) {
+				return;
+			}
+			MemoryStream body = new MemoryStream();
+			c.Request.InputStream.CopyTo(body);
+			byte[] reply;
+			lock (this) {
+				Requests.Add(c.Request.Url.PathAndQuery.TrimStart('/'));
+				reply = Answer(c.Request.Url.AbsolutePath.Trim('/'), c.Request.QueryString, body.ToArray());
+			}
+			c.Response.StatusCode = reply == null ? 404 : 200;
+			if (reply != null) {
+				c.Response.OutputStream.Write(reply, 0, reply.Length);
+			}
+			c.Response.Close();
+		}
+	}
+
+	private byte[] Answer(string cgi, System.Collections.Specialized.NameValueCollection q, byte[] body)
+	{
+		MemoryStream os = new MemoryStream();
+		int id = Int(q["friendid"]);
+		switch (cgi + ":" + q["mode"]) {
+		case "login.php:":
+			WriteInt(os, names_.ContainsKey(id) ? 1 : 0);
+			break;
+		case "version.php:":
+			WriteInt(os, LatestVersion);
+			break;
+		case "friend.php:regist":
+			if (!names_.ContainsKey(id)) {
+				id = names_.Count + 1;
+				friends_[id] = new List<int>();
+			}
+			names_[id] = q["name"];
+			values_[id] = Int(q["value"]);
+			WriteInt(os, id);
+			break;
+		case "friend.php:random":
+		case "friend.php:list":
+			if (!friends_.ContainsKey(id)) {
+				return null;
+			}
+			List<int> reply = friends_[id];
+			if (q["mode"] == "random") {
+				reply = new List<int>();
+				foreach (int other in names_.Keys) {
+					if (reply.Count < Int(q["num"]) && other != id && !friends_[id].Contains(other)) {
+						reply.Add(other);
+					}
+				}
+				friends_[id].AddRange(reply);
+			}
+			foreach (int f in reply) {
+				MemoryStream b = new MemoryStream();
+				WriteInt(b, f);
+				WriteBlock(b, Encoding.UTF8.GetBytes(names_[f]));
+				WriteInt(b, values_[f]);
+				WriteBlock(os, b.ToArray());
+			}
+			break;
+		case "coin_log.php:":
+			if (!coinLogs_.ContainsKey(id)) {
+				coinLogs_[id] = new HashSet<string>();
+			}
+			for (int n = ReadInt(body, 0), i = 0; i < n; i++) {
+				coinLogs_[id].Add(ReadLong(body, 4 + i * 16) + ":" + ReadLong(body, 12 + i * 16));
+			}
+			break;
+		case "payment.php:":
+			payments_[id] = body;
+			break;
+		case "arena_log.php:add":
+			arena_.Add(new ArenaLog {
+				friendId = id, vsFriendId = Int(q["vs_friendid"]), key = Int(q["key"]), info = q["info"],
+				result = Int(q["result"]), myScore = Int(q["my_score"]), vsScore = Int(q["vs_score"]),
+				time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), data = body,
+			});
+			break;
+		case "arena_log.php:list":
+			// The defender's view of each match against them: the attacker, then the scores the other way round.
+			foreach (ArenaLog l in arena_) {
+				if (l.vsFriendId == id && l.time >= Int(q["time"])) {
+					MemoryStream b = new MemoryStream();
+					foreach (int v in new int[] { l.friendId, l.key, l.result, l.vsScore, l.myScore, l.time }) {
+						WriteInt(b, v);
+					}
+					WriteBlock(b, Encoding.UTF8.GetBytes(l.info ?? ""));
+					WriteBlock(os, b.ToArray());
+				}
+			}
+			break;
+		case "arena_log.php:clear":
+			arena_.RemoveAll(l => l.vsFriendId == id);
+			break;
+		case "arena_log.php:data":
+			ArenaLog log = arena_.Find(l => l.vsFriendId == id && l.friendId == Int(q["vs_friendid"]) && l.key == Int(q["key"]));
+			if (log != null && log.data != null) {
+				os.Write(log.data, 0, log.data.Length);
+			}
+			break;
+		default:
+			return null;
+		}
+		return os.ToArray();
+	}
+
+	private static int Int(string s)
+	{
+		int.TryParse(s, out int v);
+		return v;
+	}
+
+	private static void WriteInt(Stream os, int v)
+	{
+		os.Write(new byte[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }, 0, 4);
+	}
+
+	private static void WriteBlock(Stream os, byte[] b)
+	{
+		WriteInt(os, b.Length);
+		os.Write(b, 0, b.Length);
+	}
+
+	private static int ReadInt(byte[] b, int at)
+	{
+		return (b[at] << 24) | (b[at + 1] << 16) | (b[at + 2] << 8) | b[at + 3];
+	}
+
+	private static long ReadLong(byte[] b, int at)
+	{
+		return ((long)ReadInt(b, at) << 32) | (uint)ReadInt(b, at + 4);
+	}
+}
