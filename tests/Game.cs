@@ -12,6 +12,8 @@ public static class Game
 
 	public static main.unity.GameMain Start()
 	{
+		// The running game ends (and saves) in its own folder before the new one is set.
+		GameObject.Quit();
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "rt-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Application.persistentDataPath);
 		Current = Player.Start();

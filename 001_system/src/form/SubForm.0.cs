@@ -3,6 +3,8 @@ namespace form
 	/// <summary>The game's sub screens, menus and dialogs (form id 5), one partial part per group of screens.</summary>
 	public partial class SubForm : MyFormBase, java.lang.JRunnable
 	{
+		public const int TYPE_MAIN_MENU = 3;
+
 		public int type_;
 		public int humanCharaIndex_;
 		public int wait_;

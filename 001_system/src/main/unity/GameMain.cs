@@ -22,13 +22,14 @@ namespace main.unity
 			app_ = new MyApplication();
 			float scale = Screen.width * 100f / GAME_WIDTH;
 			Canvas.GetInstance().GetSurfaceManager().AddSurface(new SurfaceBase(0, 0, GAME_WIDTH, (int)(Screen.height * 100 / scale), scale));
-			AppData.GetInstance();
+			AppData.Create();
 			formManager_ = form.FormManager.GetInstance();
 		}
 
 		void Start()
 		{
 			SplashForm splash = new SplashForm();
+			splash.nextForm_ = AppData.GetInstance().frmTitle_;
 			formManager_.Push(splash);
 		}
 

@@ -1,0 +1,129 @@
+using bririlin.unity.io;
+using bririlin.unity.util;
+using java.io;
+
+namespace main
+{
+	/// <summary>
+	/// The save records: sysSave_ (the system's, always there) and save_ (the open game; null
+	/// when none is open), kept in record store 0: record 0 the system, 1 the game, 2 the game's
+	/// backup, which a load falls back to when the game record is broken.
+	/// </summary>
+	public partial class AppData
+	{
+		private const int STORE_SAVE = 0;
+		private const int RECORD_SYSTEM = 0;
+		private const int RECORD_GAME = 1;
+		private const int RECORD_BACKUP = 2;
+
+		public SaveData sysSave_ = NewSystemSave();
+		public SaveData save_;
+
+		/// <summary>Makes a new AppData for a start of the program, with the system save read in.</summary>
+		public static AppData Create()
+		{
+			instance_ = new AppData();
+			instance_.LoadSystem();
+			instance_.CreateForms();
+			return instance_;
+		}
+
+		private static SaveData NewSystemSave()
+		{
+			return new SaveData(1, 1, 1);
+		}
+
+		/// <summary>Slot counts: one past the highest slot the game uses.</summary>
+		private static SaveData NewGameSave()
+		{
+			return new SaveData(154, 8, 1);
+		}
+
+		/// <summary>Opens a new game.</summary>
+		public void NewGame()
+		{
+			save_ = NewGameSave();
+			// -1: no race programme chosen yet.
+			save_.ints[22] = -1;
+			save_.lngs[0] = START_MONEY;
+			save_.lngs[6] = GetTimeMillis();
+			medal_ = 0;
+		}
+
+		/// <summary>Writes the open game (if any) to its record, or to the backup record; with system, the system record too.</summary>
+		public void SaveGame(bool backup, bool system)
+		{
+			if (save_ != null) {
+				using (ByteArrayOutputStream os = new ByteArrayOutputStream()) {
+					save_.Write(os);
+					StreamUtil.WriteInt(os, medal_);
+					Write(backup ? RECORD_BACKUP : RECORD_GAME, os.ToByteArray());
+				}
+			}
+			if (system) {
+				SaveSystem();
+			}
+		}
+
+		/// <summary>Saves the game and its backup, as the game does after each step worth keeping.</summary>
+		public void AutoSave()
+		{
+			SaveGame(true, false);
+			SaveGame(false, false);
+		}
+
+		public void SaveSystem()
+		{
+			using (ByteArrayOutputStream os = new ByteArrayOutputStream()) {
+				sysSave_.Write(os);
+				Write(RECORD_SYSTEM, os.ToByteArray());
+			}
+		}
+
+		public bool ExistsGame()
+		{
+			return RecordStore.ReadRecord(STORE_SAVE, RECORD_GAME) != null || RecordStore.ReadRecord(STORE_SAVE, RECORD_BACKUP) != null;
+		}
+
+		/// <summary>Opens the saved game; false when there is none that reads whole.</summary>
+		public bool LoadGame()
+		{
+			foreach (int record in new int[] { RECORD_GAME, RECORD_BACKUP }) {
+				byte[] data = RecordStore.ReadRecord(STORE_SAVE, record);
+				if (data == null) {
+					continue;
+				}
+				try {
+					SaveData save = NewGameSave();
+					ByteArrayInputStream s = new ByteArrayInputStream(data);
+					save.Read(s);
+					medal_ = StreamUtil.ReadInt(s);
+					save_ = save;
+					return true;
+				} catch (System.Exception e) {
+					Log.Info("broken game record " + record, e);
+				}
+			}
+			return false;
+		}
+
+		private void LoadSystem()
+		{
+			byte[] data = RecordStore.ReadRecord(STORE_SAVE, RECORD_SYSTEM);
+			sysSave_ = NewSystemSave();
+			if (data != null) {
+				sysSave_.Read(new ByteArrayInputStream(data));
+			}
+		}
+
+		private static void Write(int record, byte[] data)
+		{
+			RecordStore store = RecordStore.OpenRecordStore(STORE_SAVE);
+			try {
+				store.WriteRecord(record, data);
+			} finally {
+				store.CloseRecordStore();
+			}
+		}
+	}
+}

@@ -1,0 +1,86 @@
+using System;
+using form;
+using main;
+using Xunit;
+
+public class GameCoreTests
+{
+	private static AppData StartNewGame()
+	{
+		Game.Start();
+		Game.Do("wait 70", "key Return", "wait 1");
+		Assert.IsType<GameForm>(Game.Top());
+		return AppData.GetInstance();
+	}
+
+	[Fact]
+	public void TitleStartsANewGameWhoseSaveLoadsAfterARestart()
+	{
+		AppData a = StartNewGame();
+		Assert.Contains("300,000G", Game.Screen());
+		a.save_.ints[153] = 7;
+		a.save_.lngs[7] = 1L << 40;
+		a.save_.strs[0] = "s";
+		a.AddMedal(12, 0);
+		Game.Current = Player.Start();
+		a = AppData.GetInstance();
+		Assert.Null(a.save_);
+		Game.Do("wait 70");
+		Assert.Contains("つづきから", Game.Screen());
+		Game.Do("key Return", "wait 1");
+		Assert.IsType<GameForm>(Game.Top());
+		Assert.Equal(7, a.save_.ints[153]);
+		Assert.Equal(1L << 40, a.save_.lngs[7]);
+		Assert.Equal("s", a.save_.strs[0]);
+		Assert.Contains("メダル 12枚", Game.Screen());
+	}
+
+	[Fact]
+	public void ABrokenGameRecordLoadsFromItsBackup()
+	{
+		AppData a = StartNewGame();
+		a.save_.ints[21] = 5;
+		a.AutoSave();
+		string rs = UnityEngine.Application.persistentDataPath + "/" + UnityEngine.Application.productName + "/rs/";
+		System.IO.File.WriteAllBytes(rs + "rs0_1", new byte[] { 0, 0, 0, 9 });
+		a.save_ = null;
+		Assert.True(a.LoadGame());
+		Assert.Equal(5, a.save_.ints[21]);
+		System.IO.File.Delete(rs + "rs0_2");
+		Assert.False(a.LoadGame());
+	}
+
+	[Fact]
+	public void CalendarFollowsTheClockAndTheSavesTimeOffset()
+	{
+		AppData a = StartNewGame();
+		DateTime now = DateTime.Now;
+		int[] c = a.GetCalendar(null, false);
+		Assert.Equal(new[] { now.Year, now.Month, now.Day, (int)now.DayOfWeek }, c[..4]);
+		a.save_.lngs[3] += 86400000L;
+		Assert.Equal(now.AddDays(1).Day, a.GetCalendar(null, false)[2]);
+		long t = new DateTimeOffset(2024, 2, 29, 13, 5, 9, TimeZoneInfo.Local.GetUtcOffset(new DateTime(2024, 2, 29))).ToUnixTimeMilliseconds();
+		Assert.Equal(new[] { 2024, 2, 29, 4, 13, 5, 9 }, a.GetCalendar(t, false));
+	}
+
+	[Fact]
+	public void MoneyPointsAndMedalsAreSpentOnlyWhenThereAreEnough()
+	{
+		AppData a = StartNewGame();
+		Assert.True(a.CheckMoney(300000));
+		Assert.False(a.CheckMoney(300001));
+		a.SubMoney(100000, true);
+		Assert.Equal(200000, a.save_.lngs[0]);
+		Assert.False(a.CheckPoint(1));
+		a.save_.ints[21] = 3;
+		a.SubPoint(2);
+		Assert.True(a.CheckPoint(1));
+		Assert.False(a.CheckMedal(1));
+		a.AddMedal(10, 0);
+		Assert.True(a.CheckMedal(10));
+		a.SubMedal(4, 7, 4, new int[0]);
+		Assert.False(a.CheckMedal(7));
+		a.AddMedal(-100, 0);
+		Assert.Equal(0, a.GetMedal());
+	}
+}
