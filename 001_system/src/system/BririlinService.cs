@@ -1,8 +1,6 @@
 using System;
-using gameframework.ui;
 using java.io;
 using java.lang;
-using java.net;
 using java.util;
 using bririlin.common.cfg;
 using bririlin.unity.form;

@@ -1,9 +1,5 @@
 using System;
-using gameframework.ui;
 using java.io;
-using java.net;
-using java.security;
-using java.security.spec;
 using java.util;
 using bririlin.common.cfg;
 using bririlin.unity.form;

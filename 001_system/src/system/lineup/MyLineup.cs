@@ -1,19 +1,11 @@
-using bririlin.common.sysmes;
 using bririlin.unity;
 using bririlin.unity.form;
 using bririlin.unity.system;
 using bririlin.unity.system.lineup;
-using bririlin.unity.system.lineup.ui;
-using bririlin.unity.system.shuffle;
 
 namespace system.lineup
 {
-    using ResourceUtil = bririlin.unity.util.ResourceUtil;
-    using TextureManager = bririlin.unity.util.TextureManager;
-    using AES = bririlin.unity.util.AES;
 
-    using SecureAES = bririlin.unity.util.SecureAES;
-    using SecureTexture = bririlin.unity.util.SecureTexture;
     using SecureString = bririlin.unity.util.SecureString;
 
     /// <summary>

@@ -1,12 +1,9 @@
 using System;
-using gameframework.util;
 using java.io;
 using java.lang;
 using bririlin.unity.system;
 using bririlin.unity.util;
-using util;
 using java.util;
-using util.test;
 using bririlin.unity.ui;
 
 namespace system.billing.ui

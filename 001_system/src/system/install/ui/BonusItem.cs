@@ -1,5 +1,3 @@
-using bririlin.unity.system.item;
-using bririlin.unity.system.item.ui;
 using bririlin.unity.util;
 using System;
 
