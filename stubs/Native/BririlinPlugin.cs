@@ -1,5 +1,6 @@
 // Stand-in for the native plug-in layer (the device): trophies are printed, the arcade splash ends
-// at once and the cloud check reports no change.
+// at once and the cloud check reports no change. Text entry answers from TextAnswers (a null
+// answer is the user's cancel); the share chooser prints and records what it was given.
 using System;
 using System.Collections.Generic;
 
@@ -12,6 +13,11 @@ namespace bririlin.unity.native
 
 		/// <summary>Trophy ids reported unlocked, in order.</summary>
 		public static readonly List<int> UnlockedTrophies = new List<int>();
+
+		/// <summary>What reached the share chooser: text, url and image path, one entry a share.</summary>
+		public static readonly List<string> Shared = new List<string>();
+
+		private static string[] fepPanel_;
 
 		public static void StartArcadeSplash()
 		{
@@ -41,6 +47,49 @@ namespace bririlin.unity.native
 		{
 			UnlockedTrophies.Add(trophyId);
 			Console.WriteLine("[trophy] unlock " + trophyId);
+		}
+
+		/// <summary>The blocking panel: answers at once, and cancels when no answer is queued.</summary>
+		public static string[] ShowFepPanel(string label, string text, int mode, string okLabel, string cancelLabel, int maxLength)
+		{
+			StartFepPanel(label, text, mode, okLabel, cancelLabel, maxLength);
+			if (TextAnswers.Count == 0) {
+				TextAnswers.Enqueue(null);
+			}
+			return GetFepPanelResult();
+		}
+
+		public static void StartFepPanel(string label, string text, int mode, string okLabel, string cancelLabel, int maxLength)
+		{
+			fepPanel_ = new string[] { okLabel, text };
+			Console.WriteLine("[text entry] " + label + ": " + text + " (" + okLabel + " / " + cancelLabel + ")");
+		}
+
+		/// <summary>The open panel stays open until an answer is queued.</summary>
+		public static bool IsFepPanelFinish()
+		{
+			return fepPanel_ != null && TextAnswers.Count > 0;
+		}
+
+		/// <summary>[0] is non-null when the user confirmed, [1] the text; a cancel keeps the text it started with.</summary>
+		public static string[] GetFepPanelResult()
+		{
+			string answer = TextAnswers.Dequeue();
+			string[] result = answer == null ? new string[] { null, fepPanel_[1] } : new string[] { fepPanel_[0], answer };
+			fepPanel_ = null;
+			return result;
+		}
+
+		public static void ShowShareChooser(string text, string url, string imagePath)
+		{
+			string shared = text + " " + url + (imagePath == null ? "" : " " + imagePath);
+			Shared.Add(shared);
+			Console.WriteLine("[share] " + shared);
+		}
+
+		public static void DeleteTmpCaptureDirectory()
+		{
+			Console.WriteLine("[share] capture directory deleted");
 		}
 	}
 }

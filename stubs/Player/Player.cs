@@ -34,7 +34,7 @@ public static class Player
 			GameObject.RunFrame();
 			break;
 		case "text":
-			BririlinPlugin.TextAnswers.Enqueue(w.Length > 1 ? w[1] : "");
+			BririlinPlugin.TextAnswers.Enqueue(w.Length > 1 ? w[1] : null);
 			break;
 		case "screen":
 			foreach (string d in GUI.Drawn) {

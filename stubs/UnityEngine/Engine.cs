@@ -292,6 +292,15 @@ namespace UnityEngine
 		public static void DeleteAll() { values_.Clear(); }
 	}
 
+	public static class ScreenCapture
+	{
+		/// <summary>The screenshot is the last frame's draw list, one line a call.</summary>
+		public static void CaptureScreenshot(string filename)
+		{
+			System.IO.File.WriteAllLines(filename, GUI.Drawn);
+		}
+	}
+
 	public class Texture
 	{
 		public int width, height;

@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using bririlin.unity.panel;
 using bririlin.unity.surface;
 using bririlin.unity.ui;
 
@@ -145,6 +148,9 @@ namespace bririlin.unity.form
 		{
 			Canvas canvas = Canvas.GetInstance();
 			canvas.Update();
+			if (FepPanel.Current != null) {
+				FepPanel.Current.Update();
+			}
 			if (pause_ || forms_.Count == 0) {
 				return;
 			}
@@ -152,6 +158,7 @@ namespace bririlin.unity.form
 			FormBase top = GetTopForm();
 			if (top != null && !top.inited_) {
 				top.inited_ = true;
+				ActionReplay.Start(top);
 				top.Init();
 			}
 			int x, y;
@@ -234,6 +241,20 @@ namespace bririlin.unity.form
 					graphics_.DrawString(labels[i], w * i + w / 2, view.GetGameHeight() - SOFT_LABEL_H / 2, Graphics.HCENTER | Graphics.VCENTER);
 				}
 			}
+		}
+
+		/// <summary>
+		/// Captures the screen into a file for each table entry ("width:height,name", the
+		/// file named name in the save folder) and calls back with the file names.
+		/// </summary>
+		public void Capture(SurfaceBase surface, string[] tables, Action<string[]> onDone, bool includeForeground, bool b)
+		{
+			string[] files = new string[tables.Length];
+			for (int i = 0; i < tables.Length; i++) {
+				files[i] = tables[i].Substring(tables[i].IndexOf(',') + 1);
+				UnityEngine.ScreenCapture.CaptureScreenshot(Path.Combine(UnityEngine.Application.persistentDataPath, files[i]));
+			}
+			onDone(files);
 		}
 
 		protected virtual void PreUpdate()

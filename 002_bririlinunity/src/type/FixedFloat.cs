@@ -505,7 +505,10 @@ namespace bririlin.unity.type
 			{
 				return new FixedFloat(int.Parse(sp[0]), 0);
 			}
-			return new FixedFloat(int.Parse(sp[0]), int.Parse(sp[1]));
+			// The decimals are read as hundredths ("1.5" is 1.50) and take the sign of the whole
+			// text, which int.Parse loses for "-0".
+			int d = int.Parse((sp[1] + "0").Substring(0, 2));
+			return new FixedFloat(int.Parse(sp[0]), sp[0].StartsWith("-") ? -d : d);
 		}
 		
 		public static bool TryParse(string s, out FixedFloat result)

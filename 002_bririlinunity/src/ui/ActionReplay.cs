@@ -160,6 +160,7 @@ public class ActionReplay {
 			foreach( var f in files ) {
 				backup_[Path.GetFileName( f )] = File.ReadAllBytes( f );
 				File.Delete( f );  }
+			backupExist_ = true;
 			n = StreamUtil.ReadInt( a );
 			for( int i = 0; i < n; i++ ) {
 				string f = StreamUtil.ReadString( a );

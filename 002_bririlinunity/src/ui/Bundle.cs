@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using java.lang;
-using bririlin.unity.system.io;
 using bririlin.unity.type;
 using bririlin.unity.ui;
 using bririlin.common;
@@ -40,6 +39,7 @@ namespace bririlin.unity.ui
 			{
 				string key;
 				index = GetBundleString(data, index, out key);
+				if(index == -1) break;
 				string val;
 				index = GetBundleString(data, index, out val);
 				data_[key] = val;
@@ -121,7 +121,7 @@ namespace bririlin.unity.ui
 
 	    public float GetFloat(string key, float defaultValue)
 	    {
-			string s = this.GetString(key);
+			string s = this.GetString(key, null);
 			float val;
 			if (s != null && float.TryParse(s, out val))
 			{
@@ -143,7 +143,7 @@ namespace bririlin.unity.ui
 
 	    public int GetInt(string key, int defaultValue)
 	    {
-			string s = this.GetString(key);
+			string s = this.GetString(key, null);
 			int val;
 			if (s != null && int.TryParse(s, out val))
 			{
@@ -165,7 +165,7 @@ namespace bririlin.unity.ui
 
 	    public long GetLong(string key, long defaultValue)
 	    {
-			string s = this.GetString(key);
+			string s = this.GetString(key, null);
 			long val;
 			if (s != null && long.TryParse(s, out val))
 			{

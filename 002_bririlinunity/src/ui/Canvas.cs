@@ -46,6 +46,7 @@ namespace bririlin.unity.ui
 		{
 			if (instance_ == null) {
 				instance_ = new Canvas();
+				ActionReplay.Init();
 			}
 			return instance_;
 		}
@@ -72,6 +73,12 @@ namespace bririlin.unity.ui
 		/// <summary>Reads this frame's input from the engine.</summary>
 		public void Update()
 		{
+			ActionReplay.Record replay = null;
+			if (ActionReplay.mode_ == ActionReplay.Modes.Record) {
+				ActionReplay.Push();
+			} else if (ActionReplay.mode_ == ActionReplay.Modes.Play) {
+				replay = ActionReplay.Pop();
+			}
 			int state = 0;
 			foreach (KeyValuePair<UnityEngine.KeyCode, int> k in KEYS) {
 				if (Input.GetKey(k.Key)) {
@@ -93,11 +100,12 @@ namespace bririlin.unity.ui
 				softKey_ = 1;
 			}
 
-			tapped_ = Input.GetMouseButtonUp(0);
+			tapped_ = replay != null ? replay.buttonUp_[0] : Input.GetMouseButtonUp(0);
 			if (tapped_) {
 				SurfaceBase view = GetView();
-				tapX_ = (int)((Input.mousePosition.x - view.GetX()) * 100 / view.GetScaleRatio());
-				tapY_ = (int)((Screen.height - Input.mousePosition.y - view.GetY()) * 100 / view.GetScaleRatio());
+				Vector3 position = replay != null ? replay.position_ : Input.mousePosition;
+				tapX_ = (int)((position.x - view.GetX()) * 100 / view.GetScaleRatio());
+				tapY_ = (int)((Screen.height - position.y - view.GetY()) * 100 / view.GetScaleRatio());
 			}
 		}
 

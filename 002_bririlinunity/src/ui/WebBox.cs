@@ -126,19 +126,8 @@ public class WebBox : IDisposable
 		{
 			return null;
 		}
-		WebBox wb = new WebBox(callback);
-		if (IsOld(flag) || IsGree(flag))
-		{
-			wb.Fullscreen = false;
-		}
-		if (!Config.UNITY_EDITOR && IsGree(flag))
-		{
-			GameObject go = new GameObject("WebViewObject");
-			System.Type type = System.Reflection.Assembly.Load("Assembly-CSharp-firstpass").GetType("WebViewObject");
-			wb.greeGameObject_ = go;
-			wb.greeWebViewObject_ = go.AddComponent(type);
-		}
-		return wb;
+		// The constructor sets the box up for its flag, the Gree view included.
+		return new WebBox(callback, flag);
 	}
 
 	public WebBox(OnWebViewClosed callback = null, WebBoxFlags flag = WebBoxFlags.None)

@@ -9,7 +9,6 @@ using bririlin.unity.ui;
 using bririlin.unity.util;
 using bririlin.unity.native ;
 using bririlin.common.cfg;
-using bririlin.common.util;
 using java.lang;
 namespace bririlin.unity.util {
 	public static class SNSShareUtil {
