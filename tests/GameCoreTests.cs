@@ -22,6 +22,8 @@ public class GameCoreTests
 		a.save_.lngs[7] = 1L << 40;
 		a.save_.strs[0] = "s";
 		a.AddMedal(12, 0);
+		a.carData_[2].ChangeState(1);
+		a.store_.Add(a.itemData_[1], 3);
 		Game.Current = Player.Start();
 		a = AppData.GetInstance();
 		Assert.Null(a.save_);
@@ -33,6 +35,22 @@ public class GameCoreTests
 		Assert.Equal(1L << 40, a.save_.lngs[7]);
 		Assert.Equal("s", a.save_.strs[0]);
 		Assert.Contains("メダル 12枚", Game.Screen());
+		Assert.Equal(1, a.carData_[2].state_);
+		Assert.Equal(3, a.itemData_[1].GetStock());
+	}
+
+	[Fact]
+	public void TablesLoadFromTheirDataFiles()
+	{
+		AppData a = StartNewGame();
+		Assert.Equal("スポーツクーペ", a.carData_[1].name_);
+		Assert.Equal(120, a.carData_[1].GetSpeck(0, null, false, true));
+		Assert.True(a.carData_[1].Check(64L));
+		Assert.Equal("クーペ", a.carData_[1].GetBodyStyle().name_);
+		game.Parts p = new game.Parts(a.partsData_[0], null);
+		p.SetGrade(9);
+		Assert.Equal(10 + 5 * 3, p.GetPerformance(0));
+		Assert.Equal(a.circuitData_[2], a.entryData_[2].GetCircuit(0));
 	}
 
 	[Fact]

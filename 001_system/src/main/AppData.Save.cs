@@ -1,12 +1,16 @@
+using System;
+using System.Collections.Generic;
 using bririlin.unity.io;
 using bririlin.unity.util;
+using data;
+using game;
 using java.io;
 
 namespace main
 {
 	/// <summary>
 	/// The save records: sysSave_ (the system's, always there) and save_ (the open game; null
-	/// when none is open), kept in record store 0: record 0 the system, 1 the game, 2 the game's
+	/// when none is open), kept in record store 0 (the game record with the medals and the tables' states and item stocks): record 0 the system, 1 the game, 2 the game's
 	/// backup, which a load falls back to when the game record is broken.
 	/// </summary>
 	public partial class AppData
@@ -48,6 +52,10 @@ namespace main
 			save_.lngs[0] = START_MONEY;
 			save_.lngs[6] = GetTimeMillis();
 			medal_ = 0;
+			LoadTables();
+			store_ = new Store();
+			garage_ = new List<Car>();
+			groups_ = new Group[] { new Group(0) };
 		}
 
 		/// <summary>Writes the open game (if any) to its record, or to the backup record; with system, the system record too.</summary>
@@ -57,6 +65,10 @@ namespace main
 				using (ByteArrayOutputStream os = new ByteArrayOutputStream()) {
 					save_.Write(os);
 					StreamUtil.WriteInt(os, medal_);
+					foreach (TableData[] table in GetTables()) {
+						SaveData.WriteInts(os, Array.ConvertAll(table, r => r == null ? 0 : r.state_));
+					}
+					SaveData.WriteInts(os, Array.ConvertAll(itemData_, r => r == null ? 0 : r.stock_));
 					Write(backup ? RECORD_BACKUP : RECORD_GAME, os.ToByteArray());
 				}
 			}
@@ -97,10 +109,22 @@ namespace main
 					SaveData save = NewGameSave();
 					ByteArrayInputStream s = new ByteArrayInputStream(data);
 					save.Read(s);
-					medal_ = StreamUtil.ReadInt(s);
+					int medal = StreamUtil.ReadInt(s);
+					LoadTables();
+					foreach (TableData[] table in GetTables()) {
+						int[] states = SaveData.ReadInts(s);
+						for (int i = 0; i < states.Length && i < table.Length; i++) {
+							if (table[i] != null) table[i].state_ = states[i];
+						}
+					}
+					int[] stocks = SaveData.ReadInts(s);
+					for (int i = 0; i < stocks.Length && i < itemData_.Length; i++) {
+						if (itemData_[i] != null) itemData_[i].stock_ = stocks[i];
+					}
+					medal_ = medal;
 					save_ = save;
 					return true;
-				} catch (System.Exception e) {
+				} catch (Exception e) {
 					Log.Info("broken game record " + record, e);
 				}
 			}

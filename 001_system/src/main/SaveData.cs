@@ -22,10 +22,7 @@ namespace main
 
 		public void Write(OutputStream os)
 		{
-			StreamUtil.WriteInt(os, ints.Length);
-			foreach (int v in ints) {
-				StreamUtil.WriteInt(os, v);
-			}
+			WriteInts(os, ints);
 			StreamUtil.WriteInt(os, lngs.Length);
 			foreach (long v in lngs) {
 				StreamUtil.WriteLong(os, v);
@@ -39,21 +36,35 @@ namespace main
 		/// <summary>Reads what Write wrote; slots a save of another size lacks keep their values, extra ones are skipped.</summary>
 		public void Read(InputStream s)
 		{
+			int[] v = ReadInts(s);
+			System.Array.Copy(v, ints, System.Math.Min(v.Length, ints.Length));
 			int n = StreamUtil.ReadInt(s);
 			for (int i = 0; i < n; i++) {
-				int v = StreamUtil.ReadInt(s);
-				if (i < ints.Length) ints[i] = v;
+				long l = StreamUtil.ReadLong(s);
+				if (i < lngs.Length) lngs[i] = l;
 			}
 			n = StreamUtil.ReadInt(s);
 			for (int i = 0; i < n; i++) {
-				long v = StreamUtil.ReadLong(s);
-				if (i < lngs.Length) lngs[i] = v;
+				string str = StreamUtil.ReadString(s);
+				if (i < strs.Length) strs[i] = str;
 			}
-			n = StreamUtil.ReadInt(s);
-			for (int i = 0; i < n; i++) {
-				string v = StreamUtil.ReadString(s);
-				if (i < strs.Length) strs[i] = v;
+		}
+
+		public static void WriteInts(OutputStream os, int[] a)
+		{
+			StreamUtil.WriteInt(os, a.Length);
+			foreach (int v in a) {
+				StreamUtil.WriteInt(os, v);
 			}
+		}
+
+		public static int[] ReadInts(InputStream s)
+		{
+			int[] a = new int[StreamUtil.ReadInt(s)];
+			for (int i = 0; i < a.Length; i++) {
+				a[i] = StreamUtil.ReadInt(s);
+			}
+			return a;
 		}
 	}
 }

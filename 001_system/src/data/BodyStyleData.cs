@@ -1,0 +1,7 @@
+namespace data
+{
+	public class BodyStyleData : TableData
+	{
+		public int gradeLimit_;
+	}
+}

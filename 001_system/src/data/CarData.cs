@@ -1,0 +1,55 @@
+namespace data
+{
+	/// <summary>A car model: its base specs (speck_, 28 slots), body style, grades and shop state.</summary>
+	public class CarData : TableData
+	{
+		public string omitName_;
+		public string explain_;
+		public int bodyStyle_;
+		public int rank_;
+		public int gradeMax_;
+		public int feature_;
+		public int lamp_ = -1;
+		public int nose_;
+		public int sort_;
+		public int devcnt_;
+		public bool isLottery_;
+		public bool acquired_;
+		public bool read_;
+		public bool shopNew_;
+		public int[] speck_ = new int[28];
+		public int[] highRecord_ = new int[28];
+		public int[][] slipstreamOffset_ = new int[0][];
+
+		public BodyStyleData GetBodyStyle()
+		{
+			return main.AppData.GetInstance().bodyStyleData_[bodyStyle_];
+		}
+
+		public string GetExplain()
+		{
+			return explain_;
+		}
+
+		public int GetGradeNum()
+		{
+			return gradeMax_ + 1;
+		}
+
+		/// <summary>The name; a width of 0 or less is the full name, a narrow one takes the short name.</summary>
+		public string GetName(int width)
+		{
+			return width > 0 && width < name_.Length && omitName_ != null ? omitName_ : name_;
+		}
+
+		public int GetRank()
+		{
+			return rank_;
+		}
+
+		public int GetSpeck(int index, object arg, bool a, bool b)
+		{
+			return speck_[index];
+		}
+	}
+}

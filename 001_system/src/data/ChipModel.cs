@@ -1,0 +1,36 @@
+namespace data
+{
+	/// <summary>A building or map piece that can be put on the team's ground: its size, build time and levels.</summary>
+	public class ChipModel : TableData
+	{
+		public string explain_;
+		public int sort_;
+		public int frame_;
+		public int width_ = 1;
+		public int height_ = 1;
+		public int collisionType_ = -1;
+		public int levelMax_ = 1;
+		public long buildTime_;
+		public int[] terrainTable_ = new int[0];
+
+		public int GetWidthNum()
+		{
+			return width_;
+		}
+
+		public int GetHeightNum()
+		{
+			return height_;
+		}
+
+		public int GetLevelMax()
+		{
+			return levelMax_;
+		}
+
+		public long GetBuildTime()
+		{
+			return buildTime_;
+		}
+	}
+}

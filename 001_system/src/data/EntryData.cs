@@ -1,0 +1,36 @@
+namespace data
+{
+	/// <summary>A race series to enter: its circuits, entry period and results.</summary>
+	public class EntryData : TableData
+	{
+		/// <summary>0 a normal race.</summary>
+		public int type_;
+		/// <summary>Rows {circuit id, timezone}.</summary>
+		public int[][] circuits_ = new int[0][];
+		public int[] weathers_ = new int[0];
+		public int nextCircuit_;
+		public int entryCount_;
+		public int championCount_;
+		public int highRank_ = -1;
+		public int levelupCount_;
+		public bool levelupPossible_;
+		public long entryStart_ = -1;
+		public long entryStartDate_ = -1;
+		public long entryLastDate_;
+		public game.CarRecord winningRecord_;
+
+		/// <summary>The circuit of a round; -1 is the next one to run.</summary>
+		public CircuitData GetCircuit(int index)
+		{
+			int i = index < 0 ? nextCircuit_ : index;
+			return main.AppData.GetInstance().circuitData_[circuits_[i % circuits_.Length][0]];
+		}
+
+		/// <summary>Whether the game clock is in its entry period (-1: from the start; 0: no end).</summary>
+		public bool CheckEntryPeriod()
+		{
+			long now = main.AppData.GetTimeMillis();
+			return (entryStartDate_ < 0 || entryStartDate_ <= now) && (entryLastDate_ <= 0 || now <= entryLastDate_);
+		}
+	}
+}

@@ -1,0 +1,67 @@
+namespace data
+{
+	/// <summary>An item: its stock, shop sale period and use.</summary>
+	public class ItemData : TableData
+	{
+		public string explain_;
+		public int icon_;
+		public int category_;
+		public int stock_;
+		public int useType_;
+		public long useTime_;
+		/// <summary>The billing item that sells it, -1 none.</summary>
+		public int productId_ = -1;
+		public int saleShop_ = -1;
+		public int saleNum_;
+		public long saleStart_ = -1;
+		public long saleStartDate_ = -1;
+		public long saleLastDate_;
+		public bool shopNew_;
+		public bool read_;
+		public int[][] data_ = new int[0][];
+		public int[][] execsScript_ = new int[0][];
+
+		public int GetStock()
+		{
+			return stock_;
+		}
+
+		public void AddStock(int n)
+		{
+			stock_ = main.AppData.ClampMax(stock_ + n, int.MaxValue - 1);
+		}
+
+		public void SubStock(int n)
+		{
+			stock_ = main.AppData.ClampMin(stock_ - n, 0);
+		}
+
+		public string GetExplain()
+		{
+			return explain_;
+		}
+
+		public int GetIcon()
+		{
+			return icon_;
+		}
+
+		public string GetNumText(int n)
+		{
+			return "×" + n;
+		}
+
+		/// <summary>Whether it is used from the store (useType_ 0 is an item that only counts).</summary>
+		public bool IsUsable()
+		{
+			return useType_ != 0;
+		}
+
+		/// <summary>Whether the game clock is in its sale period (a start of -1 is always on sale until the last date; a last date of 0 never ends).</summary>
+		public bool CheckSalesPeriod()
+		{
+			long now = main.AppData.GetTimeMillis();
+			return (saleStartDate_ < 0 || saleStartDate_ <= now) && (saleLastDate_ <= 0 || now <= saleLastDate_);
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace data
+{
+	public class LicenseData : TableData
+	{
+	}
+}

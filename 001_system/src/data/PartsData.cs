@@ -1,0 +1,13 @@
+namespace data
+{
+	/// <summary>A part model: its type, rarity and performance by grade.</summary>
+	public class PartsData : TableData
+	{
+		public int type_;
+		public int rare_;
+		public int gradeMax_;
+		public bool shadowClip_;
+		/// <summary>Rows {performance id, value at grade 0, value added per grade}.</summary>
+		public int[][] performance_ = new int[0][];
+	}
+}

@@ -1,0 +1,7 @@
+namespace data
+{
+	public class PartsTypeData : TableData
+	{
+		public int gradeLimit_;
+	}
+}

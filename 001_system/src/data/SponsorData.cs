@@ -1,0 +1,7 @@
+namespace data
+{
+	public class SponsorData : TableData
+	{
+		public int officeLevel_;
+	}
+}

@@ -1,0 +1,22 @@
+namespace data
+{
+	/// <summary>A row of one of the game's tables (001_system/res/data): its id, name, flags and state.</summary>
+	public class TableData
+	{
+		public int id_;
+		public string name_;
+		public long flag_;
+		/// <summary>0 hidden, 1 open (on sale, enterable, buildable ...); some tables go further, e.g. 2 acquired.</summary>
+		public int state_;
+
+		public bool Check(long flag)
+		{
+			return (flag_ & flag) != 0;
+		}
+
+		public void ChangeState(int state)
+		{
+			state_ = state;
+		}
+	}
+}

@@ -1,0 +1,54 @@
+using data;
+
+namespace game
+{
+	/// <summary>A part the team owns: a part model at a grade and level, with a feature.</summary>
+	public class Parts
+	{
+		private readonly PartsData data_;
+		public int modelId_;
+		public int grade_;
+		public int level_;
+		public int feature_;
+		public bool lock_;
+		public bool new_ = true;
+		public bool read_;
+
+		public Parts(PartsData data, object x)
+		{
+			data_ = data;
+			modelId_ = data.id_;
+		}
+
+		public PartsData GetData()
+		{
+			return data_;
+		}
+
+		public string GetName()
+		{
+			return data_.name_;
+		}
+
+		public PartsTypeData GetPartsType()
+		{
+			return main.AppData.GetInstance().partsTypeData_[data_.type_];
+		}
+
+		/// <summary>The value of a performance at the part's grade: its row's base plus the per-grade step times the grade; 0 when it has none.</summary>
+		public int GetPerformance(int performanceId)
+		{
+			foreach (int[] p in data_.performance_) {
+				if (p[0] == performanceId) {
+					return p[1] + p[2] * grade_;
+				}
+			}
+			return 0;
+		}
+
+		public void SetGrade(int grade)
+		{
+			grade_ = System.Math.Clamp(grade, 0, data_.gradeMax_);
+		}
+	}
+}
