@@ -22,8 +22,7 @@ public class GameServer : IDisposable
 	public readonly string Url;
 	/// <summary>The version that version.php reports as the latest.</summary>
 	public int LatestVersion = 1;
-	/// <summary>Each request received: the CGI and its query.</summary>
-	public readonly List<string> Requests = new List<string>();
+	private readonly List<string> requests_ = new List<string>();
 
 	private readonly HttpListener listener_ = new HttpListener();
 	private readonly Dictionary<int, string> names_ = new Dictionary<int, string>();
@@ -50,10 +49,11 @@ public class GameServer : IDisposable
 		return new GameServer(port);
 	}
 
-	public int CoinLogCount(int friendId)
+	/// <summary>Each request received so far: the CGI and its query.</summary>
+	public string[] GetRequests()
 	{
 		lock (this) {
-			return coinLogs_.TryGetValue(friendId, out HashSet<string> s) ? s.Count : 0;
+			return requests_.ToArray();
 		}
 	}
 
@@ -75,7 +75,7 @@ public class GameServer : IDisposable
 			c.Request.InputStream.CopyTo(body);
 			byte[] reply;
 			lock (this) {
-				Requests.Add(c.Request.Url.PathAndQuery.TrimStart('/'));
+				requests_.Add(c.Request.Url.PathAndQuery.TrimStart('/'));
 				reply = Answer(c.Request.Url.AbsolutePath.Trim('/'), c.Request.QueryString, body.ToArray());
 			}
 			c.Response.StatusCode = reply == null ? 404 : 200;

@@ -53,9 +53,16 @@ public static class Player
 		return true;
 	}
 
+	/// <summary>The game server stand-in, started with the first game; Config.URL_SERVER points at it.</summary>
+	public static GameServer Server;
+
 	/// <summary>Makes the game's GameObject and runs its first frame.</summary>
 	public static main.unity.GameMain Start()
 	{
+		if (Server == null) {
+			Server = GameServer.Start();
+			bririlin.common.cfg.Config.URL_SERVER = Server.Url;
+		}
 		GameObject.Quit();
 		main.unity.GameMain game = new GameObject("GameMain").AddComponent<main.unity.GameMain>();
 		GameObject.RunFrame();

@@ -20,6 +20,13 @@ namespace data
 		public bool read_;
 		public int[][] data_ = new int[0][];
 		public int[][] execsScript_ = new int[0][];
+		/// <summary>What the item, sold as a pack in the store, gives besides its medals.</summary>
+		public game.DataPack[] billingGift_ = new game.DataPack[0];
+
+		public game.DataPack[] GetBillingGift()
+		{
+			return billingGift_;
+		}
 
 		public int GetStock()
 		{

@@ -8,6 +8,8 @@ namespace form
 		public int type_;
 		public int humanCharaIndex_;
 		public int wait_;
+		public int value1_;
+		public system.billing.ui.ApplyTask applyTask_;
 
 		public SubForm(int type) : base(5)
 		{

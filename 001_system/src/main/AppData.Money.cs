@@ -44,13 +44,17 @@ namespace main
 		/// <summary>Adds medals from a source (0 a free bonus, 2 the install bonus); a negative count takes them away, never below 0.</summary>
 		public void AddMedal(int count, int source)
 		{
+			int before = medal_;
 			medal_ = ClampMin(medal_ + count, 0);
+			system.coin.MyCoin.GetInstance().AddLog(source, before, medal_, GetTimeMillis());
 		}
 
 		/// <summary>Spends medals for a reason (the coin log's codes, e.g. 7 construction, 14 speed-up).</summary>
 		public void SubMedal(int n, int reason, int kind, int[] args)
 		{
+			int before = medal_;
 			medal_ = ClampMin(medal_ - n, 0);
+			system.coin.MyCoin.GetInstance().AddLog(reason, before, medal_, GetTimeMillis());
 		}
 	}
 }

@@ -27,6 +27,8 @@ namespace main
 		public static AppData Create()
 		{
 			instance_ = new AppData();
+			// The service's subsystems are set up before the system save, which holds their blocks, is read.
+			system.BririlinService.GetInstance().Init();
 			instance_.LoadSystem();
 			instance_.CreateForms();
 			return instance_;
@@ -56,12 +58,15 @@ namespace main
 			store_ = new Store();
 			garage_ = new List<Car>();
 			groups_ = new Group[] { new Group(0) };
+			system.BririlinService.GetInstance().NewGame(false);
 		}
 
 		/// <summary>Writes the open game (if any) to its record, or to the backup record; with system, the system record too.</summary>
 		public void SaveGame(bool backup, bool system)
 		{
 			if (save_ != null) {
+				global::system.BririlinService service = global::system.BririlinService.GetInstance();
+				service.OnSaveGameBegin();
 				using (ByteArrayOutputStream os = new ByteArrayOutputStream()) {
 					save_.Write(os);
 					StreamUtil.WriteInt(os, medal_);
@@ -69,8 +74,10 @@ namespace main
 						SaveData.WriteInts(os, Array.ConvertAll(table, r => r == null ? 0 : r.state_));
 					}
 					SaveData.WriteInts(os, Array.ConvertAll(itemData_, r => r == null ? 0 : r.stock_));
+					StreamUtil.Write(os, service.WriteGame());
 					Write(backup ? RECORD_BACKUP : RECORD_GAME, os.ToByteArray());
 				}
+				service.OnSaveGameEnd();
 			}
 			if (system) {
 				SaveSystem();
@@ -88,6 +95,7 @@ namespace main
 		{
 			using (ByteArrayOutputStream os = new ByteArrayOutputStream()) {
 				sysSave_.Write(os);
+				StreamUtil.Write(os, system.BririlinService.GetInstance().Write());
 				Write(RECORD_SYSTEM, os.ToByteArray());
 			}
 		}
@@ -122,6 +130,9 @@ namespace main
 						if (itemData_[i] != null) itemData_[i].stock_ = stocks[i];
 					}
 					medal_ = medal;
+					if (s.Available() > 0) {
+						system.BririlinService.GetInstance().LoadGame(StreamUtil.Read(s));
+					}
 					save_ = save;
 					return true;
 				} catch (Exception e) {
@@ -136,7 +147,11 @@ namespace main
 			byte[] data = RecordStore.ReadRecord(STORE_SAVE, RECORD_SYSTEM);
 			sysSave_ = NewSystemSave();
 			if (data != null) {
-				sysSave_.Read(new ByteArrayInputStream(data));
+				ByteArrayInputStream s = new ByteArrayInputStream(data);
+				sysSave_.Read(s);
+				if (s.Available() > 0) {
+					system.BririlinService.GetInstance().Load(StreamUtil.Read(s));
+				}
 			}
 		}
 

@@ -49,10 +49,13 @@ namespace bririlin.unity.form
 			pause_ = pause;
 		}
 
+		/// <summary>Pushes form; from a worker thread, on the UI thread, and returns once it is on the stack.</summary>
 		public bool Push(FormBase form)
 		{
-			forms_.Add(form);
-			form.alive_ = true;
+			IApplication.GetCurrentApp().RunOnUiThread(delegate() {
+				forms_.Add(form);
+				form.alive_ = true;
+			}, true);
 			return true;
 		}
 
@@ -109,7 +112,8 @@ namespace bririlin.unity.form
 
 		public bool RemoveAllForms()
 		{
-			return ChangeCurrentForm(null, false);
+			IApplication.GetCurrentApp().RunOnUiThread(delegate() { ChangeCurrentForm(null, false); }, true);
+			return true;
 		}
 
 		private static void Finish(FormBase form)

@@ -73,9 +73,11 @@ namespace bririlin.unity.system
 		{
 		}
 
+		/// <summary>The end of the app: the next GetInstance makes a new service.</summary>
 		public virtual void Finish()
 		{
 			login_ = false;
+			instance_ = null;
 		}
 
 		public virtual void Save()

@@ -31,18 +31,21 @@ namespace main.unity
 			SplashForm splash = new SplashForm();
 			splash.nextForm_ = AppData.GetInstance().frmTitle_;
 			formManager_.Push(splash);
+			system.BririlinService.GetInstance().Start();
 		}
 
 		void Update()
 		{
 			app_.RunUiQueue();
 			formManager_.Update();
+			system.BririlinService.GetInstance().Update();
 			formManager_.Draw();
 		}
 
 		void OnApplicationQuit()
 		{
 			formManager_.RemoveAllForms();
+			system.BririlinService.GetInstance().Finish();
 		}
 
 		/// <summary>Whether any form is left to run.</summary>

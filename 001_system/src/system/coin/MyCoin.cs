@@ -13,8 +13,6 @@ namespace system.coin
 	{
 		private const string PAYMENT_CGI = "payment.php";
 
-		public static readonly string[] LOGTYPENAMES = { "ボーナス", "購入", "インストール特典", "使用" };
-
 		private static MyCoin instance_;
 
 		/// <summary>The most medals one may hold; -1 for no cap.</summary>
@@ -46,7 +44,17 @@ namespace system.coin
 			return log_;
 		}
 
-		/// <summary>Records a change of the medal count.</summary>
+		/// <summary>Keeps a set of medals bought with a billing item.</summary>
+		public void AddCoinSet(int itemId, int num, long timeMillis)
+		{
+			CoinSet set = new CoinSet();
+			set.ItemId = itemId;
+			set.Num = new SecureInt(num);
+			set.PurchaseTime = new SecureLong(timeMillis);
+			coinList_.Add(set);
+		}
+
+		/// <summary>Records a change of the medal count; type is the medal source or spending reason.</summary>
 		public void AddLog(int type, int before, int after, long timeMillis)
 		{
 			CoinLogRecord r = new CoinLogRecord();
@@ -72,11 +80,9 @@ namespace system.coin
 			ByteArrayInputStream bais = new ByteArrayInputStream(block);
 			coinList_.Clear();
 			for (int n = StreamUtil.ReadInt(bais); n > 0; n--) {
-				CoinSet set = new CoinSet();
-				set.ItemId = StreamUtil.ReadInt(bais);
-				set.Num = new SecureInt(StreamUtil.ReadInt(bais));
-				set.PurchaseTime = new SecureLong(StreamUtil.ReadLong(bais));
-				coinList_.Add(set);
+				int itemId = StreamUtil.ReadInt(bais);
+				int num = StreamUtil.ReadInt(bais);
+				AddCoinSet(itemId, num, StreamUtil.ReadLong(bais));
 			}
 		}
 

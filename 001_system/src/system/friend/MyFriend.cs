@@ -83,6 +83,7 @@ namespace system.friend
 			service.SetUserId(StreamUtil.ReadInt(new ByteArrayInputStream(bs)));
 			friSave_.strs[0] = new SecureString(name);
 			friSave_.ints[1] = new SecureInt(value);
+			service.Save();
 		}
 
 		public void RefreshFriendList()

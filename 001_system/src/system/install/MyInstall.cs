@@ -68,7 +68,7 @@ namespace system.install
             // Clamp before reading the value so the result form and the actual grant show the same
             // number.
             item.ClampBonusValue((int)BONUS_MAX);
-            form.SubForm sub = new form.SubForm(164);
+            SubForm sub = new SubForm(164);
             sub.value1_ = item.GetBonusValue();
             fm_.Push(sub);
             

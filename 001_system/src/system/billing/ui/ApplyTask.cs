@@ -51,9 +51,9 @@ namespace system.billing.ui
             Init(null, gift, TYPE_PROVISION, true);
         }
 
-        private void Init(BillingItem item, string gift, int type, bool notice)
+        private void Init(BillingItem billingItem, string gift, int type, bool notice)
         {
-            item_ = item;
+            item_ = billingItem;
             // A null gift is stored as an empty string, so IsGift stays false for it.
             gift_ = new SecureString(gift == null ? string.Empty : gift);
 			type_ = type;

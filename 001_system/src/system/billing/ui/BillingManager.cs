@@ -105,8 +105,10 @@ namespace system.billing.ui
 		{
 		}
 
+		/// <summary>The end of the app: the next GetInstance makes a new manager.</summary>
 		public void Finish()
 		{
+			instance_ = null;
 		}
 
 		public void Load(byte[] block)

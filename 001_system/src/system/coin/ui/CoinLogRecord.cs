@@ -2,7 +2,7 @@ using bririlin.unity.util;
 
 namespace system.coin.ui
 {
-	/// <summary>One change of the medal count: its kind (an index of MyCoin.LOGTYPENAMES), the counts before and after, and its time in ms.</summary>
+	/// <summary>One change of the medal count: its kind (the medal source or spending reason), the counts before and after, and its time in ms.</summary>
 	public class CoinLogRecord
 	{
 		public int Type { get; set; }

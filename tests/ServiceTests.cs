@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using System.Threading;
+using bririlin.common.cfg;
+using bririlin.unity.util;
+using game.multiplay;
+using java.io;
+using main;
+using system;
+using system.coin;
+using system.friend;
+using Xunit;
+
+public class ServiceTests
+{
+	private static BririlinService StartNewGame()
+	{
+		Game.Start();
+		Game.Do("wait 70", "key Return", "wait 1");
+		return BririlinService.GetInstance();
+	}
+
+	/// <summary>Registers a new player on the server, as the friend screen does.</summary>
+	private static int Regist(string name)
+	{
+		BririlinService.GetInstance().SetUserId(0);
+		MyFriend.GetInstance().CgiRegistFriend(name, 3);
+		return BririlinService.GetInstance().GetUserIdInt();
+	}
+
+	/// <summary>Runs frames, giving the service's worker time, until done holds.</summary>
+	private static void WaitFor(Func<bool> done)
+	{
+		for (int i = 0; i < 500 && !done(); i++) {
+			Game.Do("wait 1");
+			Thread.Sleep(10);
+		}
+		Assert.True(done());
+	}
+
+	[Fact]
+	public void StartUpWithoutAUserIdAsksTheServerNothing()
+	{
+		Game.Start();
+		int before = Player.Server.GetRequests().Length;
+		Game.Do("wait 70", "key Return", "wait 5");
+		AppData.GetInstance().AutoSave();
+		Assert.Equal(before, Player.Server.GetRequests().Length);
+	}
+
+	[Fact]
+	public void SystemAndGameBlocksComeBackAfterARestartAndStartUpRegistersThePlayer()
+	{
+		BririlinService s = StartNewGame();
+		int id = Regist("Team A");
+		AppData.GetInstance().AddMedal(30, 0);
+		AppData.GetInstance().AddMedal(240, system.billing.MyBilling.GetInstance().GetItems()[10]);
+		s.SaveAll();
+		Game.Current = Player.Start();
+		s = BririlinService.GetInstance();
+		Assert.Equal(id, s.GetUserIdInt());
+		Assert.Equal("Team A", MyFriend.GetInstance().friSave_.strs[0].Get());
+		Assert.Equal(10, MyCoin.GetInstance().GetCoinList()[0].ItemId);
+		WaitFor(() => Array.Exists(Player.Server.GetRequests(), r => r.StartsWith("friend.php?mode=random&friendid=" + id + "&")));
+		Game.Do("wait 70", "key Return", "wait 1");
+		Assert.Equal(new[] { 30, 270 }, MyCoin.GetInstance().GetLog().ConvertAll(r => r.After.Get()));
+		Assert.Contains(Player.Server.GetRequests(), r => r.StartsWith("coin_log.php?friendid=" + id));
+	}
+
+	[Fact]
+	public void AnOlderSystemSaveWithoutTheInstallBlockStillReadsTheCoinBlock()
+	{
+		BririlinService s = StartNewGame();
+		MyCoin.GetInstance().AddCoinSet(11, 700, 1000L);
+		ByteArrayInputStream cur = new ByteArrayInputStream(s.Write());
+		StreamUtil.ReadInt(cur);
+		int userId = StreamUtil.ReadInt(cur);
+		byte[][] blocks = new byte[5][];
+		for (int i = 0; i < 5; i++) {
+			blocks[i] = StreamUtil.Read(cur);
+		}
+		ByteArrayOutputStream old = new ByteArrayOutputStream();
+		StreamUtil.WriteInt(old, 0);
+		StreamUtil.WriteInt(old, userId);
+		foreach (int i in new[] { 0, 1, 2, 4 }) {
+			StreamUtil.Write(old, blocks[i]);
+		}
+		MyCoin.GetInstance().Init();
+		s.Load(old.ToByteArray());
+		Assert.Equal(700, MyCoin.GetInstance().GetCoinList()[0].Num.Get());
+	}
+
+	[Fact]
+	public void ArenaLogsSentAgainstAPlayerAreListedFetchedAndClearedForThem()
+	{
+		BririlinService s = StartNewGame();
+		int b = Regist("B");
+		int a = Regist("A");
+		BattleLog log = new BattleLog(BattleLog.LogType.Attack) { vsFriendid_ = b, key_ = 7, myInfo_ = "A's team", result_ = 1, myScore_ = 10, vsScore_ = 4, data_ = new byte[] { 1, 2, 3 } };
+		s.ConnectArenaLogInsert(log);
+		Assert.Empty(s.ConnectArenaLogList(0));
+		s.SetUserId(b);
+		BattleLog[] logs = s.ConnectArenaLogList(0);
+		Assert.Single(logs);
+		Assert.Equal(new object[] { a, 7, 4, 10, "A's team", true }, new object[] { logs[0].vsFriendid_, logs[0].key_, logs[0].myScore_, logs[0].vsScore_, logs[0].vsInfo_, logs[0].new_ });
+		Assert.Equal(new byte[] { 1, 2, 3 }, s.ConnectArenaLogData(logs[0]));
+		s.ConnectArenaLogClear();
+		Assert.Empty(s.ConnectArenaLogList(0));
+		Assert.Null(s.ConnectArenaLogData(logs[0]));
+	}
+
+	[Fact]
+	public void AnOutOfDateVersionAsksForTheUpdateOpensTheStoreAndEnds()
+	{
+		StartNewGame();
+		Regist("C");
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Player.Server.LatestVersion = Config.APPLI_VERSION + 1;
+		try {
+			Game.Current = Player.Start();
+			WaitFor(() => Game.Top() is form.SubForm);
+			Game.Do("wait 1");
+			Assert.Contains("ｱﾌﾟﾘのﾊﾞｰｼﾞｮﾝｱｯﾌﾟを行います", Game.Screen());
+			Console.SetOut(printed);
+			Game.Do("key Return");
+			WaitFor(() => !Game.Current.IsRunning());
+		} finally {
+			Console.SetOut(console);
+			Player.Server.LatestVersion = Config.APPLI_VERSION;
+		}
+		Assert.Contains("[browser] market://details?id=jp.racingteam&", printed.ToString());
+	}
+}
