@@ -55,7 +55,6 @@ public class ServiceTests
 		int id = Regist("Team A");
 		AppData.GetInstance().AddMedal(30, 0);
 		AppData.GetInstance().AddMedal(240, system.billing.MyBilling.GetInstance().GetItems()[10]);
-		s.SaveAll();
 		Game.Current = Player.Start();
 		s = BririlinService.GetInstance();
 		Assert.Equal(id, s.GetUserIdInt());

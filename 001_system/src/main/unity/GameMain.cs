@@ -45,7 +45,9 @@ namespace main.unity
 		void OnApplicationQuit()
 		{
 			formManager_.RemoveAllForms();
-			system.BririlinService.GetInstance().Finish();
+			system.BririlinService service = system.BririlinService.GetInstance();
+			service.SaveAll();
+			service.Finish();
 		}
 
 		/// <summary>Whether any form is left to run.</summary>
