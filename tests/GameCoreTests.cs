@@ -24,6 +24,8 @@ public class GameCoreTests
 		a.AddMedal(12, 0);
 		a.carData_[2].ChangeState(1);
 		a.store_.Add(a.itemData_[1], 3);
+		a.On(1024);
+		a.EndEvent(361);
 		Game.Current = Player.Start();
 		a = AppData.GetInstance();
 		Assert.Null(a.save_);
@@ -37,6 +39,8 @@ public class GameCoreTests
 		Assert.Contains("メダル 12枚", Game.Screen());
 		Assert.Equal(1, a.carData_[2].state_);
 		Assert.Equal(3, a.itemData_[1].GetStock());
+		Assert.True(a.Check(1024) && !a.Check(1));
+		Assert.True(a.CheckAlreadyEvent(361));
 	}
 
 	[Fact]
@@ -100,5 +104,44 @@ public class GameCoreTests
 		Assert.False(a.CheckMedal(7));
 		a.AddMedal(-100, 0);
 		Assert.Equal(0, a.GetMedal());
+	}
+
+	[Fact]
+	public void GameScreenOpensTheMainMenuAndItsModesGoBackOnTheirLabel()
+	{
+		AppData a = StartNewGame();
+		a.frmGame_.ProgramMode();
+		Game.Do("wait 1");
+		Assert.Contains("レースプログラム: -", Game.Screen());
+		Game.Do("tap 120 470");
+		Assert.DoesNotContain("レースプログラム", Game.Screen());
+		Game.Do("tap 40 470");
+		Assert.Equal(SubForm.TYPE_MAIN_MENU, Assert.IsType<SubForm>(Game.Top()).type_);
+		a.RemoveAllMenuForms();
+		Assert.Same(a.frmGame_, Game.Top());
+	}
+
+	[Fact]
+	public void EventsShowTheirTextOnceMarked()
+	{
+		AppData a = StartNewGame();
+		Assert.False(a.CheckAlreadyEvent(221));
+		a.ExecEvent(221, null, null);
+		Game.Do("wait 1");
+		Assert.True(a.CheckAlreadyEvent(221));
+		Assert.Contains("車がありません", Game.Screen());
+	}
+
+	[Fact]
+	public void PackedCodesGiveBackTheirPacks()
+	{
+		AppData a = StartNewGame();
+		game.Parts p = new game.Parts(a.partsData_[1], null);
+		p.SetGrade(2);
+		game.DataPack back = a.UnpackElements(a.PackElements(new game.DataPack(p)));
+		Assert.Equal(a.partsData_[1], back.Get<game.Parts>().GetData());
+		Assert.Equal(2, back.Get<game.Parts>().grade_);
+		Assert.Equal(a.itemData_[1], a.UnpackElements(a.rankBonusData_[0].sales_[0][0]).Get<data.ItemData>());
+		Assert.Null(a.UnpackElements(4009900));
 	}
 }

@@ -3,23 +3,90 @@ using main;
 
 namespace form
 {
-	/// <summary>The game screen: the team's date, money and medals; its soft label opens the main menu.</summary>
+	/// <summary>
+	/// The game screen: the team's date, money and medals; its soft label opens the main menu.
+	/// Its modes (race programme, moving, site extension, moving a building) show what they are
+	/// for until decided or backed out of; the street band (chindon) walks across now and then.
+	/// </summary>
 	public class GameForm : MyFormBase
 	{
+		private const int MODE_NORMAL = 0;
+		private const int MODE_PROGRAM = 1;
+		private const int MODE_MOVING = 2;
+		private const int MODE_EXTENTION = 3;
+		private const int MODE_REPLACE = 4;
+		private const int CHINDON_FRAMES = 160;
+
+		private int mode_;
+		private int extention_;
+		private object replaceChip_;
+		private int chindon_ = -1;
+
 		public GameForm() : base(2)
 		{
 		}
 
 		public override bool Init()
 		{
-			SetSoftLabel(AppData.softLabels_[4], "", "", "");
+			ChangeMode(MODE_NORMAL);
 			return true;
+		}
+
+		private void ChangeMode(int mode)
+		{
+			mode_ = mode;
+			if (mode == MODE_NORMAL) {
+				SetSoftLabel(AppData.softLabels_[4], "", "", "");
+			} else {
+				SetSoftLabel(AppData.softLabels_[0], AppData.softLabels_[3], "", "");
+			}
+		}
+
+		/// <summary>Shows the race programme chosen (save_.ints[22]).</summary>
+		public void ProgramMode()
+		{
+			ChangeMode(MODE_PROGRAM);
+		}
+
+		/// <summary>Moving the team's base elsewhere.</summary>
+		public void MovingMode()
+		{
+			ChangeMode(MODE_MOVING);
+		}
+
+		/// <summary>Extending the team's site by n units.</summary>
+		public void ExtentionMode(int n)
+		{
+			extention_ = n;
+			ChangeMode(MODE_EXTENTION);
+		}
+
+		/// <summary>Moving a building's map piece; true as it starts.</summary>
+		public bool ReplaceMode(object chip)
+		{
+			replaceChip_ = chip;
+			ChangeMode(MODE_REPLACE);
+			return true;
+		}
+
+		public void AppearChindon()
+		{
+			chindon_ = 0;
 		}
 
 		public override bool Update()
 		{
-			if (apdat_.IsPushSoftLabel(4)) {
-				return Push(new SubForm(SubForm.TYPE_MAIN_MENU));
+			apdat_.UpdatePopupMessage();
+			if (chindon_ >= 0 && ++chindon_ >= CHINDON_FRAMES) {
+				chindon_ = -1;
+			}
+			if (mode_ == MODE_NORMAL) {
+				if (apdat_.IsPushSoftLabel(4)) {
+					return Push(new SubForm(SubForm.TYPE_MAIN_MENU));
+				}
+			} else if (apdat_.IsPushSoftLabel(0) || apdat_.IsPushSoftLabel(3)) {
+				replaceChip_ = null;
+				ChangeMode(MODE_NORMAL);
 			}
 			return true;
 		}
@@ -34,12 +101,32 @@ namespace form
 		public override void Draw(Graphics g)
 		{
 			int w = view_.GetGameWidth();
+			int h = view_.GetGameHeight();
 			g.SetColor(0, 64, 0);
-			g.FillRect(0, 0, w, view_.GetGameHeight());
+			g.FillRect(0, 0, w, h);
 			g.SetColor(255, 255, 255);
 			g.DrawString(LT("<0>年目 <1>月", (apdat_.save_.ints[0] + 1) + "\t" + (apdat_.save_.ints[1] + 1)), 4, 4);
 			g.DrawString(YEN(apdat_.save_.lngs[0]), w - 4, 4, Graphics.RIGHT);
 			g.DrawString(LT("メダル <0>枚", apdat_.GetMedal()), w - 4, 20, Graphics.RIGHT);
+			if (chindon_ >= 0) {
+				apdat_.resGame_.DrawSeb(g, w - chindon_ * (w + 32) / CHINDON_FRAMES, h / 2, 0);
+			}
+			string caption = null;
+			if (mode_ == MODE_PROGRAM) {
+				int entry = apdat_.save_.ints[22];
+				caption = LT("レースプログラム: <0>", entry >= 0 && entry < apdat_.entryData_.Length && apdat_.entryData_[entry] != null ? apdat_.entryData_[entry].name_ : "-");
+			} else if (mode_ == MODE_MOVING) {
+				caption = LT("引っ越し先を選んでください");
+			} else if (mode_ == MODE_EXTENTION) {
+				caption = LT("敷地を<0>区画広げます", extention_);
+			} else if (mode_ == MODE_REPLACE) {
+				caption = LT("移設先を選んでください");
+			}
+			if (caption != null) {
+				g.SetColor(255, 255, 0);
+				g.DrawString(caption, w / 2, 40, Graphics.HCENTER);
+			}
+			apdat_.DrawPopupMessage(g, h);
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using bririlin.unity.form;
+using bririlin.unity.ui;
 using bririlin.unity.util;
 
 namespace form
@@ -73,6 +74,65 @@ namespace form
 		public static string Replace(string src, string from, string to)
 		{
 			return StringUtil.Replace(src, from, to);
+		}
+
+		private const int TITLE_H = 18;
+
+		/// <summary>
+		/// Draws a w x h window in the middle of the view with its title bar, a header of headerH
+		/// and a footer of footerH, and returns its layout: {0 top, 1 right, 2 bottom, 3 x, 4 w,
+		/// 5 h, 6 list top, 7 content right, 8 footer top, 9 content left, 10 content width}.
+		/// </summary>
+		public int[] DrawWindow(Graphics g, int w, int h, string title, int style, int headerH, int footerH, int margin)
+		{
+			int x = (view_.GetGameWidth() - w) / 2;
+			int y = (view_.GetGameHeight() - h) / 2;
+			g.SetColor(Graphics.GetColorOfRGB(250, 245, 230));
+			R.Library.Kairolib.Window.DrawRectLayer(g, x, y, w, h, style, 0);
+			g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
+			R.Library.Kairolib.Window.DrawHorizontalLayer(g, x, y, w, 0, style);
+			g.SetColor(255, 255, 255);
+			g.DrawString(title, x + w / 2, y + 3, Graphics.HCENTER);
+			return new int[] { y, x + w, y + h, x, w, h, y + TITLE_H + headerH, x + w - margin, y + h - footerH, x + margin, w - margin * 2 };
+		}
+
+		/// <summary>The same with page tabs: "page/pageCount" at the title's right, whose arrows turn the page (touch ids 24 and 25).</summary>
+		public int[] DrawWindow(Graphics g, int w, int h, string title, int style, int headerH, int footerH, int margin, int page, int pageCount, int x, int y)
+		{
+			int[] r = DrawWindow(g, w, h, title, style, headerH, footerH, margin);
+			g.SetColor(255, 255, 255);
+			g.DrawString("< " + (page + 1) + "/" + pageCount + " >", r[1] - 4 + x, r[0] + 3 + y, Graphics.RIGHT);
+			global::surface.GameView.AddTouch(g, 24, r[1] - 60 + x, r[0] + y, 30, TITLE_H);
+			global::surface.GameView.AddTouch(g, 25, r[1] - 30 + x, r[0] + y, 30, TITLE_H);
+			return r;
+		}
+
+		/// <summary>The y of the header line above a window's list top.</summary>
+		public int GetBoxHeaderY(int listTop)
+		{
+			return listTop - 16;
+		}
+
+		/// <summary>The y of the text in a window's footer.</summary>
+		public int GetBoxFooterY(int footerTop)
+		{
+			return footerTop + 4;
+		}
+
+		/// <summary>A caption panel; returns {x, y, w, h}.</summary>
+		public int[] FillCaption(Graphics g, int x, int y, int w, int h, int color)
+		{
+			g.SetColor(color);
+			g.FillRect(x, y, w, h);
+			return new int[] { x, y, w, h };
+		}
+
+		/// <summary>A caption panel in two tones: c1/c2 for its upper half, c3/c4 for its lower; returns {x, y, w, h}.</summary>
+		public int[] FillCaption4(Graphics g, int x, int y, int w, int h, int c1, int c2, int c3, int c4)
+		{
+			FillCaption(g, x, y, w, h / 2, c1);
+			FillCaption(g, x, y + h / 2, w, h - h / 2, c3);
+			return new int[] { x, y, w, h };
 		}
 	}
 }

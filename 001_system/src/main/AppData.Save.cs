@@ -10,7 +10,7 @@ namespace main
 {
 	/// <summary>
 	/// The save records: sysSave_ (the system's, always there) and save_ (the open game; null
-	/// when none is open), kept in record store 0 (the game record with the medals and the tables' states and item stocks): record 0 the system, 1 the game, 2 the game's
+	/// when none is open), kept in record store 0 (the game record also holds the medals, the tables' states, item stocks, progress flags and seen events): record 0 the system, 1 the game, 2 the game's
 	/// backup, which a load falls back to when the game record is broken.
 	/// </summary>
 	public partial class AppData
@@ -52,6 +52,8 @@ namespace main
 			save_.lngs[0] = START_MONEY;
 			save_.lngs[6] = GetTimeMillis();
 			medal_ = 0;
+			flags_ = 0;
+			events_ = new HashSet<int>();
 			LoadTables();
 			store_ = new Store();
 			garage_ = new List<Car>();
@@ -69,6 +71,8 @@ namespace main
 						SaveData.WriteInts(os, Array.ConvertAll(table, r => r == null ? 0 : r.state_));
 					}
 					SaveData.WriteInts(os, Array.ConvertAll(itemData_, r => r == null ? 0 : r.stock_));
+					StreamUtil.WriteInt(os, flags_);
+					SaveData.WriteInts(os, new List<int>(events_).ToArray());
 					Write(backup ? RECORD_BACKUP : RECORD_GAME, os.ToByteArray());
 				}
 			}
@@ -121,6 +125,10 @@ namespace main
 					for (int i = 0; i < stocks.Length && i < itemData_.Length; i++) {
 						if (itemData_[i] != null) itemData_[i].stock_ = stocks[i];
 					}
+					int flags = StreamUtil.ReadInt(s);
+					int[] events = SaveData.ReadInts(s);
+					flags_ = flags;
+					events_ = new HashSet<int>(events);
 					medal_ = medal;
 					save_ = save;
 					return true;

@@ -103,8 +103,8 @@ namespace main
 		{
 			if (t == typeof(string)) return s.Replace("\\n", "\n");
 			if (t == typeof(bool)) return s == "1" || s == "true";
-			if (t == typeof(int[])) return Array.ConvertAll(s.Split(','), v => int.Parse(v, CultureInfo.InvariantCulture));
-			if (t == typeof(int[][])) return Array.ConvertAll(s.Split(';'), v => (int[])Parse(v, typeof(int[])));
+			if (t == typeof(int[])) return Util.GetIntArray(s);
+			if (t == typeof(int[][])) return Util.GetInt2Array(s);
 			return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 		}
 	}

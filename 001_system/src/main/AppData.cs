@@ -9,6 +9,10 @@ namespace main
 	/// </summary>
 	public partial class AppData
 	{
+		public static readonly int COLOR_SELECT_BG = bririlin.unity.ui.Graphics.GetColorOfRGB(255, 230, 150);
+		public static readonly int COLOR_SELECT_TEXT = bririlin.unity.ui.Graphics.GetColorOfRGB(200, 60, 0);
+		public static readonly int COLOR_RULED_LINE = bririlin.unity.ui.Graphics.GetColorOfRGB(200, 200, 200);
+
 		private static AppData instance_;
 
 		public static AppData GetInstance()
@@ -54,6 +58,34 @@ namespace main
 		public static string CommaSeparate(long v)
 		{
 			return v.ToString("#,0", CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>Fills a rectangle shading from c1 to c2, top to bottom (dir 0) or left to right (dir 1), in 8 bands.</summary>
+		public static void FillGradientRect(bririlin.unity.ui.Graphics g, int x, int y, int w, int h, int c1, int c2, int dir)
+		{
+			const int BANDS = 8;
+			bririlin.unity.ui.Graphics.ColorElements a = bririlin.unity.ui.Graphics.GetColorElements(c1);
+			bririlin.unity.ui.Graphics.ColorElements b = bririlin.unity.ui.Graphics.GetColorElements(c2);
+			int len = dir == 0 ? h : w;
+			for (int i = 0; i < BANDS; i++) {
+				int from = len * i / BANDS;
+				int to = len * (i + 1) / BANDS;
+				g.SetColor(a.R + (b.R - a.R) * i / (BANDS - 1), a.G + (b.G - a.G) * i / (BANDS - 1), a.B + (b.B - a.B) * i / (BANDS - 1));
+				if (dir == 0) {
+					g.FillRect(x, y + from, w, to - from);
+				} else {
+					g.FillRect(x + from, y, to - from, h);
+				}
+			}
+		}
+
+		/// <summary>Sound effects: no sound is shipped, so nothing plays.</summary>
+		public void PlaySe(int id)
+		{
+		}
+
+		public void PlayJingle(int id, int a)
+		{
 		}
 
 		public int[] IntegerVectorToIntAry(java.util.Vector v)

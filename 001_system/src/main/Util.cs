@@ -1,10 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
 using java.lang;
 
 namespace main
 {
-	/// <summary>The game's small array and number helpers.</summary>
+	/// <summary>The game's small array, number and text helpers.</summary>
 	public static class Util
 	{
+		private static readonly System.Random random_ = new System.Random();
+
 		/// <summary>The ints of a Vector of JInteger.</summary>
 		public static int[] IntegerVectorToIntAry(java.util.Vector v)
 		{
@@ -13,6 +18,69 @@ namespace main
 				a[i] = ((JInteger)v.ElementAt(i)).IntValue();
 			}
 			return a;
+		}
+
+		/// <summary>A random int in [0, n).</summary>
+		public static int Random(int n)
+		{
+			return random_.Next(n);
+		}
+
+		/// <summary>The number of decimal digits of n (1 for 0).</summary>
+		public static int GetNumFigures(int n)
+		{
+			return System.Math.Abs((long)n).ToString(CultureInfo.InvariantCulture).Length;
+		}
+
+		public static int Sum(int[] a)
+		{
+			int sum = 0;
+			foreach (int v in a) {
+				sum += v;
+			}
+			return sum;
+		}
+
+		public static int[] ArrayCopy(int[] src)
+		{
+			return (int[])src.Clone();
+		}
+
+		public static int[][] ArrayCopy(int[][] src)
+		{
+			return Array.ConvertAll(src, a => a == null ? null : ArrayCopy(a));
+		}
+
+		public static void ArrayInit<T>(T[] a, T value)
+		{
+			Array.Fill(a, value);
+		}
+
+		public static void ArrayInit<T>(T[][] a, T value)
+		{
+			foreach (T[] row in a) {
+				Array.Fill(row, value);
+			}
+		}
+
+		/// <summary>Swaps the elements at a and b.</summary>
+		public static void ArrayChange<T>(IList<T> list, int a, int b)
+		{
+			T t = list[a];
+			list[a] = list[b];
+			list[b] = t;
+		}
+
+		/// <summary>"1,2,3" as {1, 2, 3}; "" as {}.</summary>
+		public static int[] GetIntArray(string s)
+		{
+			return s.Length == 0 ? new int[0] : Array.ConvertAll(s.Split(','), v => int.Parse(v.Trim(), CultureInfo.InvariantCulture));
+		}
+
+		/// <summary>"1,2;3,4" as {{1, 2}, {3, 4}}.</summary>
+		public static int[][] GetInt2Array(string s)
+		{
+			return s.Length == 0 ? new int[0][] : Array.ConvertAll(s.Split(';'), GetIntArray);
 		}
 	}
 }

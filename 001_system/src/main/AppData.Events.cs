@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using bririlin.unity.form;
+
+namespace main
+{
+	/// <summary>
+	/// Story events (their texts in res/data/event.tsv) and the progress flags. Both are kept
+	/// in the game save.
+	/// </summary>
+	public partial class AppData
+	{
+		private int flags_;
+		private HashSet<int> events_ = new HashSet<int>();
+		private string[] eventTexts_ = LoadEventTexts();
+
+		private static string[] LoadEventTexts()
+		{
+			data.TableData[] rows = LoadTable<data.TableData>("event");
+			string[] texts = new string[rows.Length];
+			for (int i = 0; i < rows.Length; i++) {
+				texts[i] = rows[i] == null ? null : rows[i].name_;
+			}
+			return texts;
+		}
+
+		/// <summary>Turns progress flag bits on.</summary>
+		public void On(int flags)
+		{
+			flags_ |= flags;
+		}
+
+		public bool Check(int flag)
+		{
+			return (flags_ & flag) != 0;
+		}
+
+		public bool CheckAlreadyEvent(int id)
+		{
+			return events_.Contains(id);
+		}
+
+		/// <summary>Runs a story event: marks it as seen and shows its text, with &lt;0&gt; filled by arg.</summary>
+		public void ExecEvent(int id, string arg, object extra)
+		{
+			EndEvent(id);
+			if (id < eventTexts_.Length && eventTexts_[id] != null) {
+				Push(new DialogForm(LibraryFormBase.DIALOG_MESSAGE, "", form.MyFormBase.LT(eventTexts_[id], arg), null));
+			}
+		}
+
+		/// <summary>Marks an event as seen without showing it.</summary>
+		public void EndEvent(int id)
+		{
+			events_.Add(id);
+		}
+	}
+}
