@@ -26,6 +26,12 @@ public class GameCoreTests
 		a.store_.Add(a.itemData_[1], 3);
 		a.On(1024);
 		a.EndEvent(361);
+		game.Car car = new game.Car(0, 5, 1, 2);
+		car.SetEquip(1, new game.Parts(a.partsData_[0], null));
+		a.garage_.Add(car);
+		a.groups_[0].SetCar(car);
+		a.groups_[0].mechanic_.AddElement(new java.lang.JInteger(2));
+		a.store_.Add(new game.CarKit(new game.Car(0, 6, 0, 0)));
 		Game.Current = Player.Start();
 		a = AppData.GetInstance();
 		Assert.Null(a.save_);
@@ -41,6 +47,11 @@ public class GameCoreTests
 		Assert.Equal(3, a.itemData_[1].GetStock());
 		Assert.True(a.Check(1024) && !a.Check(1));
 		Assert.True(a.CheckAlreadyEvent(361));
+		Assert.Same(a.garage_[0], a.groups_[0].car_);
+		Assert.Equal(new[] { 5, 1, 2 }, new[] { a.garage_[0].id_, a.garage_[0].GetData().id_, a.garage_[0].grade_ });
+		Assert.Equal(a.partsData_[0], a.garage_[0].parts_[1].GetData());
+		Assert.Equal(a.characters_[2], a.groups_[0].GetMembers()[0]);
+		Assert.Equal(new[] { "ニトロ", "ベーシックセダン" }, a.store_.stock_.ConvertAll(p => p.GetName()));
 	}
 
 	[Fact]

@@ -1,4 +1,7 @@
+using bririlin.unity.util;
 using data;
+using java.io;
+using main;
 
 namespace game
 {
@@ -31,6 +34,37 @@ namespace game
 			dataId_ = dataId;
 			grade_ = grade;
 			name_ = GetData().name_;
+		}
+
+		public void Write(OutputStream os)
+		{
+			SaveData.WriteInts(os, new int[] { id_, dataId_, color_, grade_, level_, durability_, nitro_, state_, tire_ });
+			StreamUtil.WriteString(os, name_);
+			StreamUtil.WriteFloat(os, kers_);
+			SaveData.WriteInts(os, speck_);
+			foreach (Parts p in parts_) {
+				StreamUtil.WriteBoolean(os, p != null);
+				if (p != null) p.Write(os);
+			}
+		}
+
+		public static Car Read(InputStream s)
+		{
+			int[] v = SaveData.ReadInts(s);
+			Car car = new Car(0, v[0], v[1], v[3]);
+			car.color_ = v[2];
+			car.level_ = v[4];
+			car.durability_ = v[5];
+			car.nitro_ = v[6];
+			car.state_ = v[7];
+			car.tire_ = v[8];
+			car.name_ = StreamUtil.ReadString(s);
+			car.kers_ = StreamUtil.ReadFloat(s);
+			car.speck_ = SaveData.ReadInts(s);
+			for (int i = 0; i < car.parts_.Length; i++) {
+				car.parts_[i] = StreamUtil.ReadBoolean(s) ? Parts.Read(s) : null;
+			}
+			return car;
 		}
 
 		public CarData GetData()

@@ -1,4 +1,6 @@
+using bririlin.unity.util;
 using data;
+using java.io;
 
 namespace game
 {
@@ -46,6 +48,44 @@ namespace game
 			if (data_ is CarKit) return ((CarKit)data_).GetName(false);
 			if (data_ is TableData) return ((TableData)data_).name_;
 			return data_ == null ? "" : data_.ToString();
+		}
+
+		/// <summary>Writes the pack: its type, count, options and what it holds (table rows by id).</summary>
+		public void Write(OutputStream os)
+		{
+			StreamUtil.WriteInt(os, type_);
+			StreamUtil.WriteInt(os, num_);
+			StreamUtil.WriteBoolean(os, opt_ != null);
+			if (opt_ != null) main.SaveData.WriteInts(os, opt_);
+			if (data_ is Parts) ((Parts)data_).Write(os);
+			else if (data_ is CarKit) {
+				StreamUtil.WriteBoolean(os, ((CarKit)data_).lock_);
+				((CarKit)data_).GetCar().Write(os);
+			} else if (data_ is TableData) StreamUtil.WriteInt(os, ((TableData)data_).id_);
+			else if (data_ is int) StreamUtil.WriteInt(os, (int)data_);
+		}
+
+		public static DataPack Read(InputStream s)
+		{
+			main.AppData a = main.AppData.GetInstance();
+			int type = StreamUtil.ReadInt(s);
+			int num = StreamUtil.ReadInt(s);
+			int[] opt = StreamUtil.ReadBoolean(s) ? main.SaveData.ReadInts(s) : null;
+			object data = null;
+			if (type == TYPE_PARTS) data = Parts.Read(s);
+			else if (type == TYPE_CARKIT) {
+				bool locked = StreamUtil.ReadBoolean(s);
+				data = new CarKit(Car.Read(s)) { lock_ = locked };
+			} else if (type == TYPE_CHARACTER) data = a.characters_[StreamUtil.ReadInt(s)];
+			else if (type == TYPE_ITEM) data = a.itemData_[StreamUtil.ReadInt(s)];
+			else if (type == TYPE_TRAINING) data = a.trainingData_[StreamUtil.ReadInt(s)];
+			else if (type == TYPE_LIMITED_LOTTERY) data = a.limitedLotData_[StreamUtil.ReadInt(s)];
+			else if (type == TYPE_INT) data = StreamUtil.ReadInt(s);
+			DataPack pack = data == null ? new DataPack() : new DataPack(data);
+			pack.type_ = type;
+			pack.num_ = num;
+			pack.opt_ = opt;
+			return pack;
 		}
 
 		/// <summary>Appends an option value.</summary>

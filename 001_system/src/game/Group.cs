@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using bririlin.unity.util;
 using data;
+using java.io;
 using java.lang;
 using java.util;
 
@@ -19,6 +21,29 @@ namespace game
 		public Group(int id)
 		{
 			id_ = id;
+		}
+
+		/// <summary>Writes the crew; its cars are written as their places in the garage (-1 none).</summary>
+		public void Write(OutputStream os, List<Car> garage)
+		{
+			main.SaveData.WriteInts(os, new int[] { id_, driver_, garage.IndexOf(car_), garage.IndexOf(repair_), mecWork_ });
+			StreamUtil.WriteLong(os, mecTime_);
+			main.SaveData.WriteInts(os, main.Util.IntegerVectorToIntAry(mechanic_));
+		}
+
+		public static Group Read(InputStream s, List<Car> garage)
+		{
+			int[] v = main.SaveData.ReadInts(s);
+			Group g = new Group(v[0]);
+			g.driver_ = v[1];
+			g.car_ = v[2] < 0 ? null : garage[v[2]];
+			g.repair_ = v[3] < 0 ? null : garage[v[3]];
+			g.mecWork_ = v[4];
+			g.mecTime_ = StreamUtil.ReadLong(s);
+			foreach (int m in main.SaveData.ReadInts(s)) {
+				g.mechanic_.AddElement(new JInteger(m));
+			}
+			return g;
 		}
 
 		public Character GetDriver()

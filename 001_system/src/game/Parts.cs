@@ -1,4 +1,6 @@
 using data;
+using java.io;
+using main;
 
 namespace game
 {
@@ -44,6 +46,24 @@ namespace game
 				}
 			}
 			return 0;
+		}
+
+		public void Write(OutputStream os)
+		{
+			SaveData.WriteInts(os, new int[] { modelId_, grade_, level_, feature_, lock_ ? 1 : 0, new_ ? 1 : 0, read_ ? 1 : 0 });
+		}
+
+		public static Parts Read(InputStream s)
+		{
+			int[] v = SaveData.ReadInts(s);
+			Parts p = new Parts(main.AppData.GetInstance().partsData_[v[0]], null);
+			p.grade_ = v[1];
+			p.level_ = v[2];
+			p.feature_ = v[3];
+			p.lock_ = v[4] != 0;
+			p.new_ = v[5] != 0;
+			p.read_ = v[6] != 0;
+			return p;
 		}
 
 		public void SetGrade(int grade)

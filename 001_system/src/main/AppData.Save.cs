@@ -10,7 +10,7 @@ namespace main
 {
 	/// <summary>
 	/// The save records: sysSave_ (the system's, always there) and save_ (the open game; null
-	/// when none is open), kept in record store 0 (the game record also holds the medals, the tables' states, item stocks, progress flags and seen events): record 0 the system, 1 the game, 2 the game's
+	/// when none is open), kept in record store 0 (the game record also holds the medals, the tables' states, item stocks, progress flags, seen events, the garage, the store and the crews): record 0 the system, 1 the game, 2 the game's
 	/// backup, which a load falls back to when the game record is broken.
 	/// </summary>
 	public partial class AppData
@@ -73,6 +73,18 @@ namespace main
 					SaveData.WriteInts(os, Array.ConvertAll(itemData_, r => r == null ? 0 : r.stock_));
 					StreamUtil.WriteInt(os, flags_);
 					SaveData.WriteInts(os, new List<int>(events_).ToArray());
+					StreamUtil.WriteInt(os, garage_.Count);
+					garage_.ForEach(car => {
+						StreamUtil.WriteBoolean(os, car != null);
+						car?.Write(os);
+					});
+					StreamUtil.WriteInt(os, store_.stock_.Count);
+					store_.stock_.ForEach(pack => {
+						StreamUtil.WriteBoolean(os, pack != null);
+						pack?.Write(os);
+					});
+					StreamUtil.WriteInt(os, groups_.Length);
+					Array.ForEach(groups_, g => g.Write(os, garage_));
 					Write(backup ? RECORD_BACKUP : RECORD_GAME, os.ToByteArray());
 				}
 			}
@@ -127,6 +139,21 @@ namespace main
 					}
 					int flags = StreamUtil.ReadInt(s);
 					int[] events = SaveData.ReadInts(s);
+					List<Car> garage = new List<Car>();
+					for (int i = StreamUtil.ReadInt(s); i > 0; i--) {
+						garage.Add(StreamUtil.ReadBoolean(s) ? Car.Read(s) : null);
+					}
+					Store store = new Store();
+					for (int i = StreamUtil.ReadInt(s); i > 0; i--) {
+						store.stock_.Add(StreamUtil.ReadBoolean(s) ? DataPack.Read(s) : null);
+					}
+					Group[] groups = new Group[StreamUtil.ReadInt(s)];
+					for (int i = 0; i < groups.Length; i++) {
+						groups[i] = Group.Read(s, garage);
+					}
+					garage_ = garage;
+					store_ = store;
+					groups_ = groups;
 					flags_ = flags;
 					events_ = new HashSet<int>(events);
 					medal_ = medal;
