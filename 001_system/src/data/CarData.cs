@@ -36,10 +36,9 @@ namespace data
 			return gradeMax_ + 1;
 		}
 
-		/// <summary>The name; a width of 0 or less is the full name, a narrow one takes the short name.</summary>
-		public string GetName(int width)
+		public string GetName(int a)
 		{
-			return width > 0 && width < name_.Length && omitName_ != null ? omitName_ : name_;
+			return name_;
 		}
 
 		public int GetRank()

@@ -7,6 +7,8 @@ namespace form
 	/// <summary>The game's forms: the framework form with the game's data and form manager at hand.</summary>
 	public class MyFormBase : FormBase
 	{
+		private const int TITLE_H = 18;
+
 		public main.AppData apdat_;
 		public FormManager formMan_;
 
@@ -75,8 +77,6 @@ namespace form
 		{
 			return StringUtil.Replace(src, from, to);
 		}
-
-		private const int TITLE_H = 18;
 
 		/// <summary>
 		/// Draws a w x h window in the middle of the view with its title bar, a header of headerH
