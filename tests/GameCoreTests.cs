@@ -24,6 +24,14 @@ public class GameCoreTests
 		a.AddMedal(12, 0);
 		a.carData_[2].ChangeState(1);
 		a.store_.Add(a.itemData_[1], 3);
+		a.On(1024);
+		a.EndEvent(361);
+		game.Car car = new game.Car(0, 5, 1, 2);
+		car.SetEquip(1, new game.Parts(a.partsData_[0], null));
+		a.garage_.Add(car);
+		a.groups_[0].SetCar(car);
+		a.groups_[0].mechanic_.AddElement(new java.lang.JInteger(2));
+		a.store_.Add(new game.CarKit(new game.Car(0, 6, 0, 0)));
 		Game.Current = Player.Start();
 		a = AppData.GetInstance();
 		Assert.Null(a.save_);
@@ -37,6 +45,13 @@ public class GameCoreTests
 		Assert.Contains("メダル 12枚", Game.Screen());
 		Assert.Equal(1, a.carData_[2].state_);
 		Assert.Equal(3, a.itemData_[1].GetStock());
+		Assert.True(a.Check(1024) && !a.Check(1));
+		Assert.True(a.CheckAlreadyEvent(361));
+		Assert.Same(a.garage_[0], a.groups_[0].car_);
+		Assert.Equal(new[] { 5, 1, 2 }, new[] { a.garage_[0].id_, a.garage_[0].GetData().id_, a.garage_[0].grade_ });
+		Assert.Equal(a.partsData_[0], a.garage_[0].parts_[1].GetData());
+		Assert.Equal(a.characters_[2], a.groups_[0].GetMembers()[0]);
+		Assert.Equal(new[] { "ニトロ", "ベーシックセダン" }, a.store_.stock_.ConvertAll(p => p.GetName()));
 	}
 
 	[Fact]
@@ -100,5 +115,44 @@ public class GameCoreTests
 		Assert.False(a.CheckMedal(7));
 		a.AddMedal(-100, 0);
 		Assert.Equal(0, a.GetMedal());
+	}
+
+	[Fact]
+	public void GameScreenOpensTheMainMenuAndItsModesGoBackOnTheirLabel()
+	{
+		AppData a = StartNewGame();
+		a.frmGame_.ProgramMode();
+		Game.Do("wait 1");
+		Assert.Contains("レースプログラム: -", Game.Screen());
+		Game.Do("tap 120 470");
+		Assert.DoesNotContain("レースプログラム", Game.Screen());
+		Game.Do("tap 40 470");
+		Assert.Equal(SubForm.TYPE_MAIN_MENU, Assert.IsType<SubForm>(Game.Top()).type_);
+		a.RemoveAllMenuForms();
+		Assert.Same(a.frmGame_, Game.Top());
+	}
+
+	[Fact]
+	public void EventsShowTheirTextOnceMarked()
+	{
+		AppData a = StartNewGame();
+		Assert.False(a.CheckAlreadyEvent(221));
+		a.ExecEvent(221, null, null);
+		Game.Do("wait 1");
+		Assert.True(a.CheckAlreadyEvent(221));
+		Assert.Contains("車がありません", Game.Screen());
+	}
+
+	[Fact]
+	public void PackedCodesGiveBackTheirPacks()
+	{
+		AppData a = StartNewGame();
+		game.Parts p = new game.Parts(a.partsData_[1], null);
+		p.SetGrade(2);
+		game.DataPack back = a.UnpackElements(a.PackElements(new game.DataPack(p)));
+		Assert.Equal(a.partsData_[1], back.Get<game.Parts>().GetData());
+		Assert.Equal(2, back.Get<game.Parts>().grade_);
+		Assert.Equal(a.itemData_[1], a.UnpackElements(a.rankBonusData_[0].sales_[0][0]).Get<data.ItemData>());
+		Assert.Null(a.UnpackElements(4009900));
 	}
 }
