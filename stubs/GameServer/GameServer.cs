@@ -76,7 +76,12 @@ public class GameServer : IDisposable
 			byte[] reply;
 			lock (this) {
 				requests_.Add(c.Request.Url.PathAndQuery.TrimStart('/'));
-				reply = Answer(c.Request.Url.AbsolutePath.Trim('/'), c.Request.QueryString, body.ToArray());
+				try {
+					reply = Answer(c.Request.Url.AbsolutePath.Trim('/'), c.Request.QueryString, body.ToArray());
+				} catch (Exception) {
+					// A request missing what its CGI needs gets an error, as from the real server.
+					reply = null;
+				}
 			}
 			c.Response.StatusCode = reply == null ? 404 : 200;
 			if (reply != null) {
