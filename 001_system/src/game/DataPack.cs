@@ -7,6 +7,7 @@ namespace game
 	/// <summary>One thing of the game handed around as a unit (a gift, a stock entry, a shop row), with its type code and count.</summary>
 	public class DataPack
 	{
+		// The callers show codes 1, 4, 6, 9 and 17; none shows the codes of characters and trainings.
 		public const int TYPE_PARTS = 1;
 		public const int TYPE_CHARACTER = 2;
 		public const int TYPE_ITEM = 4;
