@@ -1,24 +1,337 @@
+using System.Collections.Generic;
+using bririlin.unity.ui;
+
 namespace form
 {
 	/// <summary>The game's sub screens, menus and dialogs (form id 5), one partial part per group of screens.</summary>
 	public partial class SubForm : MyFormBase, java.lang.JRunnable
 	{
-		// No line shows its number; 3 is one that no other screen's literal uses.
+		// No line shows the numbers of the named types. The ones that other parts also use as a
+		// pixel offset, colour part, sprite, sound or touch id are picked to fit that use, and none
+		// equals a literal type that names another screen (4, 6, 9, 11, 14, 16, 19, 21, 22, 27, 29,
+		// 30, 60, 84, 86, 92-95, 97, 107, 122, 124, 142, 148, 159, 163, 164, 175-178).
 		public const int TYPE_MAIN_MENU = 3;
+		public const int TYPE_LEVELUP_MACHINE_PARTS = 12;
+		public const int TYPE_NEW_ENTRY = 19;
+		public const int TYPE_DUMMY2 = 24;
+		public const int TYPE_DUMMY5 = 28;
+		public const int TYPE_SPONSOR_PAY = 33;
+		public const int TYPE_TALENT_MENU = 40;
+		public const int TYPE_RESEARCH_GROUP = 42;
+		public const int TYPE_MEMBER_MENU = 45;
+		public const int TYPE_TRAINING = 46;
+		public const int TYPE_LEVELUP = 50;
+		public const int TYPE_GARAGE = 52;
+		public const int TYPE_MEMBER = 53;
+		public const int TYPE_SCRAP = 54;
+		public const int TYPE_ENTRY_MENU = 62;
+		public const int TYPE_MATCH_GIFT = 64;
+		public const int TYPE_DEVELOPED_PARTS = 68;
+		public const int TYPE_STORE = 86;
+		public const int TYPE_RIVALRACE_ENTRY = 81;
+		public const int TYPE_RIVALRACE_RESULT = 82;
+		public const int TYPE_SPONSOR_REWARDS = 83;
+		public const int TYPE_BUILD = 90;
+		public const int TYPE_CAR_SHOP = 92;
+		public const int TYPE_ITEM_SHOP = 93;
+		public const int TYPE_TREASURE_SHOP = 94;
+		public const int TYPE_OWNER_INFO = 100;
+		public const int TYPE_BUILD_INFO = 110;
+		public const int TYPE_PARTS_INFO = 120;
+		public const int TYPE_LOGIN_BONUS = 125;
+		public const int TYPE_MATCHRACE_RESULT = 128;
+		public const int TYPE_LICENSE_ACQUIRE = 148;
+		public const int TYPE_SALE_CAR = 150;
+		public const int TYPE_RECEIVED_MARKET = 163;
+		public const int TYPE_CHINDON = 167;
+		public const int TYPE_GROUPINFO = 172;
+		public const int TYPE_EVOLUTION_WINDOW = 180;
+		public const int TYPE_MATCHRACE_ENTRY = 200;
+		public const int TYPE_DEVELOPED_MACHINE = 201;
+		public const int TYPE_MARKET_RIREKI = 202;
+		public const int TYPE_KIYAKU = 203;
+		public const int TYPE_BUY_BILLING_ITEM = 204;
+		public const int TYPE_BILLING_ERR = 205;
+		public const int TYPE_MARKET_NOTES = 206;
+		public const int TYPE_BOX_OPEN = 207;
+		public const int TYPE_FRIENDAUB_EDIT = 208;
+		public const int TYPE_FRIENDAUB_GET = 209;
+		public const int TYPE_USE_CHARA_TOOL = 210;
+		public const int TYPE_TECH_UPGRADE = 211;
+		public const int TYPE_USE_TOOL_CHARA = 212;
+		public const int TYPE_USE_TOOL = 213;
+		public const int TYPE_LVUP_RACE_LIST = 214;
+		public const int TYPE_LOTTERY = 215;
+		public const int TYPE_CAREER_CHANGE = 216;
+		public const int TYPE_BUILD_UPGRADE = 217;
+		public const int TYPE_MEC_TRAINING_MEMBER = 218;
+		public const int TYPE_PARKING_SELECT = 219;
+		public const int TYPE_COMPOSE_MATERIAL = 220;
+		public const int TYPE_EVOLUTION_SELECT = 221;
+		public const int TYPE_HEAD_SELECT = 222;
+		public const int TYPE_EQUIP_PARTS = 223;
+		public const int TYPE_ENTRY_LIST = 224;
+		public const int TYPE_MEMBERLIST = 225;
+		public const int TYPE_RECONTRACT = 226;
+		public const int TYPE_EVOLUTION_GROUP = 227;
+		public const int TYPE_RACE_MACHINE = 228;
+		public const int TYPE_WAIT = 229;
+		public const int TYPE_NEWS = 230;
+		public const int DLGID_SPEEDUP = 1;
+		public const string BUTTONSTR_HAI_IIE = "はい\tいいえ";
+
+		public static int RevisePreliminaryTimeBase_;
+		public static int RevisePreliminaryTimeRatio_;
 
 		public int type_;
 		public int humanCharaIndex_;
 		public int wait_;
 		public int value1_;
+		public int value2_;
+		public int value3_;
+		public int value4_;
+		public int arg1_;
+		public int x_;
+		public int y_;
+		public int page_;
+		public int frame_;
+		public int frame2_;
+		public int mode_;
+		public int scrollValue_;
+		public int scrollMax_;
+		public int select2_;
+		public int[] selects_;
+		public int[] list1_;
+		public int[] list2_;
+		public int[] list3_;
+		public int[] list5_;
+		public float[] flist1_;
+		public java.util.Vector ary1_;
+		public string[] selectButtons_;
+		public int[] dialogExtension_;
+		public bool switch1_;
+		public bool ltCheck_;
+		public int jingle_;
+		public int thState_;
+		public int movieWait_;
+		public int[] eventIds_;
+		public ResourceManager[] resEvents_;
+		public List<int[]> ropeShines_ = new List<int[]>();
+		public int[][] GetGroupAssignInfo_tmp;
+		public Image[][] imgCircuits_;
+		public TextLayout textLay_;
+		public game.DataPack data_;
+		public game.Car car_;
+		public game.Parts parts_;
+		public data.Character chara_;
+		public data.ItemData itemData_;
+		public data.CircuitData circuit_;
+		public data.EntryData entry_;
+		public data.LicenseData license_;
+		public data.TechnologyData technology_;
+		public data.ChipModel chipModel_;
 		public system.billing.ui.ApplyTask applyTask_;
+
+		/// <summary>The screen this one waits on; its answer is in its result_ once it closes.</summary>
+		public SubForm dialog_;
+		/// <summary>The answer handed to the screen below: -1 until one is given.</summary>
+		public int result_ = -1;
+		public int dialogId_;
+
+		public SubForm() : this(TYPE_TALK)
+		{
+		}
 
 		public SubForm(int type) : base(5)
 		{
 			type_ = type;
 		}
 
+		/// <summary>A menu opened beside its parent's row.</summary>
+		public SubForm(int type, int x, int y) : this(type)
+		{
+			x_ = x;
+			y_ = y;
+		}
+
 		public void Run()
 		{
+		}
+
+		/// <summary>A dialog with tab-separated buttons; the answer is the button's index.</summary>
+		public static SubForm MakeDialog(string text, string buttons)
+		{
+			SubForm f = MakeDialog(text);
+			f.selectButtons_ = buttons.Split('\t');
+			return f;
+		}
+
+		public static SubForm MakeDialog(string text, string buttons, int select)
+		{
+			SubForm f = MakeDialog(text, buttons);
+			f.select_ = select;
+			return f;
+		}
+
+		/// <summary>The "not enough" notice: kind 0 money, 1 research data, 2 medals, amount the price.</summary>
+		public static SubForm MakeDialog(string text, int kind, int amount)
+		{
+			if (text.Length == 0) {
+				string[] names = { "お金", "研究データ", "メダル" };
+				text = LT("<0>が足りません", names[kind]);
+			}
+			string[] units = { YEN(amount), LT("<0>pt", (long)amount), LT("<0>枚", (long)amount) };
+			return MakeDialog(text + "\n" + LT("必要: <0>", units[kind]));
+		}
+
+		/// <summary>A screen that stays for frames frames and then closes by itself.</summary>
+		public static SubForm MakeWait(int frames)
+		{
+			SubForm f = new SubForm(TYPE_WAIT);
+			f.wait_ = frames;
+			return f;
+		}
+
+		/// <summary>The news numbered index, told by its speaker.</summary>
+		public static SubForm MakeNews(int index, string p2)
+		{
+			SubForm f = MakeTalkForm(0, LT("ニュース") + " " + (index + 1), p2);
+			f.type_ = TYPE_NEWS;
+			return f;
+		}
+
+		/// <summary>Opens a message dialog over this screen.</summary>
+		public bool Push(string text)
+		{
+			return Push(MakeDialog(text));
+		}
+
+		public bool Push(string text, int kind, long amount)
+		{
+			return Push(MakeDialog(text, kind, (int)amount));
+		}
+
+		/// <summary>Opens a yes/no dialog over this screen and waits on it in dialog_.</summary>
+		public bool Push(string text, string buttons)
+		{
+			dialog_ = MakeDialog(text, buttons);
+			return Push(dialog_);
+		}
+
+		/// <summary>Closes this screen with the answer result.</summary>
+		public bool Pop(int result)
+		{
+			result_ = result;
+			return Pop();
+		}
+
+		/// <summary>Whether this screen takes input now: it is on top and its opening has run.</summary>
+		public bool Active()
+		{
+			return apdat_.IsTopForm(this) && frame_ >= 0;
+		}
+
+		/// <summary>A tapped row becomes the selection; the tap then counts as decide.</summary>
+		public override void SetTouchValue(int type, int value)
+		{
+			if (type == VALUE_SELECT) {
+				select_ = value;
+			}
+		}
+
+		/// <summary>Moves select_ over count rows with up and down, keeping visible rows in view.</summary>
+		public void ScrollControl(int count, int visible)
+		{
+			if (count <= 0) {
+				return;
+			}
+			if (canvas_.CheckKeyRepeat(KeyCode.UP)) {
+				select_ = (select_ - 1 + count) % count;
+			} else if (canvas_.CheckKeyRepeat(KeyCode.DOWN)) {
+				select_ = (select_ + 1) % count;
+			}
+			ScrollUpdate(count, visible);
+		}
+
+		/// <summary>Keeps select_ inside count rows and scrollValue_ so that select_ is visible.</summary>
+		public void ScrollUpdate(int count, int visible)
+		{
+			select_ = main.AppData.ClampMin(main.AppData.ClampMax(select_, count - 1), 0);
+			if (select_ < scrollValue_) {
+				scrollValue_ = select_;
+			} else if (select_ >= scrollValue_ + visible) {
+				scrollValue_ = select_ - visible + 1;
+			}
+			scrollValue_ = main.AppData.ClampMin(main.AppData.ClampMax(scrollValue_, count - visible), 0);
+		}
+
+		/// <summary>
+		/// One frame of a menu of list1_'s rows (menu item ids; list2_[i] 0 marks a row disabled):
+		/// null until a row is decided, then {item id, enabled flag}. Back closes the menu.
+		/// </summary>
+		public int[] FrameMenu()
+		{
+			ScrollControl(list1_.Length, list1_.Length);
+			if (canvas_.CheckKeyPulse(KeyCode.A) && select_ < list1_.Length) {
+				return new int[] { list1_[select_], list2_ == null ? 1 : list2_[select_] };
+			}
+			if (apdat_.IsPushSoftLabel(3)) {
+				Pop();
+			}
+			return null;
+		}
+
+		public override bool Init()
+		{
+			SetSoftLabel(main.AppData.softLabels_[0], main.AppData.softLabels_[3], "", "");
+			switch (type_) {
+			case TYPE_WAIT:
+				SetSoftLabel("", "", "", "");
+				break;
+			}
+			return true;
+		}
+
+		public override bool Update()
+		{
+			switch (type_) {
+			case TYPE_TALK:
+			case TYPE_DIALOG:
+			case TYPE_NEWS:
+				return MessageUpdate();
+			case TYPE_WAIT:
+				return --wait_ > 0 || Pop();
+			}
+			return PlainUpdate();
+		}
+
+		public override void Draw(Graphics g)
+		{
+			switch (type_) {
+			case TYPE_TALK:
+			case TYPE_DIALOG:
+			case TYPE_NEWS:
+				MessageDraw(g);
+				return;
+			case TYPE_WAIT:
+				return;
+			}
+			PlainDraw(g);
+		}
+
+		/// <summary>A screen with no code of its own: its window, closed by back.</summary>
+		private bool PlainUpdate()
+		{
+			frame_++;
+			if (apdat_.IsPushSoftLabel(3)) {
+				return Pop();
+			}
+			return true;
+		}
+
+		private void PlainDraw(Graphics g)
+		{
+			DrawWindow(g, 218, 120, string.Empty, 8, 0, 0, 4);
 		}
 	}
 }

@@ -38,19 +38,27 @@ namespace form
 			return IsAlive();
 		}
 
-		public override bool Update()
+		/// <summary>Left and right choose a button; decide closes with its index in result_, back with -1.</summary>
+		private bool MessageUpdate()
 		{
-			if ((type_ == TYPE_TALK || type_ == TYPE_DIALOG) && canvas_.CheckKeyPulse(KeyCode.A)) {
+			if (selectButtons_ != null) {
+				if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
+					select_ = (select_ + 1) % selectButtons_.Length;
+				} else if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
+					select_ = (select_ - 1 + selectButtons_.Length) % selectButtons_.Length;
+				}
+			}
+			if (canvas_.CheckKeyPulse(KeyCode.A)) {
+				return Pop(select_);
+			}
+			if (apdat_.IsPushSoftLabel(3)) {
 				return Pop();
 			}
 			return true;
 		}
 
-		public override void Draw(Graphics g)
+		private void MessageDraw(Graphics g)
 		{
-			if (type_ != TYPE_TALK && type_ != TYPE_DIALOG) {
-				return;
-			}
 			int w = view_.GetGameWidth();
 			int y = view_.GetGameHeight() / 2 - 40;
 			g.SetColor(255, 255, 255);
@@ -60,6 +68,15 @@ namespace form
 			foreach (string line in message_.Replace("<br>", "\n").Split('\n')) {
 				g.DrawString(line, 20, ty);
 				ty += 18;
+			}
+			if (selectButtons_ != null) {
+				int bw = (w - 20) / selectButtons_.Length;
+				for (int i = 0; i < selectButtons_.Length; i++) {
+					g.SetColor(i == select_ ? main.AppData.COLOR_SELECT_TEXT : Graphics.GetColorOfRGB(30, 30, 30));
+					g.DrawString(selectButtons_[i], 10 + bw * i + bw / 2, y + 62, Graphics.HCENTER);
+					global::surface.GameView.AddTouch(g, 2, 10 + bw * i, y + 58, bw, 22, VALUE_SELECT | i);
+				}
+				return;
 			}
 			AddTouch(2, 0, 0, w, view_.GetGameHeight(), 0);
 		}
