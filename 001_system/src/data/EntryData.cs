@@ -9,6 +9,8 @@ namespace data
 		public int[][] circuits_ = new int[0][];
 		public int[] weathers_ = new int[0];
 		public int nextCircuit_;
+		/// <summary>Cars in the race now run for it.</summary>
+		public int entries_;
 		public int entryCount_;
 		public int championCount_;
 		public int highRank_ = -1;

@@ -1,15 +1,11 @@
 namespace form {
 	using data;
-	using draw;
 	using game;
 	using game.map;
-	using game.race;
-	using graphics;
 	using bririlin;
 	using bririlin.unity.form;
 	using bririlin.unity.graphics;
 	using bririlin.unity.m3d4.util3d;
-	using bririlin.unity.main;
 	using bririlin.unity.m3d4.util;
 	using bririlin.unity.system;
 	using bririlin.unity.ui;
@@ -344,6 +340,7 @@ namespace form {
 
 			// リトライ以外.
 			if (!isRetry_) {
+				SetupRace();
 				// マップ、モデル.
 				apdat_.LoadMapChipResource(apdat_.mapRace_);
 				apdat_.UpdateResource(apdat_.allHumans_);

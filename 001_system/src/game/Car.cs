@@ -1,3 +1,4 @@
+using bririlin.unity.ui;
 using bririlin.unity.util;
 using data;
 using java.io;
@@ -34,6 +35,7 @@ namespace game
 			dataId_ = dataId;
 			grade_ = grade;
 			name_ = GetData().name_;
+			speck_ = (int[])GetData().speck_.Clone();
 		}
 
 		public void Write(OutputStream os)
@@ -70,6 +72,22 @@ namespace game
 		public CarData GetData()
 		{
 			return main.AppData.GetInstance().carData_[dataId_];
+		}
+
+		public Seb GetSeb()
+		{
+			return main.AppData.GetInstance().resVehicle_.seb[dataId_];
+		}
+
+		public Image GetImage()
+		{
+			return main.AppData.GetInstance().resVehicle_.img[dataId_];
+		}
+
+		/// <summary>The tyre image of the car's body style, for a car with none of its own (tire_ -1).</summary>
+		public int GetTire()
+		{
+			return 30 + GetData().bodyStyle_;
 		}
 
 		public int GetSpeck(int index)

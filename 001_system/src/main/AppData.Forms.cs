@@ -22,6 +22,7 @@ namespace main
 		{
 			frmTitle_ = new TitleForm();
 			frmGame_ = new GameForm();
+			frmRace_ = new RaceForm();
 		}
 
 		/// <summary>Whether the top form's soft key labelled softLabels_[id] was pressed.</summary>

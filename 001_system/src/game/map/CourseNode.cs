@@ -1,6 +1,3 @@
-using game.util;
-using game.text;
-using game.tables;
 using bririlin;
 using bririlin.unity.m3d4;
 using bririlin.unity.m3d4.util3d;

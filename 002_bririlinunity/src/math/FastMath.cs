@@ -1,0 +1,34 @@
+using System;
+
+namespace bririlin.unity.math
+{
+	/// <summary>Sine and cosine of whole degrees from a table, and a float square root.</summary>
+	public static class FastMath
+	{
+		private static readonly float[] SIN = MakeTable();
+
+		private static float[] MakeTable()
+		{
+			float[] t = new float[360];
+			for (int i = 0; i < t.Length; i++) {
+				t[i] = (float)Math.Sin(i * Math.PI / 180);
+			}
+			return t;
+		}
+
+		public static float Sin(int degrees)
+		{
+			return SIN[((degrees % 360) + 360) % 360];
+		}
+
+		public static float Cos(int degrees)
+		{
+			return Sin(degrees + 90);
+		}
+
+		public static float Sqrt(float v)
+		{
+			return (float)Math.Sqrt(v);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace panel
+{
+	/// <summary>The application's main panel; the race makes one ahead of time.</summary>
+	public class MainPanel
+	{
+	}
+}
