@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using form;
 using game;
@@ -7,14 +8,16 @@ using Xunit;
 
 public class RaceTests
 {
-	/// <summary>A new game whose crew 0 (driver 1) has a car of model 0, sent into entry 0 as the menus do: save slots 24, 25, 26, then the race form.</summary>
-	private static RaceForm EnterRace(int aero)
+	/// <summary>A new game whose crew 0 (driver ハヤテ) has a car of model 0 with these figures, sent into entry 0 as the menus do: save slots 24, 25, 26, then the race form.</summary>
+	private static RaceForm EnterRace(int aero, int support, int body)
 	{
 		Game.Start();
 		Game.Do("wait 70", "key Return", "wait 1");
 		AppData a = AppData.GetInstance();
 		Car car = new Car(0, 7, 0);
 		car.speck_[1] = aero;
+		car.speck_[2] = support;
+		car.speck_[3] = body;
 		a.garage_.Add(car);
 		a.groups_[0].SetCar(car);
 		a.groups_[0].driver_ = 1;
@@ -24,25 +27,124 @@ public class RaceTests
 		a.save_.ints[91] = 0;
 		FormManager.GetInstance().ChangeCurrentForm(a.frmRace_, false);
 		Game.Do("wait 1");
+		Assert.Contains("予選結果", Game.Screen());
 		return Assert.IsType<RaceForm>(Game.Top());
 	}
 
-	private static List<string> Ranks()
+	/// <summary>Runs frames until the race shows its result; the frames it took.</summary>
+	private static int RunToResult(RaceForm race)
 	{
-		return new List<string>(Game.Screen().Split('\n')).FindAll(l => l.Contains(" ハヤテ") || l.Contains(" カイロ") || l.Contains(" ミナミ"));
+		int frames = 0;
+		while (race.state_ != RaceForm.STATE_RESULT && frames < 3000) {
+			Game.Do("wait 10");
+			frames += 10;
+		}
+		Assert.Contains("レース結果", Game.Screen());
+		return frames;
+	}
+
+	[Theory]
+	[InlineData(200, 100, 100, "1位 ハヤテ", 3000)]
+	[InlineData(0, 0, 0, "3位 ハヤテ", 800)]
+	public void TheFasterCarFinishesAheadAndIsPaidItsPlace(int aero, int support, int body, string place, int prize)
+	{
+		RaceForm race = EnterRace(aero, support, body);
+		AppData a = AppData.GetInstance();
+		long money = a.save_.lngs[0];
+		Game.Do("wait 130");
+		Assert.Contains("LAP 1/2", Game.Screen());
+		RunToResult(race);
+		Assert.Contains(place, Game.Screen());
+		Assert.Equal(money + prize, a.save_.lngs[0]);
+		Assert.Equal(prize == 3000 ? 0 : 2, a.entryData_[0].highRank_);
+		Assert.Equal(prize == 3000 ? 1 : 0, a.entryData_[0].championCount_);
+		Assert.Equal(1, a.entryData_[0].nextCircuit_);
+		// Next: a winner goes to the podium first, then both back to the game screen.
+		Game.Do("tap 40 470", "wait 1");
+		if (prize == 3000) {
+			Assert.Contains("表彰式", Game.Screen());
+			Game.Do("tap 40 470", "wait 1");
+		}
+		Assert.IsType<GameForm>(Game.Top());
 	}
 
 	[Fact]
-	public void ARaceRunsFromTheSignalToTheResult()
+	public void RetiringFromTheRaceMenuPlacesThePlayerLastWithNoPrize()
 	{
-		RaceForm race = EnterRace(200);
-		Assert.Contains("予選結果", Game.Screen());
-		Game.Do("wait 130");
-		System.Console.WriteLine(Game.Screen());
-		for (int i = 0; i < 20; i++) {
-			Game.Do("wait 60");
-			System.Console.WriteLine(race.state_ + " " + string.Join(" | ", Ranks()));
+		RaceForm race = EnterRace(200, 100, 100);
+		long money = AppData.GetInstance().save_.lngs[0];
+		Game.Do("wait 200", "tap 40 470", "wait 1");
+		SubForm menu = Assert.IsType<SubForm>(Game.Top());
+		Assert.Equal(SubForm.TYPE_RACE_MENU, menu.type_);
+		// Fast-forward is shut for a race not won yet.
+		Assert.Equal(0, menu.list2_[Array.IndexOf(menu.list1_, 32)]);
+		// What the menu's retire row does once its dialog is answered yes.
+		race.Goal(true);
+		menu.Pop();
+		Game.Do("wait 1");
+		Assert.Contains("棄権 ハヤテ", Game.Screen());
+		Assert.Equal(money, AppData.GetInstance().save_.lngs[0]);
+		Assert.Equal(-1, AppData.GetInstance().entryData_[0].highRank_);
+	}
+
+	[Fact]
+	public void SkipModeFastForwardsARaceAlreadyWon()
+	{
+		RaceForm race = EnterRace(0, 0, 0);
+		AppData.GetInstance().entryData_[0].highRank_ = 0;
+		Game.Do("wait 130", "tap 40 470", "wait 1");
+		SubForm menu = Assert.IsType<SubForm>(Game.Top());
+		Assert.Equal(1, menu.list2_[Array.IndexOf(menu.list1_, 32)]);
+		race.SetSkipMode(true);
+		menu.Pop();
+		Assert.True(RunToResult(race) < 200);
+		Assert.False(race.skipMode_);
+	}
+
+	private static Map Course(int stage)
+	{
+		Map map = AppData.GetInstance().LoadMap("course02.mab", true, null);
+		map.Setup(stage, false);
+		return map;
+	}
+
+	[Fact]
+	public void CornersArcBetweenStraightsAndTheReversedCourseTurnsTheOtherWay()
+	{
+		Game.Start();
+		Map fwd = Course(0);
+		Map rev = Course(1);
+		Assert.False(fwd.CheckReverseCourse());
+		Assert.True(rev.CheckReverseCourse());
+		Assert.Equal(fwd.lapDistance_, rev.lapDistance_, 1);
+		Assert.Equal(fwd.lapDistance_ * fwd.laps_, fwd.totalDistance_);
+		List<int> turns = new List<int>();
+		List<int> revTurns = new List<int>();
+		for (int i = 0; i < fwd.checkPoints_.Length; i++) {
+			CheckPoint cp = fwd.checkPoints_[i];
+			Assert.Equal(i % 2 == 1, cp.IsCorner());
+			float[] end = fwd.GetPosition(cp.untilDist_ + cp.dist_ - 0.01f, 0);
+			Assert.Equal(cp.targetPos_.GetX(), end[0], 0);
+			Assert.Equal(cp.targetPos_.GetZ(), end[1], 0);
+			if (cp.IsCorner()) {
+				CornerNode node = (CornerNode)fwd.nodes_[cp.section_];
+				float[] mid = fwd.GetPosition(cp.untilDist_ + cp.dist_ / 2, 0);
+				Assert.Equal(node.bestCircleRad_, MathF.Sqrt(MathF.Pow(mid[0] - node.bestCircleX_, 2) + MathF.Pow(mid[1] - node.bestCircleY_, 2)), 1);
+				turns.Add(cp.rotate_);
+				CheckPoint rcp = rev.checkPoints_[i];
+				revTurns.Add(rcp.rotate_);
+				Assert.Equal(rcp.rotate_ < 0, ((CornerNode)rev.nodes_[rcp.section_]).CheckReverse());
+			}
 		}
-		System.Console.WriteLine(Game.Screen());
+		Assert.Contains(1, turns);
+		Assert.Contains(-1, turns);
+		// Driven backwards, the corners come in the opposite order and bend the other way.
+		List<int> expected = turns.ConvertAll(t => -t);
+		expected.Reverse();
+		Assert.Equal(expected, revTurns);
+		float[] start = fwd.GetPosition(0, 0);
+		float[] lapEnd = fwd.GetPosition(fwd.lapDistance_ - 0.01f, 0);
+		Assert.Equal(start[0], lapEnd[0], 0);
+		Assert.Equal(start[1], lapEnd[1], 0);
 	}
 }

@@ -146,6 +146,13 @@ namespace form
 						}
 					}
 				}
+				if (state_ == STATE_RACE && apdat_.IsPushSoftLabel(4)) {
+					// Rows (menu item ids): 2 and 3 help, 21 retire, 32 fast-forward, which only a race already won may use.
+					menu_ = new SubForm(SubForm.TYPE_RACE_MENU);
+					menu_.list1_ = new int[] { 2, 3, 21, 32 };
+					menu_.list2_ = new int[] { 1, 1, 1, entry_.highRank_ == 0 ? 1 : 0 };
+					return Push(menu_);
+				}
 				if (state_ == STATE_RESULT && apdat_.IsPushSoftLabel(5)) {
 					if (PlaceOf(players_[0]) == 0 && !players_[0].destroy_) {
 						state_ = STATE_CELEMONY;

@@ -77,6 +77,7 @@ namespace form
 		public const int TYPE_RACE_MACHINE = 228;
 		public const int TYPE_WAIT = 229;
 		public const int TYPE_NEWS = 230;
+		public const int TYPE_RACE_MENU = 231;
 		public const int DLGID_SPEEDUP = 1;
 		public const string BUTTONSTR_HAI_IIE = "はい\tいいえ";
 
