@@ -101,6 +101,25 @@ public class RaceTests
 		Assert.False(race.skipMode_);
 	}
 
+	[Fact]
+	public void ACarLostOffTheCourseBringsTheRestartBannerAndTheRaceStartsAgainFromTheGrid()
+	{
+		RaceForm race = EnterRace(60, 45, 30);
+		Game.Do("wait 200");
+		Human player = race.players_[0];
+		player.side_ = float.NaN;
+		Game.Do("wait 5");
+		Assert.Contains("リスタート", Game.Screen());
+		for (int i = 0; i < 200 && race.state_ != RaceForm.STATE_SIGNAL; i++) {
+			Game.Do("wait 1");
+		}
+		Assert.Equal(RaceForm.STATE_SIGNAL, race.state_);
+		Assert.True(player.movingTotalPosition_ < 0 && !float.IsNaN(player.x_));
+		Game.Do("wait 70");
+		Assert.Equal(RaceForm.STATE_RACE, race.state_);
+		Assert.DoesNotContain("リスタート", Game.Screen());
+	}
+
 	private static Map Course(int stage)
 	{
 		Map map = AppData.GetInstance().LoadMap("course02.mab", true, null);

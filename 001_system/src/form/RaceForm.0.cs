@@ -417,7 +417,7 @@ namespace form
 				int[] info = racerInfo_[apdat_.humans_[1].IndexOf(c)];
 				string place = info[RACERINFO_RESULT_RANK] < 0 ? LT("棄権") : LT("<0>位", info[RACERINFO_RESULT_RANK] + 1);
 				g.SetColor(c.team_ == 0 ? Graphics.GetColorOfRGB(255, 255, 0) : Graphics.GetColorOfRGB(255, 255, 255));
-				g.DrawString(place + " " + c.driver_.name_ + " " + TimeText(c.goalTime_), 10, 70 + i * 18);
+				g.DrawString(place + " " + c.driver_.name_ + " " + TimeText(info[RACERINFO_RESULT_TIME]), 10, 70 + i * 18);
 				if (info[RACERINFO_RESULT_PRIZE] > 0) {
 					g.DrawString(YEN(info[RACERINFO_RESULT_PRIZE]), w - 10, 70 + i * 18, Graphics.RIGHT);
 				}

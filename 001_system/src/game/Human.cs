@@ -31,6 +31,7 @@ namespace game
 		private const int BOOST_FRAMES = 60;
 		private const int BOOST_WAIT = 200;
 		private const int EXP_OVERTAKE = 5;
+		private const int PASS_FRAMES = 60;
 
 		public int type_;
 		public int team_;
@@ -42,6 +43,8 @@ namespace game
 		public float h_;
 		public float side_;
 		public float lane_;
+		/// <summary>Frames left of keeping to lane_ to pass, corners included.</summary>
+		public int passFrame_;
 		public float movingTotalPosition_;
 		public float rapid_;
 		public float oldRapid_;
@@ -120,6 +123,7 @@ namespace game
 			damage_ = 0;
 			kers_ = 0;
 			useKers_ = nitroSwitch_ = false;
+			passFrame_ = 0;
 			goal_ = goalReserve_ = destroy_ = false;
 			goalTime_ = -1;
 			destroyFrame_ = startFrames_ = 0;
@@ -132,7 +136,7 @@ namespace game
 		}
 
 		/// <summary>A figure of the car (its own specs).</summary>
-		public int Speck(int index)
+		private int Speck(int index)
 		{
 			return car_.GetSpeck(index);
 		}
@@ -180,9 +184,9 @@ namespace game
 		}
 
 		/// <summary>Top speed through a corner: wider corners and better support, driver and cornering level go faster.</summary>
-		public float GetCornerRapid(CheckPoint cp)
+		private float GetCornerRapid(CheckPoint cp)
 		{
-			float factor = 0.6f + (Speck(2) + driver_.GetStatus(2)) / 300f + corneringRevision_ * 0.02f;
+			float factor = 0.4f + (Speck(2) + driver_.GetStatus(2)) / 150f + corneringRevision_ * 0.02f;
 			return Math.Min(GetMaxRapid(), factor * 0.6f * (float)Math.Sqrt(cp.dist_ / cp.arcAngle_));
 		}
 
@@ -214,7 +218,9 @@ namespace game
 				checkBrake_ = true;
 			}
 			float sideTarget = lane_;
-			if (cp.IsCorner()) {
+			if (passFrame_ > 0) {
+				passFrame_--;
+			} else if (cp.IsCorner()) {
 				CornerNode node = (CornerNode)map_.nodes_[cp.section_];
 				float p = (lapDist - cp.untilDist_) / cp.dist_;
 				float line = p < 0.5f ? node.inLine_ + (node.clipLine_ - node.inLine_) * p * 2 : node.clipLine_ + (node.outLine_ - node.clipLine_) * (p * 2 - 1);
@@ -246,7 +252,7 @@ namespace game
 			kers_ = Math.Min(KERS_MAX, kers_ + charge);
 		}
 
-		/// <summary>A car close behind another on its line cannot drive through it: it takes its speed, gets its slipstream and moves to the other side to pass.</summary>
+		/// <summary>A car close behind another on its line gains in its slipstream; right behind it, it cannot drive through: it takes its speed and moves to the other side to pass.</summary>
 		public void CollisionCar(float speedRevision)
 		{
 			foreach (Human o in map_.racers_) {
@@ -259,6 +265,9 @@ namespace game
 					if (gap < CAR_LENGTH) {
 						rapid_ = Math.Min(rapid_, o.rapid_);
 						lane_ = o.side_ > 0 ? -map_.width_ / 4 : map_.width_ / 4;
+						passFrame_ = PASS_FRAMES;
+					} else {
+						rapid_ = Math.Min(rapid_ + 0.02f, GetMaxRapid());
 					}
 				}
 			}
