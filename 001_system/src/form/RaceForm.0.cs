@@ -86,7 +86,6 @@ namespace form
 			skipMode_ = false;
 			frameSkips_ = 1;
 			restartMode_ = RESTARTMODE_NONE;
-			backupOpenRace_ = -1;
 			SetSoftLabel("", "", "", "");
 		}
 
