@@ -3,6 +3,11 @@ namespace data
 	/// <summary>A car model: its base specs (speck_, 28 slots), body style, grades and shop state.</summary>
 	public class CarData : TableData
 	{
+		/// <summary>The names of the first specs (0 weight, 1 top speed, 2 acceleration, 3 cornering, 4 braking, 5 durability).</summary>
+		public static readonly string[] SPECKNAMES = { "重量", "最高速", "加速", "旋回", "制動", "耐久" };
+
+		/// <summary>The price of its kit in the car shop.</summary>
+		public int price_;
 		public string omitName_;
 		public string explain_;
 		public int bodyStyle_;

@@ -13,6 +13,14 @@ namespace data
 		public long buildTime_;
 		public int[] terrainTable_ = new int[0];
 
+		/// <summary>Flag of a model that yields a crop.</summary>
+		public const long FLAG_PRODUCT = 0x100;
+
+		public bool IsProduct()
+		{
+			return Check(FLAG_PRODUCT);
+		}
+
 		public int GetWidthNum()
 		{
 			return width_;

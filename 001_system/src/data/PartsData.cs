@@ -4,6 +4,8 @@ namespace data
 	public class PartsData : TableData
 	{
 		public int type_;
+		/// <summary>Its price in the car shop.</summary>
+		public int price_;
 		public int rare_;
 		public int gradeMax_;
 		public bool shadowClip_;

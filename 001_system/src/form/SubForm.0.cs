@@ -231,11 +231,15 @@ namespace form
 			return apdat_.IsTopForm(this) && frame_ >= 0;
 		}
 
-		/// <summary>A tapped row becomes the selection; the tap then counts as decide.</summary>
+		/// <summary>A tapped row becomes the selection (the tap then counts as decide), a tapped tab the tab box's choice, a tapped flier decide.</summary>
 		public override void SetTouchValue(int type, int value)
 		{
 			if (type == VALUE_SELECT) {
 				select_ = value;
+			} else if (type == game.ui.SwipeBox.VALUE_TAB && swipeBox_ != null) {
+				swipeBox_.Decide(value);
+			} else if (type == 0 && type_ == TYPE_FLIER) {
+				canvas_.PressKey(KeyCode.A);
 			}
 		}
 
@@ -286,10 +290,11 @@ namespace form
 			SetSoftLabel(main.AppData.softLabels_[0], main.AppData.softLabels_[3], "", "");
 			switch (type_) {
 			case TYPE_WAIT:
+			case TYPE_KIYAKU:
 				SetSoftLabel("", "", "", "");
 				break;
 			}
-			return true;
+			return InitScreen();
 		}
 
 		public override bool Update()
@@ -302,7 +307,8 @@ namespace form
 			case TYPE_WAIT:
 				return --wait_ > 0 || Pop();
 			}
-			return PlainUpdate();
+			bool? done = UpdateScreen();
+			return done ?? PlainUpdate();
 		}
 
 		public override void Draw(Graphics g)
@@ -316,7 +322,9 @@ namespace form
 			case TYPE_WAIT:
 				return;
 			}
-			PlainDraw(g);
+			if (!DrawScreen(g)) {
+				PlainDraw(g);
+			}
 		}
 
 		/// <summary>A screen with no code of its own: its window, closed by back.</summary>

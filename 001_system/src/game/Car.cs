@@ -77,8 +77,16 @@ namespace game
 			return speck_[index];
 		}
 
+		/// <summary>Fits p in the slot (null empties it): p leaves the store, the part it replaces goes back there.</summary>
 		public void SetEquip(int slot, Parts p)
 		{
+			Store store = Store.GetInstance();
+			if (parts_[slot] != null) {
+				store.Add(parts_[slot], false);
+			}
+			if (p != null) {
+				store.stock_.RemoveAll(d => d != null && d.Get<Parts>() == p);
+			}
 			parts_[slot] = p;
 		}
 

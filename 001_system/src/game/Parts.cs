@@ -32,6 +32,12 @@ namespace game
 			return data_.name_;
 		}
 
+		/// <summary>What the part is: its kind and grade.</summary>
+		public string GetExplain()
+		{
+			return GetPartsType().name_ + " G" + (grade_ + 1);
+		}
+
 		public PartsTypeData GetPartsType()
 		{
 			return main.AppData.GetInstance().partsTypeData_[data_.type_];

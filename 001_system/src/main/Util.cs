@@ -21,6 +21,17 @@ namespace main
 		}
 
 		/// <summary>A random int in [0, n).</summary>
+		/// <summary>The eased value at time t (the framework's Graph.Easing).</summary>
+		public static float Easing2(float from, float to, float duration, float t, float type)
+		{
+			return bririlin.unity.graph.Graph.Easing(from, to, duration, t, type);
+		}
+
+		public static int Easing2(int from, int to, int duration, int t, int type)
+		{
+			return bririlin.unity.graph.Graph.Easing(from, to, duration, t, type);
+		}
+
 		public static int Random(int n)
 		{
 			return random_.Next(n);

@@ -28,6 +28,13 @@ namespace surface
 			zones_.Add(new TouchComponent { id = id, x = x + ox, y = y + oy, w = w, h = h, value = value, option = opt, owner = owner_ });
 		}
 
+		/// <summary>A zone over a sprite's box.</summary>
+		public static void AddTouch(Graphics g, int id, int x, int y, Seb seb, int frame, int value)
+		{
+			int[] r = seb.GetBoundingRect();
+			AddTouch(g, id, x + r[0], y + r[1], r[2], r[3], value);
+		}
+
 		/// <summary>A zone over the whole view.</summary>
 		public static void AddTouch(int id)
 		{

@@ -23,6 +23,12 @@ namespace bririlin.unity.ui
 		private int originX_;
 		private int originY_;
 		private readonly Stack<int> fonts_ = new Stack<int>();
+		private readonly Stack<Matrix> matrices_ = new Stack<Matrix>();
+		private readonly Stack<float[]> clips_ = new Stack<float[]>();
+		private readonly Stack<int[]> localOrigins_ = new Stack<int[]>();
+		private float[] clip_;
+		private int alpha_ = 255;
+		private static float outlineWidth_ = 1f;
 
 		public struct ColorElements
 		{
@@ -114,6 +120,7 @@ namespace bririlin.unity.ui
 
 		public void FillRect(float x, float y, float w, float h)
 		{
+			if (!InClip(x, y, w, h)) return;
 			UnityEngine.GUI.color = ToEngineColor(color_);
 			UnityEngine.GUI.Box(ToScreen(x, y, w, h));
 		}
@@ -137,6 +144,7 @@ namespace bririlin.unity.ui
 			} else if ((anchor & BOTTOM) != 0) {
 				y -= h;
 			}
+			if (!InClip(x, y, w, h)) return;
 			UnityEngine.GUI.color = ToEngineColor(color_);
 			UnityEngine.GUI.Label(ToScreen(x, y, w, h), s);
 		}
@@ -149,18 +157,166 @@ namespace bririlin.unity.ui
 		/// <summary>Draws the part w x h at (sx, sy) of img at (x, y).</summary>
 		public void DrawImage(Image img, float x, float y, int w, int h, int sx, int sy)
 		{
+			if (!InClip(x, y, w, h)) return;
 			UnityEngine.GUI.DrawTexture(ToScreen(x, y, w, h), new UnityEngine.Texture2D(img.GetWidth(), img.GetHeight()));
 		}
 
 		private UnityEngine.Rect ToScreen(float x, float y, float w, float h)
 		{
 			float s = view_.GetScaleRatio() / 100;
-			return new UnityEngine.Rect(view_.GetX() + (x + originX_) * s, view_.GetY() + (y + originY_) * s, w * s, h * s);
+			Matrix m = matrices_.Count > 0 ? matrices_.Peek() : Matrix.IDENTITY;
+			x = x * m.sx_ + m.tx_;
+			y = y * m.sy_ + m.ty_;
+			return new UnityEngine.Rect(view_.GetX() + (x + originX_) * s, view_.GetY() + (y + originY_) * s, w * m.sx_ * s, h * m.sy_ * s);
 		}
 
-		private static UnityEngine.Color ToEngineColor(int c)
+		private UnityEngine.Color ToEngineColor(int c)
 		{
-			return new UnityEngine.Color(((c >> 16) & 0xff) / 255f, ((c >> 8) & 0xff) / 255f, (c & 0xff) / 255f, ((c >> 24) & 0xff) / 255f);
+			return new UnityEngine.Color(((c >> 16) & 0xff) / 255f, ((c >> 8) & 0xff) / 255f, (c & 0xff) / 255f, ((c >> 24) & 0xff) / 255f * alpha_ / 255f);
+		}
+
+		/// <summary>Whether any of the box lies inside the clip (in game units, before the matrix).</summary>
+		private bool InClip(float x, float y, float w, float h)
+		{
+			return clip_ == null || (x + w > clip_[0] && y + h > clip_[1] && x < clip_[0] + clip_[2] && y < clip_[1] + clip_[3]);
+		}
+
+		public void PushMatrix(Matrix m)
+		{
+			matrices_.Push(matrices_.Count > 0 ? matrices_.Peek().Multiply(m) : m);
+		}
+
+		public void PopMatrix()
+		{
+			if (matrices_.Count > 0) {
+				matrices_.Pop();
+			}
+		}
+
+		/// <summary>Moves the origin to (x, y) under the matrix so that drawing at the returned (0, 0) lands there.</summary>
+		public void BeginLocalCoordination(ref int x, ref int y)
+		{
+			localOrigins_.Push(new int[] { originX_, originY_ });
+			Matrix m = matrices_.Count > 0 ? matrices_.Peek() : Matrix.IDENTITY;
+			originX_ += (int)(x * m.sx_ + m.tx_) - (int)m.tx_;
+			originY_ += (int)(y * m.sy_ + m.ty_) - (int)m.ty_;
+			x = 0;
+			y = 0;
+		}
+
+		public void EndLocalCoordination()
+		{
+			int[] o = localOrigins_.Pop();
+			originX_ = o[0];
+			originY_ = o[1];
+		}
+
+		public void SetClip(float x, float y, float w, float h)
+		{
+			clip_ = new float[] { x, y, w, h };
+		}
+
+		public void ClearClip()
+		{
+			clip_ = null;
+		}
+
+		public void PushClip(float x, float y, float w, float h)
+		{
+			clips_.Push(clip_);
+			SetClip(x, y, w, h);
+		}
+
+		public void PopClip()
+		{
+			clip_ = clips_.Count > 0 ? clips_.Pop() : null;
+		}
+
+		public void PushImageClip(float x, float y, float w, float h)
+		{
+			PushClip(x, y, w, h);
+		}
+
+		public void PopImageClip()
+		{
+			PopClip();
+		}
+
+		/// <summary>Mode 1 blends what follows at alpha (0-255); mode 0 draws it opaque.</summary>
+		public void SetRenderMode(int mode, int alpha, int b)
+		{
+			alpha_ = mode == 0 ? 255 : alpha;
+		}
+
+		public void SetRenderMode()
+		{
+			SetRenderMode(0, 255, 0);
+		}
+
+		public static float GetOutlineWidth()
+		{
+			return outlineWidth_;
+		}
+
+		public static void SetOutlineWidth(float w)
+		{
+			outlineWidth_ = w;
+		}
+
+		/// <summary>The outline of a w x h box.</summary>
+		public void DrawRect(float x, float y, float w, float h)
+		{
+			FillRect(x, y, w, 1);
+			FillRect(x, y + h - 1, w, 1);
+			FillRect(x, y, 1, h);
+			FillRect(x + w - 1, y, 1, h);
+		}
+
+		public void DrawRect2(int x, int y, int w, int h)
+		{
+			DrawRect(x, y, w, h);
+		}
+
+		public void DrawLine(float x1, float y1, float x2, float y2, float width)
+		{
+			FillRect(System.Math.Min(x1, x2), System.Math.Min(y1, y2), System.Math.Max(System.Math.Abs(x2 - x1), width), System.Math.Max(System.Math.Abs(y2 - y1), width));
+		}
+
+		public void DrawString(long n, float x, float y)
+		{
+			DrawString(n.ToString(), x, y);
+		}
+
+		public void DrawString(long n, float x, float y, int anchor)
+		{
+			DrawString(n.ToString(), x, y, anchor);
+		}
+
+		/// <summary>The text in the font and offset of a letter format {size or 0, dx, dy}.</summary>
+		public void DrawString(int[] format, string s, float x, float y, int anchor = 0)
+		{
+			if (format[0] > 0) PushFont(format[0]);
+			DrawString(s, x + format[1], y + format[2], anchor);
+			if (format[0] > 0) PopFont();
+		}
+
+		public void DrawString2(string s, float x, float y, int anchor)
+		{
+			DrawString(s, x, y, anchor);
+		}
+
+		/// <summary>One line of text cut to width w.</summary>
+		public void DrawText(string s, float x, float y, float w, int anchor)
+		{
+			while (s.Length > 0 && StringWidth(s) > w) {
+				s = s.Substring(0, s.Length - 1);
+			}
+			DrawString(s, anchor == RIGHT ? x + w : anchor == HCENTER ? x + w / 2 : x, y, anchor);
+		}
+
+		public void DrawTextBold(string s, float x, float y, float w, int edgeColor, int anchor)
+		{
+			DrawText(s, x, y, w, anchor);
 		}
 	}
 }

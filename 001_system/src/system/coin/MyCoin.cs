@@ -13,6 +13,13 @@ namespace system.coin
 	{
 		private const string PAYMENT_CGI = "payment.php";
 
+		/// <summary>The log's names of the medal sources and spending reasons, by type.</summary>
+		public static readonly string[] LOGTYPENAMES = {
+			"ボーナス", "購入", "インストール", "補填", "ギフト", "返却", "その他", "建設",
+			"研究", "改築", "宝くじ", "ショップ", "補充", "抽選", "スピードアップ", "体力回復",
+			"修理", "育成", "登録", "贈り物",
+		};
+
 		private static MyCoin instance_;
 
 		/// <summary>The most medals one may hold; -1 for no cap.</summary>
@@ -37,6 +44,22 @@ namespace system.coin
 		public List<CoinSet> GetCoinList()
 		{
 			return coinList_;
+		}
+
+		/// <summary>The bought medals still held: what is left of the sets in their period.</summary>
+		public int GetPayCoin()
+		{
+			int n = 0;
+			foreach (CoinSet set in coinList_) {
+				n += set.Expiration ? 0 : (int)set.Num;
+			}
+			return n;
+		}
+
+		/// <summary>The medals held that were not bought.</summary>
+		public int GetFreeCoin()
+		{
+			return main.AppData.ClampMin(main.AppData.GetInstance().GetMedal() - GetPayCoin(), 0);
 		}
 
 		public List<CoinLogRecord> GetLog()

@@ -8,5 +8,19 @@ namespace system.coin.ui
 		public int ItemId { get; set; }
 		public SecureInt Num { get; set; }
 		public SecureLong PurchaseTime { get; set; }
+
+		/// <summary>Bought medals keep for this many days.</summary>
+		public const long VALID_DAYS = 180;
+
+		/// <summary>Whole days left of the period, counted from the game clock.</summary>
+		public long RemainDays
+		{
+			get { return VALID_DAYS - (main.AppData.GetTimeMillis() - (long)PurchaseTime) / (24L * 3600 * 1000); }
+		}
+
+		public bool Expiration
+		{
+			get { return RemainDays <= 0; }
+		}
 	}
 }

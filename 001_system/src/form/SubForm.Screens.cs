@@ -1,0 +1,740 @@
+using System.Collections.Generic;
+using bririlin.unity.ui;
+using bririlin.unity.util;
+using data;
+using game;
+using game.map;
+
+namespace form
+{
+	/// <summary>The parts of the screens whose first commit holds only some of their Init, Update and Draw.</summary>
+	public partial class SubForm
+	{
+		/// <summary>The sale and lottery fliers, paged (DrawFlier).</summary>
+		public const int TYPE_FLIER = 231;
+		private const int REVEAL_FRAMES = 10;
+		private const int CHINDON_FRAMES = 60;
+		private const int HEAD_OPTIONS = 6;
+		private const int TECH_POINTS = 10;
+		private const int ITEM_FUEL = 0;
+		private const int ITEM_NITRO = 1;
+		private const int REFILL = 50;
+
+		public Building building_;
+		public Movie movie_;
+		public Process process_;
+
+		/// <summary>Runs the opening a screen has; false when the screen closed at once.</summary>
+		private bool InitScreen()
+		{
+			switch (type_) {
+			case TYPE_CAR_SHOP:
+			case TYPE_ITEM_SHOP:
+			case TYPE_TREASURE_SHOP:
+			case 95:
+				TYPE_CAR_SHOP_Init();
+				break;
+			case TYPE_STORE:
+			case TYPE_EVOLUTION_SELECT:
+				TYPE_STORE_Init();
+				break;
+			case TYPE_DEVELOPED_MACHINE:
+				if (apdat_.groups_[arg1_].car_ == null) {
+					return Refuse(LT("車がありません"));
+				}
+				TYPE_DEVELOPED_MACHINE_Init();
+				break;
+			case TYPE_MARKET_RIREKI:
+				TYPE_MARKET_RIREKI_Init();
+				break;
+			case TYPE_KIYAKU:
+				select_ = 101;
+				break;
+			case TYPE_RECEIVED_MARKET:
+				if (applyTask_ == null && data_ == null) {
+					return Pop();
+				}
+				break;
+			case TYPE_CHINDON:
+				TYPE_CHINDON_Init();
+				break;
+			case TYPE_BUY_BILLING_ITEM:
+				TYPE_BUY_BILLING_ITEM_Init();
+				break;
+			case TYPE_BILLING_ERR:
+				TYPE_BILLING_ERR_Init();
+				break;
+			case TYPE_MARKET_NOTES:
+				return TYPE_MARKET_NOTES_Init();
+			case TYPE_BOX_OPEN:
+				TYPE_BOX_OPEN_Init();
+				break;
+			case TYPE_NEW_ENTRY:
+				if (entry_ == null) {
+					int[] entries = apdat_.GetNormalEntries();
+					if (entries.Length == 0) {
+						return Refuse(LT("エントリーできるレースがありません"));
+					}
+					entry_ = apdat_.entryData_[entries[0]];
+				}
+				TYPE_NEW_ENTRY_Init();
+				break;
+			case TYPE_FRIENDAUB_EDIT:
+				TYPE_FRIENDAUB_EDIT_Init();
+				break;
+			case TYPE_FRIENDAUB_GET:
+				TYPE_FRIENDAUB_GET_Init();
+				break;
+			case TYPE_LICENSE_ACQUIRE:
+				license_ = license_ ?? System.Array.Find(apdat_.licenseData_, l => l != null);
+				TYPE_LICENSE_ACQUIRE_Init();
+				break;
+			case TYPE_USE_CHARA_TOOL:
+				chara_ = chara_ ?? System.Array.Find(apdat_.characters_, c => c != null);
+				if (!System.Array.Exists(apdat_.useItemData_, i => i.GetStock() > 0 && (i.useType_ == 0 || (i.useType_ == 2 && chara_.Check(4L))))) {
+					return Refuse(LT("使えるアイテムがありません"));
+				}
+				TYPE_USE_CHARA_TOOL_Init();
+				break;
+			case TYPE_TECH_UPGRADE:
+				TYPE_TECH_UPGRADE_Init();
+				if (list1_.Length == 0) {
+					return Refuse(LT("強化できる技術がありません"));
+				}
+				break;
+			case TYPE_USE_TOOL_CHARA:
+				chara_ = apdat_.characters_[list1_[page_]];
+				break;
+			case TYPE_BUILD_INFO:
+				if (building_ == null) {
+					list1_ = System.Array.ConvertAll(System.Array.FindAll(apdat_.chipModels_, m => m != null && m.state_ == 1), m => m.id_);
+					if (list1_.Length == 0) {
+						return Refuse(LT("建設できる物がありません"));
+					}
+					chipModel_ = apdat_.chipModels_[list1_[0]];
+				}
+				break;
+			case TYPE_BUILD_UPGRADE:
+				message_ = LT("<0>をアップグレードします", building_.GetName()) + "\n" + YEN(building_.GetUpgradeCost(-1));
+				selectButtons_ = LT(BUTTONSTR_HAI_IIE).Split('\t');
+				break;
+			case TYPE_HEAD_SELECT:
+				string[] heads = new string[HEAD_OPTIONS];
+				for (int i = 0; i < heads.Length; i++) {
+					heads[i] = "" + (i + 1);
+				}
+				swipeBox_ = new game.ui.SwipeBox(heads, 0);
+				break;
+			case TYPE_EQUIP_PARTS:
+				if (car_ == null && apdat_.garage_.Count == 0) {
+					return Refuse(LT("車がありません"));
+				}
+				TYPE_EQUIP_PARTS_Init();
+				break;
+			case TYPE_FLIER:
+				TYPE_FLIER_Init();
+				if (ary1_.Size() == 0) {
+					return Pop();
+				}
+				break;
+			}
+			return true;
+		}
+
+		/// <summary>Closes this screen at once with a message why.</summary>
+		private bool Refuse(string text)
+		{
+			Pop();
+			return apdat_.Push(MakeDialog(text));
+		}
+
+		/// <summary>The frame of a screen whose Update is written here; null for the other types.</summary>
+		private bool? UpdateScreen()
+		{
+			switch (type_) {
+			case TYPE_CAR_SHOP:
+			case TYPE_ITEM_SHOP:
+			case TYPE_TREASURE_SHOP:
+			case 95:
+				return TYPE_CAR_SHOP_Update();
+			case TYPE_STORE:
+			case TYPE_EVOLUTION_SELECT:
+				return TYPE_STORE_Update();
+			case TYPE_BUILD_INFO:
+				return TYPE_BUILD_INFO_Update();
+			case TYPE_HEAD_SELECT:
+				return TYPE_HEAD_SELECT_Update();
+			case TYPE_EQUIP_PARTS:
+				return TYPE_EQUIP_PARTS_Update();
+			case TYPE_BUILD_UPGRADE:
+				return MessageUpdate();
+			case TYPE_DEVELOPED_MACHINE:
+				return TYPE_DEVELOPED_MACHINE_Update();
+			case TYPE_MARKET_RIREKI:
+				return TYPE_MARKET_RIREKI_Update();
+			case TYPE_KIYAKU:
+				return TYPE_KIYAKU_Update();
+			case TYPE_RECEIVED_MARKET:
+			case 164:
+				frame_++;
+				return frame_ < 50 || !(canvas_.CheckKeyPulse(KeyCode.A) || apdat_.IsPushSoftLabel(3)) || Pop();
+			case TYPE_CHINDON:
+				return process_.Frame() || Pop();
+			case TYPE_BUY_BILLING_ITEM:
+				return TYPE_BUY_BILLING_ITEM_Update();
+			case TYPE_USE_TOOL:
+			case TYPE_USE_TOOL_CHARA:
+			case TYPE_USE_CHARA_TOOL:
+				return UseToolUpdate();
+			case TYPE_TECH_UPGRADE:
+				return TYPE_TECH_UPGRADE_Update();
+			case TYPE_FRIENDAUB_EDIT:
+				return TYPE_FRIENDAUB_EDIT_Update();
+			case TYPE_PARTS_INFO:
+			case TYPE_EVOLUTION_WINDOW:
+			case TYPE_FLIER:
+				return PagerUpdate();
+			case TYPE_BILLING_ERR:
+			case TYPE_BOX_OPEN:
+			case TYPE_NEW_ENTRY:
+			case TYPE_FRIENDAUB_GET:
+			case TYPE_LICENSE_ACQUIRE:
+				frame_++;
+				return !(canvas_.CheckKeyPulse(KeyCode.A) || apdat_.IsPushSoftLabel(3)) || Pop();
+			}
+			return null;
+		}
+
+		/// <summary>Draws a screen whose Draw is in the parts; false for the other types.</summary>
+		private bool DrawScreen(Graphics g)
+		{
+			switch (type_) {
+			case TYPE_CAR_SHOP:
+			case TYPE_ITEM_SHOP:
+			case TYPE_TREASURE_SHOP:
+			case 95:
+				TYPE_CAR_SHOP_Draw(g);
+				break;
+			case TYPE_STORE:
+			case TYPE_EVOLUTION_SELECT:
+				TYPE_STORE_Draw(g);
+				break;
+			case TYPE_BUILD_UPGRADE:
+				MessageDraw(g);
+				break;
+			case TYPE_DEVELOPED_MACHINE:
+				TYPE_DEVELOPED_MACHINE_Draw(g);
+				break;
+			case TYPE_MARKET_RIREKI:
+				TYPE_MARKET_RIREKI_Draw(g);
+				break;
+			case TYPE_KIYAKU:
+				TYPE_KIYAKU_Draw(g);
+				break;
+			case TYPE_RECEIVED_MARKET:
+			case 164:
+				TYPE_RECEIVED_MARKET_Draw(g);
+				break;
+			case TYPE_CHINDON:
+				process_.Paint(g);
+				break;
+			case TYPE_FLIER:
+				DrawFlier(g, 120, (DataPack)ary1_.ElementAt(page_), frame_, ary1_.ConvertAll(o => (DataPack)o));
+				break;
+			default:
+				return DrawPlainScreen(g);
+			}
+			return true;
+		}
+
+		/// <summary>The screens drawn as a titled window with their lines.</summary>
+		private bool DrawPlainScreen(Graphics g)
+		{
+			string title;
+			List<string> lines = new List<string>();
+			switch (type_) {
+			case TYPE_BUY_BILLING_ITEM:
+				title = LT("購入");
+				lines.Add(itemData_ == null ? "" : itemData_.name_);
+				lines.Add(LT("接続中…"));
+				break;
+			case TYPE_BOX_OPEN:
+				title = LT("箱を開けた");
+				lines.Add(data_ == null ? "" : data_.GetName());
+				break;
+			case TYPE_NEW_ENTRY:
+				title = LT("新規エントリー");
+				lines.Add(entry_.name_);
+				lines.Add(circuit_.name_);
+				lines.Add(car_ == null ? LT("車がありません") : car_.name_);
+				lines.Add(chara_ == null ? LT("ドライバーがいません") : chara_.name_);
+				break;
+			case TYPE_FRIENDAUB_GET:
+				title = LT("フレンドボーナス");
+				lines.Add(LT("フレンドボーナスを獲得しました"));
+				break;
+			case TYPE_LICENSE_ACQUIRE:
+				title = LT("ライセンス取得");
+				lines.Add(license_.name_);
+				break;
+			case TYPE_USE_TOOL:
+				title = LT("アイテム使用");
+				lines.Add(LT("<0>を使います", itemData_.name_));
+				lines.Add(LT("所持") + " " + itemData_.GetNumText(itemData_.GetStock()));
+				break;
+			case TYPE_USE_TOOL_CHARA:
+			case TYPE_USE_CHARA_TOOL:
+				title = LT("アイテム使用");
+				lines.Add("< " + chara_.name_ + " " + chara_.energy_ + "/" + chara_.GetEnergyMax() + " >");
+				lines.Add(LT("<0>を使います", itemData_.name_) + " " + itemData_.GetNumText(itemData_.GetStock()));
+				break;
+			case TYPE_FRIENDAUB_EDIT:
+				title = LT("フレンドボーナス編集");
+				for (int i = 0; i < list2_.Length; i++) {
+					lines.Add((i == selects_[1] ? "> " : "  ") + (i + 1) + ": " + (list2_[i] < 0 ? "-" : "" + flist1_[list2_[i]]));
+				}
+				for (int i = 0; i < list1_.Length; i++) {
+					lines.Add((i == selects_[0] ? "* " : "  ") + flist1_[list1_[i]]);
+				}
+				break;
+			case TYPE_PARTS_INFO:
+				title = LT("パーツ情報");
+				Parts part = (Parts)ary1_.ElementAt(page_);
+				lines.Add("< " + part.GetName() + " " + (page_ + 1) + "/" + ary1_.Size() + " >");
+				lines.Add(part.GetExplain());
+				foreach (int[] perf in part.GetData().performance_) {
+					lines.Add(CarData.SPECKNAMES[perf[0]] + " +" + part.GetPerformance(perf[0]));
+				}
+				break;
+			case TYPE_EVOLUTION_WINDOW:
+				title = LT("進化");
+				lines.Add("< " + ((DataPack)ary1_.ElementAt(page_)).GetName() + " >");
+				break;
+			case TYPE_BILLING_ERR:
+				int[] r = DrawWindow(g, 190, 170, LT("通信エラー"), 8, 0, 0, 8);
+				textLay_.Draw(g, r[9], r[6] + 4);
+				return true;
+			case TYPE_BUILD_INFO:
+				return DrawBuildInfo(g);
+			case TYPE_HEAD_SELECT:
+				int[] h = DrawWindow(g, 218, 120, LT("顔を選ぶ"), 8, 24, 0, 4);
+				swipeBox_.Draw(g, h[3], h[0], h[4], h[6] - h[0], null);
+				for (int i = 0; i < HEAD_OPTIONS; i++) {
+					apdat_.resHead_.DrawSeb(g, h[9] + i * h[10] / HEAD_OPTIONS, h[6] + 20, i);
+				}
+				return true;
+			case TYPE_EQUIP_PARTS:
+				TYPE_EQUIP_PARTS_Draw(g);
+				return true;
+			case TYPE_TECH_UPGRADE:
+				TYPE_TECH_UPGRADE_Draw(g);
+				return true;
+			default:
+				return false;
+			}
+			int[] w = DrawWindow(g, 218, 40 + lines.Count * 18, title, 8, 0, 0, 8);
+			g.SetColor(30, 30, 30);
+			for (int i = 0; i < lines.Count; i++) {
+				g.DrawString(lines[i], w[9], w[6] + 4 + i * 18);
+			}
+			global::surface.GameView.AddTouch(2);
+			return true;
+		}
+
+		// ---- the developed machine: its specs revealed one by one against the design
+
+		private void TYPE_DEVELOPED_MACHINE_Init()
+		{
+			Car car = apdat_.groups_[arg1_].car_;
+			list5_ = main.Util.ArrayCopy(car.GetData().speck_);
+			list1_ = new int[] { car.GetSpeck(1), car.GetSpeck(2), car.GetSpeck(3) };
+			list2_ = new int[list1_.Length];
+			list3_ = new int[] { main.Util.Sum(list1_), list5_[1] + list5_[2] + list5_[3] };
+			resEvents_ = new ResourceManager[6];
+			eventIds_ = new int[] { 2 };
+			SetEvent(0);
+		}
+
+		private bool TYPE_DEVELOPED_MACHINE_Update()
+		{
+			frame_++;
+			if (select_ < list1_.Length) {
+				if (canvas_.CheckKeyPulse(KeyCode.A)) {
+					select_ = list1_.Length;
+				} else if (frame_ % REVEAL_FRAMES == 0) {
+					select_++;
+				}
+				return true;
+			}
+			if (canvas_.CheckKeyPulse(KeyCode.A) || apdat_.IsPushSoftLabel(3)) {
+				// The new records are kept once they have been shown.
+				int[] record = apdat_.groups_[arg1_].car_.GetData().highRecord_;
+				for (int i = 0; i < list1_.Length; i++) {
+					record[i] = System.Math.Max(record[i], list1_[i]);
+				}
+				return Pop();
+			}
+			return true;
+		}
+
+		/// <summary>Loads the event art of eventIds_[index].</summary>
+		private void SetEvent(int index)
+		{
+			int id = eventIds_[index];
+			resEvents_[id] = new ResourceManager("event" + id + ".inf");
+			resEvents_[id].Load(null, 3);
+		}
+
+		// ---- medal history, terms, billing
+
+		private bool TYPE_MARKET_RIREKI_Update()
+		{
+			if (canvas_.CheckKeyPulse(KeyCode.LEFT | KeyCode.RIGHT)) {
+				page_ = 1 - page_;
+				select_ = 0;
+				scrollValue_ = 0;
+			}
+			ScrollControl(page_ == 0 ? ary1_.Size() : main.AppData.ClampMax(system.coin.MyCoin.GetInstance().GetLog().Count, 100), 7);
+			return !apdat_.IsPushSoftLabel(3) || Pop();
+		}
+
+		/// <summary>Touch 100 reads the terms, 101 (or decide) agrees and closes with 0.</summary>
+		private bool TYPE_KIYAKU_Update()
+		{
+			frame_++;
+			if (canvas_.CheckKeyPulse(KeyCode.A)) {
+				if (select_ == 100) {
+					select_ = 101;
+					return Push(new SubForm(TYPE_MARKET_NOTES));
+				}
+				return Pop(0);
+			}
+			return true;
+		}
+
+		/// <summary>Asks the app store for the item's purchase; an unpaid answer ends it with a notice.</summary>
+		private bool TYPE_BUY_BILLING_ITEM_Update()
+		{
+			system.billing.MyBilling billing = system.billing.MyBilling.GetInstance();
+			billing.RegistApplyTask(true);
+			billing.UpdateApplyTask(true);
+			Pop();
+			return apdat_.Push(MakeDialog(system.BririlinText.LT("購入できませんでした")));
+		}
+
+		// ---- the chindon band's visit
+
+		private void InitChindon()
+		{
+			frame_ = 0;
+		}
+
+		/// <summary>The band plays across the screen; when it has gone (or decide), it walks on the game screen.</summary>
+		private bool ProChindon()
+		{
+			if (++frame_ >= CHINDON_FRAMES || canvas_.CheckKeyPulse(KeyCode.A)) {
+				apdat_.frmGame_.AppearChindon();
+				return false;
+			}
+			return true;
+		}
+
+		private void DrawChindon(Graphics g)
+		{
+			apdat_.resGame_.DrawSeb(g, view_.GetGameWidth() - frame_ * 4, TYPE_CHINDON, 0, frame_ % 4);
+			g.SetColor(255, 255, 255);
+			g.DrawString(LT("ちんどん屋がやって来た!"), view_.GetGameWidth() / 2, TYPE_CHINDON - 40, Graphics.HCENTER);
+			global::surface.GameView.AddTouch(2);
+		}
+
+		// ---- items used on people
+
+		/// <summary>USE_TOOL uses itemData_ at decide; the two person pickers page through list1_ with left and right first.</summary>
+		private bool UseToolUpdate()
+		{
+			if (type_ != TYPE_USE_TOOL && (canvas_.CheckKeyRepeat(KeyCode.LEFT) || canvas_.CheckKeyRepeat(KeyCode.RIGHT))) {
+				int d = canvas_.CheckKeyRepeat(KeyCode.LEFT) ? -1 : 1;
+				page_ = (page_ + d + list1_.Length) % list1_.Length;
+				if (type_ == TYPE_USE_CHARA_TOOL) {
+					itemData_ = apdat_.itemData_[list1_[page_]];
+				} else {
+					chara_ = apdat_.characters_[list1_[page_]];
+				}
+			}
+			if (canvas_.CheckKeyPulse(KeyCode.A)) {
+				UseItem(itemData_, type_ == TYPE_USE_TOOL ? null : chara_);
+				return Pop(type_ == TYPE_USE_CHARA_TOOL ? 1 : -1);
+			}
+			return !apdat_.IsPushSoftLabel(3) || Pop();
+		}
+
+		/// <summary>
+		/// Uses one of item: a person's energy is filled; with nobody, fuel and nitro fill their
+		/// stocks and a drink fills every member's energy.
+		/// </summary>
+		private void UseItem(ItemData item, Character chara)
+		{
+			item.SubStock(1);
+			if (item.GetStock() <= 0) {
+				store_.stock_.RemoveAll(p => p != null && p.Get<ItemData>() == item);
+			}
+			if (chara != null) {
+				chara.energy_ = chara.GetEnergyMax();
+			} else if (item.id_ == ITEM_FUEL) {
+				apdat_.AddFuel(REFILL);
+			} else if (item.id_ == ITEM_NITRO) {
+				apdat_.AddNitro(REFILL);
+			} else {
+				foreach (Group g in apdat_.groups_) {
+					foreach (Character c in g.GetMembers()) {
+						c.energy_ = c.GetEnergyMax();
+					}
+				}
+			}
+			apdat_.AddPopupMessage(0, LT("<0>を使いました", item.name_));
+		}
+
+		// ---- technology
+
+		private bool TYPE_TECH_UPGRADE_Update()
+		{
+			if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
+				page_ = (page_ - 1 + list1_.Length) % list1_.Length;
+			} else if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
+				page_ = (page_ + 1) % list1_.Length;
+			}
+			if (canvas_.CheckKeyPulse(KeyCode.A)) {
+				TechnologyData tech = apdat_.technologyData_[list1_[page_]];
+				int cost = (tech.level_ + 1) * TECH_POINTS;
+				if (!apdat_.CheckPoint(cost)) {
+					return Push(LT("研究データが不足しています"), 1, cost);
+				}
+				apdat_.SubPoint(cost);
+				tech.level_++;
+				apdat_.AddPopupMessage(0, LT("<0>がLv<1>になりました", tech.name_ + "\t" + tech.level_));
+				technology_ = tech;
+				page_ = 0;
+				TYPE_TECH_UPGRADE_Init();
+				return list1_.Length > 0 || Pop(1);
+			}
+			return !apdat_.IsPushSoftLabel(3) || Pop();
+		}
+
+		private void TYPE_TECH_UPGRADE_Draw(Graphics g)
+		{
+			TechnologyData tech = apdat_.technologyData_[list1_[page_]];
+			int[] r = DrawWindow(g, 218, 120, LT("技術の強化"), 8, 24, 0, 8, page_, list1_.Length, 0, 0);
+			g.SetColor(30, 30, 30);
+			g.DrawString(tech.name_, r[9], r[6] - 18);
+			int[] widths = { 80, r[10] - 80 };
+			DrawTable(g, r[9], r[6], 2, 2, widths, new int[] { Graphics.GetColorOfRGB(230, 240, 255), -1 });
+			g.SetColor(30, 30, 30);
+			g.DrawString(LT("レベル"), r[9] + 4, r[6] + 3);
+			g.DrawString(tech.level_ + "/" + tech.GetLevelLimit(null), r[9] + 84, r[6] + 3);
+			g.DrawString(LT("費用"), r[9] + 4, r[6] + 20);
+			g.DrawString(LT("<0>pt", (long)((tech.level_ + 1) * TECH_POINTS)), r[9] + 84, r[6] + 20);
+		}
+
+		// ---- friend bonus slots
+
+		/// <summary>Up and down choose a bonus, left and right a slot; decide puts the bonus in the slot; back keeps the slots and closes.</summary>
+		private bool TYPE_FRIENDAUB_EDIT_Update()
+		{
+			if (list1_.Length > 0) {
+				if (canvas_.CheckKeyRepeat(KeyCode.UP)) {
+					selects_[0] = (selects_[0] - 1 + list1_.Length) % list1_.Length;
+				} else if (canvas_.CheckKeyRepeat(KeyCode.DOWN)) {
+					selects_[0] = (selects_[0] + 1) % list1_.Length;
+				}
+			}
+			if (list2_.Length > 0) {
+				if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
+					selects_[1] = (selects_[1] - 1 + list2_.Length) % list2_.Length;
+				} else if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
+					selects_[1] = (selects_[1] + 1) % list2_.Length;
+				}
+				if (canvas_.CheckKeyPulse(KeyCode.A) && list1_.Length > 0) {
+					list2_[selects_[1]] = list1_[selects_[0]];
+				}
+			}
+			if (apdat_.IsPushSoftLabel(3)) {
+				for (int j = 0; j < list2_.Length; j++) {
+					apdat_.save_.ints[0x65 + j] = list2_[j];
+				}
+				return Pop();
+			}
+			return true;
+		}
+
+		// ---- paged viewers: parts info, evolution, fliers
+
+		/// <summary>Left and right turn the page; on parts info the second button throws the part away (asked first).</summary>
+		private bool PagerUpdate()
+		{
+			frame_++;
+			if (dialog_ != null) {
+				SubForm d = dialog_;
+				dialog_ = null;
+				if (d.result_ == 0) {
+					Parts part = (Parts)ary1_.ElementAt(page_);
+					store_.stock_.RemoveAll(p => p != null && p.Get<Parts>() == part);
+					ary1_.RemoveElementAt(page_);
+					page_ = main.AppData.ClampMax(page_, ary1_.Size() - 1);
+					if (ary1_.Size() == 0) {
+						return Pop();
+					}
+				}
+			}
+			int turn = canvas_.CheckKeyRepeat(KeyCode.LEFT) ? -1 : canvas_.CheckKeyRepeat(KeyCode.RIGHT) ? 1 : 0;
+			page_ = (page_ + turn + ary1_.Size()) % ary1_.Size();
+			if (type_ == TYPE_PARTS_INFO && canvas_.CheckKeyPulse(KeyCode.E)) {
+				Parts part = (Parts)ary1_.ElementAt(page_);
+				if (part.lock_) {
+					return Push(LT("ロックされています"));
+				}
+				return Push(LT("<0>を捨てます", part.GetName()), LT(BUTTONSTR_HAI_IIE));
+			}
+			if (type_ == TYPE_FLIER && canvas_.CheckKeyPulse(KeyCode.A)) {
+				SubForm f = new SubForm(((DataPack)ary1_.ElementAt(page_)).type_ == DataPack.TYPE_LIMITED_LOTTERY ? TYPE_LOTTERY : TYPE_TREASURE_SHOP);
+				Push(f);
+				return Pop();
+			}
+			return !apdat_.IsPushSoftLabel(3) || Pop();
+		}
+
+		/// <summary>The open limited lotteries and the items on sale for medals, one flier each.</summary>
+		private void TYPE_FLIER_Init()
+		{
+			ary1_ = new java.util.Vector();
+			foreach (LimitedLotteryData lot in apdat_.limitedLotData_) {
+				if (lot != null && lot.IsEnable()) {
+					ary1_.Add(new DataPack(lot));
+				}
+			}
+			foreach (ItemData item in apdat_.itemData_) {
+				if (item != null && item.productId_ != -1 && item.saleNum_ > 0) {
+					ary1_.Add(new DataPack(item));
+				}
+			}
+		}
+
+
+		private void AddShineRopeEffect(int x, int y, int height, bool a)
+		{
+			if (loopCounter_ % 20 == 0) {
+				ropeShines_.Add(new int[] { 1, 0, x, y + main.Util.Random(height), 0 });
+			}
+		}
+
+		// ---- buildings
+
+		private bool DrawBuildInfo(Graphics g)
+		{
+			List<string> lines = new List<string>();
+			string title;
+			if (building_ == null) {
+				title = LT("建設");
+				lines.Add("< " + chipModel_.name_ + " " + (page_ + 1) + "/" + list1_.Length + " >");
+				lines.Add(chipModel_.explain_);
+				lines.Add(LT("建設時間 <0>分", chipModel_.GetBuildTime() / 60000));
+			} else {
+				title = building_.GetName() + " Lv" + building_.level_;
+				if (building_.IsConstructing()) {
+					lines.Add(LT("建設中 残り<0>分", (building_.model_.GetBuildTime() - building_.progressConstructTime_) / 60000));
+				} else if (building_.isUpgrade_) {
+					lines.Add(LT("アップグレード中 残り<0>分", (building_.GetUpgradeTime(-1) - building_.progressUpgradeTime_) / 60000));
+				} else {
+					lines.Add(LT("アップグレード費用") + " " + YEN(building_.GetUpgradeCost(-1)));
+				}
+			}
+			int[] w = DrawWindow(g, 218, 40 + lines.Count * 18, title, 8, 0, 0, 8);
+			g.SetColor(30, 30, 30);
+			for (int i = 0; i < lines.Count; i++) {
+				g.DrawString(lines[i], w[9], w[6] + 4 + i * 18);
+			}
+			return true;
+		}
+
+		/// <summary>Starts building model on the grounds; the screen then shows the new building.</summary>
+		private void DecideBuild(ChipModel model)
+		{
+			building_ = new Building(model);
+			apdat_.mapFactory_.buildings_.Add(building_);
+			apdat_.AddPopupMessage(0, LT("<0>の建設を開始", model.name_));
+		}
+
+		private void LaboTaskFinish(Building b)
+		{
+			b.laboTask_.Finish();
+		}
+
+		/// <summary>The research data that switching on every idle power-up lab costs.</summary>
+		private int GetAllPowerLaboCost()
+		{
+			int cost = 0;
+			foreach (object o in apdat_.mapFactory_.buildings_) {
+				Building b = o as Building;
+				if (b != null && b.IsPowerUpLabo() && !b.isToggle_ && !b.IsConstructing() && !b.isUpgrade_) {
+					cost += b.GetPowerUpLaboCost();
+				}
+			}
+			return cost;
+		}
+
+		// ---- entries and equipment
+
+		/// <summary>The first team's car and driver, else the first car ready in the garage and nobody.</summary>
+		private void GetDefaultCarDriver(out Car car, out Character chara)
+		{
+			foreach (Group g in apdat_.groups_) {
+				if (g.car_ != null) {
+					car = g.car_;
+					chara = g.GetDriver();
+					return;
+				}
+			}
+			car = apdat_.garage_.Find(c => c.state_ == 0);
+			chara = null;
+		}
+
+		/// <summary>
+		/// The parts that fit slot arg1_ of car_ (the garage's first car if none was given): the
+		/// store's parts of the slot's kind, the one fitted now, and those on other cars marked
+		/// fitted (opt_ {0}); the first row (null) empties the slot.
+		/// </summary>
+		private void TYPE_EQUIP_PARTS_Init()
+		{
+			car_ = car_ ?? apdat_.garage_[0];
+			parts_ = car_.parts_[arg1_];
+			ary1_ = new java.util.Vector();
+			ary1_.Add(null);
+			if (parts_ != null) {
+				ary1_.Add(new DataPack(parts_));
+			}
+			foreach (DataPack p in store_.stock_) {
+				if (p != null && p.type_ == DataPack.TYPE_PARTS && p.Get<Parts>().GetData().type_ == arg1_) {
+					ary1_.Add(new DataPack(p.Get<Parts>()));
+				}
+			}
+			foreach (Car c in apdat_.garage_) {
+				if (c != car_ && c.parts_[arg1_] != null) {
+					DataPack p = new DataPack(c.parts_[arg1_]);
+					p.opt_ = new int[] { 0 };
+					ary1_.Add(p);
+				}
+			}
+		}
+
+		private void TYPE_EQUIP_PARTS_Draw(Graphics g)
+		{
+			int[] r = DrawWindow(g, 218, 40 + ary1_.Size() * 18, car_.name_, 8, 0, 0, 8);
+			for (int i = 0; i < ary1_.Size(); i++) {
+				DataPack p = (DataPack)ary1_.ElementAt(i);
+				int y = r[6] + 4 + i * 18;
+				g.SetColor(i == select_ ? main.AppData.COLOR_SELECT_TEXT : Graphics.GetColorOfRGB(30, 30, 30));
+				g.DrawString(p == null ? LT("外す") : p.GetName() + (p.Get<Parts>() == parts_ ? " " + LT("装備中") : p.opt_ != null ? " " + LT("装着済") : ""), r[9], y);
+				global::surface.GameView.AddTouch(g, 11, r[9], y - 1, r[10], 16, VALUE_SELECT | i);
+			}
+		}
+	}
+}
