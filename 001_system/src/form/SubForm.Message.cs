@@ -65,7 +65,7 @@ namespace form
 			g.FillRect(10, y, w - 20, 80);
 			g.SetColor(30, 30, 30);
 			int ty = y + 4;
-			foreach (string line in message_.Replace("<br>", "\n").Split('\n')) {
+			foreach (string line in (message_ ?? "").Replace("<br>", "\n").Split('\n')) {
 				g.DrawString(line, 20, ty);
 				ty += 18;
 			}

@@ -1,0 +1,155 @@
+using bririlin.unity.ui;
+using form;
+using game;
+using main;
+using Xunit;
+
+public class SubFormTests
+{
+	private static AppData NewGame()
+	{
+		Game.Start();
+		Game.Do("wait 70", "key Return", "wait 1");
+		return AppData.GetInstance();
+	}
+
+	private static SubForm Open(SubForm f)
+	{
+		AppData.GetInstance().Push(f);
+		Game.Do("wait 2");
+		return f;
+	}
+
+	[Fact]
+	public void CarShopSellsAKitForItsPriceAndRefusesOneBeyondTheMoney()
+	{
+		AppData a = NewGame();
+		Open(new SubForm(SubForm.TYPE_CAR_SHOP));
+		Assert.Contains("ベーシックセダン", Game.Screen());
+		Game.Do("key Return", "wait 1", "key Return", "wait 2");
+		Assert.Equal(100000, a.save_.lngs[0]);
+		Assert.Equal("ベーシックセダン", Assert.Single(a.store_.stock_).GetName());
+		Game.Do("key DownArrow", "key Return", "wait 1", "key Return", "wait 2");
+		Assert.Contains("お金が足りません", Game.Screen());
+		Assert.Equal(100000, a.save_.lngs[0]);
+		Assert.Single(a.store_.stock_);
+	}
+
+	[Fact]
+	public void BuyBackPaysHalfForAPartAndKeepsALockedOne()
+	{
+		AppData a = NewGame();
+		Parts locked = new Parts(a.partsData_[1], null);
+		locked.lock_ = true;
+		a.store_.Add(new Parts(a.partsData_[0], null), true);
+		a.store_.Add(locked, true);
+		Open(new SubForm(95));
+		Game.Do("key RightArrow", "wait 1", "key Return", "wait 1", "key Return", "wait 2");
+		Assert.Equal(300000 + 15000, a.save_.lngs[0]);
+		Assert.Same(locked, Assert.Single(a.store_.stock_).Get<Parts>());
+		Game.Do("key Return", "wait 1", "key Return", "wait 2");
+		Assert.Contains("ロックされています", Game.Screen());
+		Assert.Single(a.store_.stock_);
+	}
+
+	[Fact]
+	public void TreasureShopTakesMedalsOnlyWhenThereAreEnough()
+	{
+		AppData a = NewGame();
+		Open(new SubForm(SubForm.TYPE_TREASURE_SHOP));
+		Game.Do("key Return", "wait 1", "key Return", "wait 2");
+		Assert.Contains("メダルが足りません", Game.Screen());
+		Game.Do("key Return", "wait 1");
+		a.AddMedal(7, 0);
+		Game.Do("key Return", "wait 1", "key Return", "wait 2");
+		Assert.Equal(2, a.GetMedal());
+		Assert.Equal(1, a.itemData_[2].GetStock());
+	}
+
+	[Fact]
+	public void StoreUsesAnItemAndShowsTheStockLeft()
+	{
+		AppData a = NewGame();
+		a.store_.Add(a.itemData_[0], 3);
+		Open(new SubForm(SubForm.TYPE_STORE));
+		Game.Do("key E", "wait 2");
+		Assert.Contains("ガソリンを使います", Game.Screen());
+		Game.Do("key Return", "wait 2");
+		Assert.Equal(50, a.GetFuel());
+		Assert.Equal(2, a.itemData_[0].GetStock());
+		Assert.Equal(SubForm.TYPE_STORE, Assert.IsType<SubForm>(Game.Top()).type_);
+		Assert.Contains("×2", Game.Screen());
+	}
+
+	[Fact]
+	public void EquippingAPartMovesItFromTheStoreToTheCarAndBack()
+	{
+		AppData a = NewGame();
+		Car car = new Car(0, 1, 0);
+		a.garage_.Add(car);
+		Parts tyre = new Parts(a.partsData_[0], null);
+		a.store_.Add(tyre, true);
+		Open(new SubForm(SubForm.TYPE_EQUIP_PARTS));
+		Game.Do("key DownArrow", "key Return", "wait 2");
+		Assert.Same(tyre, car.parts_[0]);
+		Assert.Empty(a.store_.stock_);
+		Open(new SubForm(SubForm.TYPE_EQUIP_PARTS));
+		Game.Do("key Return", "wait 2");
+		Assert.Null(car.parts_[0]);
+		Assert.Same(tyre, Assert.Single(a.store_.stock_).Get<Parts>());
+	}
+
+	[Theory]
+	[InlineData("key Return", 0)]
+	[InlineData("key RightArrow|key Return", 1)]
+	[InlineData("key Escape", -1)]
+	public void ADialogsAnswerReachesItsResult(string commands, int expected)
+	{
+		NewGame();
+		SubForm d = Open(SubForm.MakeDialog("?", SubForm.BUTTONSTR_HAI_IIE));
+		Game.Do(commands.Split('|'));
+		Game.Do("wait 1");
+		Assert.False(d.IsAlive());
+		Assert.Equal(expected, d.result_);
+	}
+
+	[Fact]
+	public void FrameMenuReturnsTheChosenRowsItemAndWhetherItIsEnabled()
+	{
+		NewGame();
+		SubForm m = Open(new SubForm(4));
+		m.list1_ = new[] { 5, 9 };
+		m.list2_ = new[] { 1, 0 };
+		Canvas.GetInstance().PressKey(KeyCode.DOWN);
+		Assert.Null(m.FrameMenu());
+		Game.Do("wait 1");
+		Canvas.GetInstance().PressKey(KeyCode.A);
+		Assert.Equal(new[] { 9, 0 }, m.FrameMenu());
+	}
+
+	[Fact]
+	public void TechnologyUpgradeSpendsResearchDataOrRefuses()
+	{
+		AppData a = NewGame();
+		Open(new SubForm(SubForm.TYPE_TECH_UPGRADE));
+		Game.Do("key Return", "wait 2");
+		Assert.Contains("研究データが不足しています", Game.Screen());
+		Game.Do("key Return", "wait 1");
+		a.save_.ints[21] = 15;
+		Game.Do("key Return", "wait 2");
+		Assert.Equal(1, a.technologyData_[0].level_);
+		Assert.Equal(5, a.save_.ints[21]);
+	}
+
+	[Fact]
+	public void BuildInfoStartsTheChosenBuilding()
+	{
+		AppData a = NewGame();
+		Open(new SubForm(SubForm.TYPE_BUILD_INFO));
+		Game.Do("key RightArrow", "wait 1", "key Return", "wait 2");
+		game.map.Building b = Assert.IsType<game.map.Building>(Assert.Single(a.mapFactory_.buildings_));
+		Assert.Equal("研究所", b.GetName());
+		Assert.True(b.IsConstructing());
+		Assert.Contains("研究所 Lv1", Game.Screen());
+	}
+}
