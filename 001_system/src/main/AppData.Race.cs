@@ -21,14 +21,6 @@ namespace main
 		public const int MAPID_RACE = 1;
 		public const int MAPID_RACE2 = 2;
 
-		/// <summary>No collaboration is running (None); the others are the partners' events.</summary>
-		public enum Collabos
-		{
-			None = -1,
-			Funya = 0,
-			Gumball = 1,
-		}
-
 		/// <summary>resRace_ seb of each splash effect; -1 none.</summary>
 		public static readonly int[] EFF3DSPLASH = { 40, 41, -1 };
 
