@@ -153,18 +153,14 @@ namespace form
 					return Push(menu_);
 				}
 				if (state_ == STATE_RESULT && apdat_.IsPushSoftLabel(5)) {
-					if (PlaceOf(players_[0]) == 0 && !players_[0].destroy_) {
+					if (((java.util.Vector<object>)resultRacers_).IndexOf(players_[0]) == 0 && !players_[0].destroy_) {
 						state_ = STATE_CELEMONY;
-						celemonyFrame_ = 0;
 						return true;
 					}
 					return Leave();
 				}
-			} else if (state_ == STATE_CELEMONY) {
-				celemonyFrame_++;
-				if (apdat_.IsPushSoftLabel(5)) {
-					return Leave();
-				}
+			} else if (state_ == STATE_CELEMONY && apdat_.IsPushSoftLabel(5)) {
+				return Leave();
 			}
 			for (int i = apdat_.effects_.Count - 1; i >= 0; i--) {
 				if (--apdat_.effects_[i][4] <= 0) {
@@ -181,16 +177,6 @@ namespace form
 				apdat_.save_.ints[24] = backupOpenRace_;
 			}
 			return formMan_.ChangeCurrentForm(apdat_.frmGame_, false);
-		}
-
-		private int PlaceOf(Human h)
-		{
-			for (int i = 0; i < ((java.util.Vector<object>)resultRacers_).Size(); i++) {
-				if (((java.util.Vector<object>)resultRacers_).ElementAt(i) == h) {
-					return i;
-				}
-			}
-			return -1;
 		}
 
 		/// <summary>
