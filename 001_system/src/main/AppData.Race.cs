@@ -92,10 +92,16 @@ namespace main
 			}
 		}
 
-		/// <summary>Makes the generated body images the humans' drivers wear.</summary>
+		/// <summary>Makes the lamp images of the humans' cars and the generated body images their drivers wear.</summary>
 		public void UpdateResource(Vector humans)
 		{
 			for (int i = 0; i < humans.Size(); i++) {
+				Car car = ((Human)humans.ElementAt(i)).car_;
+				int lamp = car == null ? -1 : car.GetData().lamp_;
+				if (lamp >= 0 && imgCarLamp_[lamp] == null) {
+					imgCarLamp_[lamp] = new Image(16, 16);
+					imgBreakeLamp_[lamp] = new Image(16, 16);
+				}
 				Character c = ((Human)humans.ElementAt(i)).driver_;
 				if (c == null || c.body_.Length == 0 || c.body_[0] < 100) {
 					continue;
