@@ -225,10 +225,10 @@ namespace form
 			return Pop();
 		}
 
-		/// <summary>Whether this screen takes input now: it is on top and its opening has run.</summary>
+		/// <summary>Whether this screen takes input now: it is on top.</summary>
 		public bool Active()
 		{
-			return apdat_.IsTopForm(this) && frame_ >= 0;
+			return apdat_.IsTopForm(this);
 		}
 
 		/// <summary>A tapped row becomes the selection (the tap then counts as decide), a tapped tab the tab box's choice, a tapped flier decide.</summary>
@@ -240,6 +240,8 @@ namespace form
 				swipeBox_.Decide(value);
 			} else if (type == 0 && type_ == TYPE_FLIER) {
 				canvas_.PressKey(KeyCode.A);
+			} else {
+				base.SetTouchValue(type, value);
 			}
 		}
 

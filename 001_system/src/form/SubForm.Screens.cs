@@ -11,7 +11,7 @@ namespace form
 	public partial class SubForm
 	{
 		/// <summary>The sale and lottery fliers, paged (DrawFlier).</summary>
-		public const int TYPE_FLIER = 231;
+		public const int TYPE_FLIER = 232;
 		private const int REVEAL_FRAMES = 10;
 		private const int CHINDON_FRAMES = 60;
 		private const int HEAD_OPTIONS = 6;

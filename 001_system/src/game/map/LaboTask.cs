@@ -10,13 +10,11 @@ namespace game.map
 
 		public int type_ = -1;
 		private long remaining_;
-		private DataPack data_;
 		private readonly List<data.Character> trainees_ = new List<data.Character>();
 
 		public void Init(int type, DataPack data)
 		{
 			type_ = type;
-			data_ = data;
 			trainees_.Clear();
 			remaining_ = 0;
 		}

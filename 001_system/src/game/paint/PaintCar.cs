@@ -1,24 +1,21 @@
 namespace game.paint
 {
-	/// <summary>How a car is drawn: its body style, facing and colour.</summary>
+	/// <summary>How a car is drawn: its body style and facing.</summary>
 	public class PaintCar
 	{
 		public int bodyStyle_;
 		public int direction_;
-		public int color_;
 
 		public PaintCar(Car car, int direction, int a, int b, int c)
 		{
 			bodyStyle_ = car.GetData().bodyStyle_;
 			direction_ = direction;
-			color_ = car.color_;
 		}
 
 		public PaintCar(data.CarData car, int direction, int color, int grade, bool a, int b, int c, int d, int e)
 		{
 			bodyStyle_ = car.bodyStyle_;
 			direction_ = direction;
-			color_ = color;
 		}
 	}
 }

@@ -46,12 +46,6 @@ namespace system.billing.ui
 			}
 		}
 
-		/// <summary>The item of an id, or null.</summary>
-		public BillingItem GetItem(int id)
-		{
-			return id >= 0 && id < items_.Length ? items_[id] : null;
-		}
-
 		public BillingItem[] GetItems()
 		{
 			return items_;
