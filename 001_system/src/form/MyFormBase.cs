@@ -8,6 +8,7 @@ namespace form
 	public class MyFormBase : FormBase
 	{
 		private const int TITLE_H = 18;
+		private const int VALUE_ORIENTATION = 0xB0000;
 
 		public main.AppData apdat_;
 		public FormManager formMan_;
@@ -16,6 +17,21 @@ namespace form
 		{
 			apdat_ = main.AppData.GetInstance();
 			formMan_ = FormManager.GetInstance();
+		}
+
+		/// <summary>Touch value 0xB0000 is the screen setting that the system save keeps: -1 turns freely (ads removed), 0-3 a fixed orientation.</summary>
+		public override void SetTouchValue(int type, int value)
+		{
+			if (type == VALUE_ORIENTATION) {
+				apdat_.sysSave_.ints[0] = value;
+			} else {
+				base.SetTouchValue(type, value);
+			}
+		}
+
+		public override int GetTouchValue(int type, int index)
+		{
+			return type == VALUE_ORIENTATION ? apdat_.sysSave_.ints[0] : base.GetTouchValue(type, index);
 		}
 
 		/// <summary>The form manager's frame counter.</summary>

@@ -13,10 +13,11 @@ namespace main
 		/// <summary>Compensation scripts received as gifts, waiting for their screen.</summary>
 		public List<string> compensations_ = new List<string>();
 
+		/// <summary>Medals of a store product; a gift code's have no item, and their set is kept under -1.</summary>
 		public void AddMedal(int count, BillingItem item)
 		{
 			AddMedal(count, MEDAL_BOUGHT);
-			system.coin.MyCoin.GetInstance().AddCoinSet(item.GetId(), count, GetTimeMillis());
+			system.coin.MyCoin.GetInstance().AddCoinSet(item == null ? -1 : item.GetId(), count, GetTimeMillis());
 		}
 
 		/// <summary>The item sold as the store product with this id, or null.</summary>

@@ -64,6 +64,9 @@ namespace main
 			teamData_ = LoadTable<TeamData>("team");
 			technologyData_ = LoadTable<TechnologyData>("technology");
 			trainingData_ = LoadTable<TrainingData>("training");
+			foreach (ItemData item in itemData_) {
+				if (item != null) item.billingGift_ = Array.ConvertAll(item.billingGift_, p => UnpackElements(p.Get<int>()));
+			}
 		}
 
 		/// <summary>The tables whose rows' states the game save keeps.</summary>
@@ -105,6 +108,8 @@ namespace main
 			if (t == typeof(bool)) return s == "1" || s == "true";
 			if (t == typeof(int[])) return Util.GetIntArray(s);
 			if (t == typeof(int[][])) return Util.GetInt2Array(s);
+			// Packed element codes, which LoadTables turns into packs once every table is read.
+			if (t == typeof(DataPack[])) return Array.ConvertAll(Util.GetIntArray(s), c => new DataPack(c));
 			return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 		}
 	}
