@@ -152,4 +152,23 @@ public class SubFormTests
 		Assert.True(b.IsConstructing());
 		Assert.Contains("研究所 Lv1", Game.Screen());
 	}
+
+	[Fact]
+	public void APurchaseWithNoticeIsDeliveredByItsReportAndAShopPurchaseTheStoreCancelsIsRefused()
+	{
+		AppData a = NewGame();
+		system.billing.MyBilling b = system.billing.MyBilling.GetInstance();
+		b.AddApplyTask(new system.billing.ui.ApplyTask(b.GetItem(30), system.billing.ui.ApplyTask.TYPE_PROVISION, true));
+		b.UpdateApplyTask(true);
+		Game.Do("wait 60");
+		Assert.Equal(SubForm.TYPE_RECEIVED_MARKET, Assert.IsType<SubForm>(Game.Top()).type_);
+		Assert.Equal(500, a.GetMedal());
+		Assert.Contains("報告", Game.Screen());
+		Game.Do("key Return", "wait 1");
+		Assert.Same(a.frmGame_, Game.Top());
+		Open(new SubForm(SubForm.TYPE_TREASURE_SHOP));
+		Game.Do("key DownArrow", "key Return", "wait 1", "key Return", "wait 3");
+		Assert.Contains("購入できませんでした", Game.Screen());
+		Assert.Equal(500, a.GetMedal());
+	}
 }

@@ -54,6 +54,10 @@ namespace form
 				if (applyTask_ == null && data_ == null) {
 					return Pop();
 				}
+				// The billing hands a purchase with notice to this screen, which delivers it.
+				if (applyTask_ != null) {
+					system.billing.MyBilling.GetInstance().Provisioning(applyTask_);
+				}
 				break;
 			case TYPE_CHINDON:
 				TYPE_CHINDON_Init();
@@ -412,14 +416,16 @@ namespace form
 			return true;
 		}
 
-		/// <summary>Asks the app store for the item's purchase; an unpaid answer ends it with a notice.</summary>
+		/// <summary>Runs the app store's purchase of itemData_'s product; a purchase that does not go through ends with a notice.</summary>
 		private bool TYPE_BUY_BILLING_ITEM_Update()
 		{
 			system.billing.MyBilling billing = system.billing.MyBilling.GetInstance();
-			billing.RegistApplyTask(true);
-			billing.UpdateApplyTask(true);
+			system.billing.ui.BillingItem item = itemData_ == null ? null : billing.GetItem(itemData_.productId_);
 			Pop();
-			return apdat_.Push(MakeDialog(system.BririlinText.LT("購入できませんでした")));
+			if (item == null || !billing.StartPurchase(item)) {
+				return apdat_.Push(MakeDialog(system.BririlinText.LT("購入できませんでした")));
+			}
+			return true;
 		}
 
 		// ---- the chindon band's visit
