@@ -341,7 +341,11 @@ namespace form
 			for (int i = 0; i < lines.Count; i++) {
 				g.DrawString(lines[i], w[9], w[6] + 4 + i * 18);
 			}
-			global::surface.GameView.AddTouch(2);
+			if (type_ == TYPE_PARTS_INFO) {
+				DrawKeyButton(g, LT("捨てる"), w[7] - 40, w[2] + 2, KeyCode.E);
+			} else {
+				global::surface.GameView.AddTouch(2);
+			}
 			return true;
 		}
 

@@ -244,6 +244,15 @@ namespace form
 			}
 		}
 
+		/// <summary>A button that presses key when touched.</summary>
+		private void DrawKeyButton(Graphics g, string label, int x, int y, int key)
+		{
+			apdat_.DrawRirekiBox(g, x, y, 40);
+			g.SetColor(30, 30, 30);
+			g.DrawString(label, x + 20, y + 6, Graphics.HCENTER);
+			global::surface.GameView.AddTouch(g, 2, x, y, 40, 24, 0, bririlin.unity.surface.TouchOption.Create().Keys(key));
+		}
+
 		/// <summary>Tab arrows at the window's sides: they turn the page (touch ids 24 and 25 press left and right).</summary>
 		private void DrawSwipeScroll(Graphics g, int[] r, SwipeBox box)
 		{
@@ -317,6 +326,7 @@ namespace form
 				g.DrawString(LT("何も持っていません"), 120, c[6] + 8, Graphics.HCENTER);
 			} else if (select_ < rows.Count && rows[select_].type_ == DataPack.TYPE_ITEM) {
 				DrawItemInfo(g, c[9] + 5, c[8] - 15, c[10] - 10, rows[select_].Get<ItemData>());
+				DrawKeyButton(g, LT("使用"), c[7] - 40, c[8] + 2, KeyCode.E);
 			}
 		}
 	}
