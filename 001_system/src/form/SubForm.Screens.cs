@@ -11,7 +11,7 @@ namespace form
 	public partial class SubForm
 	{
 		/// <summary>The sale and lottery fliers, paged (DrawFlier).</summary>
-		public const int TYPE_FLIER = 231;
+		public const int TYPE_FLIER = 232;
 		private const int REVEAL_FRAMES = 10;
 		private const int CHINDON_FRAMES = 60;
 		private const int HEAD_OPTIONS = 6;
@@ -53,6 +53,10 @@ namespace form
 			case TYPE_RECEIVED_MARKET:
 				if (applyTask_ == null && data_ == null) {
 					return Pop();
+				}
+				// The billing hands a purchase with notice to this screen, which delivers it.
+				if (applyTask_ != null) {
+					system.billing.MyBilling.GetInstance().Provisioning(applyTask_);
 				}
 				break;
 			case TYPE_CHINDON:
@@ -337,7 +341,11 @@ namespace form
 			for (int i = 0; i < lines.Count; i++) {
 				g.DrawString(lines[i], w[9], w[6] + 4 + i * 18);
 			}
-			global::surface.GameView.AddTouch(2);
+			if (type_ == TYPE_PARTS_INFO) {
+				DrawKeyButton(g, LT("捨てる"), w[7] - 40, w[2] + 2, KeyCode.E);
+			} else {
+				global::surface.GameView.AddTouch(2);
+			}
 			return true;
 		}
 
@@ -412,14 +420,16 @@ namespace form
 			return true;
 		}
 
-		/// <summary>Asks the app store for the item's purchase; an unpaid answer ends it with a notice.</summary>
+		/// <summary>Runs the app store's purchase of itemData_'s product; a purchase that does not go through ends with a notice.</summary>
 		private bool TYPE_BUY_BILLING_ITEM_Update()
 		{
 			system.billing.MyBilling billing = system.billing.MyBilling.GetInstance();
-			billing.RegistApplyTask(true);
-			billing.UpdateApplyTask(true);
+			system.billing.ui.BillingItem item = itemData_ == null ? null : billing.GetItem(itemData_.productId_);
 			Pop();
-			return apdat_.Push(MakeDialog(system.BririlinText.LT("購入できませんでした")));
+			if (item == null || !billing.StartPurchase(item)) {
+				return apdat_.Push(MakeDialog(system.BririlinText.LT("購入できませんでした")));
+			}
+			return true;
 		}
 
 		// ---- the chindon band's visit
