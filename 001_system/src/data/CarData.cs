@@ -3,8 +3,9 @@ namespace data
 	/// <summary>A car model: its base specs (speck_, 28 slots), body style, grades and shop state.</summary>
 	public class CarData : TableData
 	{
-		/// <summary>The names of the first specs (0 weight, 1 top speed, 2 acceleration, 3 cornering, 4 braking, 5 durability).</summary>
-		public static readonly string[] SPECKNAMES = { "重量", "最高速", "加速", "旋回", "制動", "耐久" };
+		/// <summary>The names of the specs (0 weight, 1 top speed, 2 acceleration, 3 cornering, 4 braking, 5 durability, 22-25 grip on each road surface); the others have none.</summary>
+		public static readonly string[] SPECKNAMES = { "重量", "最高速", "加速", "旋回", "制動", "耐久", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "",
+			"舗装グリップ", "ダートグリップ", "草地グリップ", "砂地グリップ" };
 
 		/// <summary>The price of its kit in the car shop.</summary>
 		public int price_;

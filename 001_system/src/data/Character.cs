@@ -19,7 +19,16 @@ namespace data
 		public int tension_;
 		public int auraLevel_ = -1;
 		public int useAuraLevel_;
-		public int useAuraType_;
+		/// <summary>0 while an aura is used in the training under way, -1 otherwise.</summary>
+		public int useAuraType_ = -1;
+		/// <summary>When energy_ was last brought up to date.</summary>
+		public long energyTime_;
+
+		public static readonly string[] STATUSNAME = { "速さ", "技術", "体力", "知力", "運", "根性" };
+		/// <summary>An aura by level: {level, status gain %, money %}.</summary>
+		public static readonly int[][] AURAPARAM = { new int[] { 0, 150, 150 }, new int[] { 1, 200, 200 }, new int[] { 2, 300, 300 } };
+		/// <summary>Milliseconds in which one point of energy comes back.</summary>
+		private const long ENERGY_HEAL_TIME = 180000L;
 		public int GetColor()
 		{
 			return color_;
@@ -48,6 +57,38 @@ namespace data
 		public int GetEnergyMax()
 		{
 			return energyMax_;
+		}
+
+		public long GetEnergyHealTime()
+		{
+			return ENERGY_HEAL_TIME;
+		}
+
+		/// <summary>Brings back the energy for the time passed since the last call.</summary>
+		public void UpdateEnergy()
+		{
+			long now = main.AppData.GetTimeMillis();
+			if (energyTime_ > 0 && energy_ < GetEnergyMax()) {
+				int points = (int)((now - energyTime_) / ENERGY_HEAL_TIME);
+				energy_ = main.AppData.ClampMax(energy_ + points, GetEnergyMax());
+				now = energyTime_ + points * ENERGY_HEAL_TIME;
+			}
+			energyTime_ = now;
+		}
+
+		/// <summary>A present the character leaves on the grounds: one of the keepsake items (category 1) at random; null when there is none.</summary>
+		public game.DataPack RandomGift()
+		{
+			ItemData[] keepsakes = System.Array.FindAll(main.AppData.GetInstance().itemData_, i => i != null && i.category_ == 1);
+			return keepsakes.Length == 0 ? null : new game.DataPack(keepsakes[main.Util.Random(keepsakes.Length)]);
+		}
+
+		/// <summary>Uses the aura the character has in the training under way.</summary>
+		public void UseAura(int type)
+		{
+			useAuraType_ = type;
+			useAuraLevel_ = auraLevel_;
+			auraLevel_ = -1;
 		}
 	}
 }

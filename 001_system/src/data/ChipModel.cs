@@ -12,6 +12,8 @@ namespace data
 		public int levelMax_ = 1;
 		public long buildTime_;
 		public int[] terrainTable_ = new int[0];
+		/// <summary>Buildings of the model ready to be placed.</summary>
+		public int stock_;
 
 		/// <summary>Flag of a model that yields a crop.</summary>
 		public const long FLAG_PRODUCT = 0x100;
@@ -34,6 +36,22 @@ namespace data
 		public int GetLevelMax()
 		{
 			return levelMax_;
+		}
+
+		public void PushStock(int count, int x, string s)
+		{
+			stock_ += count;
+		}
+
+		/// <summary>The sprite of the model's picture n in resGame_.</summary>
+		public int GetSebId(int n)
+		{
+			return id_ % 64;
+		}
+
+		public bririlin.unity.ui.Seb GetSeb()
+		{
+			return main.AppData.GetInstance().resGame_.seb[GetSebId(0)];
 		}
 
 		public long GetBuildTime()

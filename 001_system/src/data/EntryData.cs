@@ -20,12 +20,42 @@ namespace data
 		public long entryStartDate_ = -1;
 		public long entryLastDate_;
 		public game.CarRecord winningRecord_;
+		public Record record_ = new Record();
+
+		public static readonly string[] TIMEZONENAMES = { "朝", "昼", "夕方", "夜" };
+		public static readonly string[] WEATHER_NAMES = { "晴れ", "曇り", "雨", "雪" };
+		/// <summary>The weathers' icons in resCom_.</summary>
+		public static readonly int[] WEATHERICONS = { 40, 41, 42, 43 };
+
+		/// <summary>How far the team has come in the entry's rounds.</summary>
+		public class Record
+		{
+			public int progress_;
+		}
 
 		/// <summary>The circuit of a round; -1 is the next one to run.</summary>
 		public CircuitData GetCircuit(int index)
 		{
 			int i = index < 0 ? nextCircuit_ : index;
 			return main.AppData.GetInstance().circuitData_[circuits_[i % circuits_.Length][0]];
+		}
+
+		public void ClearRecord()
+		{
+			record_ = new Record();
+		}
+
+		/// <summary>The entry comes to light: a hidden one opens.</summary>
+		public void Find(bool open)
+		{
+			if (open && state_ == 0) {
+				ChangeState(1);
+			}
+		}
+
+		public string GetName(bool full, int round)
+		{
+			return name_;
 		}
 
 		/// <summary>Whether the game clock is in its entry period (-1: from the start; 0: no end).</summary>

@@ -30,6 +30,14 @@ namespace data
 			return billingGift_;
 		}
 
+		/// <summary>Puts count more on sale in its shop; isNew marks it new there.</summary>
+		public void AddShopSale(bool isNew, int count)
+		{
+			saleNum_ += count;
+			shopNew_ = isNew;
+			ChangeState(1);
+		}
+
 		public int GetStock()
 		{
 			return stock_;

@@ -3,6 +3,9 @@ namespace data
 	/// <summary>A part model: its type, rarity and performance by grade.</summary>
 	public class PartsData : TableData
 	{
+		/// <summary>The names of the performances a part raises: the car's specs.</summary>
+		public static readonly string[] PERNAMES = CarData.SPECKNAMES;
+
 		public int type_;
 		/// <summary>Its price in the car shop.</summary>
 		public int price_;

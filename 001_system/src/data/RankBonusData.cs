@@ -8,5 +8,24 @@ namespace data
 		public int[][] sales_ = new int[0][];
 		public string script1_ = "";
 		public string script2_ = "";
+
+		/// <summary>Gives the bonus (state 1 once given): its money, and the sales it opens go on sale; force gives it again.</summary>
+		public void Execute(bool force)
+		{
+			if (state_ == 1 && !force) {
+				return;
+			}
+			main.AppData a = main.AppData.GetInstance();
+			foreach (int money in bonus_) {
+				a.AddMoney(money);
+			}
+			foreach (int[] sale in sales_) {
+				game.DataPack pack = a.UnpackElements(sale[0]);
+				if (pack != null && pack.type_ == game.DataPack.TYPE_ITEM) {
+					pack.Get<ItemData>().AddShopSale(true, pack.num_);
+				}
+			}
+			ChangeState(1);
+		}
 	}
 }

@@ -6,10 +6,12 @@ namespace data
 		public int cost_;
 		public int stamina_;
 		public bool new_;
+		/// <summary>What the training raises, by status.</summary>
+		public int[] status_ = new int[6];
 
 		public int GetCost(Character c)
 		{
-			return System.Math.Abs(cost_);
+			return cost_;
 		}
 	}
 }

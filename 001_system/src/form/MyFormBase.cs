@@ -123,6 +123,18 @@ namespace form
 			return r;
 		}
 
+		/// <summary>A command button with its label at (x, y), highlighted when selected; returns its box {x, y, w, h}.</summary>
+		public int[] DrawCommand(Graphics g, string label, int x, int y, int style, bool selected, int margin)
+		{
+			int w = g.StringWidth(label) + margin * 2;
+			int h = g.GetFontSize() + margin * 2;
+			g.SetColor(selected ? main.AppData.COLOR_SELECT_BG : Graphics.GetColorOfRGB(230, 230, 230));
+			g.FillRect(x, y, w, h);
+			g.SetColor(selected ? main.AppData.COLOR_SELECT_TEXT : Graphics.GetColorOfRGB(30, 30, 30));
+			g.DrawString(label, x + margin, y + margin);
+			return new int[] { x, y, w, h };
+		}
+
 		/// <summary>The y of the header line above a window's list top.</summary>
 		public int GetBoxHeaderY(int listTop)
 		{

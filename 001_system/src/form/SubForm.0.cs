@@ -297,20 +297,21 @@ namespace form
 				SetSoftLabel("", "", "", "");
 				break;
 			}
-			return InitScreen();
+			return InitMenu() && InitScreen();
 		}
 
 		public override bool Update()
 		{
 			switch (type_) {
-			case TYPE_TALK:
 			case TYPE_DIALOG:
+				return selectButtons_ == null ? MessageUpdate() : TYPE_DIALOG_Update();
+			case TYPE_TALK:
 			case TYPE_NEWS:
 				return MessageUpdate();
 			case TYPE_WAIT:
 				return --wait_ > 0 || Pop();
 			}
-			bool? done = UpdateScreen();
+			bool? done = UpdateScreen() ?? UpdateMenu();
 			return done ?? PlainUpdate();
 		}
 
@@ -325,7 +326,7 @@ namespace form
 			case TYPE_WAIT:
 				return;
 			}
-			if (!DrawScreen(g)) {
+			if (!DrawScreen(g) && !DrawMenu(g)) {
 				PlainDraw(g);
 			}
 		}

@@ -5,7 +5,6 @@ using bririlin.unity.ui;
 using bririlin.unity.util;
 using bririlin.common;
 using bririlin.common.cfg;
-using bririlin.common.sound;
 using data;
 using main;
 using system;

@@ -25,6 +25,13 @@ namespace form
 			return f;
 		}
 
+		/// <summary>The talk numbered talk (AppData.talks_), its &lt;0&gt;, &lt;1&gt;... filled by the tab-separated args.</summary>
+		public static SubForm MakeTalkForm(int talk, string args)
+		{
+			string script = talk < main.AppData.talks_.Length ? main.AppData.talks_[talk] : "";
+			return script.Contains('&') ? MakeEvent(LT(script, args), null) : MakeTalkForm(0, LT(script, args), null);
+		}
+
 		/// <summary>An event script "speaker&amp;words": the speaker is a character index.</summary>
 		public static SubForm MakeEvent(string script, string p2)
 		{

@@ -19,6 +19,8 @@ namespace game
 		public int level_;
 		public int durability_;
 		public int nitro_;
+		private const int NITRO_MAX = 3;
+		private const float KERS_CAPACITY = 100;
 		public float kers_;
 		public int state_;
 		public int tire_ = -1;
@@ -88,6 +90,18 @@ namespace game
 		public int GetTire()
 		{
 			return 30 + GetData().bodyStyle_;
+		}
+
+		/// <summary>The nitro a car carries when full.</summary>
+		public int GetNitroMax()
+		{
+			return NITRO_MAX;
+		}
+
+		/// <summary>The energy its KERS holds when full.</summary>
+		public float GetKersCapacity()
+		{
+			return KERS_CAPACITY;
 		}
 
 		public int GetSpeck(int index)

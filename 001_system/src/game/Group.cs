@@ -72,5 +72,12 @@ namespace game
 		{
 			car_ = car;
 		}
+
+		/// <summary>Sets the mechanics to a job (3 repair) with its progress.</summary>
+		public void SetMechanicWork(int work, int progress, bool start)
+		{
+			mecWork_ = work;
+			mecTime_ = progress;
+		}
 	}
 }

@@ -35,6 +35,8 @@ namespace game
 
 		public int type_;
 		public int team_;
+		/// <summary>The colour of the person's clothes, 0-8.</summary>
+		public int color_;
 		public Car car_;
 		public Character driver_;
 		public Map map_;
@@ -111,6 +113,33 @@ namespace game
 		{
 			type_ = type;
 			driver_ = AppData.GetInstance().characters_[chara];
+		}
+
+		/// <summary>A mechanic's skill on the crew: cheering raises their mood (tension 0-4).</summary>
+		public void AddCommandHeapUp()
+		{
+			GetCrew().ForEach(c => c.tension_ = AppData.ClampMax(c.tension_ + 1, 4));
+		}
+
+		/// <summary>Care that brings the crew's energy back to full.</summary>
+		public void AddCommandHeal()
+		{
+			GetCrew().ForEach(c => c.energy_ = c.GetEnergyMax());
+		}
+
+		/// <summary>Teaching that raises each of the crew's status by one.</summary>
+		public void AddCommandStudy()
+		{
+			GetCrew().ForEach(c => {
+				for (int i = 0; i < c.status_.Length; i++) {
+					c.status_[i]++;
+				}
+			});
+		}
+
+		private List<Character> GetCrew()
+		{
+			return driver_.GetGroup() < 0 ? new List<Character> { driver_ } : AppData.GetInstance().groups_[driver_.GetGroup()].GetMembers();
 		}
 
 		/// <summary>Stands on the grid at a distance from the start line (negative: behind it) and a side, with the race's state cleared.</summary>

@@ -72,6 +72,12 @@ namespace game
 			return p;
 		}
 
+		/// <summary>Gives the part one of the features at random.</summary>
+		public void SetRandomFeature()
+		{
+			feature_ = main.Util.Random(main.AppData.GetInstance().partsFeatureData_.Length);
+		}
+
 		public void SetGrade(int grade)
 		{
 			grade_ = System.Math.Clamp(grade, 0, data_.gradeMax_);

@@ -155,12 +155,12 @@ namespace main
 			resCom_.DrawSeb(g, x, y, SEB_NEW, 1);
 		}
 
-		public void DrawCar(Graphics g, float x, float y, PaintCar car, int a, int b)
+		public void DrawCar(Graphics g, float x, float y, PaintCar car, int a = 0, int b = 0)
 		{
 			resVehicle_.DrawSeb(g, x, y, car.bodyStyle_, car.direction_);
 		}
 
-		public void DrawCar(Graphics g, float x, float y, PaintCar car, PaintChara chara, int a, int b)
+		public void DrawCar(Graphics g, float x, float y, PaintCar car, PaintChara chara, int a = 0, int b = 0)
 		{
 			DrawCar(g, x, y, car, a, b);
 			if (chara.chara_ != null) {
@@ -179,7 +179,12 @@ namespace main
 			return new bool[] { a, b, c, d, e };
 		}
 
-		public void DrawParts(Graphics g, int x, int y, PartsData parts, int grade, int size, bool[] options, bool a, bool b, int c)
+		public void DrawParts(Graphics g, int x, int y, Parts parts, int size, bool[] options, bool a, bool b)
+		{
+			DrawParts(g, x, y, parts.GetData(), parts.grade_, size, options, a, b);
+		}
+
+		public void DrawParts(Graphics g, int x, int y, PartsData parts, int grade, int size, bool[] options, bool a, bool b, int c = 0)
 		{
 			resCom_.DrawSeb(g, x, y, SEB_ICON, parts == null ? 0 : parts.type_);
 		}

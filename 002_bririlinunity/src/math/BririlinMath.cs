@@ -5,6 +5,20 @@ namespace bririlin.unity.math
 	/// <summary>Hit tests on the ground plane (X/Z) of points, segments and circles.</summary>
 	public static class BririlinMath
 	{
+		/// <summary>The direction of (x, y) in degrees, 0 along x, counter-clockwise, 0-360.</summary>
+		public static float VecToAngle(float x, float y)
+		{
+			float a = (float)(System.Math.Atan2(y, x) * 180 / System.Math.PI);
+			return a < 0 ? a + 360 : a;
+		}
+
+		/// <summary>Which side of the line from (x1, y1) to (x2, y2) the point is on: 1 left, -1 right, 0 on it.</summary>
+		public static int GetLineSide(int px, int py, int x1, int y1, int x2, int y2)
+		{
+			long cross = (long)(x2 - x1) * (py - y1) - (long)(y2 - y1) * (px - x1);
+			return System.Math.Sign(cross);
+		}
+
 		/// <summary>
 		/// Whether the segment from p along v meets the circle; the first point where it enters
 		/// goes into cross.

@@ -29,10 +29,10 @@ namespace surface
 		}
 
 		/// <summary>A zone over a sprite's box.</summary>
-		public static void AddTouch(Graphics g, int id, int x, int y, Seb seb, int frame, int value)
+		public static void AddTouch(Graphics g, int id, int x, int y, Seb seb, int frame, int value, TouchOption opt = null)
 		{
 			int[] r = seb.GetBoundingRect();
-			AddTouch(g, id, x + r[0], y + r[1], r[2], r[3], value);
+			AddTouch(g, id, x + r[0], y + r[1], r[2], r[3], value, opt);
 		}
 
 		/// <summary>A zone over the whole view.</summary>

@@ -28,6 +28,7 @@ namespace bririlin.unity.ui
 		private readonly Stack<int[]> localOrigins_ = new Stack<int[]>();
 		private float[] clip_;
 		private int alpha_ = 255;
+		private readonly Stack<int> alphas_ = new Stack<int>();
 		private static float outlineWidth_ = 1f;
 
 		public struct ColorElements
@@ -161,6 +162,12 @@ namespace bririlin.unity.ui
 			UnityEngine.GUI.DrawTexture(ToScreen(x, y, w, h), new UnityEngine.Texture2D(img.GetWidth(), img.GetHeight()));
 		}
 
+		/// <summary>Draws the part sw x sh at (sx, sy) of img scaled to w x h at (x, y).</summary>
+		public void DrawScaledImage(Image img, float x, float y, int w, int h, int sx, int sy, int sw, int sh)
+		{
+			DrawImage(img, x, y, w, h, sx, sy);
+		}
+
 		private UnityEngine.Rect ToScreen(float x, float y, float w, float h)
 		{
 			float s = view_.GetScaleRatio() / 100;
@@ -251,6 +258,38 @@ namespace bririlin.unity.ui
 		public void SetRenderMode()
 		{
 			SetRenderMode(0, 255, 0);
+		}
+
+		/// <summary>SetRenderMode until the matching PopRenderMode, which brings back the mode before.</summary>
+		public void PushRenderMode(int mode, int alpha, int b)
+		{
+			alphas_.Push(alpha_);
+			SetRenderMode(mode, alpha, b);
+		}
+
+		public void PopRenderMode()
+		{
+			alpha_ = alphas_.Count > 0 ? alphas_.Pop() : 255;
+		}
+
+		// A figure clip limits drawing to the figures drawn between Begin and End. The blank art
+		// draws boxes and marks only, so drawing goes on unclipped.
+		public void SetFigureClipBegin(bool inside)
+		{
+		}
+
+		public void SetFigureClipEnd()
+		{
+		}
+
+		public void ClearFigureClip()
+		{
+		}
+
+		/// <summary>A filled arc; drawn as its box.</summary>
+		public void FillArc(float x, float y, float w, float h, int start, int angle)
+		{
+			FillRect(x, y, w, h);
 		}
 
 		public static float GetOutlineWidth()

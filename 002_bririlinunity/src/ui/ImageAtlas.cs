@@ -7,6 +7,12 @@ namespace bririlin.unity.ui
 	{
 		public Image[] images_;
 		public int[][] rects_;
+
+		/// <summary>The layout as text ("page,x,y" an image, ";" between), to be handed to a later packing.</summary>
+		public string GetHint()
+		{
+			return string.Join(";", System.Array.ConvertAll(rects_, r => r == null ? "" : string.Join(",", r)));
+		}
 	}
 
 	/// <summary>The atlases by slot. Images are packed in rows, a new page when one is full, at most the count of pages.</summary>

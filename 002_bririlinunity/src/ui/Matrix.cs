@@ -29,6 +29,12 @@ namespace bririlin.unity.ui
 			return Scale(sx, sy, cx, cy);
 		}
 
+		/// <summary>A turn by degrees about (cx, cy). The transform holds scale and translation only, and the blank art's marks look the same turned, so it keeps every point in place.</summary>
+		public static Matrix RotateTemporary(float degrees, float cx, float cy)
+		{
+			return IDENTITY;
+		}
+
 		public static Matrix TranslateTemporary(float x, float y)
 		{
 			return new Matrix(1f, 1f, x, y);

@@ -51,6 +51,11 @@ namespace bririlin.unity.ui
 			lines_ = Layout(text_, wrap_ ? width_ : float.MaxValue, 12);
 		}
 
+		/// <summary>The text shows whole at once, so a frame has nothing to advance.</summary>
+		public void Frame()
+		{
+		}
+
 		public void Draw(Graphics g, float x, float y)
 		{
 			DrawLines(g, lines_, x, y, color_, lineSpace_);

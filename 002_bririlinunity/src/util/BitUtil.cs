@@ -6,5 +6,15 @@ namespace bririlin.unity.util
 		{
 			return value & ~bits;
 		}
+
+		public static long On(long value, long bits)
+		{
+			return value | bits;
+		}
+
+		public static long Off(long value, long bits)
+		{
+			return value & ~bits;
+		}
 	}
 }

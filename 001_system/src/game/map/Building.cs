@@ -33,7 +33,8 @@ namespace game.map
 		public object mapchip_;
 		public int crop_;
 		private long lastTime_ = main.AppData.GetTimeMillis();
-		private SponsorData sponsor_;
+		/// <summary>The sponsor's id, -1 none.</summary>
+		public int sponsor_ = -1;
 
 		public Building(ChipModel model)
 		{
@@ -151,7 +152,7 @@ namespace game.map
 
 		public SponsorData GetSponsor()
 		{
-			return sponsor_;
+			return sponsor_ < 0 ? null : main.AppData.GetInstance().sponsorData_[sponsor_];
 		}
 	}
 }

@@ -57,6 +57,19 @@ namespace game.map
 			}
 		}
 
+		/// <summary>The number of stages of a course file.</summary>
+		public static int GetStagesNum(byte[] data)
+		{
+			return new Map(data, false).stages_.Length;
+		}
+
+		/// <summary>Lets go of the map's chips and people.</summary>
+		public void Dispose()
+		{
+			chips_ = new MapChip[0][];
+			racers_.Clear();
+		}
+
 		public bool CheckReverseCourse()
 		{
 			return reverse_;

@@ -17,5 +17,12 @@ namespace java.lang
 		{
 			return System.Text.Encoding.UTF8.GetBytes(s);
 		}
+
+		/// <summary>The text in the named character set.</summary>
+		public static byte[] GetBytes(string s, string charset)
+		{
+			System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
+			return System.Text.Encoding.GetEncoding(charset).GetBytes(s);
+		}
 	}
 }

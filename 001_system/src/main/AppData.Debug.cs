@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using bririlin.unity.ui;
+using data;
+using game;
+using game.map;
+
+namespace main
+{
+	/// <summary>
+	/// What the debug menu reaches beside the other parts: the texts it checks (talks, news, event
+	/// messages), the grand prix ladder, the people and gifts of the grounds, the rank, and the
+	/// tables its previews draw from.
+	/// </summary>
+	public partial class AppData
+	{
+		public static readonly string[] ROADNAMES = { "舗装", "ダート", "草地", "砂地" };
+		/// <summary>The unit step of each of the eight directions (0 right, counter-clockwise).</summary>
+		public static readonly int[][] ROTATE8VECTOR = {
+			new int[] { 1, 0 }, new int[] { 1, -1 }, new int[] { 0, -1 }, new int[] { -1, -1 },
+			new int[] { -1, 0 }, new int[] { -1, 1 }, new int[] { 0, 1 }, new int[] { 1, 1 },
+		};
+		/// <summary>The edge a terrain piece blocks: {x1, y1, x2, y2} from the chip's origin; null: none.</summary>
+		public static readonly int[][] TERRAIN_COLLISION = { null, new int[] { 0, 0, MapChip.WIDTH, 0 }, new int[] { 0, 0, 0, MapChip.HEIGHT } };
+		/// <summary>Talk scripts ("speaker&amp;words", &lt;0&gt;... filled) by id.</summary>
+		public static string[] talks_ = LoadTexts("talk");
+
+		public string[] newsTexts_ = LoadTexts("news");
+		/// <summary>Event scripts ("speaker&amp;words") by id.</summary>
+		public string[] eventMsgs_ = LoadTexts("event_msg");
+		/// <summary>People whose resources are to be made with the next UpdateResource.</summary>
+		public java.util.Vector updateResourceHumans_ = new java.util.Vector();
+		/// <summary>Gifts the grounds' visitors leave: {character id, pack}.</summary>
+		public List<object[]> audienceGifts_ = new List<object[]>();
+		/// <summary>The features a part can have, by feature number.</summary>
+		public string[] partsFeatureData_ = { "軽量", "高剛性", "高耐久" };
+		/// <summary>The part of a circuit's image each stage shows, by [course][stage]: {stage, x, y, width, height}.</summary>
+		public int[][][] mapInfo_ = new int[0][][];
+		public ResourceManager[][] resChip_;
+
+		/// <summary>The rows of a text table (res/data/name.tsv) by id; rows it lacks are empty.</summary>
+		private static string[] LoadTexts(string name)
+		{
+			return Array.ConvertAll(LoadTable<TableData>(name), r => r == null ? "" : r.name_);
+		}
+
+		/// <summary>The grand prix of the main ladder (entries of type 1).</summary>
+		public EntryData[] mainGrandprix_
+		{
+			get { return Array.FindAll(entryData_, e => e != null && e.type_ == 1); }
+		}
+
+		/// <summary>Once every main grand prix is won (state 4), the master grand prix (entry 9) opens.</summary>
+		public void UpdatePromoGrandprix()
+		{
+			if (Array.TrueForAll(mainGrandprix_, e => e.state_ == 4 || e.id_ == 9) && entryData_[9].state_ == 0) {
+				entryData_[9].ChangeState(1);
+			}
+		}
+
+		/// <summary>Opens the limited lotteries whose period has come and closes those past it.</summary>
+		public void UpdateLimitedLottery()
+		{
+			foreach (LimitedLotteryData lot in limitedLotData_) {
+				if (lot != null && lot.startDay_ != -1) {
+					lot.ChangeState(lot.startDate_ <= GetTimeMillis() && GetTimeMillis() < lot.lastDate_ ? 1 : 0);
+				}
+			}
+		}
+
+		/// <summary>The garage's room: one car for each crew and two more.</summary>
+		public int GetCarMax()
+		{
+			return groups_.Length + 2;
+		}
+
+		/// <summary>The person of a character on the grounds, who comes onto them when first asked for.</summary>
+		public Human SearchHuman(int charaId)
+		{
+			for (int i = 0; i < allHumans_.Size(); i++) {
+				Human h = (Human)allHumans_.ElementAt(i);
+				if (h.driver_ != null && h.driver_.id_ == charaId) {
+					return h;
+				}
+			}
+			Human human = new Human(0, charaId);
+			allHumans_.AddElement(human);
+			return human;
+		}
+
+		/// <summary>Raises the team's rank by n.</summary>
+		public void RankUp(int n)
+		{
+			save_.ints[53] += n;
+		}
+
+		/// <summary>The map's chips get their resource sets.</summary>
+		public void LoadMapResource(Map map)
+		{
+			LoadMapChipResource(map);
+			resChip_ = new ResourceManager[][] { new ResourceManager[] { resGame_ } };
+		}
+
+		/// <summary>Where a car's booster flame sits, facing dir: {x, y} from its centre.</summary>
+		public int[] GetBoostPosition(CarData car, int dir)
+		{
+			return new int[] { -ROTATE8VECTOR[dir][0] * 8, -ROTATE8VECTOR[dir][1] * 8 };
+		}
+
+		/// <summary>The screen offset of cell (cx, cy) on the isometric grounds.</summary>
+		public int[] GetIsometric(int cx, int cy)
+		{
+			return new int[] { (cx - cy) * MapChip.WIDTH / 2, (cx + cy) * MapChip.HEIGHT / 2 };
+		}
+
+		public void AddNitro(int n, bool save)
+		{
+			AddNitro(n);
+		}
+
+		public void AddGrain(int n, bool save)
+		{
+			AddGrain(n);
+		}
+	}
+}
