@@ -9,7 +9,7 @@ using Xunit;
 public class RaceTests
 {
 	/// <summary>A new game whose crew 0 (driver ハヤテ) has a car of model 0 with these figures, sent into entry 0 as the menus do: save slots 24, 25, 26, then the race form.</summary>
-	private static RaceForm EnterRace(int aero, int support, int body)
+	internal static RaceForm EnterRace(int aero, int support, int body)
 	{
 		Game.Start();
 		Game.Do("wait 70", "key Return", "wait 1");

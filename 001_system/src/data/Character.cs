@@ -10,7 +10,6 @@ namespace data
 		public int head_;
 		public int[] body_ = new int[0];
 		public int color_;
-		public int group_ = -1;
 		public int level_ = 1;
 		public int levelMax_ = 10;
 		public int[] status_ = new int[6];
@@ -34,9 +33,11 @@ namespace data
 			return color_;
 		}
 
+		/// <summary>The index in groups_ of the crew the character drives or works for; -1 none.</summary>
 		public int GetGroup()
 		{
-			return group_;
+			game.Group[] groups = main.AppData.GetInstance().groups_;
+			return System.Array.FindIndex(groups, g => g.GetMembers().Contains(this));
 		}
 
 		public int GetLevelMax()

@@ -76,9 +76,15 @@ namespace form
 
 		public override bool Update()
 		{
-			apdat_.UpdatePopupMessage();
-			if (chindon_ >= 0 && ++chindon_ >= CHINDON_FRAMES) {
-				chindon_ = -1;
+			// The debug menu's settings in the save: the frame rate, and the grounds' updating (118) and drawing (117) turned off by 1.
+			if (apdat_.save_.ints[116] > 0 && formMan_.GetTargetFps() != apdat_.save_.ints[116]) {
+				formMan_.SetTargetFps(apdat_.save_.ints[116]);
+			}
+			if (apdat_.save_.ints[118] == 0) {
+				apdat_.UpdatePopupMessage();
+				if (chindon_ >= 0 && ++chindon_ >= CHINDON_FRAMES) {
+					chindon_ = -1;
+				}
 			}
 			if (mode_ == MODE_NORMAL) {
 				if (apdat_.IsPushSoftLabel(4)) {
@@ -108,7 +114,7 @@ namespace form
 			g.DrawString(LT("<0>年目 <1>月", (apdat_.save_.ints[0] + 1) + "\t" + (apdat_.save_.ints[1] + 1)), 4, 4);
 			g.DrawString(YEN(apdat_.save_.lngs[0]), w - 4, 4, Graphics.RIGHT);
 			g.DrawString(LT("メダル <0>枚", apdat_.GetMedal()), w - 4, 20, Graphics.RIGHT);
-			if (chindon_ >= 0) {
+			if (chindon_ >= 0 && apdat_.save_.ints[117] == 0) {
 				apdat_.resGame_.DrawSeb(g, w - chindon_ * (w + 32) / CHINDON_FRAMES, h / 2, 0);
 			}
 			string caption = null;

@@ -110,6 +110,12 @@ namespace form
 			return true;
 		}
 
+		public bool IsMenu()
+		{
+			return type_ == TYPE_MAIN_MENU || type_ == TYPE_SYSTEM_MENU || type_ == TYPE_OFFICE_MENU || type_ == TYPE_GRANDPRIX_MENU
+				|| type_ == TYPE_RACE_MENU || type_ == TYPE_TALENT_MENU;
+		}
+
 		/// <summary>The frame of a menu, training or repair; null for the other types.</summary>
 		private bool? UpdateMenu()
 		{
@@ -167,7 +173,8 @@ namespace form
 				return false;
 			}
 			int x = x_ + 20;
-			int y = y_ + 60;
+			// A sub-menu opened low on the screen is lifted to stay above the soft labels.
+			int y = System.Math.Min(y_ + 60, view_.GetGameHeight() - 20 - list1_.Length * MENU_ROW_H);
 			for (int i = 0; i < list1_.Length; i++) {
 				g.SetColor(i == select_ ? Graphics.GetColorOfRGB(60, 100, 200) : Graphics.GetColorOfRGB(250, 245, 230));
 				g.FillRect(x, y + i * MENU_ROW_H, MENU_W, MENU_ROW_H - 2);

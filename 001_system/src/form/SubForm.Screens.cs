@@ -268,7 +268,7 @@ namespace form
 				break;
 			case TYPE_NEW_ENTRY:
 				title = LT("新規エントリー");
-				lines.Add(entry_.name_);
+				lines.Add(entry_.name_ ?? "");
 				lines.Add(circuit_.name_);
 				lines.Add(car_ == null ? LT("車がありません") : car_.name_);
 				lines.Add(chara_ == null ? LT("ドライバーがいません") : chara_.name_);

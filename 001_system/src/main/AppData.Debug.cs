@@ -101,10 +101,10 @@ namespace main
 			resChip_ = new ResourceManager[][] { new ResourceManager[] { resGame_ } };
 		}
 
-		/// <summary>Where a car's booster flame sits, facing dir: {x, y} from its centre.</summary>
+		/// <summary>Where a car's booster flame sits, facing dir: {x, y} from its centre, and its depth (negative: behind the car).</summary>
 		public int[] GetBoostPosition(CarData car, int dir)
 		{
-			return new int[] { -ROTATE8VECTOR[dir][0] * 8, -ROTATE8VECTOR[dir][1] * 8 };
+			return new int[] { -ROTATE8VECTOR[dir][0] * 8, -ROTATE8VECTOR[dir][1] * 8, ROTATE8VECTOR[dir][1] };
 		}
 
 		/// <summary>The screen offset of cell (cx, cy) on the isometric grounds.</summary>

@@ -42,12 +42,15 @@ namespace main
 			return FormManager.GetInstance().GetTopForm() == form;
 		}
 
-		/// <summary>Closes every menu and dialog (the SubForms) above the screen under them.</summary>
+		/// <summary>Closes every open menu, leaving the screen a menu row has just opened.</summary>
 		public bool RemoveAllMenuForms()
 		{
 			FormManager fm = FormManager.GetInstance();
-			while (fm.GetTopForm() is SubForm) {
-				fm.Pop();
+			for (int i = fm.GetFormsNum() - 1; i >= 0; i--) {
+				SubForm f = fm.GetForm(i) as SubForm;
+				if (f != null && f.IsMenu()) {
+					fm.Pop(f);
+				}
 			}
 			return true;
 		}

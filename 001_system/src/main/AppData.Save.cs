@@ -51,6 +51,8 @@ namespace main
 			save_ = NewGameSave();
 			// -1: no race programme chosen yet.
 			save_.ints[22] = -1;
+			// The frame rate the game runs at (the debug menu offers 20, 30, 60 and 120).
+			save_.ints[116] = form.FormManager.GetInstance().GetTargetFps();
 			save_.lngs[0] = START_MONEY;
 			save_.lngs[6] = GetTimeMillis();
 			medal_ = 0;
@@ -60,6 +62,9 @@ namespace main
 			store_ = new Store();
 			garage_ = new List<Car>();
 			groups_ = new Group[] { new Group(0) };
+			// The team starts with its driver and a mechanic.
+			groups_[0].driver_ = 1;
+			groups_[0].mechanic_.AddElement(new java.lang.JInteger(2));
 			system.BririlinService.GetInstance().NewGame(false);
 		}
 

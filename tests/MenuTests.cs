@@ -1,0 +1,192 @@
+using System;
+using System.Linq;
+using form;
+using main;
+using Xunit;
+
+public class MenuTests
+{
+	private static AppData NewGame()
+	{
+		Game.Start();
+		Game.Do("wait 70", "key Return", "wait 1");
+		return AppData.GetInstance();
+	}
+
+	/// <summary>Moves the cursor down n rows and decides.</summary>
+	private static void Choose(int n)
+	{
+		for (int i = 0; i < n; i++) {
+			Game.Do("key DownArrow");
+		}
+		Game.Do("key Return", "wait 2");
+	}
+
+	/// <summary>The game screen's menu soft label, then the main menu's last row (system).</summary>
+	private static void OpenSystemMenu()
+	{
+		Game.Do("tap 40 470", "wait 2");
+		Choose(8);
+		Assert.Contains("ゲーム終了", Game.Screen());
+	}
+
+	[Fact]
+	public void QuitAsksFirstAndYesEndsTheProgram()
+	{
+		NewGame();
+		OpenSystemMenu();
+		Choose(7);
+		Assert.Contains("ゲームを終了します", Game.Screen());
+		// The cursor starts on no: deciding it keeps the game.
+		Game.Do("key Return", "wait 2");
+		Assert.NotEqual(0, FormManager.GetInstance().GetFormsNum());
+		Choose(0);
+		Game.Do("key LeftArrow", "key Return", "wait 2");
+		Assert.Equal(0, FormManager.GetInstance().GetFormsNum());
+	}
+
+	[Fact]
+	public void BackToTitleLeavesOnlyTheTitle()
+	{
+		NewGame();
+		OpenSystemMenu();
+		Choose(6);
+		Assert.IsType<TitleForm>(Game.Top());
+		Assert.Equal(1, FormManager.GetInstance().GetFormsNum());
+	}
+
+	[Fact]
+	public void MainMenuRowOpensItsScreenAndClosesTheMenus()
+	{
+		NewGame();
+		Game.Do("tap 40 470", "wait 2");
+		Assert.Contains("レース日程", Game.Screen());
+		// The office sub-menu's member list.
+		Choose(5);
+		Choose(0);
+		SubForm list = Assert.IsType<SubForm>(Game.Top());
+		Assert.Equal(SubForm.TYPE_MEMBERLIST, list.type_);
+		Assert.Equal(-1, list.arg1_);
+		Assert.Equal(2, FormManager.GetInstance().GetFormsNum());
+		Game.Do("tap 120 470", "wait 2");
+		Assert.IsType<GameForm>(Game.Top());
+	}
+
+	[Fact]
+	public void RaceRowWithoutACarTellsSoAndNoScheduleRowIsShut()
+	{
+		AppData a = NewGame();
+		Game.Do("tap 40 470", "wait 2");
+		Choose(1);
+		Assert.Contains("車がありません", Game.Screen());
+		Game.Do("key Return", "wait 2");
+		Assert.IsType<GameForm>(Game.Top());
+		Array.ForEach(a.entryData_, e => { if (e != null) e.entryLastDate_ = 1; });
+		Game.Do("tap 40 470", "wait 2");
+		Choose(1);
+		Assert.Contains("開催予定のレースが", Game.Screen());
+	}
+
+	[Fact]
+	public void RetireFromTheRaceMenuEndsTheRace()
+	{
+		RaceForm race = RaceTests.EnterRace(200, 100, 100);
+		Game.Do("wait 200", "tap 40 470", "wait 1");
+		Choose(2);
+		Assert.Contains("レースを棄権します", Game.Screen());
+		Game.Do("key LeftArrow", "key Return", "wait 2");
+		Assert.Equal(RaceForm.STATE_RESULT, race.state_);
+		Assert.IsType<RaceForm>(Game.Top());
+	}
+
+	[Fact]
+	public void TrainingPaysThenRaisesTheStatusAndUsesStamina()
+	{
+		AppData a = NewGame();
+		data.Character hayate = a.characters_[1];
+		int speed = hayate.status_[0];
+		a.Push(new SubForm(SubForm.TYPE_TRAINING));
+		Game.Do("wait 2");
+		Assert.Contains("走り込み", Game.Screen());
+		Game.Do("key Return", "wait 60", "key Return", "wait 2");
+		Assert.Equal(299000, a.save_.lngs[0]);
+		Assert.True(hayate.status_[0] > speed);
+		Assert.Equal(70, hayate.energy_);
+	}
+
+	[Fact]
+	public void RepairOrdersTheChosenCarForTheCrew()
+	{
+		AppData a = NewGame();
+		a.garage_.Add(new game.Car(0, 3, 0));
+		a.Push(new SubForm(SubForm.TYPE_REPAIR_CAR));
+		Game.Do("wait 2", "key Return", "wait 2");
+		Assert.Same(a.garage_[0], a.groups_[0].repair_);
+		Assert.Equal(3, a.groups_[0].mecWork_);
+		Assert.IsType<GameForm>(Game.Top());
+	}
+
+	[Fact]
+	public void ItemDialogSellsForMedalsOnlyWhenThereAreEnough()
+	{
+		AppData a = NewGame();
+		SubForm dialog = new SubForm(SubForm.TYPE_DIALOG) { dialogExtension_ = new int[] { 2 }, value2_ = 30 };
+		a.Push(dialog);
+		Game.Do("wait 2", "key Return", "wait 2");
+		Assert.Contains("GPメダルが不足しています", Game.Screen());
+		Game.Do("key Return", "wait 2");
+		Assert.Same(dialog, Game.Top());
+		a.AddMedal(50, 0);
+		Game.Do("key Return", "wait 2");
+		Assert.Equal(20, a.GetMedal());
+		Assert.Equal(SubForm.TYPE_WAIRO_GIFT, Assert.IsType<SubForm>(Game.Top()).type_);
+	}
+
+	/// <summary>The race menu's debug key (0) opens the debug form, whose list starts at its first row.</summary>
+	private static DebugForm OpenDebug(AppData a)
+	{
+		SubForm menu = new SubForm(SubForm.TYPE_RACE_MENU) { list1_ = new int[] { 2, 3, 21, 32 }, list2_ = new int[] { 1, 1, 1, 0 } };
+		a.Push(menu);
+		Game.Do("wait 2", "key Alpha0", "wait 2");
+		return Assert.IsType<DebugForm>(Game.Top());
+	}
+
+	[Fact]
+	public void DebugRowsChangeTimeAndMoneyAndShowThem()
+	{
+		AppData a = NewGame();
+		OpenDebug(a);
+		long offset = a.save_.lngs[3];
+		Game.Do("key RightArrow", "wait 1");
+		Assert.Equal(offset + 3600000L, a.save_.lngs[3]);
+		Game.Do("key DownArrow", "key RightArrow", "wait 1");
+		Assert.Equal(offset + 3600000L + 86400000L, a.save_.lngs[3]);
+		Game.Do("key DownArrow", "key RightArrow", "wait 1");
+		Assert.Equal(400000, a.save_.lngs[0]);
+		Assert.Contains("120,38 400,000 G", Game.Screen());
+		Game.Do("key LeftArrow", "key LeftArrow", "key LeftArrow", "key LeftArrow", "key LeftArrow", "wait 1");
+		Assert.Equal(0, a.save_.lngs[0]);
+	}
+
+	[Fact]
+	public void DebugAllRowOpensEveryCarAndReportsIt()
+	{
+		AppData a = NewGame();
+		Assert.Contains(a.carData_, c => c != null && c.state_ == 0);
+		OpenDebug(a);
+		Choose(21);
+		Assert.All(a.carData_.Where(c => c != null), c => Assert.Equal(1, c.state_));
+		Assert.Contains("車種ALL", Game.Screen().Split('\n').Last(l => l.Contains("車種ALL")));
+	}
+
+	[Fact]
+	public void CompensationCodeRowListsTheCodeOfEveryGift()
+	{
+		AppData a = NewGame();
+		OpenDebug(a);
+		Choose(60);
+		string screen = Game.Screen();
+		Assert.Contains("25,11 ガソリン", screen);
+		Assert.Contains("" + a.PackElements(new game.DataPack(a.itemData_[0])), screen);
+	}
+}
