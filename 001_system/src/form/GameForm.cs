@@ -4,7 +4,7 @@ using main;
 namespace form
 {
 	/// <summary>
-	/// The game screen: the team's date, money and medals; its soft label opens the main menu.
+	/// The game screen: the team's date, money and medals; its soft labels open the main menu and the grand-prix menu.
 	/// Its modes (race programme, moving, site extension, moving a building) show what they are
 	/// for until decided or backed out of; the street band (chindon) walks across now and then.
 	/// </summary>
@@ -36,7 +36,7 @@ namespace form
 		{
 			mode_ = mode;
 			if (mode == MODE_NORMAL) {
-				SetSoftLabel(AppData.softLabels_[4], "", "", "");
+				SetSoftLabel(AppData.softLabels_[4], "", AppData.softLabels_[23], "");
 			} else {
 				SetSoftLabel(AppData.softLabels_[0], AppData.softLabels_[3], "", "");
 			}
@@ -89,6 +89,9 @@ namespace form
 			if (mode_ == MODE_NORMAL) {
 				if (apdat_.IsPushSoftLabel(4)) {
 					return Push(new SubForm(SubForm.TYPE_MAIN_MENU));
+				}
+				if (apdat_.IsPushSoftLabel(23)) {
+					return Push(new SubForm(SubForm.TYPE_GRANDPRIX_MENU));
 				}
 			} else if (apdat_.IsPushSoftLabel(0) || apdat_.IsPushSoftLabel(3)) {
 				replaceChip_ = null;
