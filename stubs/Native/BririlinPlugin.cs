@@ -1,6 +1,8 @@
 // Stand-in for the native plug-in layer (the device): trophies are printed, the arcade splash ends
 // at once and the cloud check reports no change. Text entry answers from TextAnswers (a null
-// answer is the user's cancel); the share chooser prints and records what it was given.
+// answer is the user's cancel); the share chooser prints and records what it was given. The push
+// registration id is kept; the install-bonus screen answers from BonusReplies (the user closes it
+// when none is queued); the line-up prints and counts its showings.
 using System;
 using System.Collections.Generic;
 
@@ -16,6 +18,15 @@ namespace bririlin.unity.native
 
 		/// <summary>What reached the share chooser: text, url and image path, one entry a share.</summary>
 		public static readonly List<string> Shared = new List<string>();
+
+		/// <summary>The install-bonus screen's next answers: {code, message, Base64 bonus record or null}.</summary>
+		public static readonly Queue<string[]> BonusReplies = new Queue<string[]>();
+
+		/// <summary>The push registration id last handed over.</summary>
+		public static string GcmRegistrationId;
+
+		/// <summary>How many times the line-up was shown.</summary>
+		public static int LineupShown;
 
 		private static string[] fepPanel_;
 
@@ -90,6 +101,24 @@ namespace bririlin.unity.native
 		public static void DeleteTmpCaptureDirectory()
 		{
 			Console.WriteLine("[share] capture directory deleted");
+		}
+
+		public static void SetGCMRegistrationId(string token)
+		{
+			GcmRegistrationId = token;
+			Console.WriteLine("[push] registration id " + token);
+		}
+
+		public static string[] LaunchBonusFlow(string data, int requestCode)
+		{
+			Console.WriteLine("[install bonus] " + data);
+			return BonusReplies.Count > 0 ? BonusReplies.Dequeue() : new string[] { "1", "canceled", null };
+		}
+
+		public static void ShowLineup(int mode)
+		{
+			LineupShown++;
+			Console.WriteLine("[line-up] shown (" + mode + ")");
 		}
 	}
 }

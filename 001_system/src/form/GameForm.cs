@@ -29,6 +29,7 @@ namespace form
 		public override bool Init()
 		{
 			ChangeMode(MODE_NORMAL);
+			system.install.MyInstall.GetInstance().LaunchBonusFlow();
 			return true;
 		}
 

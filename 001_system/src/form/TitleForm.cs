@@ -18,6 +18,7 @@ namespace form
 			rows_ = apdat_.ExistsGame() ? new string[] { LT("つづきから"), LT("はじめから") } : new string[] { LT("はじめから") };
 			select_ = 0;
 			SetSoftLabel("", "", "", "");
+			system.lineup.MyLineup.GetInstance().Start();
 			return true;
 		}
 

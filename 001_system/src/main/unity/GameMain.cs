@@ -24,6 +24,7 @@ namespace main.unity
 			Canvas.GetInstance().GetSurfaceManager().AddSurface(new SurfaceBase(0, 0, GAME_WIDTH, (int)(Screen.height * 100 / scale), scale));
 			AppData.Create();
 			formManager_ = form.FormManager.GetInstance();
+			gameObject.AddComponent<system.notification.FCMReceiver>();
 		}
 
 		void Start()
@@ -32,6 +33,7 @@ namespace main.unity
 			splash.nextForm_ = AppData.GetInstance().frmTitle_;
 			formManager_.Push(splash);
 			system.BririlinService.GetInstance().Start();
+			system.lobi.MyLobi.GetInstance().Start();
 		}
 
 		void Update()
@@ -48,6 +50,7 @@ namespace main.unity
 			system.BririlinService service = system.BririlinService.GetInstance();
 			service.SaveAll();
 			service.Finish();
+			system.lobi.MyLobi.GetInstance().Finish();
 		}
 
 		/// <summary>Whether any form is left to run.</summary>

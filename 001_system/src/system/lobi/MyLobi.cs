@@ -3,13 +3,7 @@ using main;
 
 namespace system.lobi
 {
-    using BririlinForms = bririlin.common.form.BririlinForms;
     using Language =   bririlin.unity.util.Language;
-    using LobiAuthentication = bririlin.unity.system.lobi.ui.LobiAuthentication;
-    using LobiHelper = bririlin.unity.system.lobi.ui.LobiHelper;
-    using QueueUtil = bririlin.unity.system.lobi.ui.LobiQueueUtil;
-    using SInt64 = bririlin.unity.cfg.CONFIG_FIELD.SInt64;
-    using MyConfig = system.cfg.MyConfig;
 
     /// <summary>
     /// Game-specific ranking setup; reports one score built from saved data.

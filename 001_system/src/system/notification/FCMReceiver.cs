@@ -1,5 +1,4 @@
 using bririlin.common.cfg;
-using bririlin.unity.cfg;
 using bririlin.unity.native;
 using bririlin.unity.util;
 using Firebase;

@@ -5,9 +5,15 @@ using bririlin.unity.util;
 
 namespace system.install.ui
 {
-	/// <summary>The install bonus: medals for installing a campaign app; the system save keeps the bonuses received.</summary>
+	/// <summary>
+	/// The install bonus: medals for installing a campaign app. Once a run, as the game screen
+	/// opens, it asks the install-bonus screen of the native side for a bonus; the system save keeps
+	/// the bonuses received, and one is received only once.
+	/// </summary>
 	public class InstallManager
 	{
+		private const int REQUEST_CODE = 1;
+
 		public class GameAppliState
 		{
 			public int gid_;
@@ -22,6 +28,7 @@ namespace system.install.ui
 		protected FormManagerBase fm_;
 		protected main.AppData apdat_;
 		private readonly List<int> received_ = new List<int>();
+		private bool launched_;
 
 		protected InstallManager()
 		{
@@ -43,6 +50,30 @@ namespace system.install.ui
 			fm_ = FormManagerBase.GetInstance();
 			apdat_ = main.AppData.GetInstance();
 			received_.Clear();
+			launched_ = false;
+		}
+
+		public void LaunchBonusFlow()
+		{
+			if (launched_) {
+				return;
+			}
+			launched_ = true;
+			new IbHelper().LaunchBonusFlow(IbHelper.INTENT_ACTION_INSTALL_BONUS, REQUEST_CODE, OnBonusFinished, null);
+		}
+
+		private void OnBonusFinished(IbResult result, BonusItem bonus)
+		{
+			if (!result.IsSuccess() || bonus == null) {
+				Log.Info("install bonus: " + result.GetResponse() + " " + result.GetMessage());
+				return;
+			}
+			if (bonus.GetState() != 0 || received_.Contains(bonus.GetGid())) {
+				apdat_.AddPopupMessage(0, Language.LT("このｲﾝｽﾄｰﾙ特典は受け取り済みです"));
+				return;
+			}
+			ExecuteApplyBonus(bonus);
+			apdat_.SaveGame(false, true);
 		}
 
 		public virtual bool ExecuteApplyBonus(BonusItem item)
