@@ -64,12 +64,13 @@ namespace system.install.ui
 
 		private void OnBonusFinished(IbResult result, BonusItem bonus)
 		{
-			if (!result.IsSuccess() || bonus == null) {
-				Log.Info("install bonus: " + result.GetResponse() + " " + result.GetMessage());
+			bool ok = result.IsSuccess() && bonus != null;
+			if (result.GetResponse() == IbHelper.RESPONSE_RESULT_BONUS_ALREADY_RECEIVED || ok && (bonus.GetState() != 0 || received_.Contains(bonus.GetGid()))) {
+				apdat_.AddPopupMessage(0, Language.LT("このｲﾝｽﾄｰﾙ特典は受け取り済みです"));
 				return;
 			}
-			if (bonus.GetState() != 0 || received_.Contains(bonus.GetGid())) {
-				apdat_.AddPopupMessage(0, Language.LT("このｲﾝｽﾄｰﾙ特典は受け取り済みです"));
+			if (!ok) {
+				Log.Info("install bonus: " + result.GetResponse() + " " + result.GetMessage());
 				return;
 			}
 			ExecuteApplyBonus(bonus);
