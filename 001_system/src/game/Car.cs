@@ -1,3 +1,4 @@
+using bririlin.unity.ui;
 using bririlin.unity.util;
 using data;
 using java.io;
@@ -34,6 +35,7 @@ namespace game
 			dataId_ = dataId;
 			grade_ = grade;
 			name_ = GetData().name_;
+			speck_ = (int[])GetData().speck_.Clone();
 		}
 
 		public void Write(OutputStream os)
@@ -72,13 +74,37 @@ namespace game
 			return main.AppData.GetInstance().carData_[dataId_];
 		}
 
+		public Seb GetSeb()
+		{
+			return main.AppData.GetInstance().resVehicle_.seb[dataId_];
+		}
+
+		public Image GetImage()
+		{
+			return main.AppData.GetInstance().resVehicle_.img[dataId_];
+		}
+
+		/// <summary>The tyre image of the car's body style, for a car with none of its own (tire_ -1).</summary>
+		public int GetTire()
+		{
+			return 30 + GetData().bodyStyle_;
+		}
+
 		public int GetSpeck(int index)
 		{
 			return speck_[index];
 		}
 
+		/// <summary>Fits p in the slot (null empties it): p leaves the store, the part it replaces goes back there.</summary>
 		public void SetEquip(int slot, Parts p)
 		{
+			Store store = Store.GetInstance();
+			if (parts_[slot] != null) {
+				store.Add(parts_[slot], false);
+			}
+			if (p != null) {
+				store.stock_.RemoveAll(d => d != null && d.Get<Parts>() == p);
+			}
 			parts_[slot] = p;
 		}
 
