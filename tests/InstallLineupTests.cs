@@ -38,6 +38,8 @@ public class InstallLineupTests
 		Assert.Equal(164, notice.type_);
 		Assert.Equal(9999, notice.value1_);
 		Assert.Equal(9999, AppData.GetInstance().GetMedal());
+		Game.Do("wait 30");
+		Assert.Contains("無事に", Game.Screen());
 
 		Game.Current = Player.Start();
 		BririlinPlugin.BonusReplies.Enqueue(new[] { "0", "OK", reply });
