@@ -87,6 +87,7 @@ public class InstallLineupTests
 	{
 		Game.Start();
 		foreach (long points in new long[] { 4321, 55 }) {
+			Game.Do("wait 70");
 			AppData.GetInstance().sysSave_.lngs[0] = points;
 			Game.Current = Player.Start();
 			Assert.Equal(points, LobiPlugin.Scores[system.lobi.MyLobi.RANKING_NUMBER_PLAY_POINT]);
