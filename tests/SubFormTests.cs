@@ -171,4 +171,18 @@ public class SubFormTests
 		Assert.Contains("購入できませんでした", Game.Screen());
 		Assert.Equal(500, a.GetMedal());
 	}
+
+	[Fact]
+	public void LicenceAcquireGrantsTheFirstLicenceNotHeldUntilAllAre()
+	{
+		AppData a = NewGame();
+		Open(new SubForm(SubForm.TYPE_LICENSE_ACQUIRE));
+		Assert.Contains("国内A級", Game.Screen());
+		Assert.Equal(2, a.licenseData_[1].state_);
+		for (int i = 0; i < 2; i++) {
+			Game.Do("key Return", "wait 1");
+			Open(new SubForm(SubForm.TYPE_LICENSE_ACQUIRE));
+		}
+		Assert.Contains("全部獲得してます", Game.Screen());
+	}
 }

@@ -13,6 +13,8 @@ namespace form
 		/// <summary>The sale and lottery fliers, paged (DrawFlier).</summary>
 		public const int TYPE_FLIER = 232;
 		private const int REVEAL_FRAMES = 10;
+		/// <summary>The state of a licence the team holds.</summary>
+		private const int LICENSE_HELD = 2;
 		private const int CHINDON_FRAMES = 60;
 		private const int HEAD_OPTIONS = 6;
 		private const int TECH_POINTS = 10;
@@ -90,7 +92,11 @@ namespace form
 				TYPE_FRIENDAUB_GET_Init();
 				break;
 			case TYPE_LICENSE_ACQUIRE:
-				license_ = license_ ?? System.Array.Find(apdat_.licenseData_, l => l != null);
+				license_ = license_ ?? System.Array.Find(apdat_.licenseData_, l => l != null && l.state_ != LICENSE_HELD);
+				if (license_ == null) {
+					return Refuse(LT("全部獲得してます"));
+				}
+				license_.ChangeState(LICENSE_HELD);
 				TYPE_LICENSE_ACQUIRE_Init();
 				break;
 			case TYPE_USE_CHARA_TOOL:
