@@ -113,6 +113,9 @@ namespace form
 				}
 				break;
 			case TYPE_USE_TOOL_CHARA:
+				if (list1_.Length == 0) {
+					return Refuse(LT("使える人がいません"));
+				}
 				chara_ = apdat_.characters_[list1_[page_]];
 				break;
 			case TYPE_BUILD_INFO:
