@@ -42,7 +42,7 @@ namespace main
 		/// <summary>Slot counts: one past the highest slot the game uses.</summary>
 		private static SaveData NewGameSave()
 		{
-			return new SaveData(154, 8, 1);
+			return new SaveData(156, 8, 1);
 		}
 
 		/// <summary>Opens a new game.</summary>

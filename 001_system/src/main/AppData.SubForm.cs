@@ -12,10 +12,10 @@ namespace main
 		/// <summary>Pose rows {pose, frame offset}: 0 stand, 1 walk, 2 cheer, 3 work, 4 down.</summary>
 		public static readonly int[][] BODY_PARAMS = { new int[] { 0, 0 }, new int[] { 1, 2 }, new int[] { 2, 4 }, new int[] { 3, 4 }, new int[] { 4, 4 } };
 
-		// Save slots of the stocks the refill items fill.
+		// Save slots of the stocks the refill items fill; 24 to 26 carry the race entry, crew and car.
 		private const int SAVE_FUEL = 23;
-		private const int SAVE_NITRO = 24;
-		private const int SAVE_GRAIN = 25;
+		private const int SAVE_NITRO = 154;
+		private const int SAVE_GRAIN = 155;
 		private const int STOCK_MAX = 200;
 		/// <summary>Units of a stock one medal buys.</summary>
 		private const int UNITS_PER_MEDAL = 10;
