@@ -11,8 +11,10 @@ namespace form
 	public partial class SubForm
 	{
 		/// <summary>The sale and lottery fliers, paged (DrawFlier).</summary>
-		public const int TYPE_FLIER = 231;
+		public const int TYPE_FLIER = 232;
 		private const int REVEAL_FRAMES = 10;
+		/// <summary>The state of a licence the team holds.</summary>
+		private const int LICENSE_HELD = 2;
 		private const int CHINDON_FRAMES = 60;
 		private const int HEAD_OPTIONS = 6;
 		private const int TECH_POINTS = 10;
@@ -54,6 +56,10 @@ namespace form
 				if (applyTask_ == null && data_ == null) {
 					return Pop();
 				}
+				// The billing hands a purchase with notice to this screen, which delivers it.
+				if (applyTask_ != null) {
+					system.billing.MyBilling.GetInstance().Provisioning(applyTask_);
+				}
 				break;
 			case TYPE_CHINDON:
 				TYPE_CHINDON_Init();
@@ -86,7 +92,11 @@ namespace form
 				TYPE_FRIENDAUB_GET_Init();
 				break;
 			case TYPE_LICENSE_ACQUIRE:
-				license_ = license_ ?? System.Array.Find(apdat_.licenseData_, l => l != null);
+				license_ = license_ ?? System.Array.Find(apdat_.licenseData_, l => l != null && l.state_ != LICENSE_HELD);
+				if (license_ == null) {
+					return Refuse(LT("全部獲得してます"));
+				}
+				license_.ChangeState(LICENSE_HELD);
 				TYPE_LICENSE_ACQUIRE_Init();
 				break;
 			case TYPE_USE_CHARA_TOOL:
@@ -103,6 +113,9 @@ namespace form
 				}
 				break;
 			case TYPE_USE_TOOL_CHARA:
+				if (list1_.Length == 0) {
+					return Refuse(LT("使える人がいません"));
+				}
 				chara_ = apdat_.characters_[list1_[page_]];
 				break;
 			case TYPE_BUILD_INFO:
@@ -337,7 +350,11 @@ namespace form
 			for (int i = 0; i < lines.Count; i++) {
 				g.DrawString(lines[i], w[9], w[6] + 4 + i * 18);
 			}
-			global::surface.GameView.AddTouch(2);
+			if (type_ == TYPE_PARTS_INFO) {
+				DrawKeyButton(g, LT("捨てる"), w[7] - 40, w[2] + 2, KeyCode.E);
+			} else {
+				global::surface.GameView.AddTouch(2);
+			}
 			return true;
 		}
 
@@ -412,14 +429,16 @@ namespace form
 			return true;
 		}
 
-		/// <summary>Asks the app store for the item's purchase; an unpaid answer ends it with a notice.</summary>
+		/// <summary>Runs the app store's purchase of itemData_'s product; a purchase that does not go through ends with a notice.</summary>
 		private bool TYPE_BUY_BILLING_ITEM_Update()
 		{
 			system.billing.MyBilling billing = system.billing.MyBilling.GetInstance();
-			billing.RegistApplyTask(true);
-			billing.UpdateApplyTask(true);
+			system.billing.ui.BillingItem item = itemData_ == null ? null : billing.GetItem(itemData_.productId_);
 			Pop();
-			return apdat_.Push(MakeDialog(system.BririlinText.LT("購入できませんでした")));
+			if (item == null || !billing.StartPurchase(item)) {
+				return apdat_.Push(MakeDialog(system.BririlinText.LT("購入できませんでした")));
+			}
+			return true;
 		}
 
 		// ---- the chindon band's visit
