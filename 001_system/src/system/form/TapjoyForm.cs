@@ -5,7 +5,7 @@ namespace system.form
 	{
 		private static bool acquiring_;
 
-		/// <summary>Whether an ad screen of the kind is queued; the offer wall is not part of this build, so none ever is.</summary>
+		/// <summary>Whether an ad screen of the kind is queued; no code queues one, so none ever is.</summary>
 		public static bool AlreadyTapjoyForm(int kind)
 		{
 			return false;
@@ -15,8 +15,8 @@ namespace system.form
 		public static void ShowOfferwall()
 		{
 			acquiring_ = true;
-			bririlin.unity.native.TapjoyPlugin.ShowOfferwall();
-			bririlin.unity.native.TapjoyPlugin.GetCurrencyBalance(delegate(int medals) {
+			TapjoyUnity.Tapjoy.ShowOfferwall();
+			TapjoyUnity.Tapjoy.GetCurrencyBalance(delegate(int medals) {
 				if (medals > 0) {
 					main.AppData.GetInstance().AddMedal(medals, 0);
 				}
