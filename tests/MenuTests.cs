@@ -73,6 +73,16 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void GrandPrixMenuShowsTheRaceProgramme()
+	{
+		NewGame();
+		Game.Do("tap 200 470", "wait 2");
+		Choose(0);
+		Assert.IsType<GameForm>(Game.Top());
+		Assert.Contains("レースプログラム", Game.Screen());
+	}
+
+	[Fact]
 	public void RaceRowWithoutACarTellsSoAndNoScheduleRowIsShut()
 	{
 		AppData a = NewGame();
@@ -176,7 +186,8 @@ public class MenuTests
 		OpenDebug(a);
 		Choose(21);
 		Assert.All(a.carData_.Where(c => c != null), c => Assert.Equal(1, c.state_));
-		Assert.Contains("車種ALL", Game.Screen().Split('\n').Last(l => l.Contains("車種ALL")));
+		// The row's name, and the notice of what was done below the list.
+		Assert.Equal(2, Game.Screen().Split('\n').Count(l => l.EndsWith(" 車種ALL")));
 	}
 
 	[Fact]
