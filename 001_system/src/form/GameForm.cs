@@ -29,6 +29,7 @@ namespace form
 		public override bool Init()
 		{
 			ChangeMode(MODE_NORMAL);
+			apdat_.LoadMapResource(apdat_.mapFactory_);
 			system.install.MyInstall.GetInstance().LaunchBonusFlow();
 			return true;
 		}

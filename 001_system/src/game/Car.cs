@@ -122,14 +122,25 @@ namespace game
 			parts_[slot] = p;
 		}
 
+		/// <summary>Each grade up adds a tenth of the model's base to the specs 0-3, each grade down takes it back.</summary>
 		public void SetGrade(int grade)
 		{
+			Reinforce((grade - grade_) * 10);
 			grade_ = grade;
 		}
 
+		/// <summary>Each level adds a fiftieth of the model's base to the specs 0-3.</summary>
 		public void SetLevel(int level)
 		{
+			Reinforce((level - level_) * 2);
 			level_ = level;
+		}
+
+		private void Reinforce(int percent)
+		{
+			for (int i = 0; i < 4; i++) {
+				speck_[i] += GetData().speck_[i] * percent / 100;
+			}
 		}
 
 		public void ChangeState(int state)

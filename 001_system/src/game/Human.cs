@@ -445,10 +445,13 @@ namespace game
 			return adrenergicBoost_ > 0;
 		}
 
-		/// <summary>Chance in percent that the skill fires: 5 a driver level for a driver who has it.</summary>
+		/// <summary>Chance in percent that the skill fires for a driver who has it: 5 a driver level, or always while the debug menu has it on.</summary>
 		public int GetSkillValue(SkillData skill)
 		{
-			return ((skill.learners_ >> driver_.id_) & 1) != 0 ? driver_.level_ * 5 : 0;
+			if (((skill.learners_ >> driver_.id_) & 1) == 0) {
+				return 0;
+			}
+			return skill.debug_ ? 100 : driver_.level_ * 5;
 		}
 
 		public void NitroBoost(bool on)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using bririlin.unity.ui;
 using data;
 using game;
@@ -34,8 +35,27 @@ namespace main
 		public List<object[]> audienceGifts_ = new List<object[]>();
 		/// <summary>The features a part can have, by feature number.</summary>
 		public string[] partsFeatureData_ = { "軽量", "高剛性", "高耐久" };
-		/// <summary>The part of a circuit's image each stage shows, by [course][stage]: {stage, x, y, width, height}.</summary>
-		public int[][][] mapInfo_ = new int[0][][];
+		private int[][][] mapInfo;
+		/// <summary>The part of a circuit's image each stage shows, by [course][stage]: {stage, x, y, width, height}; a stage's chart is shown whole.</summary>
+		public int[][][] mapInfo_
+		{
+			get {
+				if (mapInfo == null) {
+					mapInfo = new int[1 + circuitData_.Max(c => c == null ? 0 : c.course_)][][];
+					foreach (CircuitData c in circuitData_) {
+						if (c == null) {
+							continue;
+						}
+						int[][] stages = mapInfo[c.course_] ?? new int[0][];
+						Array.Resize(ref stages, Math.Max(stages.Length, c.stage_ + 1));
+						Image chart = c.GetChart(false);
+						stages[c.stage_] = new int[] { c.stage_, 0, 0, chart.GetWidth(), chart.GetHeight() };
+						mapInfo[c.course_] = stages;
+					}
+				}
+				return mapInfo;
+			}
+		}
 		public ResourceManager[][] resChip_;
 
 		/// <summary>The rows of a text table (res/data/name.tsv) by id; rows it lacks are empty.</summary>

@@ -81,7 +81,7 @@ namespace main
 		/// <summary>Reads a course file of res/map.</summary>
 		public Map LoadMap(string name, bool race, object progress)
 		{
-			return new Map(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "res", "map", name)), !race);
+			return new Map(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "res", "map", name)), !race || name.StartsWith("factory"));
 		}
 
 		/// <summary>The race's resource set comes with the course's chips.</summary>
