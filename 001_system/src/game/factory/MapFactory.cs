@@ -12,6 +12,14 @@ namespace game.factory
 		{
 		}
 
+		/// <summary>{column, row} of the cell under a screen position: the grounds' cells are diamonds, cell (cx, cy) drawn at AppData.GetIsometric(cx, cy).</summary>
+		public override int[] GetCellLocation(int x, int y)
+		{
+			double u = (double)x / MapChip.WIDTH;
+			double v = (double)y / MapChip.HEIGHT;
+			return new int[] { (int)System.Math.Floor(u + v - 0.5), (int)System.Math.Floor(v - u + 0.5) };
+		}
+
 		/// <summary>A building of each chip model as the pickers show it, by model id: modelBuildings_[id][0].</summary>
 		public List<Building>[] modelBuildings_
 		{

@@ -186,7 +186,7 @@ namespace game.map
 		}
 
 		/// <summary>{column, row} of the cell under a world position; outside the grid when negative or past its size.</summary>
-		public int[] GetCellLocation(int x, int y)
+		public virtual int[] GetCellLocation(int x, int y)
 		{
 			return new int[] { (int)Math.Floor((x - originX_) / MapChip.WIDTH), (int)Math.Floor((y - originY_) / MapChip.HEIGHT) };
 		}

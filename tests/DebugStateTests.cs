@@ -1,0 +1,104 @@
+using System.Linq;
+using form;
+using game;
+using main;
+using Xunit;
+
+/// <summary>The debug menu's previews and editors, each opened from its row of the list.</summary>
+public class DebugStateTests
+{
+	private const int ROW_CAR_GET = 18, ROW_COURSE = 33, ROW_SKILL = 41, ROW_CAR_REINFORCE = 49, ROW_GIFT = 60, ROW_LEVEL_UP = 61;
+
+	/// <summary>A new game with the race menu's debug key pressed, the list's cursor moved to row from row 0 and decided.</summary>
+	private static AppData OpenRow(int row, int from = 0)
+	{
+		Game.Start();
+		Game.Do("wait 70", "key Return", "wait 1");
+		AppData a = AppData.GetInstance();
+		a.Push(new SubForm(SubForm.TYPE_RACE_MENU) { list1_ = new int[] { 2, 3, 21, 32 }, list2_ = new int[] { 1, 1, 1, 0 } });
+		Game.Do("wait 2", "key Alpha0", "wait 2");
+		GoTo(from, row);
+		return a;
+	}
+
+	private static void GoTo(int from, int row)
+	{
+		for (int i = from; i < row; i++) {
+			Game.Do("key DownArrow");
+		}
+		Game.Do("key Return", "wait 2");
+	}
+
+	[Fact]
+	public void SkillListTogglesTheSkillAndBackReturnsToItsRow()
+	{
+		AppData a = OpenRow(ROW_SKILL);
+		Assert.Contains("20,10 コーナー巧者", Game.Screen());
+		Game.Do("key RightArrow", "wait 1");
+		Assert.True(a.skillData_[1].debug_);
+		Assert.Contains("120,10 ON", Game.Screen());
+		Game.Do("key Escape", "wait 2");
+		Assert.Contains(Game.Screen().Split('\n'), l => l.EndsWith(" ｽｷﾙﾃﾞﾊﾞｯｸﾞ"));
+		// A skill on always fires for a driver who has it, and never for one who has not.
+		Assert.Equal(100, new Human(0, 1).GetSkillValue(a.skillData_[1]));
+		Assert.Equal(0, new Human(0, 0).GetSkillValue(a.skillData_[1]));
+	}
+
+	[Fact]
+	public void CarReinforceRaisesTheSpecsWithTheGradeAndShowsTheGain()
+	{
+		AppData a = OpenRow(ROW_CAR_GET);
+		Car car = a.garage_.Single();
+		int speed = car.GetSpeck(1);
+		GoTo(ROW_CAR_GET, ROW_CAR_REINFORCE);
+		Assert.Contains("150,10 " + car.name_, Game.Screen());
+		// The grade row's left arrow selects it (at grade 0 it stays), then right raises it.
+		Game.Do("tap 90 40", "key RightArrow", "wait 1");
+		Assert.Equal(1, car.grade_);
+		Assert.Equal(speed + 4, car.GetSpeck(1));
+		Assert.Contains("+4", Game.Screen());
+		Game.Do("key LeftArrow", "wait 1");
+		Assert.Equal(speed, car.GetSpeck(1));
+	}
+
+	[Fact]
+	public void CoursePreviewStartsARaceOnTheChosenCircuit()
+	{
+		AppData a = OpenRow(ROW_CAR_GET);
+		GoTo(ROW_CAR_GET, ROW_COURSE);
+		Game.Do("key RightArrow", "key RightArrow", "wait 1");
+		Assert.Contains("150,10 course02", Game.Screen());
+		// The stage row's left arrow: stage 1 of 2 wraps to stage 2, the desert road.
+		Game.Do("tap 90 40", "key Return", "wait 3");
+		Assert.IsType<RaceForm>(Game.Top());
+		Assert.Equal(2, a.entryData_[0].circuits_[0][0]);
+	}
+
+	[Fact]
+	public void GiftListShowsCodesThatBringTheirGiftsAndBackClosesIt()
+	{
+		AppData a = OpenRow(ROW_GIFT);
+		string line = Game.Screen().Split('\n').Single(l => l.EndsWith(" ゴールドスター"));
+		int code = int.Parse(Game.Screen().Split('\n').SkipWhile(l => l != line).Skip(1).First().Split(' ')[1]);
+		Store.GetInstance().Add(a.UnpackElements(code).Get<CarKit>());
+		Assert.Equal("ゴールドスター", Store.GetInstance().stock_.Last().Get<CarKit>().GetCar().GetData().name_);
+		Game.Do("key Escape", "wait 2");
+		Assert.IsNotType<DebugForm>(Game.Top());
+	}
+
+	[Fact]
+	public void LevelUpRaisesTheLevelUpToItsMax()
+	{
+		AppData a = OpenRow(ROW_LEVEL_UP);
+		data.Character hayate = a.characters_[1];
+		Assert.Contains("150,10 ハヤテ", Game.Screen());
+		// The level row has only its right arrow; a tap on it selects the row as this does.
+		Game.Top().SetTouchValue(1376256, 1);
+		Game.Do("key RightArrow", "wait 1");
+		Assert.Equal(4, hayate.level_);
+		Assert.Contains("98,30 4/10", Game.Screen());
+		hayate.level_ = hayate.levelMax_;
+		Game.Do("key RightArrow", "wait 1");
+		Assert.Equal(10, hayate.level_);
+	}
+}
