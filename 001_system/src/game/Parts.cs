@@ -43,12 +43,12 @@ namespace game
 			return main.AppData.GetInstance().partsTypeData_[data_.type_];
 		}
 
-		/// <summary>The value of a performance at the part's grade: its row's base plus the per-grade step times the grade; 0 when it has none.</summary>
+		/// <summary>The value of a performance at the part's grade and level: its row's base, plus the per-grade step times the grade, plus a fiftieth of the base a level; 0 when it has none.</summary>
 		public int GetPerformance(int performanceId)
 		{
 			foreach (int[] p in data_.performance_) {
 				if (p[0] == performanceId) {
-					return p[1] + p[2] * grade_;
+					return p[1] + p[2] * grade_ + p[1] * level_ / 50;
 				}
 			}
 			return 0;
