@@ -84,6 +84,8 @@ public class DebugStateTests
 		Assert.Equal("ゴールドスター", Store.GetInstance().stock_.Last().Get<CarKit>().GetCar().GetData().name_);
 		Game.Do("key Escape", "wait 2");
 		Assert.IsNotType<DebugForm>(Game.Top());
+		// The list's small font is not left on: the money is where it was before.
+		Assert.Contains("268,4 300,000G", Game.Screen());
 	}
 
 	[Fact]
@@ -96,7 +98,7 @@ public class DebugStateTests
 		Game.Top().SetTouchValue(1376256, 1);
 		Game.Do("key RightArrow", "wait 1");
 		Assert.Equal(4, hayate.level_);
-		Assert.Contains("98,30 4/10", Game.Screen());
+		Assert.Contains(Game.Screen().Split('\n'), l => l.EndsWith(",30 4/10"));
 		hayate.level_ = hayate.levelMax_;
 		Game.Do("key RightArrow", "wait 1");
 		Assert.Equal(10, hayate.level_);

@@ -3174,6 +3174,7 @@ namespace form {
                         g.DrawString((long)value, view_.GetGameWidth() - 20, y + 1, 4);
                     }
                 }
+                g.PopFont();
                 GameView.AddTouch(g, 12, view_.GetGameWidth() - 12, 1, 12 - 9, view_.GetGameHeight() - 2, 262144, TouchOption.Create(new int[] { gifts_.Count, showMax, 131072 }));
             } else if (state_ == STATE_CHARA_LVUP) {
                 frame_ = (frame_ + 1) % int.MaxValue;
