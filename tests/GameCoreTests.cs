@@ -47,9 +47,9 @@ public class GameCoreTests
 		Assert.Equal(3, a.itemData_[1].GetStock());
 		Assert.True(a.Check(1024) && !a.Check(1));
 		Assert.True(a.CheckAlreadyEvent(361));
-		Assert.Same(a.garage_[0], a.groups_[0].car_);
-		Assert.Equal(new[] { 5, 1, 2 }, new[] { a.garage_[0].id_, a.garage_[0].GetData().id_, a.garage_[0].grade_ });
-		Assert.Equal(a.partsData_[0], a.garage_[0].parts_[1].GetData());
+		Assert.Same(a.garage_[1], a.groups_[0].car_);
+		Assert.Equal(new[] { 5, 1, 2 }, new[] { a.garage_[1].id_, a.garage_[1].GetData().id_, a.garage_[1].grade_ });
+		Assert.Equal(a.partsData_[0], a.garage_[1].parts_[1].GetData());
 		Assert.Equal(a.characters_[2], a.groups_[0].GetMembers()[1]);
 		Assert.Equal(new[] { "ニトロ", "ベーシックセダン" }, a.store_.stock_.ConvertAll(p => p.GetName()));
 	}

@@ -100,7 +100,8 @@ public class InstallLineupTests
 		string token = Guid.NewGuid().ToString("N");
 		Firebase.Messaging.FirebaseMessaging.Token = token;
 		Game.Start();
-		for (int i = 0; i < 100 && BririlinPlugin.GcmRegistrationId != token; i++) {
+		// The token comes on a worker thread, to the device first and to Tapjoy next: both are awaited.
+		for (int i = 0; i < 500 && (BririlinPlugin.GcmRegistrationId != token || TapjoyUnity.Tapjoy.DeviceToken != token); i++) {
 			Game.Do("wait 1");
 			Thread.Sleep(10);
 		}

@@ -86,6 +86,7 @@ public class MenuTests
 	public void RaceRowWithoutACarTellsSoAndNoScheduleRowIsShut()
 	{
 		AppData a = NewGame();
+		a.garage_.Clear();
 		Game.Do("tap 40 470", "wait 2");
 		Choose(1);
 		Assert.Contains("車がありません", Game.Screen());

@@ -69,6 +69,25 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void TheRaceRowLeadsThroughTheEntryListAndTheProgrammeToTheRaceAndItsResult()
+	{
+		Game.Start();
+		Game.Do("wait 70", "key Return", "wait 1", "tap 40 470", "wait 2", "key DownArrow", "key Return", "wait 2");
+		Assert.Contains("シーサイド杯 シーサイド", Game.Screen());
+		Game.Do("key DownArrow", "key Return", "wait 2");
+		Assert.Contains("レースプログラム: シーサイド杯", Game.Screen());
+		Assert.Equal(1, AppData.GetInstance().save_.ints[22]);
+		Game.Do("tap 40 470", "wait 200");
+		RaceForm race = Assert.IsType<RaceForm>(Game.Top());
+		Assert.Equal(1, race.entry_.id_);
+		Assert.Contains("LAP 1/2", Game.Screen());
+		RunToResult(race);
+		Assert.Contains("位 ハヤテ", Game.Screen());
+		// The first of the entry's two rounds leaves the programme for the second.
+		Assert.Equal(1, AppData.GetInstance().save_.ints[22]);
+	}
+
+	[Fact]
 	public void RetiringFromTheRaceMenuPlacesThePlayerLastWithNoPrize()
 	{
 		RaceForm race = EnterRace(200, 100, 100);

@@ -86,7 +86,7 @@ public class SubFormTests
 	{
 		AppData a = NewGame();
 		Car car = new Car(0, 1, 0);
-		a.garage_.Add(car);
+		a.garage_.Insert(0, car);
 		Parts tyre = new Parts(a.partsData_[0], null);
 		a.store_.Add(tyre, true);
 		Open(new SubForm(SubForm.TYPE_EQUIP_PARTS));

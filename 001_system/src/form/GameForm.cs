@@ -1,4 +1,5 @@
 using bririlin.unity.ui;
+using game;
 using main;
 
 namespace form
@@ -43,7 +44,7 @@ namespace form
 			}
 		}
 
-		/// <summary>Shows the race programme chosen (save_.ints[22]).</summary>
+		/// <summary>Shows the race programme chosen (save_.ints[22]); decide starts its race.</summary>
 		public void ProgramMode()
 		{
 			ChangeMode(MODE_PROGRAM);
@@ -94,10 +95,35 @@ namespace form
 				if (apdat_.IsPushSoftLabel(23)) {
 					return Push(new SubForm(SubForm.TYPE_GRANDPRIX_MENU));
 				}
+			} else if (mode_ == MODE_PROGRAM && apdat_.save_.ints[22] >= 0 && apdat_.IsPushSoftLabel(0)) {
+				return StartRace();
 			} else if (apdat_.IsPushSoftLabel(0) || apdat_.IsPushSoftLabel(3)) {
 				replaceChip_ = null;
 				ChangeMode(MODE_NORMAL);
 			}
+			return true;
+		}
+
+		/// <summary>
+		/// The programme's race (save slot 22) starts with the first crew that has a driver, in its
+		/// car if it is ready, else in the first ready car of the garage: the race reads its entry,
+		/// crew and car from save slots 24, 25 and 26.
+		/// </summary>
+		private bool StartRace()
+		{
+			for (int i = 0; i < apdat_.groups_.Length; i++) {
+				Group group = apdat_.groups_[i];
+				Car car = group.car_ != null && group.car_.state_ == 0 ? group.car_ : apdat_.garage_.Find(c => c.state_ == 0);
+				if (group.GetDriver() != null && car != null) {
+					apdat_.save_.ints[24] = apdat_.save_.ints[22];
+					apdat_.save_.ints[25] = i;
+					apdat_.save_.ints[26] = car.id_;
+					apdat_.save_.ints[91] = 0;
+					return formMan_.ChangeCurrentForm(apdat_.frmRace_, false);
+				}
+			}
+			ChangeMode(MODE_NORMAL);
+			apdat_.ExecEvent(222, null, null);
 			return true;
 		}
 

@@ -223,6 +223,10 @@ namespace form
 				}
 			}
 			entry_.nextCircuit_ = (entry_.nextCircuit_ + 1) % entry_.circuits_.Length;
+			// The race programme ends with the entry's last round.
+			if (entry_.nextCircuit_ == 0 && apdat_.save_.ints[22] == entry_.id_) {
+				apdat_.save_.ints[22] = -1;
+			}
 			apdat_.AutoSave();
 			SetSoftLabel(AppData.softLabels_[5], "", "", "");
 		}

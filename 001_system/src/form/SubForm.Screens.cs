@@ -150,6 +150,12 @@ namespace form
 					return Pop();
 				}
 				break;
+			case TYPE_ENTRY_LIST:
+				list1_ = apdat_.GetNormalEntries();
+				if (list1_.Length == 0) {
+					return Refuse(LT("エントリーできるレースがありません"));
+				}
+				break;
 			}
 			return true;
 		}
@@ -207,6 +213,8 @@ namespace form
 			case TYPE_EVOLUTION_WINDOW:
 			case TYPE_FLIER:
 				return PagerUpdate();
+			case TYPE_ENTRY_LIST:
+				return TYPE_ENTRY_LIST_Update();
 			case TYPE_BILLING_ERR:
 			case TYPE_BOX_OPEN:
 			case TYPE_NEW_ENTRY:
@@ -253,6 +261,9 @@ namespace form
 				break;
 			case TYPE_FLIER:
 				DrawFlier(g, 120, (DataPack)ary1_.ElementAt(page_), frame_, ary1_.ConvertAll(o => (DataPack)o));
+				break;
+			case TYPE_ENTRY_LIST:
+				TYPE_ENTRY_LIST_Draw(g);
 				break;
 			default:
 				return DrawPlainScreen(g);
@@ -741,6 +752,31 @@ namespace form
 					p.opt_ = new int[] { 0 };
 					ary1_.Add(p);
 				}
+			}
+		}
+
+		/// <summary>The race decided becomes the race programme (save slot 22), which the game screen shows to start it from.</summary>
+		private bool TYPE_ENTRY_LIST_Update()
+		{
+			ScrollControl(list1_.Length, list1_.Length);
+			if (canvas_.CheckKeyPulse(KeyCode.A)) {
+				apdat_.save_.ints[22] = list1_[select_];
+				apdat_.frmGame_.ProgramMode();
+				return Pop();
+			}
+			return !apdat_.IsPushSoftLabel(3) || Pop();
+		}
+
+		/// <summary>Each race with the circuit of its next round.</summary>
+		private void TYPE_ENTRY_LIST_Draw(Graphics g)
+		{
+			int[] r = DrawWindow(g, 218, 40 + list1_.Length * 18, LT("レース"), 8, 0, 0, 8);
+			for (int i = 0; i < list1_.Length; i++) {
+				EntryData entry = apdat_.entryData_[list1_[i]];
+				int y = r[6] + 4 + i * 18;
+				g.SetColor(i == select_ ? main.AppData.COLOR_SELECT_TEXT : Graphics.GetColorOfRGB(30, 30, 30));
+				g.DrawString(entry.name_ + " " + entry.GetCircuit(-1).name_, r[9], y);
+				global::surface.GameView.AddTouch(g, 11, r[9], y - 1, r[10], 16, VALUE_SELECT | i);
 			}
 		}
 

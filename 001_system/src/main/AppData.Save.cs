@@ -62,9 +62,14 @@ namespace main
 			store_ = new Store();
 			garage_ = new List<Car>();
 			groups_ = new Group[] { new Group(0) };
-			// The team starts with its driver and a mechanic.
+			// The team starts with its driver, a mechanic and a car of the first model.
 			groups_[0].driver_ = 1;
 			groups_[0].mechanic_.AddElement(new java.lang.JInteger(2));
+			Car car = new Car(0, save_.ints[19]++, 0);
+			car.color_ = teamData_[0].color_;
+			car.durability_ = car.GetSpeck(0);
+			garage_.Add(car);
+			groups_[0].SetCar(car);
 			system.BririlinService.GetInstance().NewGame(false);
 		}
 
