@@ -53,8 +53,8 @@ public class BillingTests
 		b.UpdateApplyTask(true);
 		Assert.Equal(240 + 60 + 100 + 400 + 120, ad.GetMedal());
 		Assert.Equal(new[] { 0, 0 }, new[] { ad.itemData_[6].saleNum_, ad.itemData_[7].saleNum_ });
-		Assert.Equal(3, ad.itemData_[2].GetStock());
-		Assert.Contains(ad.store_.stock_, p => p.Get<data.ItemData>() == ad.itemData_[2]);
+		Assert.Equal(3, ad.itemData_[3].GetStock());
+		Assert.Contains(ad.store_.stock_, p => p.Get<data.ItemData>() == ad.itemData_[3]);
 	}
 
 	[Fact]

@@ -39,6 +39,7 @@ public class InstallLineupTests
 		Assert.Equal(9999, notice.value1_);
 		Assert.Equal(9999, AppData.GetInstance().GetMedal());
 		Game.Do("wait 30");
+		Assert.Contains("ＧＰメダル9999枚", Game.Screen());
 		Assert.Contains("無事に", Game.Screen());
 
 		Game.Current = Player.Start();

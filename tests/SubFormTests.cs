@@ -63,7 +63,7 @@ public class SubFormTests
 		a.AddMedal(7, 0);
 		Game.Do("key Return", "wait 1", "key Return", "wait 2");
 		Assert.Equal(2, a.GetMedal());
-		Assert.Equal(1, a.itemData_[2].GetStock());
+		Assert.Equal(1, a.itemData_[3].GetStock());
 	}
 
 	[Fact]
