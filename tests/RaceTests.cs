@@ -83,8 +83,15 @@ public class RaceTests
 		Assert.Contains("LAP 1/2", Game.Screen());
 		RunToResult(race);
 		Assert.Contains("位 ハヤテ", Game.Screen());
-		// The first of the entry's two rounds leaves the programme for the second.
-		Assert.Equal(1, AppData.GetInstance().save_.ints[22]);
+		// Back on the game screen the race row goes straight to the programme's second round, the last, which ends it.
+		for (int i = 0; i < 2 && !(Game.Top() is GameForm); i++) {
+			Game.Do("tap 40 470", "wait 1");
+		}
+		Game.Do("tap 40 470", "wait 2", "key DownArrow", "key Return", "wait 2");
+		Assert.Contains("レースプログラム: シーサイド杯", Game.Screen());
+		Game.Do("tap 40 470", "wait 2");
+		RunToResult(race);
+		Assert.Equal(-1, AppData.GetInstance().save_.ints[22]);
 	}
 
 	[Fact]
