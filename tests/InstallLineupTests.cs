@@ -39,6 +39,7 @@ public class InstallLineupTests
 		Assert.Equal(9999, notice.value1_);
 		Assert.Equal(9999, AppData.GetInstance().GetMedal());
 		Game.Do("wait 30");
+		Assert.Contains("ＧＰメダル9999枚", Game.Screen());
 		Assert.Contains("無事に", Game.Screen());
 
 		Game.Current = Player.Start();
@@ -100,7 +101,8 @@ public class InstallLineupTests
 		string token = Guid.NewGuid().ToString("N");
 		Firebase.Messaging.FirebaseMessaging.Token = token;
 		Game.Start();
-		for (int i = 0; i < 100 && BririlinPlugin.GcmRegistrationId != token; i++) {
+		// The token comes on a worker thread, to the device first and to Tapjoy next: both are awaited.
+		for (int i = 0; i < 500 && (BririlinPlugin.GcmRegistrationId != token || TapjoyUnity.Tapjoy.DeviceToken != token); i++) {
 			Game.Do("wait 1");
 			Thread.Sleep(10);
 		}

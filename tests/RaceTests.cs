@@ -69,6 +69,32 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void TheRaceRowLeadsThroughTheEntryListAndTheProgrammeToTheRaceAndItsResult()
+	{
+		Game.Start();
+		Game.Do("wait 70", "key Return", "wait 1", "tap 40 470", "wait 2", "key DownArrow", "key Return", "wait 2");
+		Assert.Contains("シーサイド杯 シーサイド", Game.Screen());
+		Game.Do("key DownArrow", "key Return", "wait 2");
+		Assert.Contains("レースプログラム: シーサイド杯", Game.Screen());
+		Assert.Equal(1, AppData.GetInstance().save_.ints[22]);
+		Game.Do("tap 40 470", "wait 200");
+		RaceForm race = Assert.IsType<RaceForm>(Game.Top());
+		Assert.Equal(1, race.entry_.id_);
+		Assert.Contains("LAP 1/2", Game.Screen());
+		RunToResult(race);
+		Assert.Contains("位 ハヤテ", Game.Screen());
+		// Back on the game screen the race row goes straight to the programme's second round, the last, which ends it.
+		for (int i = 0; i < 2 && !(Game.Top() is GameForm); i++) {
+			Game.Do("tap 40 470", "wait 1");
+		}
+		Game.Do("tap 40 470", "wait 2", "key DownArrow", "key Return", "wait 2");
+		Assert.Contains("レースプログラム: シーサイド杯", Game.Screen());
+		Game.Do("tap 40 470", "wait 2");
+		RunToResult(race);
+		Assert.Equal(-1, AppData.GetInstance().save_.ints[22]);
+	}
+
+	[Fact]
 	public void RetiringFromTheRaceMenuPlacesThePlayerLastWithNoPrize()
 	{
 		RaceForm race = EnterRace(200, 100, 100);
