@@ -48,7 +48,7 @@ public class DebugStateTests
 	public void CarReinforceRaisesTheSpecsWithTheGradeAndShowsTheGain()
 	{
 		AppData a = OpenRow(ROW_CAR_GET);
-		Car car = a.garage_.Single();
+		Car car = a.garage_.First();
 		int speed = car.GetSpeck(1);
 		GoTo(ROW_CAR_GET, ROW_CAR_REINFORCE);
 		Assert.Contains("150,10 " + car.name_, Game.Screen());
