@@ -55,6 +55,10 @@ public class BillingTests
 		Assert.Equal(new[] { 0, 0 }, new[] { ad.itemData_[6].saleNum_, ad.itemData_[7].saleNum_ });
 		Assert.Equal(3, ad.itemData_[2].GetStock());
 		Assert.Contains(ad.store_.stock_, p => p.Get<data.ItemData>() == ad.itemData_[2]);
+		Game.Current = Player.Start();
+		Game.Do("wait 70", "key Return", "wait 1");
+		ad = AppData.GetInstance();
+		Assert.Equal(new[] { 0, 0, 99 }, new[] { ad.itemData_[6].saleNum_, ad.itemData_[7].saleNum_, ad.itemData_[4].saleNum_ });
 	}
 
 	[Fact]

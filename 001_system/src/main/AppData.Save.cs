@@ -10,7 +10,7 @@ namespace main
 {
 	/// <summary>
 	/// The save records: sysSave_ (the system's, always there) and save_ (the open game; null
-	/// when none is open), kept in record store 0 (the game record also holds the medals, the tables' states, item stocks, progress flags, seen events, the garage, the store and the crews): record 0 the system, 1 the game, 2 the game's
+	/// when none is open), kept in record store 0 (the game record also holds the medals, the tables' states, item stocks and sales left, progress flags, seen events, the garage, the store and the crews): record 0 the system, 1 the game, 2 the game's
 	/// backup, which a load falls back to when the game record is broken.
 	/// </summary>
 	public partial class AppData
@@ -76,6 +76,7 @@ namespace main
 						SaveData.WriteInts(os, Array.ConvertAll(table, r => r == null ? 0 : r.state_));
 					}
 					SaveData.WriteInts(os, Array.ConvertAll(itemData_, r => r == null ? 0 : r.stock_));
+					SaveData.WriteInts(os, Array.ConvertAll(itemData_, r => r == null ? 0 : r.saleNum_));
 					StreamUtil.WriteInt(os, flags_);
 					SaveData.WriteInts(os, new List<int>(events_).ToArray());
 					StreamUtil.WriteInt(os, garage_.Count);
@@ -142,8 +143,12 @@ namespace main
 						}
 					}
 					int[] stocks = SaveData.ReadInts(s);
+					int[] sales = SaveData.ReadInts(s);
 					for (int i = 0; i < stocks.Length && i < itemData_.Length; i++) {
-						if (itemData_[i] != null) itemData_[i].stock_ = stocks[i];
+						if (itemData_[i] != null) {
+							itemData_[i].stock_ = stocks[i];
+							itemData_[i].saleNum_ = sales[i];
+						}
 					}
 					int flags = StreamUtil.ReadInt(s);
 					int[] events = SaveData.ReadInts(s);
