@@ -1,11 +1,13 @@
-using bririlin.unity.form;
 using bririlin.unity.ui;
 using bririlin.unity.util;
 
 namespace system.form
 {
-	/// <summary>The "connecting" wait shown while a worker talks to the server; it closes once the worker sets close_.</summary>
-	public class ConnectForm : FormBase
+	/// <summary>
+	/// The "connecting" wait shown while a worker talks to the server; it closes once the worker
+	/// sets close_. A game form, as the worker's billing may set the game's touch values on it.
+	/// </summary>
+	public class ConnectForm : global::form.MyFormBase
 	{
 		public static volatile bool close_;
 
