@@ -24,7 +24,8 @@ namespace main
 		private const int POINTS_PER_MEDAL = 10;
 		private const int CARPENTERS = 1;
 
-		public enum Collabos { Funya, Gumball }
+		/// <summary>None: no collaboration is running (not 0, which is Funya).</summary>
+		public enum Collabos { None = -1, Funya, Gumball }
 
 		/// <summary>The boss shown on reports; none in this game, so reports show the clerk.</summary>
 		public object owner_;
