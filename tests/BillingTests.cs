@@ -55,6 +55,9 @@ public class BillingTests
 		Assert.Equal(new[] { 0, 0 }, new[] { ad.itemData_[6].saleNum_, ad.itemData_[7].saleNum_ });
 		Assert.Equal(3, ad.itemData_[2].GetStock());
 		Assert.Contains(ad.store_.stock_, p => p.Get<data.ItemData>() == ad.itemData_[2]);
+		ad.Push(new form.SubForm(form.SubForm.TYPE_MARKET_RIREKI));
+		Game.Do("wait 2");
+		Assert.Contains("季節の得々ﾊﾟｯｸ", Game.Screen());
 		Game.Current = Player.Start();
 		Game.Do("wait 70", "key Return", "wait 1");
 		ad = AppData.GetInstance();
