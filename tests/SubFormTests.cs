@@ -63,7 +63,7 @@ public class SubFormTests
 		a.AddMedal(7, 0);
 		Game.Do("key Return", "wait 1", "key Return", "wait 2");
 		Assert.Equal(2, a.GetMedal());
-		Assert.Equal(1, a.itemData_[2].GetStock());
+		Assert.Equal(1, a.itemData_[3].GetStock());
 	}
 
 	[Fact]
@@ -86,7 +86,7 @@ public class SubFormTests
 	{
 		AppData a = NewGame();
 		Car car = new Car(0, 1, 0);
-		a.garage_.Add(car);
+		a.garage_.Insert(0, car);
 		Parts tyre = new Parts(a.partsData_[0], null);
 		a.store_.Add(tyre, true);
 		Open(new SubForm(SubForm.TYPE_EQUIP_PARTS));
@@ -170,5 +170,19 @@ public class SubFormTests
 		Game.Do("key DownArrow", "key Return", "wait 1", "key Return", "wait 3");
 		Assert.Contains("購入できませんでした", Game.Screen());
 		Assert.Equal(500, a.GetMedal());
+	}
+
+	[Fact]
+	public void LicenceAcquireGrantsTheFirstLicenceNotHeldUntilAllAre()
+	{
+		AppData a = NewGame();
+		Open(new SubForm(SubForm.TYPE_LICENSE_ACQUIRE));
+		Assert.Contains("国内A級", Game.Screen());
+		Assert.Equal(2, a.licenseData_[1].state_);
+		for (int i = 0; i < 2; i++) {
+			Game.Do("key Return", "wait 1");
+			Open(new SubForm(SubForm.TYPE_LICENSE_ACQUIRE));
+		}
+		Assert.Contains("全部獲得してます", Game.Screen());
 	}
 }

@@ -13,6 +13,8 @@ namespace form
 		/// <summary>The sale and lottery fliers, paged (DrawFlier).</summary>
 		public const int TYPE_FLIER = 232;
 		private const int REVEAL_FRAMES = 10;
+		/// <summary>The state of a licence the team holds.</summary>
+		private const int LICENSE_HELD = 2;
 		private const int CHINDON_FRAMES = 60;
 		private const int HEAD_OPTIONS = 6;
 		private const int TECH_POINTS = 10;
@@ -90,7 +92,11 @@ namespace form
 				TYPE_FRIENDAUB_GET_Init();
 				break;
 			case TYPE_LICENSE_ACQUIRE:
-				license_ = license_ ?? System.Array.Find(apdat_.licenseData_, l => l != null);
+				license_ = license_ ?? System.Array.Find(apdat_.licenseData_, l => l != null && l.state_ != LICENSE_HELD);
+				if (license_ == null) {
+					return Refuse(LT("全部獲得してます"));
+				}
+				license_.ChangeState(LICENSE_HELD);
 				TYPE_LICENSE_ACQUIRE_Init();
 				break;
 			case TYPE_USE_CHARA_TOOL:
@@ -107,6 +113,9 @@ namespace form
 				}
 				break;
 			case TYPE_USE_TOOL_CHARA:
+				if (list1_.Length == 0) {
+					return Refuse(LT("使える人がいません"));
+				}
 				chara_ = apdat_.characters_[list1_[page_]];
 				break;
 			case TYPE_BUILD_INFO:
@@ -139,6 +148,12 @@ namespace form
 				TYPE_FLIER_Init();
 				if (ary1_.Size() == 0) {
 					return Pop();
+				}
+				break;
+			case TYPE_ENTRY_LIST:
+				list1_ = apdat_.GetNormalEntries();
+				if (list1_.Length == 0) {
+					return Refuse(LT("エントリーできるレースがありません"));
 				}
 				break;
 			}
@@ -198,6 +213,8 @@ namespace form
 			case TYPE_EVOLUTION_WINDOW:
 			case TYPE_FLIER:
 				return PagerUpdate();
+			case TYPE_ENTRY_LIST:
+				return TYPE_ENTRY_LIST_Update();
 			case TYPE_BILLING_ERR:
 			case TYPE_BOX_OPEN:
 			case TYPE_NEW_ENTRY:
@@ -245,6 +262,9 @@ namespace form
 			case TYPE_FLIER:
 				DrawFlier(g, 120, (DataPack)ary1_.ElementAt(page_), frame_, ary1_.ConvertAll(o => (DataPack)o));
 				break;
+			case TYPE_ENTRY_LIST:
+				TYPE_ENTRY_LIST_Draw(g);
+				break;
 			default:
 				return DrawPlainScreen(g);
 			}
@@ -268,7 +288,7 @@ namespace form
 				break;
 			case TYPE_NEW_ENTRY:
 				title = LT("新規エントリー");
-				lines.Add(entry_.name_);
+				lines.Add(entry_.name_ ?? "");
 				lines.Add(circuit_.name_);
 				lines.Add(car_ == null ? LT("車がありません") : car_.name_);
 				lines.Add(chara_ == null ? LT("ドライバーがいません") : chara_.name_);
@@ -341,7 +361,11 @@ namespace form
 			for (int i = 0; i < lines.Count; i++) {
 				g.DrawString(lines[i], w[9], w[6] + 4 + i * 18);
 			}
-			global::surface.GameView.AddTouch(2);
+			if (type_ == TYPE_PARTS_INFO) {
+				DrawKeyButton(g, LT("捨てる"), w[7] - 40, w[2] + 2, KeyCode.E);
+			} else {
+				global::surface.GameView.AddTouch(2);
+			}
 			return true;
 		}
 
@@ -728,6 +752,31 @@ namespace form
 					p.opt_ = new int[] { 0 };
 					ary1_.Add(p);
 				}
+			}
+		}
+
+		/// <summary>The race decided becomes the race programme (save slot 22), which the game screen shows to start it from.</summary>
+		private bool TYPE_ENTRY_LIST_Update()
+		{
+			ScrollControl(list1_.Length, list1_.Length);
+			if (canvas_.CheckKeyPulse(KeyCode.A)) {
+				apdat_.save_.ints[22] = list1_[select_];
+				apdat_.frmGame_.ProgramMode();
+				return Pop();
+			}
+			return !apdat_.IsPushSoftLabel(3) || Pop();
+		}
+
+		/// <summary>Each race with the circuit of its next round.</summary>
+		private void TYPE_ENTRY_LIST_Draw(Graphics g)
+		{
+			int[] r = DrawWindow(g, 218, 40 + list1_.Length * 18, LT("レース"), 8, 0, 0, 8);
+			for (int i = 0; i < list1_.Length; i++) {
+				EntryData entry = apdat_.entryData_[list1_[i]];
+				int y = r[6] + 4 + i * 18;
+				g.SetColor(i == select_ ? main.AppData.COLOR_SELECT_TEXT : Graphics.GetColorOfRGB(30, 30, 30));
+				g.DrawString(entry.name_ + " " + entry.GetCircuit(-1).name_, r[9], y);
+				global::surface.GameView.AddTouch(g, 11, r[9], y - 1, r[10], 16, VALUE_SELECT | i);
 			}
 		}
 

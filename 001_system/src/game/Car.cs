@@ -19,6 +19,8 @@ namespace game
 		public int level_;
 		public int durability_;
 		public int nitro_;
+		private const int NITRO_MAX = 3;
+		private const float KERS_CAPACITY = 100;
 		public float kers_;
 		public int state_;
 		public int tire_ = -1;
@@ -90,6 +92,18 @@ namespace game
 			return 30 + GetData().bodyStyle_;
 		}
 
+		/// <summary>The nitro a car carries when full.</summary>
+		public int GetNitroMax()
+		{
+			return NITRO_MAX;
+		}
+
+		/// <summary>The energy its KERS holds when full.</summary>
+		public float GetKersCapacity()
+		{
+			return KERS_CAPACITY;
+		}
+
 		public int GetSpeck(int index)
 		{
 			return speck_[index];
@@ -108,14 +122,25 @@ namespace game
 			parts_[slot] = p;
 		}
 
+		/// <summary>Each grade up adds a tenth of the model's base to the specs 0-3, each grade down takes it back.</summary>
 		public void SetGrade(int grade)
 		{
+			Reinforce((grade - grade_) * 10);
 			grade_ = grade;
 		}
 
+		/// <summary>Each level adds a fiftieth of the model's base to the specs 0-3.</summary>
 		public void SetLevel(int level)
 		{
+			Reinforce((level - level_) * 2);
 			level_ = level;
+		}
+
+		private void Reinforce(int percent)
+		{
+			for (int i = 0; i < 4; i++) {
+				speck_[i] += GetData().speck_[i] * percent / 100;
+			}
 		}
 
 		public void ChangeState(int state)

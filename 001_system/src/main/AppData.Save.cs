@@ -42,7 +42,7 @@ namespace main
 		/// <summary>Slot counts: one past the highest slot the game uses.</summary>
 		private static SaveData NewGameSave()
 		{
-			return new SaveData(154, 8, 1);
+			return new SaveData(156, 8, 1);
 		}
 
 		/// <summary>Opens a new game.</summary>
@@ -51,6 +51,8 @@ namespace main
 			save_ = NewGameSave();
 			// -1: no race programme chosen yet.
 			save_.ints[22] = -1;
+			// The frame rate the game runs at (the debug menu offers 20, 30, 60 and 120).
+			save_.ints[116] = form.FormManager.GetInstance().GetTargetFps();
 			save_.lngs[0] = START_MONEY;
 			save_.lngs[6] = GetTimeMillis();
 			medal_ = 0;
@@ -60,6 +62,14 @@ namespace main
 			store_ = new Store();
 			garage_ = new List<Car>();
 			groups_ = new Group[] { new Group(0) };
+			// The team starts with its driver, a mechanic and a car of the first model.
+			groups_[0].driver_ = 1;
+			groups_[0].mechanic_.AddElement(new java.lang.JInteger(2));
+			Car car = new Car(0, save_.ints[19]++, 0);
+			car.color_ = teamData_[0].color_;
+			car.durability_ = car.GetSpeck(0);
+			garage_.Add(car);
+			groups_[0].SetCar(car);
 			system.BririlinService.GetInstance().NewGame(false);
 		}
 

@@ -12,10 +12,10 @@ namespace main
 		/// <summary>Pose rows {pose, frame offset}: 0 stand, 1 walk, 2 cheer, 3 work, 4 down.</summary>
 		public static readonly int[][] BODY_PARAMS = { new int[] { 0, 0 }, new int[] { 1, 2 }, new int[] { 2, 4 }, new int[] { 3, 4 }, new int[] { 4, 4 } };
 
-		// Save slots of the stocks the refill items fill.
+		// Save slots of the stocks the refill items fill; 24 to 26 carry the race entry, crew and car.
 		private const int SAVE_FUEL = 23;
-		private const int SAVE_NITRO = 24;
-		private const int SAVE_GRAIN = 25;
+		private const int SAVE_NITRO = 154;
+		private const int SAVE_GRAIN = 155;
 		private const int STOCK_MAX = 200;
 		/// <summary>Units of a stock one medal buys.</summary>
 		private const int UNITS_PER_MEDAL = 10;
@@ -155,12 +155,12 @@ namespace main
 			resCom_.DrawSeb(g, x, y, SEB_NEW, 1);
 		}
 
-		public void DrawCar(Graphics g, float x, float y, PaintCar car, int a, int b)
+		public void DrawCar(Graphics g, float x, float y, PaintCar car, int a = 0, int b = 0)
 		{
 			resVehicle_.DrawSeb(g, x, y, car.bodyStyle_, car.direction_);
 		}
 
-		public void DrawCar(Graphics g, float x, float y, PaintCar car, PaintChara chara, int a, int b)
+		public void DrawCar(Graphics g, float x, float y, PaintCar car, PaintChara chara, int a = 0, int b = 0)
 		{
 			DrawCar(g, x, y, car, a, b);
 			if (chara.chara_ != null) {
@@ -179,7 +179,12 @@ namespace main
 			return new bool[] { a, b, c, d, e };
 		}
 
-		public void DrawParts(Graphics g, int x, int y, PartsData parts, int grade, int size, bool[] options, bool a, bool b, int c)
+		public void DrawParts(Graphics g, int x, int y, Parts parts, int size, bool[] options, bool a, bool b)
+		{
+			DrawParts(g, x, y, parts.GetData(), parts.grade_, size, options, a, b);
+		}
+
+		public void DrawParts(Graphics g, int x, int y, PartsData parts, int grade, int size, bool[] options, bool a, bool b, int c = 0)
 		{
 			resCom_.DrawSeb(g, x, y, SEB_ICON, parts == null ? 0 : parts.type_);
 		}

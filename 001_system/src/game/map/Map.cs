@@ -57,6 +57,19 @@ namespace game.map
 			}
 		}
 
+		/// <summary>The number of stages of a course file.</summary>
+		public static int GetStagesNum(byte[] data)
+		{
+			return new Map(data, false).stages_.Length;
+		}
+
+		/// <summary>Lets go of the map's chips and people.</summary>
+		public void Dispose()
+		{
+			chips_ = new MapChip[0][];
+			racers_.Clear();
+		}
+
 		public bool CheckReverseCourse()
 		{
 			return reverse_;
@@ -173,7 +186,7 @@ namespace game.map
 		}
 
 		/// <summary>{column, row} of the cell under a world position; outside the grid when negative or past its size.</summary>
-		public int[] GetCellLocation(int x, int y)
+		public virtual int[] GetCellLocation(int x, int y)
 		{
 			return new int[] { (int)Math.Floor((x - originX_) / MapChip.WIDTH), (int)Math.Floor((y - originY_) / MapChip.HEIGHT) };
 		}
