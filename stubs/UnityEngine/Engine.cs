@@ -280,16 +280,13 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>The device's preferences: nothing has been set on it, so each read gives its default.</summary>
 	public static class PlayerPrefs
 	{
-		private static readonly Dictionary<string, string> values_ = new Dictionary<string, string>();
 		public static string GetString(string key, string defaultValue)
 		{
-			string v;
-			return values_.TryGetValue(key, out v) ? v : defaultValue;
+			return defaultValue;
 		}
-		public static void SetString(string key, string value) { values_[key] = value; }
-		public static void DeleteAll() { values_.Clear(); }
 	}
 
 	public static class ScreenCapture
