@@ -40,13 +40,7 @@ namespace bririlin.unity.util
 
 		public static void WriteString(OutputStream os, string s)
 		{
-			if (s == null) {
-				WriteInt(os, -1);
-				return;
-			}
-			byte[] b = Encoding.UTF8.GetBytes(s);
-			WriteInt(os, b.Length);
-			os.Write(b, 0, b.Length);
+			Write(os, s == null ? null : Encoding.UTF8.GetBytes(s));
 		}
 
 		/// <summary>Writes a block; with withLength its size goes first so that Read finds its end.</summary>
