@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace bririlin.unity.ui
 {
 	/// <summary>Images packed onto square pages: rects_[i] = {page, x, y} of images_[i].</summary>
@@ -15,11 +13,10 @@ namespace bririlin.unity.ui
 		}
 	}
 
-	/// <summary>The atlases by slot. Images are packed in rows, a new page when one is full, at most the count of pages.</summary>
+	/// <summary>Packs images into atlases: in rows, a new page when one is full, at most the count of pages.</summary>
 	public class ImageAtlasManager
 	{
 		private static ImageAtlasManager instance_;
-		private readonly Dictionary<int, ImageAtlas> atlases_ = new Dictionary<int, ImageAtlas>();
 
 		public static ImageAtlasManager GetInstance()
 		{
@@ -57,7 +54,6 @@ namespace bririlin.unity.ui
 				x += w;
 				rowH = System.Math.Max(rowH, h);
 			}
-			atlases_[slot] = atlas;
 			return atlas;
 		}
 	}
