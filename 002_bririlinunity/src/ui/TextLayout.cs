@@ -13,7 +13,6 @@ namespace bririlin.unity.ui
 
 		private readonly bool wrap_;
 		private float width_ = float.MaxValue;
-		private float height_ = float.MaxValue;
 		private int lineSpace_;
 		private int color_ = Graphics.GetColorOfRGB(255, 255, 255);
 		private string text_ = "";
@@ -27,7 +26,6 @@ namespace bririlin.unity.ui
 		public void SetSize(float width, float height)
 		{
 			width_ = width;
-			height_ = height;
 		}
 
 		public void SetLineSpace(int px)
