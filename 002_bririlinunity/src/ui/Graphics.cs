@@ -16,7 +16,7 @@ namespace bririlin.unity.ui
 		public const int VCENTER = 32;
 		public const int BOTTOM = 64;
 
-		private const int DEFAULT_FONT = 12;
+		internal const int DEFAULT_FONT = 12;
 
 		private readonly SurfaceBase view_;
 		private int color_;

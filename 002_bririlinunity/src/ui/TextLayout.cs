@@ -46,7 +46,7 @@ namespace bririlin.unity.ui
 		/// <summary>Breaks the text into lines.</summary>
 		public void Flush()
 		{
-			lines_ = Layout(text_, wrap_ ? width_ : float.MaxValue, 12);
+			lines_ = Layout(text_, wrap_ ? width_ : float.MaxValue, Graphics.DEFAULT_FONT);
 		}
 
 		/// <summary>The text shows whole at once, so a frame has nothing to advance.</summary>
