@@ -119,7 +119,6 @@ namespace UnityEngine
 			}
 			Input.EndFrame();
 			GUI.EndFrame();
-			Time.frameCount++;
 		}
 
 		public static void Quit()
@@ -139,25 +138,16 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 	}
 
-	public class Behaviour : Component
-	{
-		public bool enabled = true;
-	}
-
 	public class Coroutine
 	{
 		internal IEnumerator routine_;
 	}
 
-	public class YieldInstruction
+	public sealed class WaitForEndOfFrame
 	{
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public class MonoBehaviour : Behaviour
+	public class MonoBehaviour : Component
 	{
 		internal bool started_;
 		private readonly List<Coroutine> coroutines_ = new List<Coroutine>();
@@ -220,20 +210,6 @@ namespace UnityEngine
 		}
 		/// <summary>Set by Quit; the Player ends its loop on it.</summary>
 		public static bool quitRequested;
-	}
-
-	public static class Time
-	{
-		public static int frameCount;
-		public static float deltaTime = 1f / 20f;
-	}
-
-	public static class Debug
-	{
-		public static void Log(object message)
-		{
-			Console.Error.WriteLine(message);
-		}
 	}
 
 	public enum KeyCode
