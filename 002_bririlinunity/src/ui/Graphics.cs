@@ -131,10 +131,9 @@ namespace bririlin.unity.ui
 			DrawString(s, x, y, 0);
 		}
 
-		public void DrawString(string s, float x, float y, int anchor)
+		/// <summary>Moves (x, y) from the anchor point of a w x h box to the box's top left.</summary>
+		public static void Anchor(ref float x, ref float y, float w, float h, int anchor)
 		{
-			float w = StringWidth(s);
-			float h = GetFontSize();
 			if ((anchor & HCENTER) != 0) {
 				x -= w / 2;
 			} else if ((anchor & RIGHT) != 0) {
@@ -145,6 +144,13 @@ namespace bririlin.unity.ui
 			} else if ((anchor & BOTTOM) != 0) {
 				y -= h;
 			}
+		}
+
+		public void DrawString(string s, float x, float y, int anchor)
+		{
+			float w = StringWidth(s);
+			float h = GetFontSize();
+			Anchor(ref x, ref y, w, h, anchor);
 			if (!InClip(x, y, w, h)) return;
 			UnityEngine.GUI.color = ToEngineColor(color_);
 			UnityEngine.GUI.Label(ToScreen(x, y, w, h), s);

@@ -60,10 +60,7 @@ namespace bririlin.unity.ui
 		public void DrawSebAnchor(Graphics g, float x, float y, int id, int frame, int anchor)
 		{
 			int[] r = seb[id].GetBoundingRect();
-			if ((anchor & Graphics.HCENTER) != 0) x -= r[2] / 2;
-			else if ((anchor & Graphics.RIGHT) != 0) x -= r[2];
-			if ((anchor & Graphics.VCENTER) != 0) y -= r[3] / 2;
-			else if ((anchor & Graphics.BOTTOM) != 0) y -= r[3];
+			Graphics.Anchor(ref x, ref y, r[2], r[3], anchor);
 			DrawSeb(g, x, y, id, frame);
 		}
 	}
