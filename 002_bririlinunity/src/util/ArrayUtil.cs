@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace bririlin.unity.util
 {
@@ -15,18 +16,10 @@ namespace bririlin.unity.util
 
 		public static void Sort<T>(List<T> list, Comparison<T> compare)
 		{
-			List<T> sorted = new List<T>(list);
-			int[] order = new int[sorted.Count];
-			for (int i = 0; i < order.Length; i++) {
-				order[i] = i;
-			}
-			Array.Sort(order, (a, b) => {
-				int c = compare(list[a], list[b]);
-				return c != 0 ? c : a - b;
-			});
-			for (int i = 0; i < order.Length; i++) {
-				list[i] = sorted[order[i]];
-			}
+			// OrderBy is a stable sort.
+			List<T> sorted = list.OrderBy(x => x, Comparer<T>.Create(compare)).ToList();
+			list.Clear();
+			list.AddRange(sorted);
 		}
 
 		/// <summary>The index of value in array, or -1.</summary>
