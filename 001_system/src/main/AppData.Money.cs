@@ -52,9 +52,7 @@ namespace main
 		/// <summary>Spends medals for a reason (the coin log's codes, e.g. 7 construction, 14 speed-up).</summary>
 		public void SubMedal(int n, int reason, int kind, int[] args)
 		{
-			int before = medal_;
-			medal_ = ClampMin(medal_ - n, 0);
-			system.coin.MyCoin.GetInstance().AddLog(reason, before, medal_, GetTimeMillis());
+			AddMedal(-n, reason);
 		}
 	}
 }
