@@ -11,17 +11,7 @@ namespace main
 	{
 		private int flags_;
 		private HashSet<int> events_ = new HashSet<int>();
-		private string[] eventTexts_ = LoadEventTexts();
-
-		private static string[] LoadEventTexts()
-		{
-			data.TableData[] rows = LoadTable<data.TableData>("event");
-			string[] texts = new string[rows.Length];
-			for (int i = 0; i < rows.Length; i++) {
-				texts[i] = rows[i] == null ? null : rows[i].name_;
-			}
-			return texts;
-		}
+		private string[] eventTexts_ = LoadTexts("event");
 
 		/// <summary>Turns progress flag bits on.</summary>
 		public void On(int flags)
@@ -43,7 +33,7 @@ namespace main
 		public void ExecEvent(int id, string arg, object extra)
 		{
 			EndEvent(id);
-			if (id < eventTexts_.Length && eventTexts_[id] != null) {
+			if (id < eventTexts_.Length && !string.IsNullOrEmpty(eventTexts_[id])) {
 				Push(new DialogForm(LibraryFormBase.DIALOG_MESSAGE, "", form.MyFormBase.LT(eventTexts_[id], arg), null));
 			}
 		}
