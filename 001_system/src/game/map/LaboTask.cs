@@ -6,7 +6,6 @@ namespace game.map
 	public class LaboTask
 	{
 		private const long TRAINING_TIME = 3600000;
-		private const int TRAINING_GAIN = 1;
 
 		public int type_ = -1;
 		private long remaining_;
@@ -48,7 +47,7 @@ namespace game.map
 		public void Finish()
 		{
 			foreach (data.Character c in trainees_) {
-				c.level_ = System.Math.Min(c.level_ + TRAINING_GAIN, c.levelMax_);
+				c.LevelUp();
 			}
 			trainees_.Clear();
 			remaining_ = 0;
