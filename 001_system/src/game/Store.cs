@@ -9,7 +9,6 @@ namespace game
 		public const int MAX = 100;
 
 		public List<DataPack> stock_ = new List<DataPack>();
-		private bool adjust_ = true;
 
 		public static Store GetInstance()
 		{
@@ -40,8 +39,7 @@ namespace game
 		/// <summary>While adjusting is off the store may hold more than its room; turned on again, what is past the room is thrown away.</summary>
 		public void SetAdjustEnable(bool on)
 		{
-			adjust_ = on;
-			if (adjust_ && stock_.Count > MAX) {
+			if (on && stock_.Count > MAX) {
 				stock_.RemoveRange(MAX, stock_.Count - MAX);
 			}
 		}
