@@ -9,9 +9,9 @@ namespace data
 		public int stock_;
 		public int useType_;
 		public long useTime_;
-		/// <summary>The billing item that sells it, -1 none.</summary>
 		/// <summary>Its shop price: money in the item shop, medals in the treasure shop.</summary>
 		public int price_;
+		/// <summary>The billing item that sells it, -1 none.</summary>
 		public int productId_ = -1;
 		public int saleShop_ = -1;
 		public int saleNum_;

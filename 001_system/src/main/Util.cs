@@ -20,7 +20,6 @@ namespace main
 			return a;
 		}
 
-		/// <summary>A random int in [0, n).</summary>
 		/// <summary>The eased value at time t (the framework's Graph.Easing).</summary>
 		public static float Easing2(float from, float to, float duration, float t, float type)
 		{
@@ -32,6 +31,7 @@ namespace main
 			return bririlin.unity.graph.Graph.Easing(from, to, duration, t, type);
 		}
 
+		/// <summary>A random int in [0, n).</summary>
 		public static int Random(int n)
 		{
 			return random_.Next(n);
