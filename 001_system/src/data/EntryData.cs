@@ -61,8 +61,7 @@ namespace data
 		/// <summary>Whether the game clock is in its entry period (-1: from the start; 0: no end).</summary>
 		public bool CheckEntryPeriod()
 		{
-			long now = main.AppData.GetTimeMillis();
-			return (entryStartDate_ < 0 || entryStartDate_ <= now) && (entryLastDate_ <= 0 || now <= entryLastDate_);
+			return InPeriod(entryStartDate_, entryLastDate_);
 		}
 	}
 }

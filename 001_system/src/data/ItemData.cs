@@ -77,8 +77,7 @@ namespace data
 		/// <summary>Whether the game clock is in its sale period (a start of -1 is always on sale until the last date; a last date of 0 never ends).</summary>
 		public bool CheckSalesPeriod()
 		{
-			long now = main.AppData.GetTimeMillis();
-			return (saleStartDate_ < 0 || saleStartDate_ <= now) && (saleLastDate_ <= 0 || now <= saleLastDate_);
+			return InPeriod(saleStartDate_, saleLastDate_);
 		}
 	}
 }

@@ -29,8 +29,7 @@ namespace data
 		/// <summary>Whether it is open and the game clock is in its period (a last date of 0 never ends).</summary>
 		public bool IsEnable()
 		{
-			long now = main.AppData.GetTimeMillis();
-			return state_ >= 1 && startDate_ <= now && (lastDate_ <= 0 || now <= lastDate_);
+			return state_ >= 1 && InPeriod(startDate_, lastDate_);
 		}
 	}
 }

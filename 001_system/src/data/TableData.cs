@@ -18,5 +18,12 @@ namespace data
 		{
 			state_ = state;
 		}
+
+		/// <summary>Whether the game clock is in the period from start (-1: from the start) to last (0: no end).</summary>
+		protected static bool InPeriod(long start, long last)
+		{
+			long now = main.AppData.GetTimeMillis();
+			return (start < 0 || start <= now) && (last <= 0 || now <= last);
+		}
 	}
 }
