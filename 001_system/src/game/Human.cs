@@ -139,7 +139,8 @@ namespace game
 
 		private List<Character> GetCrew()
 		{
-			return driver_.GetGroup() < 0 ? new List<Character> { driver_ } : AppData.GetInstance().groups_[driver_.GetGroup()].GetMembers();
+			int group = driver_.GetGroup();
+			return group < 0 ? new List<Character> { driver_ } : AppData.GetInstance().groups_[group].GetMembers();
 		}
 
 		/// <summary>Stands on the grid at a distance from the start line (negative: behind it) and a side, with the race's state cleared.</summary>
