@@ -94,7 +94,7 @@ namespace game.map
 				Vector3D d1 = Unit(b[0] - a[0], b[1] - a[1]);
 				Vector3D d2 = Unit(c[0] - b[0], c[1] - b[1]);
 				float cross = d1.x_ * d2.z_ - d1.z_ * d2.x_;
-				float turn = (float)Math.Acos(Math.Clamp(d1.x_ * d2.x_ + d1.z_ * d2.z_, -1f, 1f));
+				float turn = Angle(d1, d2);
 				int s = cross < 0 ? -1 : 1;
 				float r = b[2];
 				float t = r * (float)Math.Tan(turn / 2);
@@ -130,7 +130,7 @@ namespace game.map
 				corner.arcPos_ = new Vector3D(node.bestCircleX_, 0, node.bestCircleY_);
 				corner.arcVec1_ = Unit(starts[i].x_ - node.bestCircleX_, starts[i].z_ - node.bestCircleY_);
 				corner.arcVec2_ = Unit(ends[i].x_ - node.bestCircleX_, ends[i].z_ - node.bestCircleY_);
-				corner.arcAngle_ = (float)Math.Acos(Math.Clamp(corner.arcVec1_.x_ * corner.arcVec2_.x_ + corner.arcVec1_.z_ * corner.arcVec2_.z_, -1f, 1f));
+				corner.arcAngle_ = Angle(corner.arcVec1_, corner.arcVec2_);
 				corner.arcNormal1_ = straight.targetVec_;
 				corner.arcNormal2_ = Unit(p[(i + 1) % n][0] - p[i][0], p[(i + 1) % n][1] - p[i][1]);
 				corner.dist_ = node.bestCircleRad_ * corner.arcAngle_;
@@ -269,6 +269,12 @@ namespace game.map
 		private static float Length(float x, float z)
 		{
 			return (float)Math.Sqrt(x * x + z * z);
+		}
+
+		/// <summary>The angle in radians between two unit vectors.</summary>
+		private static float Angle(Vector3D a, Vector3D b)
+		{
+			return (float)Math.Acos(Math.Clamp(a.x_ * b.x_ + a.z_ * b.z_, -1f, 1f));
 		}
 
 		private static int Degrees(Vector3D v)
