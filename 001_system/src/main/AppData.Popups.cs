@@ -10,7 +10,6 @@ namespace main
 
 		private class Popup
 		{
-			public int type_;
 			public string text_;
 			public int id_;
 			public int frame_;
@@ -21,7 +20,7 @@ namespace main
 		/// <summary>Queues a message; id (-1 none) lets RemovePopupMessages take it back.</summary>
 		public void AddPopupMessage(int type, string text, int id = -1, int a = 0, int b = 0, int c = 0)
 		{
-			popups_.Add(new Popup { type_ = type, text_ = text, id_ = id });
+			popups_.Add(new Popup { text_ = text, id_ = id });
 		}
 
 		public void RemovePopupMessages(int id)
