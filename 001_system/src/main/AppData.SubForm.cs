@@ -170,7 +170,7 @@ namespace main
 
 		public void DrawChipModel(Graphics g, ChipModel model, int x, int y, bool a, int frame, bool b, bool c)
 		{
-			resGame_.DrawSeb(g, x, y, model.id_ % 64, frame);
+			resGame_.DrawSeb(g, x, y, model.GetSebId(0), frame);
 		}
 
 		/// <summary>The options a part is drawn with: {shadow, grade, outline, new mark, lock}.</summary>
