@@ -9,9 +9,9 @@ namespace data
 		public int stock_;
 		public int useType_;
 		public long useTime_;
-		/// <summary>The billing item that sells it, -1 none.</summary>
 		/// <summary>Its shop price: money in the item shop, medals in the treasure shop.</summary>
 		public int price_;
+		/// <summary>The billing item that sells it, -1 none.</summary>
 		public int productId_ = -1;
 		public int saleShop_ = -1;
 		public int saleNum_;
@@ -77,8 +77,7 @@ namespace data
 		/// <summary>Whether the game clock is in its sale period (a start of -1 is always on sale until the last date; a last date of 0 never ends).</summary>
 		public bool CheckSalesPeriod()
 		{
-			long now = main.AppData.GetTimeMillis();
-			return (saleStartDate_ < 0 || saleStartDate_ <= now) && (saleLastDate_ <= 0 || now <= saleLastDate_);
+			return InPeriod(saleStartDate_, saleLastDate_);
 		}
 	}
 }
