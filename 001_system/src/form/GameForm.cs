@@ -20,7 +20,6 @@ namespace form
 
 		private int mode_;
 		private int extention_;
-		private object replaceChip_;
 		private int chindon_ = -1;
 
 		public GameForm() : base(2)
@@ -67,7 +66,6 @@ namespace form
 		/// <summary>Moving a building's map piece; true as it starts.</summary>
 		public bool ReplaceMode(object chip)
 		{
-			replaceChip_ = chip;
 			ChangeMode(MODE_REPLACE);
 			return true;
 		}
@@ -99,7 +97,6 @@ namespace form
 			} else if (mode_ == MODE_PROGRAM && apdat_.save_.ints[22] >= 0 && apdat_.IsPushSoftLabel(0)) {
 				return StartRace();
 			} else if (apdat_.IsPushSoftLabel(0) || apdat_.IsPushSoftLabel(3)) {
-				replaceChip_ = null;
 				ChangeMode(MODE_NORMAL);
 			}
 			return true;
