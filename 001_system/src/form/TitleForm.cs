@@ -32,11 +32,10 @@ namespace form
 			}
 			if (canvas_.CheckKeyPulse(KeyCode.A)) {
 				// The last row is always the new game.
-				if (select_ < rows_.Length - 1 && apdat_.LoadGame()) {
-					return formMan_.ChangeCurrentForm(apdat_.frmGame_, false);
+				if (select_ == rows_.Length - 1 || !apdat_.LoadGame()) {
+					apdat_.NewGame();
+					apdat_.AutoSave();
 				}
-				apdat_.NewGame();
-				apdat_.AutoSave();
 				return formMan_.ChangeCurrentForm(apdat_.frmGame_, false);
 			}
 			return true;
