@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using bririlin.unity.form;
 using bririlin.unity.ui;
 using bririlin.unity.util;
@@ -121,6 +122,17 @@ namespace form
 			global::surface.GameView.AddTouch(g, 24, r[1] - 60 + x, r[0] + y, 30, TITLE_H);
 			global::surface.GameView.AddTouch(g, 25, r[1] - 30 + x, r[0] + y, 30, TITLE_H);
 			return r;
+		}
+
+		/// <summary>A titled window with a line of text a row; returns its layout as DrawWindow.</summary>
+		public int[] DrawLines(Graphics g, string title, List<string> lines)
+		{
+			int[] w = DrawWindow(g, 218, 40 + lines.Count * 18, title, 8, 0, 0, 8);
+			g.SetColor(30, 30, 30);
+			for (int i = 0; i < lines.Count; i++) {
+				g.DrawString(lines[i], w[9], w[6] + 4 + i * 18);
+			}
+			return w;
 		}
 
 		/// <summary>A command button with its label at (x, y), highlighted when selected; returns its box {x, y, w, h}.</summary>

@@ -356,11 +356,7 @@ namespace form
 			default:
 				return false;
 			}
-			int[] w = DrawWindow(g, 218, 40 + lines.Count * 18, title, 8, 0, 0, 8);
-			g.SetColor(30, 30, 30);
-			for (int i = 0; i < lines.Count; i++) {
-				g.DrawString(lines[i], w[9], w[6] + 4 + i * 18);
-			}
+			int[] w = DrawLines(g, title, lines);
 			if (type_ == TYPE_PARTS_INFO) {
 				DrawKeyButton(g, LT("捨てる"), w[7] - 40, w[2] + 2, KeyCode.E);
 			} else {
@@ -677,11 +673,7 @@ namespace form
 					lines.Add(LT("アップグレード費用") + " " + YEN(building_.GetUpgradeCost(-1)));
 				}
 			}
-			int[] w = DrawWindow(g, 218, 40 + lines.Count * 18, title, 8, 0, 0, 8);
-			g.SetColor(30, 30, 30);
-			for (int i = 0; i < lines.Count; i++) {
-				g.DrawString(lines[i], w[9], w[6] + 4 + i * 18);
-			}
+			DrawLines(g, title, lines);
 			return true;
 		}
 

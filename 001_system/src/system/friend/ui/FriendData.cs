@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using bririlin.unity.form;
 using bririlin.unity.ui;
 
@@ -26,16 +27,11 @@ namespace system.friend.ui
 		{
 			public override void Draw(Graphics g)
 			{
-				java.util.Vector<MyFriend.Friend> friends = MyFriend.GetInstance().friendList_;
-				int[] w = DrawWindow(g, 218, 40 + System.Math.Max(friends.Size(), 1) * 18, LT("フレンド"), 8, 0, 0, 8);
-				g.SetColor(30, 30, 30);
-				if (friends.Size() == 0) {
-					g.DrawString(LT("フレンドはいません"), w[9], w[6] + 4);
+				List<string> lines = MyFriend.GetInstance().friendList_.ConvertAll(f => f.name_ + " " + f.value_);
+				if (lines.Count == 0) {
+					lines.Add(LT("フレンドはいません"));
 				}
-				for (int i = 0; i < friends.Size(); i++) {
-					MyFriend.Friend f = friends.ElementAt(i);
-					g.DrawString(f.name_ + " " + f.value_, w[9], w[6] + 4 + i * 18);
-				}
+				DrawLines(g, LT("フレンド"), lines);
 			}
 		}
 	}
