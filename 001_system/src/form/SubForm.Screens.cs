@@ -762,24 +762,22 @@ namespace form
 		/// <summary>Each race with the circuit of its next round.</summary>
 		private void TYPE_ENTRY_LIST_Draw(Graphics g)
 		{
-			int[] r = DrawWindow(g, 218, 40 + list1_.Length * 18, LT("レース"), 8, 0, 0, 8);
-			for (int i = 0; i < list1_.Length; i++) {
-				EntryData entry = apdat_.entryData_[list1_[i]];
-				int y = r[6] + 4 + i * 18;
-				g.SetColor(i == select_ ? main.AppData.COLOR_SELECT_TEXT : Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(entry.name_ + " " + entry.GetCircuit(-1).name_, r[9], y);
-				global::surface.GameView.AddTouch(g, 11, r[9], y - 1, r[10], 16, VALUE_SELECT | i);
-			}
+			DrawChoices(g, LT("レース"), System.Array.ConvertAll(list1_, e => apdat_.entryData_[e].name_ + " " + apdat_.entryData_[e].GetCircuit(-1).name_));
 		}
 
 		private void TYPE_EQUIP_PARTS_Draw(Graphics g)
 		{
-			int[] r = DrawWindow(g, 218, 40 + ary1_.Size() * 18, car_.name_, 8, 0, 0, 8);
-			for (int i = 0; i < ary1_.Size(); i++) {
-				DataPack p = (DataPack)ary1_.ElementAt(i);
+			DrawChoices(g, car_.name_, ary1_.ConvertAll(o => o is DataPack p ? p.GetName() + (p.Get<Parts>() == parts_ ? " " + LT("装備中") : p.opt_ != null ? " " + LT("装着済") : "") : LT("外す")));
+		}
+
+		/// <summary>A titled window of rows to choose from: select_'s row is highlighted, a tap selects a row.</summary>
+		private void DrawChoices(Graphics g, string title, IList<string> rows)
+		{
+			int[] r = DrawWindow(g, 218, 40 + rows.Count * 18, title, 8, 0, 0, 8);
+			for (int i = 0; i < rows.Count; i++) {
 				int y = r[6] + 4 + i * 18;
 				g.SetColor(i == select_ ? main.AppData.COLOR_SELECT_TEXT : Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(p == null ? LT("外す") : p.GetName() + (p.Get<Parts>() == parts_ ? " " + LT("装備中") : p.opt_ != null ? " " + LT("装着済") : ""), r[9], y);
+				g.DrawString(rows[i], r[9], y);
 				global::surface.GameView.AddTouch(g, 11, r[9], y - 1, r[10], 16, VALUE_SELECT | i);
 			}
 		}
