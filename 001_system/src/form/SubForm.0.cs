@@ -252,12 +252,17 @@ namespace form
 			if (count <= 0) {
 				return;
 			}
-			if (canvas_.CheckKeyRepeat(KeyCode.UP)) {
-				select_ = (select_ - 1 + count) % count;
-			} else if (canvas_.CheckKeyRepeat(KeyCode.DOWN)) {
-				select_ = (select_ + 1) % count;
-			}
+			select_ = Turn(select_, count, KeyCode.UP, KeyCode.DOWN);
 			ScrollUpdate(count, visible);
+		}
+
+		/// <summary>value, one of count, turned round by one back or on while the key back or next is held.</summary>
+		private int Turn(int value, int count, int back, int next)
+		{
+			if (canvas_.CheckKeyRepeat(back)) {
+				return (value - 1 + count) % count;
+			}
+			return canvas_.CheckKeyRepeat(next) ? (value + 1) % count : value;
 		}
 
 		/// <summary>Keeps select_ inside count rows and scrollValue_ so that select_ is visible.</summary>

@@ -524,11 +524,7 @@ namespace form
 
 		private bool TYPE_TECH_UPGRADE_Update()
 		{
-			if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
-				page_ = (page_ - 1 + list1_.Length) % list1_.Length;
-			} else if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
-				page_ = (page_ + 1) % list1_.Length;
-			}
+			page_ = Turn(page_, list1_.Length, KeyCode.LEFT, KeyCode.RIGHT);
 			if (canvas_.CheckKeyPulse(KeyCode.A)) {
 				TechnologyData tech = apdat_.technologyData_[list1_[page_]];
 				int cost = (tech.level_ + 1) * TECH_POINTS;
@@ -567,18 +563,10 @@ namespace form
 		private bool TYPE_FRIENDAUB_EDIT_Update()
 		{
 			if (list1_.Length > 0) {
-				if (canvas_.CheckKeyRepeat(KeyCode.UP)) {
-					selects_[0] = (selects_[0] - 1 + list1_.Length) % list1_.Length;
-				} else if (canvas_.CheckKeyRepeat(KeyCode.DOWN)) {
-					selects_[0] = (selects_[0] + 1) % list1_.Length;
-				}
+				selects_[0] = Turn(selects_[0], list1_.Length, KeyCode.UP, KeyCode.DOWN);
 			}
 			if (list2_.Length > 0) {
-				if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
-					selects_[1] = (selects_[1] - 1 + list2_.Length) % list2_.Length;
-				} else if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
-					selects_[1] = (selects_[1] + 1) % list2_.Length;
-				}
+				selects_[1] = Turn(selects_[1], list2_.Length, KeyCode.LEFT, KeyCode.RIGHT);
 				if (canvas_.CheckKeyPulse(KeyCode.A) && list1_.Length > 0) {
 					list2_[selects_[1]] = list1_[selects_[0]];
 				}
@@ -611,8 +599,7 @@ namespace form
 					}
 				}
 			}
-			int turn = canvas_.CheckKeyRepeat(KeyCode.LEFT) ? -1 : canvas_.CheckKeyRepeat(KeyCode.RIGHT) ? 1 : 0;
-			page_ = (page_ + turn + ary1_.Size()) % ary1_.Size();
+			page_ = Turn(page_, ary1_.Size(), KeyCode.LEFT, KeyCode.RIGHT);
 			if (type_ == TYPE_PARTS_INFO && canvas_.CheckKeyPulse(KeyCode.E)) {
 				Parts part = (Parts)ary1_.ElementAt(page_);
 				if (part.lock_) {
