@@ -52,7 +52,6 @@ namespace form
 			rankCars_ = new Human[n];
 			calcRankBuf_ = new long[n][];
 			List<Human> players = new List<Human>();
-			prelimRacers_ = new java.util.Vector();
 			racerInfo_ = new int[n][];
 			for (int i = 0; i < n; i++) {
 				calcRankBuf_[i] = new long[3];
@@ -65,7 +64,6 @@ namespace form
 				if (h.team_ == 0) {
 					time = (time + SubForm.RevisePreliminaryTimeBase_) * (100 - SubForm.RevisePreliminaryTimeRatio_) / 100;
 				}
-				((java.util.Vector<object>)prelimRacers_).AddElement(new long[] { time });
 				racerInfo_[i] = new int[RACERINFO_END];
 				racerInfo_[i][RACERINFO_TEAM] = h.team_;
 				racerInfo_[i][RACERINFO_DRIVER] = h.driver_.id_;
