@@ -45,9 +45,11 @@ namespace form
 			switch (type_) {
 			case TYPE_MAIN_MENU:
 				rows = new int[] { 26, 16, 10, 17, 18, 11, 15, 14, 0 };
+				SetSoftLabel(main.AppData.softLabels_[0], main.AppData.softLabels_[3], main.AppData.softLabels_[7], "");
 				break;
 			case TYPE_SYSTEM_MENU:
 				rows = new int[] { 1, 2, 3, 30, 33, 34, 9, 5 };
+				SetSoftLabel(main.AppData.softLabels_[0], main.AppData.softLabels_[3], main.AppData.softLabels_[11], "");
 				break;
 			case TYPE_OFFICE_MENU:
 				rows = new int[] { 19, 29, 22, 28, 31, 4 };
@@ -101,11 +103,6 @@ namespace form
 						list2_[i] = System.Array.Exists(apdat_.technologyData_, t => t != null && t.state_ == 1) ? 1 : 0;
 					}
 				}
-			}
-			if (type_ == TYPE_MAIN_MENU) {
-				SetSoftLabel(main.AppData.softLabels_[0], main.AppData.softLabels_[3], main.AppData.softLabels_[7], "");
-			} else if (type_ == TYPE_SYSTEM_MENU) {
-				SetSoftLabel(main.AppData.softLabels_[0], main.AppData.softLabels_[3], main.AppData.softLabels_[11], "");
 			}
 			return true;
 		}
