@@ -527,7 +527,7 @@ namespace form
 			page_ = Turn(page_, list1_.Length, KeyCode.LEFT, KeyCode.RIGHT);
 			if (canvas_.CheckKeyPulse(KeyCode.A)) {
 				TechnologyData tech = apdat_.technologyData_[list1_[page_]];
-				int cost = (tech.level_ + 1) * TECH_POINTS;
+				int cost = GetTechCost(tech);
 				if (!apdat_.CheckPoint(cost)) {
 					return Push(LT("研究データが不足しています"), 1, cost);
 				}
@@ -542,6 +542,12 @@ namespace form
 			return !apdat_.IsPushSoftLabel(3) || Pop();
 		}
 
+		/// <summary>The research data that the technology's next level costs.</summary>
+		private static int GetTechCost(TechnologyData tech)
+		{
+			return (tech.level_ + 1) * TECH_POINTS;
+		}
+
 		private void TYPE_TECH_UPGRADE_Draw(Graphics g)
 		{
 			TechnologyData tech = apdat_.technologyData_[list1_[page_]];
@@ -554,7 +560,7 @@ namespace form
 			g.DrawString(LT("レベル"), r[9] + 4, r[6] + 3);
 			g.DrawString(tech.level_ + "/" + tech.GetLevelLimit(null), r[9] + 84, r[6] + 3);
 			g.DrawString(LT("費用"), r[9] + 4, r[6] + 20);
-			g.DrawString(LT("<0>pt", (long)((tech.level_ + 1) * TECH_POINTS)), r[9] + 84, r[6] + 20);
+			g.DrawString(LT("<0>pt", (long)GetTechCost(tech)), r[9] + 84, r[6] + 20);
 		}
 
 		// ---- friend bonus slots
