@@ -356,11 +356,7 @@ namespace form
 			default:
 				return false;
 			}
-			int[] w = DrawWindow(g, 218, 40 + lines.Count * 18, title, 8, 0, 0, 8);
-			g.SetColor(30, 30, 30);
-			for (int i = 0; i < lines.Count; i++) {
-				g.DrawString(lines[i], w[9], w[6] + 4 + i * 18);
-			}
+			int[] w = DrawLines(g, title, lines);
 			if (type_ == TYPE_PARTS_INFO) {
 				DrawKeyButton(g, LT("捨てる"), w[7] - 40, w[2] + 2, KeyCode.E);
 			} else {
@@ -528,14 +524,10 @@ namespace form
 
 		private bool TYPE_TECH_UPGRADE_Update()
 		{
-			if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
-				page_ = (page_ - 1 + list1_.Length) % list1_.Length;
-			} else if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
-				page_ = (page_ + 1) % list1_.Length;
-			}
+			page_ = Turn(page_, list1_.Length, KeyCode.LEFT, KeyCode.RIGHT);
 			if (canvas_.CheckKeyPulse(KeyCode.A)) {
 				TechnologyData tech = apdat_.technologyData_[list1_[page_]];
-				int cost = (tech.level_ + 1) * TECH_POINTS;
+				int cost = GetTechCost(tech);
 				if (!apdat_.CheckPoint(cost)) {
 					return Push(LT("研究データが不足しています"), 1, cost);
 				}
@@ -550,6 +542,12 @@ namespace form
 			return !apdat_.IsPushSoftLabel(3) || Pop();
 		}
 
+		/// <summary>The research data that the technology's next level costs.</summary>
+		private static int GetTechCost(TechnologyData tech)
+		{
+			return (tech.level_ + 1) * TECH_POINTS;
+		}
+
 		private void TYPE_TECH_UPGRADE_Draw(Graphics g)
 		{
 			TechnologyData tech = apdat_.technologyData_[list1_[page_]];
@@ -562,7 +560,7 @@ namespace form
 			g.DrawString(LT("レベル"), r[9] + 4, r[6] + 3);
 			g.DrawString(tech.level_ + "/" + tech.GetLevelLimit(null), r[9] + 84, r[6] + 3);
 			g.DrawString(LT("費用"), r[9] + 4, r[6] + 20);
-			g.DrawString(LT("<0>pt", (long)((tech.level_ + 1) * TECH_POINTS)), r[9] + 84, r[6] + 20);
+			g.DrawString(LT("<0>pt", (long)GetTechCost(tech)), r[9] + 84, r[6] + 20);
 		}
 
 		// ---- friend bonus slots
@@ -571,18 +569,10 @@ namespace form
 		private bool TYPE_FRIENDAUB_EDIT_Update()
 		{
 			if (list1_.Length > 0) {
-				if (canvas_.CheckKeyRepeat(KeyCode.UP)) {
-					selects_[0] = (selects_[0] - 1 + list1_.Length) % list1_.Length;
-				} else if (canvas_.CheckKeyRepeat(KeyCode.DOWN)) {
-					selects_[0] = (selects_[0] + 1) % list1_.Length;
-				}
+				selects_[0] = Turn(selects_[0], list1_.Length, KeyCode.UP, KeyCode.DOWN);
 			}
 			if (list2_.Length > 0) {
-				if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
-					selects_[1] = (selects_[1] - 1 + list2_.Length) % list2_.Length;
-				} else if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
-					selects_[1] = (selects_[1] + 1) % list2_.Length;
-				}
+				selects_[1] = Turn(selects_[1], list2_.Length, KeyCode.LEFT, KeyCode.RIGHT);
 				if (canvas_.CheckKeyPulse(KeyCode.A) && list1_.Length > 0) {
 					list2_[selects_[1]] = list1_[selects_[0]];
 				}
@@ -615,8 +605,7 @@ namespace form
 					}
 				}
 			}
-			int turn = canvas_.CheckKeyRepeat(KeyCode.LEFT) ? -1 : canvas_.CheckKeyRepeat(KeyCode.RIGHT) ? 1 : 0;
-			page_ = (page_ + turn + ary1_.Size()) % ary1_.Size();
+			page_ = Turn(page_, ary1_.Size(), KeyCode.LEFT, KeyCode.RIGHT);
 			if (type_ == TYPE_PARTS_INFO && canvas_.CheckKeyPulse(KeyCode.E)) {
 				Parts part = (Parts)ary1_.ElementAt(page_);
 				if (part.lock_) {
@@ -677,11 +666,7 @@ namespace form
 					lines.Add(LT("アップグレード費用") + " " + YEN(building_.GetUpgradeCost(-1)));
 				}
 			}
-			int[] w = DrawWindow(g, 218, 40 + lines.Count * 18, title, 8, 0, 0, 8);
-			g.SetColor(30, 30, 30);
-			for (int i = 0; i < lines.Count; i++) {
-				g.DrawString(lines[i], w[9], w[6] + 4 + i * 18);
-			}
+			DrawLines(g, title, lines);
 			return true;
 		}
 
@@ -770,24 +755,22 @@ namespace form
 		/// <summary>Each race with the circuit of its next round.</summary>
 		private void TYPE_ENTRY_LIST_Draw(Graphics g)
 		{
-			int[] r = DrawWindow(g, 218, 40 + list1_.Length * 18, LT("レース"), 8, 0, 0, 8);
-			for (int i = 0; i < list1_.Length; i++) {
-				EntryData entry = apdat_.entryData_[list1_[i]];
-				int y = r[6] + 4 + i * 18;
-				g.SetColor(i == select_ ? main.AppData.COLOR_SELECT_TEXT : Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(entry.name_ + " " + entry.GetCircuit(-1).name_, r[9], y);
-				global::surface.GameView.AddTouch(g, 11, r[9], y - 1, r[10], 16, VALUE_SELECT | i);
-			}
+			DrawChoices(g, LT("レース"), System.Array.ConvertAll(list1_, e => apdat_.entryData_[e].name_ + " " + apdat_.entryData_[e].GetCircuit(-1).name_));
 		}
 
 		private void TYPE_EQUIP_PARTS_Draw(Graphics g)
 		{
-			int[] r = DrawWindow(g, 218, 40 + ary1_.Size() * 18, car_.name_, 8, 0, 0, 8);
-			for (int i = 0; i < ary1_.Size(); i++) {
-				DataPack p = (DataPack)ary1_.ElementAt(i);
+			DrawChoices(g, car_.name_, ary1_.ConvertAll(o => o is DataPack p ? p.GetName() + (p.Get<Parts>() == parts_ ? " " + LT("装備中") : p.opt_ != null ? " " + LT("装着済") : "") : LT("外す")));
+		}
+
+		/// <summary>A titled window of rows to choose from: select_'s row is highlighted, a tap selects a row.</summary>
+		private void DrawChoices(Graphics g, string title, IList<string> rows)
+		{
+			int[] r = DrawWindow(g, 218, 40 + rows.Count * 18, title, 8, 0, 0, 8);
+			for (int i = 0; i < rows.Count; i++) {
 				int y = r[6] + 4 + i * 18;
 				g.SetColor(i == select_ ? main.AppData.COLOR_SELECT_TEXT : Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(p == null ? LT("外す") : p.GetName() + (p.Get<Parts>() == parts_ ? " " + LT("装備中") : p.opt_ != null ? " " + LT("装着済") : ""), r[9], y);
+				g.DrawString(rows[i], r[9], y);
 				global::surface.GameView.AddTouch(g, 11, r[9], y - 1, r[10], 16, VALUE_SELECT | i);
 			}
 		}
