@@ -132,6 +132,84 @@ public class GameCoreTests
 		Assert.Same(a.frmGame_, Game.Top());
 	}
 
+	/// <summary>The main menu's build row, then the row of the model and decide in the building screen it opens.</summary>
+	private static void Build(int row)
+	{
+		Game.Do("tap 40 470", "wait 2", "key Return", "wait 2");
+		for (int i = 0; i < row; i++) {
+			Game.Do("key DownArrow");
+		}
+		Game.Do("key Return", "wait 2", "key Return", "wait 2");
+	}
+
+	[Fact]
+	public void BuildRowBuildsOnTheGroundsForItsPriceAndTheClockFinishesIt()
+	{
+		AppData a = StartNewGame();
+		Build(2);
+		game.map.Building b = (game.map.Building)a.mapFactory_.buildings_.ElementAt(0);
+		Assert.Equal(new object[] { "倉庫", true, 290000L, 0 }, new object[] { b.GetName(), b.IsConstructing(), a.save_.lngs[0], a.chipModels_[214].stock_ });
+		Game.Do("key Escape", "key Escape", "key Escape");
+		Assert.Contains("倉庫(建設中)", Game.Screen());
+		a.save_.lngs[3] += 3600000L;
+		Game.Do("wait 1");
+		Assert.False(b.IsConstructing());
+		Game.Do("wait 60");
+		Assert.Contains("倉庫 Lv1", Game.Screen());
+		Assert.Contains("倉庫が完成しました", Game.Screen());
+		Build(2);
+		Assert.Contains("倉庫の在庫がありません", Game.Screen());
+		Game.Do("key Return", "key Escape", "key Escape", "key Escape");
+		a.save_.lngs[0] = 0;
+		Build(6);
+		Assert.Contains("お金が足りません", Game.Screen());
+		Assert.Equal(1, a.mapFactory_.buildings_.Size());
+	}
+
+	[Fact]
+	public void ChoosingABuildingOpensItsScreenWhoseUpgradeTakesMoneyAndTheStoreOpensTheStore()
+	{
+		AppData a = StartNewGame();
+		game.map.Building b = new game.map.Building(a.chipModels_[214]);
+		b.BuildEnd(false);
+		a.mapFactory_.Place(b);
+		Game.Do("wait 1", "tap 175 86");
+		SubForm info = Assert.IsType<SubForm>(Game.Top());
+		Assert.Same(b, info.building_);
+		Assert.Same(info, a.GetSubForm(SubForm.TYPE_BUILD_INFO));
+		Game.Do("key E", "wait 2", "key Return", "wait 2");
+		Assert.Equal(250000, a.save_.lngs[0]);
+		Assert.True(b.isUpgrade_);
+		Game.Do("key RightArrow", "key Return", "wait 2", "key Return", "wait 2");
+		Assert.Equal(SubForm.TYPE_STORE, Assert.IsType<SubForm>(Game.Top()).type_);
+	}
+
+	[Fact]
+	public void GroundsModesMoveTheTeamWidenTheSiteAndMoveABuildingAndAreSaved()
+	{
+		AppData a = StartNewGame();
+		game.map.Building b = new game.map.Building(a.chipModels_[215]);
+		game.map.Building field = new game.map.Building(a.chipModels_[250]);
+		a.mapFactory_.Place(b);
+		a.mapFactory_.Place(field);
+		a.mapFactory_.Put(field, 2, 1);
+		a.frmGame_.MovingMode();
+		Game.Do("wait 1", "tap 40 470");
+		Assert.Contains("敷地2 5×5", Game.Screen());
+		a.frmGame_.ExtentionMode(2);
+		Game.Do("wait 1", "tap 40 470");
+		Assert.Contains("敷地2 7×7", Game.Screen());
+		a.frmGame_.ReplaceMode(b.mapchip_);
+		Game.Do("key RightArrow", "key Return", "wait 1");
+		Assert.Contains("移設先を選んでください", Game.Screen());
+		Game.Do("key DownArrow", "key DownArrow", "key Return", "wait 1");
+		Assert.Equal(new[] { 1, 2 }, new[] { ((game.map.MapChip)b.mapchip_).xi_, ((game.map.MapChip)b.mapchip_).yi_ });
+		a.AutoSave();
+		Game.Current = Player.Start();
+		Game.Do("wait 70", "key Return", "wait 1");
+		Assert.Contains("敷地2 7×7", Game.Screen());
+	}
+
 	[Fact]
 	public void EventsShowTheirTextOnceMarked()
 	{

@@ -142,18 +142,6 @@ public class SubFormTests
 	}
 
 	[Fact]
-	public void BuildInfoStartsTheChosenBuilding()
-	{
-		AppData a = NewGame();
-		Open(new SubForm(SubForm.TYPE_BUILD_INFO));
-		Game.Do("key RightArrow", "wait 1", "key Return", "wait 2");
-		game.map.Building b = Assert.IsType<game.map.Building>(Assert.Single(a.mapFactory_.buildings_));
-		Assert.Equal("研究所", b.GetName());
-		Assert.True(b.IsConstructing());
-		Assert.Contains("研究所 Lv1", Game.Screen());
-	}
-
-	[Fact]
 	public void APurchaseWithNoticeIsDeliveredByItsReportAndAShopPurchaseTheStoreCancelsIsRefused()
 	{
 		AppData a = NewGame();

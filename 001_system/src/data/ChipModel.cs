@@ -12,8 +12,9 @@ namespace data
 		public int levelMax_ = 1;
 		public long buildTime_;
 		public int[] terrainTable_ = new int[0];
-		/// <summary>Buildings of the model ready to be placed.</summary>
+		/// <summary>Buildings of the model ready to be placed, and the money each costs to build.</summary>
 		public int stock_;
+		public int price_;
 
 		/// <summary>Flag of a model that yields a crop.</summary>
 		public const long FLAG_PRODUCT = 0x100;

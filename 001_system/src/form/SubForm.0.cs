@@ -301,6 +301,12 @@ namespace form
 			case TYPE_KIYAKU:
 				SetSoftLabel("", "", "", "");
 				break;
+			case TYPE_BUILD_INFO:
+				// A building's screen also moves it (移設).
+				if (building_ != null) {
+					SetSoftLabel(null, null, main.AppData.softLabels_[36], null);
+				}
+				break;
 			}
 			return InitMenu() && InitScreen();
 		}

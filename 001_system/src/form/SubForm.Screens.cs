@@ -118,13 +118,14 @@ namespace form
 				}
 				chara_ = apdat_.characters_[list1_[page_]];
 				break;
+			case TYPE_BUILD:
 			case TYPE_BUILD_INFO:
 				if (building_ == null) {
 					list1_ = System.Array.ConvertAll(System.Array.FindAll(apdat_.chipModels_, m => m != null && m.state_ == 1), m => m.id_);
 					if (list1_.Length == 0) {
 						return Refuse(LT("建設できる物がありません"));
 					}
-					chipModel_ = apdat_.chipModels_[list1_[0]];
+					chipModel_ = apdat_.chipModels_[list1_[page_]];
 				}
 				break;
 			case TYPE_BUILD_UPGRADE:
@@ -215,6 +216,8 @@ namespace form
 				return PagerUpdate();
 			case TYPE_ENTRY_LIST:
 				return TYPE_ENTRY_LIST_Update();
+			case TYPE_BUILD:
+				return TYPE_BUILD_Update();
 			case TYPE_BILLING_ERR:
 			case TYPE_BOX_OPEN:
 			case TYPE_NEW_ENTRY:
@@ -261,6 +264,9 @@ namespace form
 				break;
 			case TYPE_FLIER:
 				DrawFlier(g, 120, (DataPack)ary1_.ElementAt(page_), frame_, ary1_.ConvertAll(o => (DataPack)o));
+				break;
+			case TYPE_BUILD:
+				DrawChoices(g, LT("建設"), System.Array.ConvertAll(list1_, m => apdat_.chipModels_[m].name_ + " " + YEN(apdat_.chipModels_[m].price_) + " " + LT("在庫<0>", apdat_.chipModels_[m].stock_)));
 				break;
 			case TYPE_ENTRY_LIST:
 				TYPE_ENTRY_LIST_Draw(g);
@@ -670,12 +676,22 @@ namespace form
 			return true;
 		}
 
-		/// <summary>Starts building model on the grounds; the screen then shows the new building.</summary>
+		/// <summary>Starts building model on a free cell of the grounds for its price and one of its stock; the screen then shows the new building.</summary>
 		private void DecideBuild(ChipModel model)
 		{
-			building_ = new Building(model);
-			apdat_.mapFactory_.buildings_.Add(building_);
-			apdat_.AddPopupMessage(0, LT("<0>の建設を開始", model.name_));
+			Building building = new Building(model);
+			if (model.stock_ <= 0) {
+				Push(LT("<0>の在庫がありません", model.name_));
+			} else if (!apdat_.CheckMoney(model.price_)) {
+				Push(LT("お金が足りません"), 0, model.price_);
+			} else if (!apdat_.mapFactory_.Place(building)) {
+				Push(LT("空いている土地がありません"));
+			} else {
+				apdat_.SubMoney(model.price_, true);
+				model.stock_--;
+				building_ = building;
+				apdat_.AddPopupMessage(0, LT("<0>の建設を開始", model.name_));
+			}
 		}
 
 		private void LaboTaskFinish(Building b)
@@ -738,6 +754,18 @@ namespace form
 					ary1_.Add(p);
 				}
 			}
+		}
+
+		/// <summary>The model decided opens in the building screen, which tells of it and builds it.</summary>
+		private bool TYPE_BUILD_Update()
+		{
+			ScrollControl(list1_.Length, list1_.Length);
+			if (canvas_.CheckKeyPulse(KeyCode.A)) {
+				SubForm f = new SubForm(TYPE_BUILD_INFO);
+				f.page_ = select_;
+				return Push(f);
+			}
+			return !apdat_.IsPushSoftLabel(3) || Pop();
 		}
 
 		/// <summary>The race decided becomes the race programme (save slot 22), which the game screen shows to start it from.</summary>

@@ -81,7 +81,13 @@ namespace main
 		/// <summary>Reads a course file of res/map.</summary>
 		public Map LoadMap(string name, bool race, object progress)
 		{
-			return new Map(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "res", "map", name)), !race || name.StartsWith("factory"));
+			return new Map(ReadMap(name), !race || name.StartsWith("factory"));
+		}
+
+		/// <summary>A map file of res/map beside the program.</summary>
+		public static byte[] ReadMap(string name)
+		{
+			return File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "res", "map", name));
 		}
 
 		/// <summary>The race's resource set comes with the course's chips.</summary>

@@ -42,7 +42,7 @@ namespace main
 		/// <summary>Slot counts: one past the highest slot the game uses.</summary>
 		private static SaveData NewGameSave()
 		{
-			return new SaveData(156, 8, 1);
+			return new SaveData(158, 8, 1);
 		}
 
 		/// <summary>Opens a new game.</summary>
@@ -70,6 +70,7 @@ namespace main
 			car.durability_ = car.GetSpeck(0);
 			garage_.Add(car);
 			groups_[0].SetCar(car);
+			LoadFactory(new java.util.Vector());
 			system.BririlinService.GetInstance().NewGame(false);
 		}
 
@@ -184,6 +185,7 @@ namespace main
 						system.BririlinService.GetInstance().LoadGame(StreamUtil.Read(s));
 					}
 					save_ = save;
+					LoadFactory(new java.util.Vector());
 					return true;
 				} catch (Exception e) {
 					Log.Info("broken game record " + record, e);

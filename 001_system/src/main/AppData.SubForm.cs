@@ -16,6 +16,9 @@ namespace main
 		private const int SAVE_FUEL = 23;
 		private const int SAVE_NITRO = 154;
 		private const int SAVE_GRAIN = 155;
+		/// <summary>Save slots of the grounds: the map the team is on and the cells its site is widened by.</summary>
+		private const int SAVE_FACTORY = 156;
+		private const int SAVE_EXTENTION = 157;
 		private const int STOCK_MAX = 200;
 		/// <summary>Units of a stock one medal buys.</summary>
 		private const int UNITS_PER_MEDAL = 10;
@@ -29,7 +32,7 @@ namespace main
 
 		/// <summary>The boss shown on reports; none in this game, so reports show the clerk.</summary>
 		public object owner_;
-		public game.factory.MapFactory mapFactory_ = new game.factory.MapFactory();
+		public game.factory.MapFactory mapFactory_ = new game.factory.MapFactory(0, 0);
 		public AubBonusData[] aubBonusData_ = new AubBonusData[0];
 		public ItemData[] aubItemData_ = new ItemData[0];
 		private int windowTitle_;
@@ -38,6 +41,35 @@ namespace main
 		public ItemData[] useItemData_
 		{
 			get { return System.Array.FindAll(itemData_, i => i != null && i.IsUsable()); }
+		}
+
+		/// <summary>Lays the open game's grounds out (its map and site from the save) with the buildings given.</summary>
+		public void LoadFactory(java.util.Vector buildings)
+		{
+			mapFactory_ = new game.factory.MapFactory(save_.ints[SAVE_FACTORY], save_.ints[SAVE_EXTENTION]);
+			mapFactory_.buildings_ = buildings;
+		}
+
+		/// <summary>Moves the team to the grounds' map number with its buildings; false when they do not all fit on its site.</summary>
+		public bool MoveFactory(int number)
+		{
+			game.factory.MapFactory to = new game.factory.MapFactory(number, save_.ints[SAVE_EXTENTION]);
+			foreach (object o in mapFactory_.buildings_) {
+				game.map.MapChip c = (game.map.MapChip)((game.map.Building)o).mapchip_;
+				if (!mapFactory_.IsFree((game.map.Building)o, c.xi_, c.yi_, to.size_)) {
+					return false;
+				}
+			}
+			save_.ints[SAVE_FACTORY] = number;
+			LoadFactory(mapFactory_.buildings_);
+			return true;
+		}
+
+		/// <summary>Widens the site by n cells a side.</summary>
+		public void ExtendFactory(int n)
+		{
+			save_.ints[SAVE_EXTENTION] += n;
+			LoadFactory(mapFactory_.buildings_);
 		}
 
 		public static void Vibrator(int ms)

@@ -3,13 +3,25 @@ using game.map;
 
 namespace game.factory
 {
-	/// <summary>The company's grounds: a map with the buildings standing on it.</summary>
+	/// <summary>
+	/// The company's grounds: one of the grounds' maps (res/map/factoryNN.mab), whose square site
+	/// of cells may be widened, with the buildings standing on it. A building stands on the cells
+	/// of its model's size from its map piece (mapchip_) on.
+	/// </summary>
 	public class MapFactory : Map
 	{
-		public java.util.Vector buildings_ = new java.util.Vector();
+		/// <summary>The grounds' maps there are to move to.</summary>
+		public const int MAPS = 3;
 
-		public MapFactory() : base(null, true)
+		public java.util.Vector buildings_ = new java.util.Vector();
+		public int number_;
+		/// <summary>The site's cells on a side.</summary>
+		public int size_;
+
+		public MapFactory(int number, int extention) : base(main.AppData.ReadMap("factory" + number.ToString("00") + ".mab"), true)
 		{
+			number_ = number;
+			size_ = site_ + extention;
 		}
 
 		/// <summary>{column, row} of the cell under a screen position: the grounds' cells are diamonds, cell (cx, cy) drawn at AppData.GetIsometric(cx, cy).</summary>
@@ -34,6 +46,52 @@ namespace game.factory
 				}
 				return table;
 			}
+		}
+
+		/// <summary>The building standing on cell (cx, cy), or null.</summary>
+		public Building GetBuilding(int cx, int cy)
+		{
+			foreach (object o in buildings_) {
+				Building b = (Building)o;
+				MapChip c = (MapChip)b.mapchip_;
+				if (cx >= c.xi_ && cy >= c.yi_ && cx < c.xi_ + b.model_.GetWidthNum() && cy < c.yi_ + b.model_.GetHeightNum()) {
+					return b;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>Whether building (of its model's size) could stand from cell (cx, cy) on a site of size cells: on the site and on no other building.</summary>
+		public bool IsFree(Building building, int cx, int cy, int size)
+		{
+			for (int y = cy; y < cy + building.model_.GetHeightNum(); y++) {
+				for (int x = cx; x < cx + building.model_.GetWidthNum(); x++) {
+					Building b = GetBuilding(x, y);
+					if (x < 0 || y < 0 || x >= size || y >= size || (b != null && b != building)) {
+						return false;
+					}
+				}
+			}
+			return true;
+		}
+
+		/// <summary>Puts building on the first free cell of the site; false when there is none.</summary>
+		public bool Place(Building building)
+		{
+			for (int i = 0; i < size_ * size_; i++) {
+				if (IsFree(building, i % size_, i / size_, size_)) {
+					Put(building, i % size_, i / size_);
+					buildings_.Add(building);
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>Moves building to stand from cell (cx, cy) on.</summary>
+		public void Put(Building building, int cx, int cy)
+		{
+			building.mapchip_ = new MapChip { xi_ = cx, yi_ = cy, model_ = building.model_ };
 		}
 	}
 }

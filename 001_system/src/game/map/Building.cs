@@ -101,6 +101,9 @@ namespace game.map
 			}
 			if (IsConstructing()) {
 				progressConstructTime_ = System.Math.Min(progressConstructTime_ + dt, model_.GetBuildTime());
+				if (!IsConstructing()) {
+					main.AppData.GetInstance().AddPopupMessage(0, bririlin.unity.util.Language.LT("<0>が完成しました", GetName()));
+				}
 			} else if (isUpgrade_) {
 				progressUpgradeTime_ += dt;
 				if (progressUpgradeTime_ >= GetUpgradeTime(-1)) {

@@ -23,6 +23,8 @@ namespace game.map
 		private readonly List<float[]> corners_ = new List<float[]>();
 		private bool reverse_;
 		public bool light_;
+		/// <summary>The cells on a side of a grounds' map's site (its "site" row).</summary>
+		public int site_;
 
 		public List<CourseNode> nodes_ = new List<CourseNode>();
 		public CheckPoint[] checkPoints_ = new CheckPoint[0];
@@ -51,6 +53,8 @@ namespace game.map
 					width_ = float.Parse(c[1], CultureInfo.InvariantCulture);
 				} else if (c[0] == "stages") {
 					stages_ = main.Util.GetIntArray(c[1]);
+				} else if (c[0] == "site") {
+					site_ = int.Parse(c[1], CultureInfo.InvariantCulture);
 				} else if (c[0] == "corner") {
 					corners_.Add(Array.ConvertAll(new[] { c[1], c[2], c[3] }, s => float.Parse(s, CultureInfo.InvariantCulture)));
 				}
