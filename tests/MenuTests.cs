@@ -201,4 +201,18 @@ public class MenuTests
 		Assert.Contains("25,11 ガソリン", screen);
 		Assert.Contains("" + a.PackElements(new game.DataPack(a.itemData_[0])), screen);
 	}
+
+	[Fact]
+	public void DeliveryRowsGiftReachesTheStoreOnTheGameScreenAndTheSuperExtensionWidensTheSite()
+	{
+		AppData a = NewGame();
+		OpenDebug(a);
+		Choose(34);
+		Assert.Empty(a.store_.stock_);
+		Choose(6);
+		a.RemoveAllMenuForms();
+		Game.Do("wait 1", "tap 40 470");
+		Assert.Equal("バナナ", Assert.Single(a.store_.stock_).GetName());
+		Assert.Equal(6, a.mapFactory_.size_);
+	}
 }
