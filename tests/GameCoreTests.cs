@@ -55,6 +55,45 @@ public class GameCoreTests
 	}
 
 	[Fact]
+	public void ProgressInTheTablesAndOnTheGroundsComesBackAfterARestart()
+	{
+		AppData a = StartNewGame();
+		a.entryData_[0].nextCircuit_ = 1;
+		a.entryData_[0].highRank_ = 0;
+		a.entryData_[0].championCount_ = 2;
+		data.Character hayate = a.characters_[1];
+		hayate.LevelUp();
+		hayate.status_[0] += 5;
+		hayate.energy_ = 40;
+		a.technologyData_[0].level_ = 1;
+		game.map.Building lab = new game.map.Building(a.chipModels_[1]);
+		lab.BuildEnd(true);
+		lab.UpgradeEnd();
+		lab.car_ = a.garage_[0];
+		lab.laboTask_.Init(1, null);
+		lab.laboTask_.AddWorkTaskTraining(hayate);
+		lab.laboTask_.Start();
+		a.mapFactory_.buildings_.Add(lab);
+		int[] status = (int[])hayate.status_.Clone();
+		Game.Current = Player.Start();
+		a = AppData.GetInstance();
+		Game.Do("wait 70", "key Return", "wait 1");
+		Assert.Equal(new[] { 1, 0, 2 }, new[] { a.entryData_[0].nextCircuit_, a.entryData_[0].highRank_, a.entryData_[0].championCount_ });
+		hayate = a.characters_[1];
+		Assert.Equal(new[] { 4, 40 }, new[] { hayate.level_, hayate.energy_ });
+		Assert.Equal(status, hayate.status_);
+		Assert.Equal(1, a.technologyData_[0].level_);
+		lab = Assert.IsType<game.map.Building>(Assert.Single(a.mapFactory_.buildings_));
+		Assert.Equal("研究所", lab.GetName());
+		Assert.Equal(2, lab.level_);
+		Assert.False(lab.IsConstructing());
+		Assert.Same(a.garage_[0], lab.car_);
+		Assert.True(lab.laboTask_.GetRemainingTime() > 0);
+		lab.laboTask_.Finish();
+		Assert.Equal(5, hayate.level_);
+	}
+
+	[Fact]
 	public void TablesLoadFromTheirDataFiles()
 	{
 		AppData a = StartNewGame();

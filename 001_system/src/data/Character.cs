@@ -1,3 +1,6 @@
+using bririlin.unity.util;
+using java.io;
+
 namespace data
 {
 	/// <summary>A person of the game: a driver, mechanic or staff member, with status, level and energy.</summary>
@@ -82,6 +85,28 @@ namespace data
 		{
 			ItemData[] keepsakes = System.Array.FindAll(main.AppData.GetInstance().itemData_, i => i != null && i.category_ == 1);
 			return keepsakes.Length == 0 ? null : new game.DataPack(keepsakes[main.Util.Random(keepsakes.Length)]);
+		}
+
+		public override void Write(OutputStream os)
+		{
+			base.Write(os);
+			main.SaveData.WriteInts(os, new int[] { level_, energy_, tension_, auraLevel_, useAuraLevel_, useAuraType_ });
+			main.SaveData.WriteInts(os, status_);
+			StreamUtil.WriteLong(os, energyTime_);
+		}
+
+		public override void Read(InputStream s)
+		{
+			base.Read(s);
+			int[] v = main.SaveData.ReadInts(s);
+			level_ = v[0];
+			energy_ = v[1];
+			tension_ = v[2];
+			auraLevel_ = v[3];
+			useAuraLevel_ = v[4];
+			useAuraType_ = v[5];
+			status_ = main.SaveData.ReadInts(s);
+			energyTime_ = StreamUtil.ReadLong(s);
 		}
 
 		/// <summary>Uses the aura the character has in the training under way.</summary>

@@ -1,3 +1,6 @@
+using bririlin.unity.util;
+using java.io;
+
 namespace data
 {
 	/// <summary>A building or map piece that can be put on the team's ground: its size, build time and levels.</summary>
@@ -57,6 +60,18 @@ namespace data
 		public long GetBuildTime()
 		{
 			return buildTime_;
+		}
+
+		public override void Write(OutputStream os)
+		{
+			base.Write(os);
+			StreamUtil.WriteInt(os, stock_);
+		}
+
+		public override void Read(InputStream s)
+		{
+			base.Read(s);
+			stock_ = StreamUtil.ReadInt(s);
 		}
 	}
 }

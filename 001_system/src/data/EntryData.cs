@@ -1,3 +1,5 @@
+using java.io;
+
 namespace data
 {
 	/// <summary>A race series to enter: its circuits, entry period and results.</summary>
@@ -56,6 +58,24 @@ namespace data
 		public string GetName(bool full, int round)
 		{
 			return name_;
+		}
+
+		/// <summary>Keeps the round to run next and the results.</summary>
+		public override void Write(OutputStream os)
+		{
+			base.Write(os);
+			main.SaveData.WriteInts(os, new int[] { nextCircuit_, entryCount_, championCount_, highRank_, levelupPossible_ ? 1 : 0 });
+		}
+
+		public override void Read(InputStream s)
+		{
+			base.Read(s);
+			int[] v = main.SaveData.ReadInts(s);
+			nextCircuit_ = v[0];
+			entryCount_ = v[1];
+			championCount_ = v[2];
+			highRank_ = v[3];
+			levelupPossible_ = v[4] != 0;
 		}
 
 		/// <summary>Whether the game clock is in its entry period (-1: from the start; 0: no end).</summary>

@@ -1,3 +1,5 @@
+using java.io;
+
 namespace data
 {
 	/// <summary>An item: its stock, shop sale period and use.</summary>
@@ -72,6 +74,21 @@ namespace data
 		public bool IsUsable()
 		{
 			return useType_ != 0;
+		}
+
+		public override void Write(OutputStream os)
+		{
+			base.Write(os);
+			main.SaveData.WriteInts(os, new int[] { stock_, saleNum_, shopNew_ ? 1 : 0 });
+		}
+
+		public override void Read(InputStream s)
+		{
+			base.Read(s);
+			int[] v = main.SaveData.ReadInts(s);
+			stock_ = v[0];
+			saleNum_ = v[1];
+			shopNew_ = v[2] != 0;
 		}
 
 		/// <summary>Whether the game clock is in its sale period (a start of -1 is always on sale until the last date; a last date of 0 never ends).</summary>

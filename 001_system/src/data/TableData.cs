@@ -1,3 +1,6 @@
+using bririlin.unity.util;
+using java.io;
+
 namespace data
 {
 	/// <summary>A row of one of the game's tables (001_system/res/data): its id, name, flags and state.</summary>
@@ -17,6 +20,17 @@ namespace data
 		public void ChangeState(int state)
 		{
 			state_ = state;
+		}
+
+		/// <summary>Writes what play changes in the row to the game save (its other fields come from its table); rows with more to keep add theirs.</summary>
+		public virtual void Write(OutputStream os)
+		{
+			StreamUtil.WriteInt(os, state_);
+		}
+
+		public virtual void Read(InputStream s)
+		{
+			state_ = StreamUtil.ReadInt(s);
 		}
 
 		/// <summary>Whether the game clock is in the period from start (-1: from the start) to last (0: no end).</summary>

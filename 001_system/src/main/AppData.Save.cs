@@ -10,7 +10,7 @@ namespace main
 {
 	/// <summary>
 	/// The save records: sysSave_ (the system's, always there) and save_ (the open game; null
-	/// when none is open), kept in record store 0 (the game record also holds the medals, the tables' states, item stocks and sales left, progress flags, seen events, the garage, the store and the crews): record 0 the system, 1 the game, 2 the game's
+	/// when none is open), kept in record store 0 (the game record also holds the medals, what play changes in the tables' rows, progress flags, seen events, the garage, the store, the crews and the grounds): record 0 the system, 1 the game, 2 the game's
 	/// backup, which a load falls back to when the game record is broken.
 	/// </summary>
 	public partial class AppData
@@ -62,6 +62,7 @@ namespace main
 			store_ = new Store();
 			garage_ = new List<Car>();
 			groups_ = new Group[] { new Group(0) };
+			mapFactory_ = new game.factory.MapFactory();
 			// The team starts with its driver, a mechanic and a car of the first model.
 			groups_[0].driver_ = 1;
 			groups_[0].mechanic_.AddElement(new java.lang.JInteger(2));
@@ -83,10 +84,8 @@ namespace main
 					save_.Write(os);
 					StreamUtil.WriteInt(os, medal_);
 					foreach (TableData[] table in GetTables()) {
-						SaveData.WriteInts(os, Array.ConvertAll(table, r => r == null ? 0 : r.state_));
+						Array.ForEach(table, r => r?.Write(os));
 					}
-					SaveData.WriteInts(os, Array.ConvertAll(itemData_, r => r == null ? 0 : r.stock_));
-					SaveData.WriteInts(os, Array.ConvertAll(itemData_, r => r == null ? 0 : r.saleNum_));
 					StreamUtil.WriteInt(os, flags_);
 					SaveData.WriteInts(os, new List<int>(events_).ToArray());
 					StreamUtil.WriteInt(os, garage_.Count);
@@ -101,6 +100,7 @@ namespace main
 					});
 					StreamUtil.WriteInt(os, groups_.Length);
 					Array.ForEach(groups_, g => g.Write(os, garage_));
+					mapFactory_.Write(os, garage_);
 					StreamUtil.Write(os, service.WriteGame());
 					Write(backup ? RECORD_BACKUP : RECORD_GAME, os.ToByteArray());
 				}
@@ -147,18 +147,7 @@ namespace main
 					int medal = StreamUtil.ReadInt(s);
 					LoadTables();
 					foreach (TableData[] table in GetTables()) {
-						int[] states = SaveData.ReadInts(s);
-						for (int i = 0; i < states.Length && i < table.Length; i++) {
-							if (table[i] != null) table[i].state_ = states[i];
-						}
-					}
-					int[] stocks = SaveData.ReadInts(s);
-					int[] sales = SaveData.ReadInts(s);
-					for (int i = 0; i < stocks.Length && i < itemData_.Length; i++) {
-						if (itemData_[i] != null) {
-							itemData_[i].stock_ = stocks[i];
-							itemData_[i].saleNum_ = sales[i];
-						}
+						Array.ForEach(table, r => r?.Read(s));
 					}
 					int flags = StreamUtil.ReadInt(s);
 					int[] events = SaveData.ReadInts(s);
@@ -174,9 +163,11 @@ namespace main
 					for (int i = 0; i < groups.Length; i++) {
 						groups[i] = Group.Read(s, garage);
 					}
+					game.factory.MapFactory factory = game.factory.MapFactory.Read(s, garage);
 					garage_ = garage;
 					store_ = store;
 					groups_ = groups;
+					mapFactory_ = factory;
 					flags_ = flags;
 					events_ = new HashSet<int>(events);
 					medal_ = medal;

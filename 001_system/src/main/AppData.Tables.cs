@@ -69,7 +69,7 @@ namespace main
 			}
 		}
 
-		/// <summary>The tables whose rows' states the game save keeps.</summary>
+		/// <summary>The tables whose rows the game save keeps what play changes of.</summary>
 		private TableData[][] GetTables()
 		{
 			return new TableData[][] { bodyStyleData_, carData_, characters_, chipModels_, circuitData_, driveData_, entryData_, itemData_,

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using bririlin.unity.util;
 using game.map;
+using java.io;
 
 namespace game.factory
 {
@@ -10,6 +12,25 @@ namespace game.factory
 
 		public MapFactory() : base(null, true)
 		{
+		}
+
+		/// <summary>Writes what play changes on the grounds: the buildings (entries may be null).</summary>
+		public void Write(OutputStream os, List<Car> garage)
+		{
+			StreamUtil.WriteInt(os, buildings_.Size());
+			foreach (object o in buildings_) {
+				StreamUtil.WriteBoolean(os, o != null);
+				((Building)o)?.Write(os, garage);
+			}
+		}
+
+		public static MapFactory Read(InputStream s, List<Car> garage)
+		{
+			MapFactory factory = new MapFactory();
+			for (int i = StreamUtil.ReadInt(s); i > 0; i--) {
+				factory.buildings_.AddElement(StreamUtil.ReadBoolean(s) ? Building.Read(s, garage) : null);
+			}
+			return factory;
 		}
 
 		/// <summary>{column, row} of the cell under a screen position: the grounds' cells are diamonds, cell (cx, cy) drawn at AppData.GetIsometric(cx, cy).</summary>

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using bririlin.unity.util;
 using data;
+using java.io;
 
 namespace game.map
 {
@@ -39,6 +42,42 @@ namespace game.map
 		public Building(ChipModel model)
 		{
 			model_ = model;
+		}
+
+		/// <summary>Writes the building; its car as its place in the garage (-1 none), its cell as {column, row} of its map piece (-1 none).</summary>
+		public void Write(OutputStream os, List<Car> garage)
+		{
+			MapChip chip = mapchip_ as MapChip;
+			main.SaveData.WriteInts(os, new int[] { model_.id_, level_, crop_, sponsor_, garage.IndexOf(car_), chip == null ? -1 : chip.xi_, chip == null ? -1 : chip.yi_,
+				isUpgrade_ ? 1 : 0, isToggle_ ? 1 : 0, linkedGate_ ? 1 : 0, speedUp_ ? 1 : 0 });
+			foreach (long t in new long[] { progressConstructTime_, progressUpgradeTime_, speedUpTime_, speedUpLastTime_, lastTime_ }) {
+				StreamUtil.WriteLong(os, t);
+			}
+			laboTask_.Write(os);
+		}
+
+		public static Building Read(InputStream s, List<Car> garage)
+		{
+			int[] v = main.SaveData.ReadInts(s);
+			Building b = new Building(main.AppData.GetInstance().chipModels_[v[0]]);
+			b.level_ = v[1];
+			b.crop_ = v[2];
+			b.sponsor_ = v[3];
+			b.car_ = v[4] < 0 ? null : garage[v[4]];
+			if (v[5] >= 0) {
+				b.mapchip_ = new MapChip { xi_ = v[5], yi_ = v[6] };
+			}
+			b.isUpgrade_ = v[7] != 0;
+			b.isToggle_ = v[8] != 0;
+			b.linkedGate_ = v[9] != 0;
+			b.speedUp_ = v[10] != 0;
+			b.progressConstructTime_ = StreamUtil.ReadLong(s);
+			b.progressUpgradeTime_ = StreamUtil.ReadLong(s);
+			b.speedUpTime_ = StreamUtil.ReadLong(s);
+			b.speedUpLastTime_ = StreamUtil.ReadLong(s);
+			b.lastTime_ = StreamUtil.ReadLong(s);
+			b.laboTask_ = LaboTask.Read(s);
+			return b;
 		}
 
 		public string GetName()

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using bririlin.unity.util;
+using java.io;
 
 namespace game.map
 {
@@ -41,6 +43,25 @@ namespace game.map
 					Finish();
 				}
 			}
+		}
+
+		/// <summary>Writes the task; its trainees as character ids.</summary>
+		public void Write(OutputStream os)
+		{
+			StreamUtil.WriteInt(os, type_);
+			StreamUtil.WriteLong(os, remaining_);
+			main.SaveData.WriteInts(os, trainees_.ConvertAll(c => c.id_).ToArray());
+		}
+
+		public static LaboTask Read(InputStream s)
+		{
+			LaboTask task = new LaboTask();
+			task.type_ = StreamUtil.ReadInt(s);
+			task.remaining_ = StreamUtil.ReadLong(s);
+			foreach (int id in main.SaveData.ReadInts(s)) {
+				task.trainees_.Add(main.AppData.GetInstance().characters_[id]);
+			}
+			return task;
 		}
 
 		/// <summary>Ends the task now: each trainee gains a level.</summary>
