@@ -69,6 +69,19 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void NoMemberOfTheTeamsCrewsDrivesForARival()
+	{
+		EnterRace(100, 100, 100);
+		AppData a = AppData.GetInstance();
+		List<data.Character> crew = a.groups_[0].GetMembers();
+		Assert.Equal(2, crew.Count);
+		foreach (Human h in a.mapRace_.racers_) {
+			Assert.Equal(h.team_ == 0, crew.Contains(h.driver_));
+		}
+		Assert.DoesNotContain("ミナミ", Game.Screen());
+	}
+
+	[Fact]
 	public void TheRaceRowLeadsThroughTheEntryListAndTheProgrammeToTheRaceAndItsResult()
 	{
 		Game.Start();

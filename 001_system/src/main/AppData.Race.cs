@@ -38,7 +38,7 @@ namespace main
 		/// <summary>
 		/// Makes the race map of the entry in save slot 24, at its next circuit. MAPID_RACE makes
 		/// the racers afresh: the crew of slot 25 with its car (garage id in slot 26), then a car
-		/// of each rival team driven by another character; MAPID_RACE2 (the ceremony) keeps the
+		/// of each rival team driven by a character of none of the team's crews; MAPID_RACE2 (the ceremony) keeps the
 		/// racers of the race just run.
 		/// </summary>
 		public void CreateMap(int mapId, bool keepRacers)
@@ -56,7 +56,7 @@ namespace main
 				humans_[1].AddElement(player);
 				int chara = 0;
 				for (int team = 1; team < teamData_.Length; team++) {
-					while (chara == crew.driver_ || characters_[chara % characters_.Length] == null) {
+					while (characters_[chara % characters_.Length] == null || characters_[chara % characters_.Length].GetGroup() >= 0) {
 						chara++;
 					}
 					Human rival = new Human(Human.TYPE_RACER, chara % characters_.Length);
