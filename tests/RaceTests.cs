@@ -66,6 +66,9 @@ public class RaceTests
 			Game.Do("tap 40 470", "wait 1");
 		}
 		Assert.IsType<GameForm>(Game.Top());
+		// The system save keeps the points, which the ranking gets at the next start.
+		Game.Current = Player.Start();
+		Assert.Equal(prize == 3000 ? 10 : 4, bririlin.unity.native.LobiPlugin.Scores[system.lobi.MyLobi.RANKING_NUMBER_PLAY_POINT]);
 	}
 
 	[Fact]

@@ -180,7 +180,8 @@ namespace form
 		/// <summary>
 		/// Ends the race: the places are the ranks now (finished cars by goal time, the others by
 		/// distance); with retire the player's cars retire, last and with nothing. Each place wins
-		/// its points and prize; the player's team is paid, and the entry keeps its best place and
+		/// its points and prize; the player's team is paid and its points add to the play points
+		/// that the system save keeps for the ranking, and the entry keeps its best place and
 		/// counts a win. The entry moves on to its next circuit.
 		/// </summary>
 		public void Goal(bool retire)
@@ -212,6 +213,7 @@ namespace form
 				info[RACERINFO_RESULT_PRIZE] = out_ || place >= PRIZES.Length ? 0 : PRIZES[place];
 				if (h.team_ == 0 && !out_) {
 					apdat_.save_.lngs[0] += info[RACERINFO_RESULT_PRIZE];
+					apdat_.sysSave_.lngs[0] += info[RACERINFO_RESULT_POINT];
 					if (entry_.highRank_ == -1 || place < entry_.highRank_) {
 						entry_.highRank_ = place;
 					}
@@ -226,6 +228,7 @@ namespace form
 				apdat_.save_.ints[22] = -1;
 			}
 			apdat_.AutoSave();
+			apdat_.SaveSystem();
 			SetSoftLabel(AppData.softLabels_[5], "", "", "");
 		}
 
