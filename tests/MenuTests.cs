@@ -118,6 +118,8 @@ public class MenuTests
 		int speed = hayate.status_[0];
 		a.Push(new SubForm(SubForm.TYPE_TRAINING));
 		Game.Do("wait 2");
+		Assert.Contains("お金とスタミナを使います", Game.Screen());
+		Game.Do("key Return", "wait 2");
 		Assert.Contains("走り込み", Game.Screen());
 		Game.Do("key Return", "wait 60", "key Return", "wait 2");
 		Assert.Equal(299000, a.save_.lngs[0]);

@@ -25,6 +25,8 @@ public class RaceTests
 		a.save_.ints[25] = 0;
 		a.save_.ints[26] = 7;
 		a.save_.ints[91] = 0;
+		// The downforce hint and its event are seen, so no message stops the race.
+		a.save_.ints[121] = 1;
 		FormManager.GetInstance().ChangeCurrentForm(a.frmRace_, false);
 		Game.Do("wait 1");
 		Assert.Contains("予選結果", Game.Screen());
