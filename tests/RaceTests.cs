@@ -25,6 +25,8 @@ public class RaceTests
 		a.save_.ints[25] = 0;
 		a.save_.ints[26] = 7;
 		a.save_.ints[91] = 0;
+		// The downforce hint and its event are seen, so no message stops the race.
+		a.save_.ints[121] = 1;
 		FormManager.GetInstance().ChangeCurrentForm(a.frmRace_, false);
 		Game.Do("wait 1");
 		Assert.Contains("予選結果", Game.Screen());
@@ -66,6 +68,22 @@ public class RaceTests
 			Game.Do("tap 40 470", "wait 1");
 		}
 		Assert.IsType<GameForm>(Game.Top());
+		// The system save keeps the points, which the ranking gets at the next start.
+		Game.Current = Player.Start();
+		Assert.Equal(prize == 3000 ? 10 : 4, bririlin.unity.native.LobiPlugin.Scores[system.lobi.MyLobi.RANKING_NUMBER_PLAY_POINT]);
+	}
+
+	[Fact]
+	public void NoMemberOfTheTeamsCrewsDrivesForARival()
+	{
+		EnterRace(100, 100, 100);
+		AppData a = AppData.GetInstance();
+		List<data.Character> crew = a.groups_[0].GetMembers();
+		Assert.Equal(2, crew.Count);
+		foreach (Human h in a.mapRace_.racers_) {
+			Assert.Equal(h.team_ == 0, crew.Contains(h.driver_));
+		}
+		Assert.DoesNotContain("ミナミ", Game.Screen());
 	}
 
 	[Fact]
