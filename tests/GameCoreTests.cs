@@ -73,7 +73,7 @@ public class GameCoreTests
 		lab.laboTask_.Init(1, null);
 		lab.laboTask_.AddWorkTaskTraining(hayate);
 		lab.laboTask_.Start();
-		a.mapFactory_.buildings_.Add(lab);
+		a.mapFactory_.Place(lab);
 		int[] status = (int[])hayate.status_.Clone();
 		Game.Current = Player.Start();
 		a = AppData.GetInstance();
@@ -247,6 +247,7 @@ public class GameCoreTests
 		Game.Current = Player.Start();
 		Game.Do("wait 70", "key Return", "wait 1");
 		Assert.Contains("敷地2 7×7", Game.Screen());
+		Assert.Equal("ガレージ", AppData.GetInstance().mapFactory_.GetBuilding(2, 3).GetName());
 	}
 
 	[Fact]

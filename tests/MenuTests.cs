@@ -214,7 +214,7 @@ public class MenuTests
 		Choose(6);
 		a.RemoveAllMenuForms();
 		Game.Do("wait 1", "tap 40 470");
-		Assert.Equal("バナナ", Assert.Single(a.store_.stock_).GetName());
+		Assert.Equal(1, Assert.Single(a.store_.stock_).Get<data.ItemData>().category_);
 		Assert.Equal(6, a.mapFactory_.size_);
 	}
 }

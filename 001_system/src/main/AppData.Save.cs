@@ -62,7 +62,6 @@ namespace main
 			store_ = new Store();
 			garage_ = new List<Car>();
 			groups_ = new Group[] { new Group(0) };
-			mapFactory_ = new game.factory.MapFactory();
 			// The team starts with its driver, a mechanic and a car of the first model.
 			groups_[0].driver_ = 1;
 			groups_[0].mechanic_.AddElement(new java.lang.JInteger(2));
@@ -164,11 +163,10 @@ namespace main
 					for (int i = 0; i < groups.Length; i++) {
 						groups[i] = Group.Read(s, garage);
 					}
-					game.factory.MapFactory factory = game.factory.MapFactory.Read(s, garage);
+					java.util.Vector buildings = game.factory.MapFactory.ReadBuildings(s, garage);
 					garage_ = garage;
 					store_ = store;
 					groups_ = groups;
-					mapFactory_ = factory;
 					flags_ = flags;
 					events_ = new HashSet<int>(events);
 					medal_ = medal;
@@ -176,7 +174,7 @@ namespace main
 						system.BririlinService.GetInstance().LoadGame(StreamUtil.Read(s));
 					}
 					save_ = save;
-					LoadFactory(new java.util.Vector());
+					LoadFactory(buildings);
 					return true;
 				} catch (Exception e) {
 					Log.Info("broken game record " + record, e);

@@ -36,13 +36,14 @@ namespace game.factory
 			}
 		}
 
-		public static MapFactory Read(InputStream s, List<Car> garage)
+		/// <summary>The buildings that Write wrote; the map and site are the game save's.</summary>
+		public static java.util.Vector ReadBuildings(InputStream s, List<Car> garage)
 		{
-			MapFactory factory = new MapFactory();
+			java.util.Vector buildings = new java.util.Vector();
 			for (int i = StreamUtil.ReadInt(s); i > 0; i--) {
-				factory.buildings_.AddElement(StreamUtil.ReadBoolean(s) ? Building.Read(s, garage) : null);
+				buildings.AddElement(StreamUtil.ReadBoolean(s) ? Building.Read(s, garage) : null);
 			}
-			return factory;
+			return buildings;
 		}
 
 		/// <summary>{column, row} of the cell under a screen position: the grounds' cells are diamonds, cell (cx, cy) drawn at AppData.GetIsometric(cx, cy).</summary>
