@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using bririlin.unity.ui;
+using bririlin.unity.util;
 using game;
 using game.map;
 using main;
@@ -73,7 +74,7 @@ namespace form
 			players_ = players.ToArray();
 			// Rivals are strong in the order of their top speed (dataRank_ 0 the strongest).
 			List<Human> byStrength = new List<Human>(apdat_.mapRace_.racers_);
-			byStrength.Sort((a, b) => b.GetMaxRapid().CompareTo(a.GetMaxRapid()));
+			ArrayUtil.Sort(byStrength, (a, b) => b.GetMaxRapid().CompareTo(a.GetMaxRapid()));
 			for (int i = 0; i < byStrength.Count; i++) {
 				byStrength[i].dataRank_ = i;
 			}
@@ -116,7 +117,7 @@ namespace form
 			for (int i = 0; i < racerInfo_.Length; i++) {
 				order.Add(i);
 			}
-			order.Sort((a, b) => racerInfo_[a][RACERINFO_PRE_TIME].CompareTo(racerInfo_[b][RACERINFO_PRE_TIME]));
+			ArrayUtil.Sort(order, (a, b) => racerInfo_[a][RACERINFO_PRE_TIME] - racerInfo_[b][RACERINFO_PRE_TIME]);
 			return order;
 		}
 
@@ -192,7 +193,7 @@ namespace form
 			mode_ = MODE_RESULT_RACE;
 			SetSkipMode(false);
 			List<Human> order = new List<Human>(apdat_.mapRace_.racers_);
-			order.Sort((a, b) => a.rank_.CompareTo(b.rank_));
+			ArrayUtil.Sort(order, (a, b) => a.rank_ - b.rank_);
 			if (retire) {
 				foreach (Human p in players_) {
 					p.destroy_ = true;
@@ -376,7 +377,7 @@ namespace form
 				g.DrawString(LT("早送り"), w - 4, 36, Graphics.RIGHT);
 			}
 			List<Human> order = new List<Human>(apdat_.mapRace_.racers_);
-			order.Sort((a, b) => a.rank_.CompareTo(b.rank_));
+			ArrayUtil.Sort(order, (a, b) => a.rank_ - b.rank_);
 			for (int i = 0; i < order.Count; i++) {
 				Human c = order[i];
 				g.SetColor(c.team_ == 0 ? Graphics.GetColorOfRGB(255, 255, 0) : Graphics.GetColorOfRGB(255, 255, 255));

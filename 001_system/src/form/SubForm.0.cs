@@ -316,8 +316,7 @@ namespace form
 			case TYPE_WAIT:
 				return --wait_ > 0 || Pop();
 			}
-			bool? done = UpdateScreen() ?? UpdateMenu();
-			return done ?? PlainUpdate();
+			return UpdateMenu();
 		}
 
 		public override void Draw(Graphics g)

@@ -113,8 +113,8 @@ namespace form
 				|| type_ == TYPE_RACE_MENU || type_ == TYPE_TALENT_MENU;
 		}
 
-		/// <summary>The frame of a menu, training or repair; null for the other types.</summary>
-		private bool? UpdateMenu()
+		/// <summary>The frame of a menu, training or repair; the other types go on to UpdateScreen.</summary>
+		private bool UpdateMenu()
 		{
 			switch (type_) {
 			case TYPE_MAIN_MENU:
@@ -133,7 +133,7 @@ namespace form
 			case TYPE_REPAIR_CAR:
 				return TYPE_REPAIR_CAR_Update();
 			}
-			return null;
+			return UpdateScreen();
 		}
 
 		/// <summary>The level-ups left in ary1_ ({character id, levels, gains...}): the next one starts; false when none is left.</summary>
@@ -144,7 +144,8 @@ namespace form
 			}
 			int[] p = (int[])ary1_.ElementAt(page_);
 			chara_ = apdat_.characters_[p[0]];
-			list2_ = p[2..];
+			list2_ = new int[p.Length - 2];
+			System.Array.Copy(p, 2, list2_, 0, list2_.Length);
 			mode_ = 1;
 			frame_ = 0;
 			return true;

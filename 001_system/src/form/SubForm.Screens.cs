@@ -167,8 +167,8 @@ namespace form
 			return apdat_.Push(MakeDialog(text));
 		}
 
-		/// <summary>The frame of a screen whose Update is written here; null for the other types.</summary>
-		private bool? UpdateScreen()
+		/// <summary>The frame of a screen whose Update is written here; the other types are plain windows.</summary>
+		private bool UpdateScreen()
 		{
 			switch (type_) {
 			case TYPE_CAR_SHOP:
@@ -223,7 +223,7 @@ namespace form
 				frame_++;
 				return !(canvas_.CheckKeyPulse(KeyCode.A) || apdat_.IsPushSoftLabel(3)) || Pop();
 			}
-			return null;
+			return PlainUpdate();
 		}
 
 		/// <summary>Draws a screen whose Draw is in the parts; false for the other types.</summary>
