@@ -110,19 +110,30 @@ public class MenuTests
 		Assert.IsType<RaceForm>(Game.Top());
 	}
 
+	/// <summary>The main menu's talent row (人材), then its row n.</summary>
+	private static void OpenTalent(int n)
+	{
+		Game.Do("tap 40 470", "wait 2");
+		Choose(4);
+		Choose(n);
+	}
+
 	[Fact]
-	public void TrainingPaysThenRaisesTheStatusAndUsesStamina()
+	public void TrainingFromTheTalentMenuPaysThenRaisesTheStatusAndRefusesWithoutMoney()
 	{
 		AppData a = NewGame();
 		data.Character hayate = a.characters_[1];
 		int speed = hayate.status_[0];
-		a.Push(new SubForm(SubForm.TYPE_TRAINING));
-		Game.Do("wait 2");
+		OpenTalent(0);
 		Assert.Contains("走り込み", Game.Screen());
 		Game.Do("key Return", "wait 60", "key Return", "wait 2");
 		Assert.Equal(299000, a.save_.lngs[0]);
 		Assert.True(hayate.status_[0] > speed);
 		Assert.Equal(70, hayate.energy_);
+		a.save_.lngs[0] = 999;
+		Game.Do("key Return", "wait 2");
+		Assert.Contains("お金が足りません", Game.Screen());
+		Assert.Equal(999, a.save_.lngs[0]);
 	}
 
 	[Fact]
@@ -135,6 +146,39 @@ public class MenuTests
 		Assert.Same(a.garage_[0], a.groups_[0].repair_);
 		Assert.Equal(3, a.groups_[0].mecWork_);
 		Assert.IsType<GameForm>(Game.Top());
+	}
+
+	[Fact]
+	public void GarageFitsAPartOnTheChosenCarAndShowsItInItsSpecsAndLeadsToTheCarShop()
+	{
+		AppData a = NewGame();
+		game.Parts tyre = new game.Parts(a.partsData_[0], null);
+		a.store_.Add(tyre, true);
+		Game.Do("tap 40 470", "wait 2");
+		Choose(3);
+		Assert.Contains("最高速 40", Game.Screen());
+		Game.Do("key Return", "wait 2", "key DownArrow", "key Return", "wait 2");
+		Assert.Same(tyre, a.garage_[0].parts_[0]);
+		Assert.Empty(a.store_.stock_);
+		Assert.Contains("最高速 42 (+2)", Game.Screen());
+		Game.Do("key F3", "wait 2");
+		Assert.Equal(SubForm.TYPE_CAR_SHOP, Assert.IsType<SubForm>(Game.Top()).type_);
+	}
+
+	[Fact]
+	public void ResearchRaisesTheChosenTechnologyWithResearchDataOrRefuses()
+	{
+		AppData a = NewGame();
+		Game.Do("tap 40 470", "wait 2");
+		Choose(2);
+		Assert.Contains("エンジン技術 Lv0", Game.Screen());
+		Game.Do("key Return", "wait 2", "key Return", "wait 2");
+		Assert.Contains("研究データが不足しています", Game.Screen());
+		Game.Do("key Return", "wait 1");
+		a.save_.ints[21] = 15;
+		Game.Do("key Return", "wait 2");
+		Assert.Equal(1, a.technologyData_[0].level_);
+		Assert.Equal(5, a.save_.ints[21]);
 	}
 
 	[Fact]

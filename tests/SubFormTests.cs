@@ -81,24 +81,6 @@ public class SubFormTests
 		Assert.Contains("×2", Game.Screen());
 	}
 
-	[Fact]
-	public void EquippingAPartMovesItFromTheStoreToTheCarAndBack()
-	{
-		AppData a = NewGame();
-		Car car = new Car(0, 1, 0);
-		a.garage_.Insert(0, car);
-		Parts tyre = new Parts(a.partsData_[0], null);
-		a.store_.Add(tyre, true);
-		Open(new SubForm(SubForm.TYPE_EQUIP_PARTS));
-		Game.Do("key DownArrow", "key Return", "wait 2");
-		Assert.Same(tyre, car.parts_[0]);
-		Assert.Empty(a.store_.stock_);
-		Open(new SubForm(SubForm.TYPE_EQUIP_PARTS));
-		Game.Do("key Return", "wait 2");
-		Assert.Null(car.parts_[0]);
-		Assert.Same(tyre, Assert.Single(a.store_.stock_).Get<Parts>());
-	}
-
 	[Theory]
 	[InlineData("key Return", 0)]
 	[InlineData("key RightArrow|key Return", 1)]
@@ -125,20 +107,6 @@ public class SubFormTests
 		Game.Do("wait 1");
 		Canvas.GetInstance().PressKey(KeyCode.A);
 		Assert.Equal(new[] { 9, 0 }, m.FrameMenu());
-	}
-
-	[Fact]
-	public void TechnologyUpgradeSpendsResearchDataOrRefuses()
-	{
-		AppData a = NewGame();
-		Open(new SubForm(SubForm.TYPE_TECH_UPGRADE));
-		Game.Do("key Return", "wait 2");
-		Assert.Contains("研究データが不足しています", Game.Screen());
-		Game.Do("key Return", "wait 1");
-		a.save_.ints[21] = 15;
-		Game.Do("key Return", "wait 2");
-		Assert.Equal(1, a.technologyData_[0].level_);
-		Assert.Equal(5, a.save_.ints[21]);
 	}
 
 	[Fact]

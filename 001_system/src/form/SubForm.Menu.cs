@@ -3,7 +3,7 @@ using bririlin.unity.ui;
 
 namespace form
 {
-	/// <summary>The menus, training and car repair (their Update is in SubForm.4.cs): rows, dispatch and drawing.</summary>
+	/// <summary>The menus, training and car repair (their Update is in SubForm.4.cs), the garage and research: rows, dispatch and drawing.</summary>
 	public partial class SubForm
 	{
 		// The system and office menus are the sub-menus the main menu opens as 4 and 6.
@@ -23,12 +23,14 @@ namespace form
 		public const int TYPE_DESIGNER_SELECT = 237;
 		public const int TYPE_GRANDPRIX_MENU = 238;
 		public const int TYPE_REPAIR_CAR = 239;
+		/// <summary>The technologies that can be researched (main menu row 10).</summary>
+		public const int TYPE_RESEARCH = 29;
 		private const int MENU_ROW_H = 28;
 		private const int MENU_W = 120;
 
 		/// <summary>The menu items' labels by item id.</summary>
 		private static readonly string[] MENU_ITEMS = {
-			"システム", "設定", "ヘルプ", "遊び方", "チーム情報", "ゲーム終了", "", "", "", "タイトルへ",
+			"システム", "設定", "ヘルプ", "遊び方", "チーム情報", "ゲーム終了", "トレーニング", "修理", "アイテム", "タイトルへ",
 			"研究", "事務所", "", "", "レース日程", "グランプリ", "レース", "ガレージ", "人材", "メンバー一覧",
 			"", "棄権", "財務", "", "", "", "建設", "", "スポンサー", "建物一覧",
 			"フレンド", "フレンドボーナス", "早送り", "SP", "公式Twitter",
@@ -38,7 +40,7 @@ namespace form
 		public data.Character trainingCheer_;
 		public bool trainingBigBonus_;
 
-		/// <summary>The rows of a menu, the trainees and trainings, the cars to repair; false when the screen closed at once.</summary>
+		/// <summary>The rows of a menu, the trainees and trainings, the cars to repair or fit, the technologies; false when the screen closed at once.</summary>
 		private bool InitMenu()
 		{
 			int[] rows = null;
@@ -56,6 +58,35 @@ namespace form
 				break;
 			case TYPE_GRANDPRIX_MENU:
 				rows = new int[] { 14, 15 };
+				break;
+			case TYPE_TALENT_MENU:
+				rows = new int[] { 6, 7, 8 };
+				break;
+			case TYPE_GARAGE_LIST:
+			case TYPE_GARAGE:
+				if (apdat_.garage_.Count == 0) {
+					return Refuse(LT("車がありません"));
+				}
+				List<int> slots = new List<int>();
+				foreach (data.PartsTypeData t in apdat_.partsTypeData_) {
+					if (t != null) {
+						slots.Add(t.id_);
+					}
+				}
+				list2_ = slots.ToArray();
+				SetSoftLabel(main.AppData.softLabels_[0], main.AppData.softLabels_[3], main.AppData.softLabels_[14], "");
+				break;
+			case TYPE_RESEARCH:
+				List<int> techs = new List<int>();
+				foreach (data.TechnologyData t in apdat_.technologyData_) {
+					if (t != null && t.state_ == 1) {
+						techs.Add(t.id_);
+					}
+				}
+				if (techs.Count == 0) {
+					return Refuse(LT("研究出来る物がありません"));
+				}
+				list1_ = techs.ToArray();
 				break;
 			case TYPE_TRAINING:
 				List<int> members = new List<int>();
@@ -113,7 +144,7 @@ namespace form
 				|| type_ == TYPE_RACE_MENU || type_ == TYPE_TALENT_MENU;
 		}
 
-		/// <summary>The frame of a menu, training or repair; the other types go on to UpdateScreen.</summary>
+		/// <summary>The frame of a menu, training, repair, the garage or research; the other types go on to UpdateScreen.</summary>
 		private bool UpdateMenu()
 		{
 			switch (type_) {
@@ -132,8 +163,67 @@ namespace form
 				return TYPE_TRAINING_Update();
 			case TYPE_REPAIR_CAR:
 				return TYPE_REPAIR_CAR_Update();
+			case TYPE_TALENT_MENU:
+				return TYPE_TALENT_MENU_Update();
+			case TYPE_GARAGE_LIST:
+			case TYPE_GARAGE:
+				return TYPE_GARAGE_Update();
+			case TYPE_RESEARCH:
+				return TYPE_RESEARCH_Update();
 			}
 			return UpdateScreen();
+		}
+
+		/// <summary>Training, the repair of a car, or an item used on the team's first member.</summary>
+		private bool TYPE_TALENT_MENU_Update()
+		{
+			int[] va = FrameMenu();
+			if (va != null) {
+				if (va[0] == 6) {
+					Push(new SubForm(TYPE_TRAINING));
+				} else if (va[0] == 7) {
+					Push(new SubForm(TYPE_REPAIR_CAR));
+				} else if (va[0] == 8) {
+					SubForm f = new SubForm(TYPE_USE_CHARA_TOOL);
+					foreach (game.Group group in apdat_.groups_) {
+						if (f.chara_ == null && group.GetMemberNum() > 0) {
+							f.chara_ = group.GetMembers()[0];
+						}
+					}
+					Push(f);
+				}
+				return apdat_.RemoveAllMenuForms();
+			}
+			return true;
+		}
+
+		/// <summary>Up and down choose a car, left and right a part slot; decide fits the slot, the buy label opens the car shop.</summary>
+		private bool TYPE_GARAGE_Update()
+		{
+			ScrollControl(apdat_.garage_.Count, apdat_.garage_.Count);
+			page_ = Turn(page_, list2_.Length, KeyCode.LEFT, KeyCode.RIGHT);
+			if (canvas_.CheckKeyPulse(KeyCode.A)) {
+				SubForm f = new SubForm(TYPE_EQUIP_PARTS);
+				f.car_ = apdat_.garage_[select_];
+				f.arg1_ = list2_[page_];
+				return Push(f);
+			}
+			if (apdat_.IsPushSoftLabel(14)) {
+				return Push(new SubForm(TYPE_CAR_SHOP));
+			}
+			return !apdat_.IsPushSoftLabel(3) || Pop();
+		}
+
+		/// <summary>Decide opens the chosen technology's upgrade.</summary>
+		private bool TYPE_RESEARCH_Update()
+		{
+			ScrollControl(list1_.Length, list1_.Length);
+			if (canvas_.CheckKeyPulse(KeyCode.A)) {
+				SubForm f = new SubForm(TYPE_TECH_UPGRADE);
+				f.technology_ = apdat_.technologyData_[list1_[select_]];
+				return Push(f);
+			}
+			return !apdat_.IsPushSoftLabel(3) || Pop();
 		}
 
 		/// <summary>The level-ups left in ary1_ ({character id, levels, gains...}): the next one starts; false when none is left.</summary>
@@ -151,12 +241,19 @@ namespace form
 			return true;
 		}
 
-		/// <summary>Draws a menu, training or repair; false for the other types.</summary>
+		/// <summary>Draws a menu, training, repair, the garage or research; false for the other types.</summary>
 		private bool DrawMenu(Graphics g)
 		{
 			switch (type_) {
 			case TYPE_TRAINING:
 				DrawTraining(g);
+				return true;
+			case TYPE_GARAGE_LIST:
+			case TYPE_GARAGE:
+				DrawGarage(g);
+				return true;
+			case TYPE_RESEARCH:
+				DrawChoices(g, LT("研究"), System.Array.ConvertAll(list1_, t => apdat_.technologyData_[t].name_ + " Lv" + apdat_.technologyData_[t].level_));
 				return true;
 			case TYPE_REPAIR_CAR:
 				game.Car car = apdat_.garage_[list1_[page_]];
@@ -185,26 +282,63 @@ namespace form
 
 		private void DrawTraining(Graphics g)
 		{
-			int[] w = DrawWindow(g, 218, 60 + (list1_.Length + chara_.status_.Length) * 18, LT("トレーニング"), 8, 0, 0, 8);
-			int y = w[6] + 4;
-			g.SetColor(30, 30, 30);
-			g.DrawString("< " + chara_.name_ + " Lv" + chara_.level_ + " " + LT("体力") + " " + chara_.energy_ + "/" + chara_.GetEnergyMax() + " >", w[9], y);
-			for (int i = 0; i < list1_.Length; i++) {
-				data.TrainingData t = apdat_.trainingData_[list1_[i]];
-				y += 18;
-				g.SetColor(i == select_ ? main.AppData.COLOR_SELECT_TEXT : Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString((i == select_ ? "> " : "  ") + t.name_ + " " + YEN(t.GetCost(chara_)) + " " + LT("体力") + t.stamina_, w[9], y);
-				global::surface.GameView.AddTouch(g, 2, w[3], y, w[4], 18, VALUE_SELECT | i);
+			List<string> rows = new List<string>();
+			foreach (int id in list1_) {
+				data.TrainingData t = apdat_.trainingData_[id];
+				rows.Add(t.name_ + " " + YEN(t.GetCost(chara_)) + " " + LT("体力") + t.stamina_);
 			}
-			g.SetColor(30, 30, 30);
+			List<string> lines = new List<string>();
 			for (int i = 0; i < chara_.status_.Length; i++) {
-				y += 18;
 				string gain = mode_ == 2 && list2_ != null && list2_[i] != 0 ? " +" + list2_[i] : "";
-				g.DrawString(data.Character.STATUSNAME[i] + " " + chara_.status_[i] + gain, w[9], y);
+				lines.Add(data.Character.STATUSNAME[i] + " " + chara_.status_[i] + gain);
 			}
+			int[] w = DrawRows(g, LT("トレーニング"), "< " + chara_.name_ + " Lv" + chara_.level_ + " " + LT("体力") + " " + chara_.energy_ + "/" + chara_.GetEnergyMax() + " >", rows, lines);
 			if (mode_ == 2 && trainingBigBonus_) {
 				g.DrawString(LT("大成功!"), w[7], w[6] + 4, Graphics.RIGHT);
 			}
+		}
+
+		/// <summary>The team's cars, the chosen one's specs with its parts' gains, and the part in the chosen slot.</summary>
+		private void DrawGarage(Graphics g)
+		{
+			List<string> rows = new List<string>();
+			foreach (game.Car c in apdat_.garage_) {
+				rows.Add(c.name_ + " " + LT("耐久") + " " + c.durability_ + "/" + c.GetSpeck(0));
+			}
+			game.Car car = apdat_.garage_[select_];
+			List<string> lines = new List<string>();
+			for (int i = 1; i <= 4; i++) {
+				int gain = 0;
+				foreach (game.Parts p in car.parts_) {
+					if (p != null) {
+						gain += p.GetPerformance(i);
+					}
+				}
+				lines.Add(data.CarData.SPECKNAMES[i] + " " + (car.GetSpeck(i) + gain) + (gain != 0 ? " (+" + gain + ")" : ""));
+			}
+			game.Parts fitted = car.parts_[list2_[page_]];
+			DrawRows(g, LT("ガレージ"), "< " + apdat_.partsTypeData_[list2_[page_]].name_ + ": " + (fitted == null ? "-" : fitted.GetName()) + " >", rows, lines);
+		}
+
+		/// <summary>A titled window: a header line, rows to choose from (select_'s highlighted, a tap selects one), then lines; returns its layout as DrawWindow.</summary>
+		private int[] DrawRows(Graphics g, string title, string header, List<string> rows, List<string> lines)
+		{
+			int[] w = DrawWindow(g, 218, 60 + (rows.Count + lines.Count) * 18, title, 8, 0, 0, 8);
+			int y = w[6] + 4;
+			g.SetColor(30, 30, 30);
+			g.DrawString(header, w[9], y);
+			for (int i = 0; i < rows.Count; i++) {
+				y += 18;
+				g.SetColor(i == select_ ? main.AppData.COLOR_SELECT_TEXT : Graphics.GetColorOfRGB(30, 30, 30));
+				g.DrawString((i == select_ ? "> " : "  ") + rows[i], w[9], y);
+				global::surface.GameView.AddTouch(g, 2, w[3], y, w[4], 18, VALUE_SELECT | i);
+			}
+			g.SetColor(30, 30, 30);
+			foreach (string line in lines) {
+				y += 18;
+				g.DrawString(line, w[9], y);
+			}
+			return w;
 		}
 	}
 }
