@@ -137,15 +137,27 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void RepairOrdersTheChosenCarForTheCrew()
+	public void RepairFromTheTalentMenuEndsOnTheGameClockWithTheCarWholeAndPaid()
 	{
 		AppData a = NewGame();
-		a.garage_.Add(new game.Car(0, 3, 0));
-		a.Push(new SubForm(SubForm.TYPE_REPAIR_CAR));
-		Game.Do("wait 2", "key Return", "wait 2");
-		Assert.Same(a.garage_[0], a.groups_[0].repair_);
-		Assert.Equal(3, a.groups_[0].mecWork_);
-		Assert.IsType<GameForm>(Game.Top());
+		game.Car car = a.garage_[0];
+		car.durability_ = 40;
+		long time = game.Group.GetRepairTime(car);
+		long cost = game.Group.GetRepairCost(car);
+		OpenTalent(1);
+		Assert.Contains("修理する車", Game.Screen());
+		// The order's message goes before the end's shows.
+		Game.Do("key Return", "wait 60");
+		Assert.Same(car, a.groups_[0].repair_);
+		a.save_.lngs[3] += time / 2;
+		Game.Do("wait 2");
+		Assert.Equal(40, car.durability_);
+		a.save_.lngs[3] += time / 2;
+		Game.Do("wait 2");
+		Assert.Equal(car.GetSpeck(0), car.durability_);
+		Assert.Equal(300000 - cost, a.save_.lngs[0]);
+		Assert.Null(a.groups_[0].repair_);
+		Assert.Contains("修理が終わりました", Game.Screen());
 	}
 
 	[Fact]

@@ -83,6 +83,7 @@ namespace form
 			}
 			if (apdat_.save_.ints[118] == 0) {
 				apdat_.UpdatePopupMessage();
+				apdat_.UpdateGroups();
 				if (chindon_ >= 0 && ++chindon_ >= CHINDON_FRAMES) {
 					chindon_ = -1;
 				}

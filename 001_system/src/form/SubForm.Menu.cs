@@ -114,10 +114,12 @@ namespace form
 			case TYPE_REPAIR_CAR:
 				List<int> cars = new List<int>();
 				for (int i = 0; i < apdat_.garage_.Count; i++) {
-					cars.Add(i);
+					if (apdat_.garage_[i].durability_ < apdat_.garage_[i].GetSpeck(0)) {
+						cars.Add(i);
+					}
 				}
 				if (cars.Count == 0) {
-					return Refuse(LT("車がありません"));
+					return Refuse(LT("修理が必要な車がありません"));
 				}
 				list1_ = cars.ToArray();
 				SetSoftLabel(main.AppData.softLabels_[0], main.AppData.softLabels_[3], main.AppData.softLabels_[13], "");
@@ -257,10 +259,11 @@ namespace form
 				return true;
 			case TYPE_REPAIR_CAR:
 				game.Car car = apdat_.garage_[list1_[page_]];
-				int[] w = DrawWindow(g, 218, 80, LT("修理する車"), 8, 0, 0, 8);
+				int[] w = DrawWindow(g, 218, 98, LT("修理する車"), 8, 0, 0, 8);
 				g.SetColor(30, 30, 30);
 				g.DrawString("< " + car.name_ + " " + (page_ + 1) + "/" + list1_.Length + " >", w[9], w[6] + 4);
-				g.DrawString(LT("耐久") + " " + car.durability_, w[9], w[6] + 22);
+				g.DrawString(LT("耐久") + " " + car.durability_ + "/" + car.GetSpeck(0), w[9], w[6] + 22);
+				g.DrawString(LT("修理費") + " " + YEN(game.Group.GetRepairCost(car)) + " " + LT("<0>分", game.Group.GetRepairTime(car) / 60000), w[9], w[6] + 40);
 				global::surface.GameView.AddTouch(2);
 				return true;
 			}

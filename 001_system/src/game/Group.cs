@@ -10,6 +10,12 @@ namespace game
 	/// <summary>A crew of the team: its car, its driver (a character id, -1 none) and mechanics (character ids).</summary>
 	public class Group
 	{
+		/// <summary>The mechanics' job of repairing repair_.</summary>
+		public const int MEC_REPAIR = 3;
+		/// <summary>What a point of lost durability costs to repair, and the time it takes.</summary>
+		private const long REPAIR_COST = 100;
+		private const long REPAIR_TIME = 60000;
+
 		public int id_;
 		public Car car_;
 		public int driver_ = -1;
@@ -17,6 +23,8 @@ namespace game
 		public Car repair_;
 		public int mecWork_;
 		public long mecTime_;
+		/// <summary>The game clock at the last update of the work, 0 before the first.</summary>
+		private long lastTime_;
 
 		public Group(int id)
 		{
@@ -78,6 +86,34 @@ namespace game
 		{
 			mecWork_ = work;
 			mecTime_ = progress;
+		}
+
+		public static long GetRepairCost(Car car)
+		{
+			return (car.GetSpeck(0) - car.durability_) * REPAIR_COST;
+		}
+
+		public static long GetRepairTime(Car car)
+		{
+			return (car.GetSpeck(0) - car.durability_) * REPAIR_TIME;
+		}
+
+		/// <summary>Moves the repair on by the game time since the last update; once its time has passed the car is whole again and the cost is paid.</summary>
+		public void UpdateMechanicWork()
+		{
+			long now = main.AppData.GetTimeMillis();
+			if (mecWork_ == MEC_REPAIR && repair_ != null && lastTime_ > 0) {
+				mecTime_ += now - lastTime_;
+				if (mecTime_ >= GetRepairTime(repair_)) {
+					main.AppData a = main.AppData.GetInstance();
+					a.SubMoney(GetRepairCost(repair_), true);
+					repair_.durability_ = repair_.GetSpeck(0);
+					a.AddPopupMessage(0, form.MyFormBase.LT("<co=000080><0></co>の修理が終わりました", repair_.name_));
+					repair_ = null;
+					SetMechanicWork(0, 0, false);
+				}
+			}
+			lastTime_ = now;
 		}
 	}
 }

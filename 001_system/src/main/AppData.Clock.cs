@@ -3,7 +3,7 @@ using java.lang;
 
 namespace main
 {
-	/// <summary>The game clock: the device time moved on by the open save's time offset (save_.lngs[3]).</summary>
+	/// <summary>The game clock: the device time moved on by the open save's time offset (save_.lngs[3]), and the crews' work that runs on it.</summary>
 	public partial class AppData
 	{
 		public static readonly string[] WEEKS = { "日", "月", "火", "水", "木", "金", "土" };
@@ -31,6 +31,13 @@ namespace main
 			calendar_[5] = d.Minute;
 			calendar_[6] = d.Second;
 			return calendar_;
+		}
+
+		public void UpdateGroups()
+		{
+			foreach (game.Group g in groups_) {
+				g.UpdateMechanicWork();
+			}
 		}
 	}
 }
