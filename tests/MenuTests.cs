@@ -161,6 +161,20 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void AnItemFromTheTalentMenuFillsTheMembersEnergyByItsOwnData()
+	{
+		AppData a = NewGame();
+		data.Character hayate = a.characters_[1];
+		hayate.energy_ = 10;
+		a.store_.Add(a.itemData_[3], 1);
+		OpenTalent(2);
+		Assert.Contains("栄養ドリンクを使います", Game.Screen());
+		Game.Do("key Return", "wait 2");
+		Assert.Equal(10 + hayate.GetEnergyMax() * a.itemData_[3].data_[0][0] / 100, hayate.energy_);
+		Assert.Equal(0, a.itemData_[3].GetStock());
+	}
+
+	[Fact]
 	public void GarageFitsAPartOnTheChosenCarAndShowsItInItsSpecsAndLeadsToTheCarShop()
 	{
 		AppData a = NewGame();

@@ -7,6 +7,7 @@ namespace data
 		public int icon_;
 		public int category_;
 		public int stock_;
+		/// <summary>On whom it is used: 0 a member, 2 a driver, 1 nobody; -1 it is not used (an item that only counts).</summary>
 		public int useType_;
 		public long useTime_;
 		/// <summary>Its shop price: money in the item shop, medals in the treasure shop.</summary>
@@ -68,10 +69,10 @@ namespace data
 			return "×" + n;
 		}
 
-		/// <summary>Whether it is used from the store (useType_ 0 is an item that only counts).</summary>
+		/// <summary>Whether it is used from the store.</summary>
 		public bool IsUsable()
 		{
-			return useType_ != 0;
+			return useType_ != -1;
 		}
 
 		/// <summary>Whether the game clock is in its sale period (a start of -1 is always on sale until the last date; a last date of 0 never ends).</summary>

@@ -20,7 +20,6 @@ namespace form
 		private const int TECH_POINTS = 10;
 		private const int ITEM_FUEL = 0;
 		private const int ITEM_NITRO = 1;
-		private const int REFILL = 50;
 
 		public Building building_;
 		public Movie movie_;
@@ -495,8 +494,8 @@ namespace form
 		}
 
 		/// <summary>
-		/// Uses one of item: a person's energy is filled; with nobody, fuel and nitro fill their
-		/// stocks and a drink fills every member's energy.
+		/// Uses one of item, which fills the item's data_[0][0] percent of the maximum: of a
+		/// person's energy, or with nobody, of the fuel or nitro stock.
 		/// </summary>
 		private void UseItem(ItemData item, Character chara)
 		{
@@ -504,18 +503,13 @@ namespace form
 			if (item.GetStock() <= 0) {
 				store_.stock_.RemoveAll(p => p != null && p.Get<ItemData>() == item);
 			}
+			int percent = item.data_[0][0];
 			if (chara != null) {
-				chara.energy_ = chara.GetEnergyMax();
+				chara.energy_ = main.AppData.ClampMax(chara.energy_ + chara.GetEnergyMax() * percent / 100, chara.GetEnergyMax());
 			} else if (item.id_ == ITEM_FUEL) {
-				apdat_.AddFuel(REFILL);
+				apdat_.AddFuel(apdat_.GetFuelMax() * percent / 100);
 			} else if (item.id_ == ITEM_NITRO) {
-				apdat_.AddNitro(REFILL);
-			} else {
-				foreach (Group g in apdat_.groups_) {
-					foreach (Character c in g.GetMembers()) {
-						c.energy_ = c.GetEnergyMax();
-					}
-				}
+				apdat_.AddNitro(apdat_.GetNitroMax() * percent / 100);
 			}
 			apdat_.AddPopupMessage(0, LT("<0>を使いました", item.name_));
 		}
