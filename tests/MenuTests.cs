@@ -110,14 +110,21 @@ public class MenuTests
 		Assert.IsType<RaceForm>(Game.Top());
 	}
 
+	/// <summary>The main menu's talent row (人材), then its row n.</summary>
+	private static void OpenTalent(int n)
+	{
+		Game.Do("tap 40 470", "wait 2");
+		Choose(4);
+		Choose(n);
+	}
+
 	[Fact]
-	public void TrainingPaysThenRaisesTheStatusAndUsesStamina()
+	public void TrainingFromTheTalentMenuPaysThenRaisesTheStatusAndRefusesWithoutMoney()
 	{
 		AppData a = NewGame();
 		data.Character hayate = a.characters_[1];
 		int speed = hayate.status_[0];
-		a.Push(new SubForm(SubForm.TYPE_TRAINING));
-		Game.Do("wait 2");
+		OpenTalent(0);
 		Assert.Contains("お金とスタミナを使います", Game.Screen());
 		Game.Do("key Return", "wait 2");
 		Assert.Contains("走り込み", Game.Screen());
@@ -125,18 +132,81 @@ public class MenuTests
 		Assert.Equal(299000, a.save_.lngs[0]);
 		Assert.True(hayate.status_[0] > speed);
 		Assert.Equal(70, hayate.energy_);
+		a.save_.lngs[0] = 999;
+		Game.Do("key Return", "wait 2");
+		Assert.Contains("お金が足りません", Game.Screen());
+		Assert.Equal(999, a.save_.lngs[0]);
 	}
 
 	[Fact]
-	public void RepairOrdersTheChosenCarForTheCrew()
+	public void RepairFromTheTalentMenuEndsOnTheGameClockWithTheCarWholeAndPaid()
 	{
 		AppData a = NewGame();
-		a.garage_.Add(new game.Car(0, 3, 0));
-		a.Push(new SubForm(SubForm.TYPE_REPAIR_CAR));
-		Game.Do("wait 2", "key Return", "wait 2");
-		Assert.Same(a.garage_[0], a.groups_[0].repair_);
-		Assert.Equal(3, a.groups_[0].mecWork_);
-		Assert.IsType<GameForm>(Game.Top());
+		game.Car car = a.garage_[0];
+		car.durability_ = 40;
+		long time = game.Group.GetRepairTime(car);
+		long cost = game.Group.GetRepairCost(car);
+		OpenTalent(1);
+		Assert.Contains("修理する車", Game.Screen());
+		// The order's message goes before the end's shows.
+		Game.Do("key Return", "wait 60");
+		Assert.Same(car, a.groups_[0].repair_);
+		a.save_.lngs[3] += time / 2;
+		Game.Do("wait 2");
+		Assert.Equal(40, car.durability_);
+		a.save_.lngs[3] += time / 2;
+		Game.Do("wait 2");
+		Assert.Equal(car.GetSpeck(0), car.durability_);
+		Assert.Equal(300000 - cost, a.save_.lngs[0]);
+		Assert.Null(a.groups_[0].repair_);
+		Assert.Contains("修理が終わりました", Game.Screen());
+	}
+
+	[Fact]
+	public void AnItemFromTheTalentMenuFillsTheMembersEnergyByItsOwnData()
+	{
+		AppData a = NewGame();
+		data.Character hayate = a.characters_[1];
+		hayate.energy_ = 10;
+		a.store_.Add(a.itemData_[3], 1);
+		OpenTalent(2);
+		Assert.Contains("栄養ドリンクを使います", Game.Screen());
+		Game.Do("key Return", "wait 2");
+		Assert.Equal(10 + hayate.GetEnergyMax() * a.itemData_[3].data_[0][0] / 100, hayate.energy_);
+		Assert.Equal(0, a.itemData_[3].GetStock());
+	}
+
+	[Fact]
+	public void GarageFitsAPartOnTheChosenCarAndShowsItInItsSpecsAndLeadsToTheCarShop()
+	{
+		AppData a = NewGame();
+		game.Parts tyre = new game.Parts(a.partsData_[0], null);
+		a.store_.Add(tyre, true);
+		Game.Do("tap 40 470", "wait 2");
+		Choose(3);
+		Assert.Contains("最高速 40", Game.Screen());
+		Game.Do("key Return", "wait 2", "key DownArrow", "key Return", "wait 2");
+		Assert.Same(tyre, a.garage_[0].parts_[0]);
+		Assert.Empty(a.store_.stock_);
+		Assert.Contains("最高速 42 (+2)", Game.Screen());
+		Game.Do("key F3", "wait 2");
+		Assert.Equal(SubForm.TYPE_CAR_SHOP, Assert.IsType<SubForm>(Game.Top()).type_);
+	}
+
+	[Fact]
+	public void ResearchRaisesTheChosenTechnologyWithResearchDataOrRefuses()
+	{
+		AppData a = NewGame();
+		Game.Do("tap 40 470", "wait 2");
+		Choose(2);
+		Assert.Contains("エンジン技術 Lv0", Game.Screen());
+		Game.Do("key Return", "wait 2", "key Return", "wait 2");
+		Assert.Contains("研究データが不足しています", Game.Screen());
+		Game.Do("key Return", "wait 1");
+		a.save_.ints[21] = 15;
+		Game.Do("key Return", "wait 2");
+		Assert.Equal(1, a.technologyData_[0].level_);
+		Assert.Equal(5, a.save_.ints[21]);
 	}
 
 	[Fact]
