@@ -273,4 +273,18 @@ public class MenuTests
 		Assert.Contains("25,11 ガソリン", screen);
 		Assert.Contains("" + a.PackElements(new game.DataPack(a.itemData_[0])), screen);
 	}
+
+	[Fact]
+	public void DeliveryRowsGiftReachesTheStoreOnTheGameScreenAndTheSuperExtensionWidensTheSite()
+	{
+		AppData a = NewGame();
+		OpenDebug(a);
+		Choose(34);
+		Assert.Empty(a.store_.stock_);
+		Choose(6);
+		a.RemoveAllMenuForms();
+		Game.Do("wait 1", "tap 40 470");
+		Assert.Equal(1, Assert.Single(a.store_.stock_).Get<data.ItemData>().category_);
+		Assert.Equal(6, a.mapFactory_.size_);
+	}
 }

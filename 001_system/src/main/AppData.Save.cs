@@ -42,7 +42,7 @@ namespace main
 		/// <summary>Slot counts: one past the highest slot the game uses.</summary>
 		private static SaveData NewGameSave()
 		{
-			return new SaveData(156, 8, 1);
+			return new SaveData(158, 8, 1);
 		}
 
 		/// <summary>Opens a new game.</summary>
@@ -62,7 +62,6 @@ namespace main
 			store_ = new Store();
 			garage_ = new List<Car>();
 			groups_ = new Group[] { new Group(0) };
-			mapFactory_ = new game.factory.MapFactory();
 			// The team starts with its driver, a mechanic and a car of the first model.
 			groups_[0].driver_ = 1;
 			groups_[0].mechanic_.AddElement(new java.lang.JInteger(2));
@@ -71,6 +70,7 @@ namespace main
 			car.durability_ = car.GetSpeck(0);
 			garage_.Add(car);
 			groups_[0].SetCar(car);
+			LoadFactory(new java.util.Vector());
 			system.BririlinService.GetInstance().NewGame(false);
 		}
 
@@ -163,11 +163,10 @@ namespace main
 					for (int i = 0; i < groups.Length; i++) {
 						groups[i] = Group.Read(s, garage);
 					}
-					game.factory.MapFactory factory = game.factory.MapFactory.Read(s, garage);
+					java.util.Vector buildings = game.factory.MapFactory.ReadBuildings(s, garage);
 					garage_ = garage;
 					store_ = store;
 					groups_ = groups;
-					mapFactory_ = factory;
 					flags_ = flags;
 					events_ = new HashSet<int>(events);
 					medal_ = medal;
@@ -175,6 +174,7 @@ namespace main
 						system.BririlinService.GetInstance().LoadGame(StreamUtil.Read(s));
 					}
 					save_ = save;
+					LoadFactory(buildings);
 					return true;
 				} catch (Exception e) {
 					Log.Info("broken game record " + record, e);
