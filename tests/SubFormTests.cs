@@ -53,6 +53,20 @@ public class SubFormTests
 	}
 
 	[Fact]
+	public void BuyBackListsOnlyTheItemsItBuysAndPaysHalfForOne()
+	{
+		AppData a = NewGame();
+		a.store_.Add(a.itemData_[2], 5);
+		a.store_.Add(a.itemData_[0], 1);
+		Open(new SubForm(95));
+		Game.Do("key RightArrow", "wait 1", "key RightArrow", "wait 1");
+		Assert.DoesNotContain("ＧＰメダル", Game.Screen());
+		Game.Do("key Return", "wait 1", "key Return", "wait 2");
+		Assert.Equal(300000 + 250, a.save_.lngs[0]);
+		Assert.Equal(0, a.itemData_[0].GetStock());
+	}
+
+	[Fact]
 	public void TreasureShopTakesMedalsOnlyWhenThereAreEnough()
 	{
 		AppData a = NewGame();

@@ -32,7 +32,7 @@ namespace form
 			if (type_ == 95) {
 				AddPage(names, LT("キット"), store_.stock_.FindAll(p => p != null && p.type_ == DataPack.TYPE_CARKIT));
 				AddPage(names, LT("パーツ"), store_.stock_.FindAll(p => p != null && p.type_ == DataPack.TYPE_PARTS));
-				AddPage(names, LT("アイテム"), store_.stock_.FindAll(p => p != null && p.type_ == DataPack.TYPE_ITEM));
+				AddPage(names, LT("アイテム"), store_.stock_.FindAll(p => p != null && p.type_ == DataPack.TYPE_ITEM && GetPrice(p, out _, out _) > 0));
 			} else if (type_ == TYPE_CAR_SHOP) {
 				List<DataPack> kits = new List<DataPack>();
 				foreach (CarData cd in apdat_.carData_) {
