@@ -67,6 +67,19 @@ public class SubFormTests
 	}
 
 	[Fact]
+	public void ALimitedSaleRunsOut()
+	{
+		AppData a = NewGame();
+		a.itemData_[92].AddShopSale(true, 1);
+		Open(new SubForm(SubForm.TYPE_ITEM_SHOP));
+		Game.Do("key DownArrow", "key DownArrow", "key Return", "wait 1", "key Return", "wait 2");
+		Game.Do("key Return", "wait 1", "key Return", "wait 2");
+		Assert.Contains("売り切れ", Game.Screen());
+		Assert.Equal(1, a.itemData_[92].GetStock());
+		Assert.Equal(300000 - 10000, a.save_.lngs[0]);
+	}
+
+	[Fact]
 	public void TreasureShopTakesMedalsOnlyWhenThereAreEnough()
 	{
 		AppData a = NewGame();

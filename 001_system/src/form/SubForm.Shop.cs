@@ -131,6 +131,10 @@ namespace form
 		private bool Buy(DataPack p)
 		{
 			ItemData item = p.Get<ItemData>();
+			// Sold out as the shop draws it: a limited sale (one with a start date) or a billing item with none left.
+			if (item != null && item.saleNum_ <= 0 && (item.saleStartDate_ != -1L || item.productId_ != -1)) {
+				return Push(system.BririlinText.LT("売り切れ"));
+			}
 			if (item != null && item.productId_ != -1) {
 				SubForm f = new SubForm(TYPE_BUY_BILLING_ITEM);
 				f.itemData_ = item;
@@ -155,6 +159,9 @@ namespace form
 			if (item != null) {
 				store_.Add(item, 1);
 				p.num_ = item.GetStock();
+				if (item.saleStartDate_ != -1L) {
+					item.saleNum_--;
+				}
 			} else if (p.type_ == DataPack.TYPE_PARTS) {
 				store_.Add(new Parts(p.Get<Parts>().GetData(), null), true);
 			} else {
