@@ -114,4 +114,19 @@ public class BillingTests
 		b.UpdateApplyTask(true);
 		Assert.Equal(new[] { "event 7" }, AppData.GetInstance().compensations_);
 	}
+
+	[Fact]
+	public void MedalsSpentComeOffTheBoughtSetsFirst()
+	{
+		MyBilling b = NewGame();
+		AppData a = AppData.GetInstance();
+		a.AddMedal(240, b.GetItem(10));
+		a.AddMedal(60, 0);
+		a.Push(new form.SubForm(form.SubForm.TYPE_TREASURE_SHOP));
+		Game.Do("wait 2", "key Return", "wait 1", "key Return", "wait 2");
+		Assert.Equal(new[] { 235, 60 }, new[] { system.coin.MyCoin.GetInstance().GetPayCoin(), system.coin.MyCoin.GetInstance().GetFreeCoin() });
+		a.Push(new form.SubForm(form.SubForm.TYPE_MARKET_RIREKI));
+		Game.Do("wait 2");
+		Assert.Contains("残り 235枚", Game.Screen());
+	}
 }

@@ -41,12 +41,17 @@ namespace main
 			return medal_ >= n;
 		}
 
-		/// <summary>Adds medals from a source (0 a free bonus, 2 the install bonus); a negative count takes them away, never below 0.</summary>
+		/// <summary>
+		/// Adds medals from a source (0 a free bonus, 2 the install bonus); a negative count takes
+		/// them away, never below 0, first from the bought sets.
+		/// </summary>
 		public void AddMedal(int count, int source)
 		{
 			int before = medal_;
 			medal_ = ClampMin(medal_ + count, 0);
-			system.coin.MyCoin.GetInstance().AddLog(source, before, medal_, GetTimeMillis());
+			system.coin.MyCoin coin = system.coin.MyCoin.GetInstance();
+			coin.UseCoin(before - medal_);
+			coin.AddLog(source, before, medal_, GetTimeMillis());
 		}
 
 		/// <summary>Spends medals for a reason (the coin log's codes, e.g. 7 construction, 14 speed-up).</summary>

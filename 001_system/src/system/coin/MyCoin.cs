@@ -77,6 +77,19 @@ namespace system.coin
 			coinList_.Add(set);
 		}
 
+		/// <summary>Takes n spent medals off the sets in their period, the oldest first.</summary>
+		public void UseCoin(int n)
+		{
+			foreach (CoinSet set in coinList_) {
+				if (n <= 0) {
+					return;
+				}
+				int used = set.Expiration ? 0 : main.AppData.ClampMax(n, (int)set.Num);
+				set.Num = new SecureInt((int)set.Num - used);
+				n -= used;
+			}
+		}
+
 		/// <summary>Records a change of the medal count; type is the medal source or spending reason.</summary>
 		public void AddLog(int type, int before, int after, long timeMillis)
 		{
