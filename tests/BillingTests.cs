@@ -1,5 +1,8 @@
 using System;
+using System.Security.Cryptography;
+using System.Text;
 using bririlin.unity.native;
+using bririlin.unity.util;
 using main;
 using system.billing;
 using system.billing.ui;
@@ -12,6 +15,16 @@ public class BillingTests
 		Game.Start();
 		Game.Do("wait 70", "key Return", "wait 1");
 		return MyBilling.GetInstance();
+	}
+
+	private static readonly RSA Key = RSA.Create(2048);
+
+	/// <summary>Hands the store a purchase signed by the test's own key, which the billing is given in place of the placeholder.</summary>
+	private static void AddSignedPurchase(MyBilling b, string productId)
+	{
+		string json = "{\"orderId\":\"" + productId + "\",\"productId\":\"" + productId + "\",\"purchaseToken\":\"" + productId + "\"}";
+		b.BASE64_PUBLIC_KEY = new SecureString(Convert.ToBase64String(Key.ExportSubjectPublicKeyInfo()));
+		BillingPlugin.AddPurchase(json, Convert.ToBase64String(Key.SignData(Encoding.UTF8.GetBytes(json), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1)));
 	}
 
 	[Fact]
@@ -113,6 +126,29 @@ public class BillingTests
 		Assert.Same(b.GetItem(11), ((form.SubForm)Game.Top()).applyTask_.item_);
 		b.UpdateApplyTask(true);
 		Assert.Equal(new[] { "event 7" }, AppData.GetInstance().compensations_);
+	}
+
+	[Fact]
+	public void APurchaseOfEveryProductIsProvisionedAndReported()
+	{
+		MyBilling b = NewGame();
+		AppData a = AppData.GetInstance();
+		BillingItem[] items = Array.FindAll(b.GetItems(), i => i != null);
+		foreach (BillingItem item in items) {
+			AddSignedPurchase(b, item.GetProductId());
+		}
+		try {
+			b.RegistApplyTask(true);
+			// A task waits while a screen is opening: each is run once the one before is on screen.
+			for (int i = 0; i < 100 && (Game.Top() != a.frmGame_ || Array.Exists(items, it => !it.CheckProvision(true))); i++) {
+				b.UpdateApplyTask(true);
+				Game.Do("wait 50", "key Return");
+			}
+			Assert.Same(a.frmGame_, Game.Top());
+			Assert.Equal(240 + 700 + 1800 + 4000 + 6500 + 100 + 400 + 500 + 120, a.GetMedal());
+		} finally {
+			Array.ForEach(items, i => BillingPlugin.Consume(i.GetProductId()));
+		}
 	}
 
 	[Fact]
