@@ -1,6 +1,7 @@
 using System;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 using bririlin.unity.native;
 using bririlin.unity.util;
 using main;
@@ -148,6 +149,30 @@ public class BillingTests
 			Assert.Equal(240 + 700 + 1800 + 4000 + 6500 + 100 + 400 + 500 + 120, a.GetMedal());
 		} finally {
 			Array.ForEach(items, i => BillingPlugin.Consume(i.GetProductId()));
+		}
+	}
+
+	[Fact]
+	public void TheTreasureShopsStoreCheckRunsOnItsThreadAndDeliversAPurchaseNotArrived()
+	{
+		MyBilling b = NewGame();
+		AddSignedPurchase(b, "medal_700_case0");
+		try {
+			form.SubForm shop = new form.SubForm(form.SubForm.TYPE_TREASURE_SHOP);
+			AppData.GetInstance().Push(shop);
+			Game.Do("wait 2", "tap 164 360");
+			Assert.NotEqual(0, shop.thState_);
+			for (int i = 0; i < 500 && shop.thState_ == 1; i++) {
+				Game.Do("wait 1");
+				Thread.Sleep(10);
+			}
+			Game.Do("wait 60");
+			Assert.Equal(form.SubForm.TYPE_RECEIVED_MARKET, ((form.SubForm)Game.Top()).type_);
+			Assert.Equal(700, AppData.GetInstance().GetMedal());
+			Game.Do("key Return", "wait 2");
+			Assert.Contains("購入の確認が終わりました", Game.Screen());
+		} finally {
+			BillingPlugin.Consume("medal_700_case0");
 		}
 	}
 

@@ -155,8 +155,18 @@ namespace form
 			y_ = y;
 		}
 
+		/// <summary>
+		/// The treasure shop's store check: the store's list, its purchases queued and run, as the
+		/// service does at the start; one that has not arrived is delivered.
+		/// </summary>
 		public void Run()
 		{
+			system.billing.MyBilling billing = system.billing.MyBilling.GetInstance();
+			billing.UpdateBillingItems(false);
+			billing.ConnectRegistMarketPurchase();
+			billing.RegistApplyTask(true);
+			billing.UpdateApplyTask(true);
+			thState_ = 2;
 		}
 
 		/// <summary>A dialog with tab-separated buttons; the answer is the button's index.</summary>

@@ -90,6 +90,14 @@ namespace form
 
 		private bool TYPE_CAR_SHOP_Update()
 		{
+			// The store check runs on this screen's thread (Run): 1 while it runs, 2 when it has ended.
+			if (thState_ != 0) {
+				if (thState_ == 1) {
+					return true;
+				}
+				thState_ = 0;
+				return Push(LT("購入の確認が終わりました"));
+			}
 			if (dialog_ != null) {
 				SubForm d = dialog_;
 				dialog_ = null;
@@ -118,8 +126,9 @@ namespace form
 				return Push(new SubForm(TYPE_MARKET_RIREKI));
 			}
 			if (canvas_.CheckKeyPulse(KEY_NOT_ARRIVED)) {
-				system.billing.MyBilling.GetInstance().ConnectRegistMarketPurchase();
-				return Push(LT("購入の確認が終わりました"));
+				thState_ = 1;
+				new java.lang.JThread(this).Start();
+				return true;
 			}
 			if (apdat_.IsPushSoftLabel(3)) {
 				return Pop();
