@@ -138,10 +138,10 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ItemDialogSellsForMedalsOnlyWhenThereAreEnough()
+	public void ItemDialogSellsForMedalsOnlyWhenThereAreEnoughAndHandsTheItemOver()
 	{
 		AppData a = NewGame();
-		SubForm dialog = new SubForm(SubForm.TYPE_DIALOG) { dialogExtension_ = new int[] { 2 }, value2_ = 30 };
+		SubForm dialog = new SubForm(SubForm.TYPE_DIALOG) { dialogExtension_ = new int[] { 3 }, value1_ = 2, value2_ = 30 };
 		a.Push(dialog);
 		Game.Do("wait 2", "key Return", "wait 2");
 		Assert.Contains("GPメダルが不足しています", Game.Screen());
@@ -151,6 +151,8 @@ public class MenuTests
 		Game.Do("key Return", "wait 2");
 		Assert.Equal(20, a.GetMedal());
 		Assert.Equal(SubForm.TYPE_WAIRO_GIFT, Assert.IsType<SubForm>(Game.Top()).type_);
+		Assert.Equal(2, a.itemData_[3].GetStock());
+		Assert.Contains("栄養ドリンク×2", Game.Screen());
 	}
 
 	/// <summary>The race menu's debug key (0) opens the debug form, whose list starts at its first row.</summary>

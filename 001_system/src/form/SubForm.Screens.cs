@@ -75,6 +75,9 @@ namespace form
 			case TYPE_BOX_OPEN:
 				TYPE_BOX_OPEN_Init();
 				break;
+			case TYPE_WAIRO_GIFT:
+				store_.Add(data_.Get<ItemData>(), data_.opt_[0]);
+				break;
 			case TYPE_NEW_ENTRY:
 				if (entry_ == null) {
 					int[] entries = apdat_.GetNormalEntries();
@@ -217,6 +220,7 @@ namespace form
 				return TYPE_ENTRY_LIST_Update();
 			case TYPE_BILLING_ERR:
 			case TYPE_BOX_OPEN:
+			case TYPE_WAIRO_GIFT:
 			case TYPE_NEW_ENTRY:
 			case TYPE_FRIENDAUB_GET:
 			case TYPE_LICENSE_ACQUIRE:
@@ -285,6 +289,11 @@ namespace form
 			case TYPE_BOX_OPEN:
 				title = LT("箱を開けた");
 				lines.Add(data_ == null ? "" : data_.GetName());
+				break;
+			case TYPE_WAIRO_GIFT:
+				title = LT("報告");
+				lines.Add(data_.GetName() + data_.Get<ItemData>().GetNumText(data_.opt_[0]));
+				lines.Add(LT("アイテムが無事に届きました"));
 				break;
 			case TYPE_NEW_ENTRY:
 				title = LT("新規エントリー");
