@@ -200,16 +200,11 @@ public class SubFormTests
 	}
 
 	[Fact]
-	public void LicenceAcquireGrantsTheFirstLicenceNotHeldUntilAllAre()
+	public void LicenceAcquireGrantsTheLicenceItShows()
 	{
 		AppData a = NewGame();
-		Open(new SubForm(SubForm.TYPE_LICENSE_ACQUIRE));
+		Open(new SubForm(SubForm.TYPE_LICENSE_ACQUIRE) { license_ = a.licenseData_[1] });
 		Assert.Contains("国内A級", Game.Screen());
 		Assert.Equal(2, a.licenseData_[1].state_);
-		for (int i = 0; i < 2; i++) {
-			Game.Do("key Return", "wait 1");
-			Open(new SubForm(SubForm.TYPE_LICENSE_ACQUIRE));
-		}
-		Assert.Contains("全部獲得してます", Game.Screen());
 	}
 }

@@ -242,15 +242,13 @@ namespace form
 			return apdat_.IsTopForm(this);
 		}
 
-		/// <summary>A tapped row becomes the selection (the tap then counts as decide), a tapped tab the tab box's choice, a tapped flier decide.</summary>
+		/// <summary>A tapped row becomes the selection (the tap then counts as decide), a tapped tab the tab box's choice.</summary>
 		public override void SetTouchValue(int type, int value)
 		{
 			if (type == VALUE_SELECT) {
 				select_ = value;
 			} else if (type == game.ui.SwipeBox.VALUE_TAB && swipeBox_ != null) {
 				swipeBox_.Decide(value);
-			} else if (type == 0 && type_ == TYPE_FLIER) {
-				canvas_.PressKey(KeyCode.A);
 			} else {
 				base.SetTouchValue(type, value);
 			}

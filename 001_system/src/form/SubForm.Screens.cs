@@ -10,8 +10,6 @@ namespace form
 	/// <summary>The parts of the screens whose first commit holds only some of their Init, Update and Draw.</summary>
 	public partial class SubForm
 	{
-		/// <summary>The sale and lottery fliers, paged (DrawFlier).</summary>
-		public const int TYPE_FLIER = 232;
 		private const int REVEAL_FRAMES = 10;
 		/// <summary>The state of a licence the team holds.</summary>
 		private const int LICENSE_HELD = 2;
@@ -95,15 +93,10 @@ namespace form
 				TYPE_FRIENDAUB_GET_Init();
 				break;
 			case TYPE_LICENSE_ACQUIRE:
-				license_ = license_ ?? System.Array.Find(apdat_.licenseData_, l => l != null && l.state_ != LICENSE_HELD);
-				if (license_ == null) {
-					return Refuse(LT("全部獲得してます"));
-				}
 				license_.ChangeState(LICENSE_HELD);
 				TYPE_LICENSE_ACQUIRE_Init();
 				break;
 			case TYPE_USE_CHARA_TOOL:
-				chara_ = chara_ ?? System.Array.Find(apdat_.characters_, c => c != null);
 				if (!System.Array.Exists(apdat_.useItemData_, i => i.GetStock() > 0 && (i.useType_ == 0 || (i.useType_ == 2 && chara_.Check(4L))))) {
 					return Refuse(LT("使えるアイテムがありません"));
 				}
@@ -146,12 +139,6 @@ namespace form
 					return Refuse(LT("車がありません"));
 				}
 				TYPE_EQUIP_PARTS_Init();
-				break;
-			case TYPE_FLIER:
-				TYPE_FLIER_Init();
-				if (ary1_.Size() == 0) {
-					return Pop();
-				}
 				break;
 			case TYPE_ENTRY_LIST:
 				list1_ = apdat_.GetNormalEntries();
@@ -214,7 +201,6 @@ namespace form
 				return TYPE_FRIENDAUB_EDIT_Update();
 			case TYPE_PARTS_INFO:
 			case TYPE_EVOLUTION_WINDOW:
-			case TYPE_FLIER:
 				return PagerUpdate();
 			case TYPE_ENTRY_LIST:
 				return TYPE_ENTRY_LIST_Update();
@@ -262,9 +248,6 @@ namespace form
 				break;
 			case TYPE_CHINDON:
 				process_.Paint(g);
-				break;
-			case TYPE_FLIER:
-				DrawFlier(g, 120, (DataPack)ary1_.ElementAt(page_), frame_, ary1_.ConvertAll(o => (DataPack)o));
 				break;
 			case TYPE_ENTRY_LIST:
 				TYPE_ENTRY_LIST_Draw(g);
@@ -595,7 +578,7 @@ namespace form
 			return true;
 		}
 
-		// ---- paged viewers: parts info, evolution, fliers
+		// ---- paged viewers: parts info, evolution
 
 		/// <summary>Left and right turn the page; on parts info the second button throws the part away (asked first).</summary>
 		private bool PagerUpdate()
@@ -622,28 +605,7 @@ namespace form
 				}
 				return Push(LT("<0>を捨てます", part.GetName()), LT(BUTTONSTR_HAI_IIE));
 			}
-			if (type_ == TYPE_FLIER && canvas_.CheckKeyPulse(KeyCode.A)) {
-				SubForm f = new SubForm(((DataPack)ary1_.ElementAt(page_)).type_ == DataPack.TYPE_LIMITED_LOTTERY ? TYPE_LOTTERY : TYPE_TREASURE_SHOP);
-				Push(f);
-				return Pop();
-			}
 			return !apdat_.IsPushSoftLabel(3) || Pop();
-		}
-
-		/// <summary>The open limited lotteries and the items on sale for medals, one flier each.</summary>
-		private void TYPE_FLIER_Init()
-		{
-			ary1_ = new java.util.Vector();
-			foreach (LimitedLotteryData lot in apdat_.limitedLotData_) {
-				if (lot != null && lot.IsEnable()) {
-					ary1_.Add(new DataPack(lot));
-				}
-			}
-			foreach (ItemData item in apdat_.itemData_) {
-				if (item != null && item.productId_ != -1 && item.saleNum_ > 0) {
-					ary1_.Add(new DataPack(item));
-				}
-			}
 		}
 
 
