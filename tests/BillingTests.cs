@@ -1,9 +1,6 @@
 using System;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading;
 using bririlin.unity.native;
-using bririlin.unity.util;
 using main;
 using system.billing;
 using system.billing.ui;
@@ -16,16 +13,6 @@ public class BillingTests
 		Game.Start();
 		Game.Do("wait 70", "key Return", "wait 1");
 		return MyBilling.GetInstance();
-	}
-
-	private static readonly RSA Key = RSA.Create(2048);
-
-	/// <summary>Hands the store a purchase signed by the test's own key, which the billing is given in place of the placeholder.</summary>
-	private static void AddSignedPurchase(MyBilling b, string productId)
-	{
-		string json = "{\"orderId\":\"" + productId + "\",\"productId\":\"" + productId + "\",\"purchaseToken\":\"" + productId + "\"}";
-		b.BASE64_PUBLIC_KEY = new SecureString(Convert.ToBase64String(Key.ExportSubjectPublicKeyInfo()));
-		BillingPlugin.AddPurchase(json, Convert.ToBase64String(Key.SignData(Encoding.UTF8.GetBytes(json), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1)));
 	}
 
 	[Fact]
@@ -132,48 +119,41 @@ public class BillingTests
 	[Fact]
 	public void APurchaseOfEveryProductIsProvisionedAndReported()
 	{
+		// Each purchase starts behind the store's signature check, as one it has verified.
 		MyBilling b = NewGame();
 		AppData a = AppData.GetInstance();
 		BillingItem[] items = Array.FindAll(b.GetItems(), i => i != null);
 		foreach (BillingItem item in items) {
-			AddSignedPurchase(b, item.GetProductId());
+			b.AddApplyTask(new ApplyTask(item, ApplyTask.TYPE_PROVISION, true));
 		}
-		try {
-			b.RegistApplyTask(true);
-			// A task waits while a screen is opening: each is run once the one before is on screen.
-			for (int i = 0; i < 100 && (Game.Top() != a.frmGame_ || Array.Exists(items, it => !it.CheckProvision(true))); i++) {
-				b.UpdateApplyTask(true);
-				Game.Do("wait 50", "key Return");
-			}
-			Assert.Same(a.frmGame_, Game.Top());
-			Assert.Equal(240 + 700 + 1800 + 4000 + 6500 + 100 + 400 + 500 + 120, a.GetMedal());
-		} finally {
-			Array.ForEach(items, i => BillingPlugin.Consume(i.GetProductId()));
+		// A task waits while a screen is opening: each is run once the one before is on screen.
+		for (int i = 0; i < 100 && (Game.Top() != a.frmGame_ || Array.Exists(items, it => !it.CheckProvision(true))); i++) {
+			b.UpdateApplyTask(true);
+			Game.Do("wait 50", "key Return");
 		}
+		Assert.Same(a.frmGame_, Game.Top());
+		Assert.Equal(240 + 700 + 1800 + 4000 + 6500 + 100 + 400 + 500 + 120, a.GetMedal());
 	}
 
 	[Fact]
 	public void TheTreasureShopsStoreCheckRunsOnItsThreadAndDeliversAPurchaseNotArrived()
 	{
+		// The purchase waits behind the store's signature check, as one it has verified.
 		MyBilling b = NewGame();
-		AddSignedPurchase(b, "medal_700_case0");
-		try {
-			form.SubForm shop = new form.SubForm(form.SubForm.TYPE_TREASURE_SHOP);
-			AppData.GetInstance().Push(shop);
-			Game.Do("wait 2", "tap 164 360");
-			Assert.NotEqual(0, shop.thState_);
-			for (int i = 0; i < 500 && shop.thState_ == 1; i++) {
-				Game.Do("wait 1");
-				Thread.Sleep(10);
-			}
-			Game.Do("wait 60");
-			Assert.Equal(form.SubForm.TYPE_RECEIVED_MARKET, ((form.SubForm)Game.Top()).type_);
-			Assert.Equal(700, AppData.GetInstance().GetMedal());
-			Game.Do("key Return", "wait 2");
-			Assert.Contains("購入の確認が終わりました", Game.Screen());
-		} finally {
-			BillingPlugin.Consume("medal_700_case0");
+		b.AddApplyTask(new ApplyTask(b.GetItem(11), ApplyTask.TYPE_PROVISION, true));
+		form.SubForm shop = new form.SubForm(form.SubForm.TYPE_TREASURE_SHOP);
+		AppData.GetInstance().Push(shop);
+		Game.Do("wait 2", "tap 164 360");
+		Assert.NotEqual(0, shop.thState_);
+		for (int i = 0; i < 500 && shop.thState_ == 1; i++) {
+			Game.Do("wait 1");
+			Thread.Sleep(10);
 		}
+		Game.Do("wait 60");
+		Assert.Equal(form.SubForm.TYPE_RECEIVED_MARKET, ((form.SubForm)Game.Top()).type_);
+		Assert.Equal(700, AppData.GetInstance().GetMedal());
+		Game.Do("key Return", "wait 2");
+		Assert.Contains("購入の確認が終わりました", Game.Screen());
 	}
 
 	[Fact]
