@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using bririlin.unity.native;
 using main;
 using system.billing;
@@ -113,5 +114,60 @@ public class BillingTests
 		Assert.Same(b.GetItem(11), ((form.SubForm)Game.Top()).applyTask_.item_);
 		b.UpdateApplyTask(true);
 		Assert.Equal(new[] { "event 7" }, AppData.GetInstance().compensations_);
+	}
+
+	[Fact]
+	public void APurchaseOfEveryProductIsProvisionedAndReported()
+	{
+		// Each purchase starts behind the store's signature check, as one it has verified.
+		MyBilling b = NewGame();
+		AppData a = AppData.GetInstance();
+		BillingItem[] items = Array.FindAll(b.GetItems(), i => i != null);
+		foreach (BillingItem item in items) {
+			b.AddApplyTask(new ApplyTask(item, ApplyTask.TYPE_PROVISION, true));
+		}
+		// A task waits while a screen is opening: each is run once the one before is on screen.
+		for (int i = 0; i < 100 && (Game.Top() != a.frmGame_ || Array.Exists(items, it => !it.CheckProvision(true))); i++) {
+			b.UpdateApplyTask(true);
+			Game.Do("wait 50", "key Return");
+		}
+		Assert.Same(a.frmGame_, Game.Top());
+		Assert.Equal(240 + 700 + 1800 + 4000 + 6500 + 100 + 400 + 500 + 120, a.GetMedal());
+	}
+
+	[Fact]
+	public void TheTreasureShopsStoreCheckRunsOnItsThreadAndDeliversAPurchaseNotArrived()
+	{
+		// The purchase waits behind the store's signature check, as one it has verified.
+		MyBilling b = NewGame();
+		b.AddApplyTask(new ApplyTask(b.GetItem(11), ApplyTask.TYPE_PROVISION, true));
+		form.SubForm shop = new form.SubForm(form.SubForm.TYPE_TREASURE_SHOP);
+		AppData.GetInstance().Push(shop);
+		Game.Do("wait 2", "tap 164 360");
+		Assert.NotEqual(0, shop.thState_);
+		for (int i = 0; i < 500 && shop.thState_ == 1; i++) {
+			Game.Do("wait 1");
+			Thread.Sleep(10);
+		}
+		Game.Do("wait 60");
+		Assert.Equal(form.SubForm.TYPE_RECEIVED_MARKET, ((form.SubForm)Game.Top()).type_);
+		Assert.Equal(700, AppData.GetInstance().GetMedal());
+		Game.Do("key Return", "wait 2");
+		Assert.Contains("購入の確認が終わりました", Game.Screen());
+	}
+
+	[Fact]
+	public void MedalsSpentComeOffTheBoughtSetsFirst()
+	{
+		MyBilling b = NewGame();
+		AppData a = AppData.GetInstance();
+		a.AddMedal(240, b.GetItem(10));
+		a.AddMedal(60, 0);
+		a.Push(new form.SubForm(form.SubForm.TYPE_TREASURE_SHOP));
+		Game.Do("wait 2", "key Return", "wait 1", "key Return", "wait 2");
+		Assert.Equal(new[] { 235, 60 }, new[] { system.coin.MyCoin.GetInstance().GetPayCoin(), system.coin.MyCoin.GetInstance().GetFreeCoin() });
+		a.Push(new form.SubForm(form.SubForm.TYPE_MARKET_RIREKI));
+		Game.Do("wait 2");
+		Assert.Contains("残り 235枚", Game.Screen());
 	}
 }

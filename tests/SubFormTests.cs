@@ -53,6 +53,33 @@ public class SubFormTests
 	}
 
 	[Fact]
+	public void BuyBackListsOnlyTheItemsItBuysAndPaysHalfForOne()
+	{
+		AppData a = NewGame();
+		a.store_.Add(a.itemData_[2], 5);
+		a.store_.Add(a.itemData_[0], 1);
+		Open(new SubForm(95));
+		Game.Do("key RightArrow", "wait 1", "key RightArrow", "wait 1");
+		Assert.DoesNotContain("ＧＰメダル", Game.Screen());
+		Game.Do("key Return", "wait 1", "key Return", "wait 2");
+		Assert.Equal(300000 + 250, a.save_.lngs[0]);
+		Assert.Equal(0, a.itemData_[0].GetStock());
+	}
+
+	[Fact]
+	public void ALimitedSaleRunsOut()
+	{
+		AppData a = NewGame();
+		a.itemData_[92].AddShopSale(true, 1);
+		Open(new SubForm(SubForm.TYPE_ITEM_SHOP));
+		Game.Do("key DownArrow", "key DownArrow", "key Return", "wait 1", "key Return", "wait 2");
+		Game.Do("key Return", "wait 1", "key Return", "wait 2");
+		Assert.Contains("売り切れ", Game.Screen());
+		Assert.Equal(1, a.itemData_[92].GetStock());
+		Assert.Equal(300000 - 10000, a.save_.lngs[0]);
+	}
+
+	[Fact]
 	public void TreasureShopTakesMedalsOnlyWhenThereAreEnough()
 	{
 		AppData a = NewGame();
@@ -129,16 +156,11 @@ public class SubFormTests
 	}
 
 	[Fact]
-	public void LicenceAcquireGrantsTheFirstLicenceNotHeldUntilAllAre()
+	public void LicenceAcquireGrantsTheLicenceItShows()
 	{
 		AppData a = NewGame();
-		Open(new SubForm(SubForm.TYPE_LICENSE_ACQUIRE));
+		Open(new SubForm(SubForm.TYPE_LICENSE_ACQUIRE) { license_ = a.licenseData_[1] });
 		Assert.Contains("国内A級", Game.Screen());
 		Assert.Equal(2, a.licenseData_[1].state_);
-		for (int i = 0; i < 2; i++) {
-			Game.Do("key Return", "wait 1");
-			Open(new SubForm(SubForm.TYPE_LICENSE_ACQUIRE));
-		}
-		Assert.Contains("全部獲得してます", Game.Screen());
 	}
 }

@@ -155,8 +155,18 @@ namespace form
 			y_ = y;
 		}
 
+		/// <summary>
+		/// The treasure shop's store check: the store's list, its purchases queued and run, as the
+		/// service does at the start; one that has not arrived is delivered.
+		/// </summary>
 		public void Run()
 		{
+			system.billing.MyBilling billing = system.billing.MyBilling.GetInstance();
+			billing.UpdateBillingItems(false);
+			billing.ConnectRegistMarketPurchase();
+			billing.RegistApplyTask(true);
+			billing.UpdateApplyTask(true);
+			thState_ = 2;
 		}
 
 		/// <summary>A dialog with tab-separated buttons; the answer is the button's index.</summary>
@@ -232,15 +242,13 @@ namespace form
 			return apdat_.IsTopForm(this);
 		}
 
-		/// <summary>A tapped row becomes the selection (the tap then counts as decide), a tapped tab the tab box's choice, a tapped flier decide.</summary>
+		/// <summary>A tapped row becomes the selection (the tap then counts as decide), a tapped tab the tab box's choice.</summary>
 		public override void SetTouchValue(int type, int value)
 		{
 			if (type == VALUE_SELECT) {
 				select_ = value;
 			} else if (type == game.ui.SwipeBox.VALUE_TAB && swipeBox_ != null) {
 				swipeBox_.Decide(value);
-			} else if (type == 0 && type_ == TYPE_FLIER) {
-				canvas_.PressKey(KeyCode.A);
 			} else {
 				base.SetTouchValue(type, value);
 			}

@@ -32,7 +32,7 @@ namespace form
 			if (type_ == 95) {
 				AddPage(names, LT("キット"), store_.stock_.FindAll(p => p != null && p.type_ == DataPack.TYPE_CARKIT));
 				AddPage(names, LT("パーツ"), store_.stock_.FindAll(p => p != null && p.type_ == DataPack.TYPE_PARTS));
-				AddPage(names, LT("アイテム"), store_.stock_.FindAll(p => p != null && p.type_ == DataPack.TYPE_ITEM));
+				AddPage(names, LT("アイテム"), store_.stock_.FindAll(p => p != null && p.type_ == DataPack.TYPE_ITEM && GetPrice(p, out _, out _) > 0));
 			} else if (type_ == TYPE_CAR_SHOP) {
 				List<DataPack> kits = new List<DataPack>();
 				foreach (CarData cd in apdat_.carData_) {
@@ -90,6 +90,14 @@ namespace form
 
 		private bool TYPE_CAR_SHOP_Update()
 		{
+			// The store check runs on this screen's thread (Run): 1 while it runs, 2 when it has ended.
+			if (thState_ != 0) {
+				if (thState_ == 1) {
+					return true;
+				}
+				thState_ = 0;
+				return Push(LT("購入の確認が終わりました"));
+			}
 			if (dialog_ != null) {
 				SubForm d = dialog_;
 				dialog_ = null;
@@ -118,8 +126,9 @@ namespace form
 				return Push(new SubForm(TYPE_MARKET_RIREKI));
 			}
 			if (canvas_.CheckKeyPulse(KEY_NOT_ARRIVED)) {
-				system.billing.MyBilling.GetInstance().ConnectRegistMarketPurchase();
-				return Push(LT("購入の確認が終わりました"));
+				thState_ = 1;
+				new java.lang.JThread(this).Start();
+				return true;
 			}
 			if (apdat_.IsPushSoftLabel(3)) {
 				return Pop();
@@ -131,6 +140,10 @@ namespace form
 		private bool Buy(DataPack p)
 		{
 			ItemData item = p.Get<ItemData>();
+			// Sold out as the shop draws it: a limited sale (one with a start date) or a billing item with none left.
+			if (item != null && item.saleNum_ <= 0 && (item.saleStartDate_ != -1L || item.productId_ != -1)) {
+				return Push(system.BririlinText.LT("売り切れ"));
+			}
 			if (item != null && item.productId_ != -1) {
 				SubForm f = new SubForm(TYPE_BUY_BILLING_ITEM);
 				f.itemData_ = item;
@@ -155,6 +168,9 @@ namespace form
 			if (item != null) {
 				store_.Add(item, 1);
 				p.num_ = item.GetStock();
+				if (item.saleStartDate_ != -1L) {
+					item.saleNum_--;
+				}
 			} else if (p.type_ == DataPack.TYPE_PARTS) {
 				store_.Add(new Parts(p.Get<Parts>().GetData(), null), true);
 			} else {
