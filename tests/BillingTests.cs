@@ -105,6 +105,7 @@ public class BillingTests
 		b.GetItem(0).On(BillingItem.FLAG_NEW);
 		AppData.GetInstance().SaveGame(false, true);
 		Game.Current = Player.Start();
+		Game.WaitForStartUp();
 		b = MyBilling.GetInstance();
 		Assert.True(b.GetItem(0).Check(BillingItem.FLAG_NEW));
 		Assert.False(b.GetItem(20).CheckProvision(true));

@@ -17,7 +17,14 @@ public static class Game
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "rt-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Application.persistentDataPath);
 		Current = Player.Start();
+		WaitForStartUp();
 		return Current;
+	}
+
+	/// <summary>Waits, as a user does, for the service's start-up on its worker (the version check on the server first).</summary>
+	public static void WaitForStartUp()
+	{
+		System.Threading.SpinWait.SpinUntil(() => system.BririlinService.GetInstance().start_, 5000);
 	}
 
 	public static void Do(params string[] commands)

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using bririlin.common.cfg;
 using bririlin.unity.util;
@@ -39,13 +40,14 @@ public class ServiceTests
 	}
 
 	[Fact]
-	public void StartUpWithoutAUserIdAsksTheServerNothing()
+	public void StartUpWithoutAUserIdChecksTheVersionAndSendsNothingElse()
 	{
-		Game.Start();
-		int before = Player.Server.GetRequests().Length;
-		Game.Do("wait 70", "key Return", "wait 5");
+		int before = Player.Server == null ? 0 : Player.Server.GetRequests().Length;
+		StartNewGame();
 		AppData.GetInstance().AutoSave();
-		Assert.Equal(before, Player.Server.GetRequests().Length);
+		string[] sent = Player.Server.GetRequests().Skip(before).Where(r => r.Contains("friendid=0")).ToArray();
+		Assert.Contains("version.php?friendid=0", sent);
+		Assert.All(sent, r => Assert.StartsWith("version.php", r));
 	}
 
 	[Fact]

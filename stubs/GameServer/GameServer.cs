@@ -84,10 +84,7 @@ public class GameServer : IDisposable
 				}
 			}
 			c.Response.StatusCode = reply == null ? 404 : 200;
-			if (reply != null) {
-				c.Response.OutputStream.Write(reply, 0, reply.Length);
-			}
-			c.Response.Close();
+			c.Response.Close(reply ?? new byte[0], false);
 		}
 	}
 

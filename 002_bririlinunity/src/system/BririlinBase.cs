@@ -29,7 +29,8 @@ namespace bririlin.unity.system
 
 		public int appliVersion_ = Config.APPLI_VERSION;
 		protected bool login_;
-		protected volatile bool start_;
+		/// <summary>Whether start-up has finished (OnStart reached 100).</summary>
+		public volatile bool start_;
 		private int flags_;
 		private int userId_;
 
@@ -195,12 +196,9 @@ namespace bririlin.unity.system
 			return MakeQuery(name, value.ToString());
 		}
 
-		/// <summary>The newest version on the server; without a user id nothing is asked and this build counts as newest.</summary>
+		/// <summary>The newest version on the server, asked by every install; when it can't be had this build counts as newest.</summary>
 		public int GetLatestVersion()
 		{
-			if (!CheckUserId()) {
-				return appliVersion_;
-			}
 			byte[] bs = Connect(VERSION_CGI + MakeQuery("friendid", GetFriendId()));
 			return bs == null || bs.Length < 4 ? appliVersion_ : StreamUtil.ReadInt(new ByteArrayInputStream(bs));
 		}
