@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 using bririlin.common.cfg;
 using bririlin.unity.util;
@@ -8,6 +10,7 @@ using game.multiplay;
 using java.io;
 using main;
 using system;
+using system.billing;
 using system.coin;
 using system.friend;
 using Xunit;
@@ -89,6 +92,30 @@ public class ServiceTests
 		MyCoin.GetInstance().Init();
 		s.Load(old.ToByteArray());
 		Assert.Equal(700, MyCoin.GetInstance().GetCoinList()[0].Num.Get());
+	}
+
+	[Fact]
+	public void ASaveSendsTheCoinLogAndTheStoresPurchaseToTheServerAsTheyAre()
+	{
+		BririlinService s = StartNewGame();
+		int id = Regist("Taro");
+		MyBilling b = MyBilling.GetInstance();
+		string json = "{\"orderId\":\"2\",\"productId\":\"medal_240_case0\",\"purchaseToken\":\"t2\"}";
+		try {
+			using (RSA rsa = RSA.Create(2048)) {
+				b.BASE64_PUBLIC_KEY = new SecureString(Convert.ToBase64String(rsa.ExportSubjectPublicKeyInfo()));
+				bririlin.unity.native.BillingPlugin.AddPurchase(json, Convert.ToBase64String(rsa.SignData(Encoding.UTF8.GetBytes(json), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1)));
+			}
+			b.UpdateBillingItems(false);
+			AppData.GetInstance().AddMedal(30, 0);
+			AppData.GetInstance().AddMedal(30, 0);
+			AppData.GetInstance().AutoSave();
+		} finally {
+			bririlin.unity.native.BillingPlugin.Consume("t2");
+		}
+		Assert.Equal(new long[] { 30, 30 }, Player.Server.GetCoinLog(id).ConvertAll(r => r[1]));
+		byte[] sent = Assert.Single(Player.Server.GetPurchases(id));
+		Assert.Equal(json, StreamUtil.ReadString(new ByteArrayInputStream(sent)));
 	}
 
 	[Fact]

@@ -1,7 +1,7 @@
 // Stand-in for the game server: the CGIs that BririlinBase and the game call (login, version,
-// friend registration and lists, coin log, payment record, arena log), served over HTTP on
-// 127.0.0.1 at a free port. It keeps what it is sent in memory and answers from it, in the game's
-// stream format (big-endian ints and longs, strings and blocks with their length first).
+// friend registration and lists, coin log, payment record, store purchases, arena log), served
+// over HTTP on 127.0.0.1 at a free port. It keeps what it is sent in memory and answers from it, in
+// the game's stream format (big-endian ints and longs, strings and blocks with their length first).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,8 +29,9 @@ public class GameServer : IDisposable
 	private readonly Dictionary<int, int> values_ = new Dictionary<int, int>();
 	private readonly Dictionary<int, List<int>> friends_ = new Dictionary<int, List<int>>();
 	private readonly List<ArenaLog> arena_ = new List<ArenaLog>();
-	private readonly Dictionary<int, HashSet<string>> coinLogs_ = new Dictionary<int, HashSet<string>>();
+	private readonly Dictionary<int, List<long[]>> coinLogs_ = new Dictionary<int, List<long[]>>();
 	private readonly Dictionary<int, byte[]> payments_ = new Dictionary<int, byte[]>();
+	private readonly Dictionary<int, List<byte[]>> purchases_ = new Dictionary<int, List<byte[]>>();
 
 	private GameServer(int port)
 	{
@@ -54,6 +55,22 @@ public class GameServer : IDisposable
 	{
 		lock (this) {
 			return requests_.ToArray();
+		}
+	}
+
+	/// <summary>The coin log the player last sent: {time, change} in its order.</summary>
+	public List<long[]> GetCoinLog(int friendId)
+	{
+		lock (this) {
+			return coinLogs_.ContainsKey(friendId) ? new List<long[]>(coinLogs_[friendId]) : new List<long[]>();
+		}
+	}
+
+	/// <summary>The store purchases the player sent, each body as sent.</summary>
+	public List<byte[]> GetPurchases(int friendId)
+	{
+		lock (this) {
+			return purchases_.ContainsKey(friendId) ? new List<byte[]>(purchases_[friendId]) : new List<byte[]>();
 		}
 	}
 
@@ -132,12 +149,19 @@ public class GameServer : IDisposable
 			}
 			break;
 		case "coin_log.php:":
-			if (!coinLogs_.ContainsKey(id)) {
-				coinLogs_[id] = new HashSet<string>();
-			}
+			// The game sends its whole log each time: the last one sent is kept as it came.
+			coinLogs_[id] = new List<long[]>();
 			for (int n = ReadInt(body, 0), i = 0; i < n; i++) {
-				coinLogs_[id].Add(ReadLong(body, 4 + i * 16) + ":" + ReadLong(body, 12 + i * 16));
+				coinLogs_[id].Add(new long[] { ReadLong(body, 4 + i * 16), ReadLong(body, 12 + i * 16) });
 			}
+			break;
+		case "purchase.php:":
+			// The purchase's JSON and signature; the answer is how many the player has sent.
+			if (!purchases_.ContainsKey(id)) {
+				purchases_[id] = new List<byte[]>();
+			}
+			purchases_[id].Add(body);
+			WriteInt(os, purchases_[id].Count);
 			break;
 		case "payment.php:":
 			payments_[id] = body;
