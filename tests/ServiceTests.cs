@@ -95,6 +95,15 @@ public class ServiceTests
 	}
 
 	[Fact]
+	public void ANewGameAsksTheNameAndTheWelcomeCallsThePlayerByIt()
+	{
+		StartNewGame();
+		Game.Do("text Taro", "wait 2");
+		Assert.Contains("ようこそ、Taroさん。", Game.Screen());
+		Assert.Equal("Taro", AppData.GetInstance().save_.strs[0]);
+	}
+
+	[Fact]
 	public void ASaveSendsTheCoinLogAndTheStoresPurchaseToTheServerAsTheyAre()
 	{
 		BririlinService s = StartNewGame();

@@ -35,10 +35,20 @@ namespace form
 				if (select_ == rows_.Length - 1 || !apdat_.LoadGame()) {
 					apdat_.NewGame();
 					apdat_.AutoSave();
+					new NamePanel(system.friend.MyFriend.GetInstance().friSave_.strs[0].Get(), Welcome);
 				}
 				return formMan_.ChangeCurrentForm(apdat_.frmGame_, false);
 			}
 			return true;
+		}
+
+		/// <summary>The name a new game asked for: the game keeps it and welcomes the player by it.</summary>
+		private void Welcome(string name)
+		{
+			if (name != null) {
+				apdat_.save_.strs[0] = name;
+				apdat_.Push(SubForm.MakeTalkForm(0, name));
+			}
 		}
 
 		public override void Draw(Graphics g)
