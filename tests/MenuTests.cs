@@ -14,7 +14,7 @@ public class MenuTests
 	}
 
 	/// <summary>Moves the cursor down n rows and decides.</summary>
-	private static void Choose(int n)
+	internal static void Choose(int n)
 	{
 		for (int i = 0; i < n; i++) {
 			Game.Do("key DownArrow");
@@ -23,7 +23,7 @@ public class MenuTests
 	}
 
 	/// <summary>The game screen's menu soft label, then the main menu's last row (system).</summary>
-	private static void OpenSystemMenu()
+	internal static void OpenSystemMenu()
 	{
 		Game.Do("tap 40 470", "wait 2");
 		Choose(8);

@@ -104,6 +104,25 @@ public class ServiceTests
 	}
 
 	[Fact]
+	public void TheFriendRowRegistersThePlayerByTheNameAskedThenListsOtherPlayers()
+	{
+		BririlinService s = StartNewGame();
+		Regist("Rival");
+		s.SetUserId(0);
+		MenuTests.OpenSystemMenu();
+		MenuTests.Choose(3);
+		Game.Do("text", "wait 1");
+		Assert.False(s.CheckUserId());
+		Game.Do("tap 120 470", "wait 2");
+		MenuTests.OpenSystemMenu();
+		MenuTests.Choose(3);
+		Game.Do("text Taro", "wait 2");
+		Assert.True(s.CheckUserId());
+		Assert.Equal("Taro", MyFriend.GetInstance().friSave_.strs[0].Get());
+		Assert.Contains(MyFriend.GetInstance().friendList_.ElementAt(0).name_, Game.Screen());
+	}
+
+	[Fact]
 	public void ASaveSendsTheCoinLogAndTheStoresPurchaseToTheServerAsTheyAre()
 	{
 		BririlinService s = StartNewGame();
