@@ -34,13 +34,6 @@ namespace system.friend
 				f.value_ = StreamUtil.ReadInt(s);
 				return f;
 			}
-
-			public void Write(OutputStream os)
-			{
-				StreamUtil.WriteInt(os, id_);
-				StreamUtil.WriteString(os, name_);
-				StreamUtil.WriteInt(os, value_);
-			}
 		}
 
 		private static MyFriend instance_;
@@ -130,31 +123,18 @@ namespace system.friend
 			return os.ToByteArray();
 		}
 
-		/// <summary>A new game keeps the friend list only when it takes over the last one.</summary>
+		/// <summary>The friend list is the server's, fetched at start: a new or loaded game keeps it, and the game save holds none of it.</summary>
 		public void NewGame(bool take)
 		{
-			if (!take) {
-				friendList_.Clear();
-			}
 		}
 
 		public void LoadGame(byte[] block)
 		{
-			ByteArrayInputStream bais = new ByteArrayInputStream(block);
-			friendList_.Clear();
-			for (int n = StreamUtil.ReadInt(bais); n > 0; n--) {
-				friendList_.Add(Friend.Read(bais));
-			}
 		}
 
 		public byte[] WriteGame()
 		{
-			ByteArrayOutputStream os = new ByteArrayOutputStream();
-			StreamUtil.WriteInt(os, friendList_.Size());
-			for (int i = 0; i < friendList_.Size(); i++) {
-				friendList_.ElementAt(i).Write(os);
-			}
-			return os.ToByteArray();
+			return new byte[0];
 		}
 	}
 }
