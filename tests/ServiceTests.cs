@@ -141,6 +141,18 @@ public class ServiceTests
 	}
 
 	[Fact]
+	public void TheFriendBonusScreenListsTheBonusTableWithASlotForEachOrb()
+	{
+		StartNewGame();
+		Game.Do("tap 40 470", "wait 2");
+		MenuTests.Choose(5);
+		MenuTests.Choose(4);
+		Assert.Contains("フレンドボーナス編集", Game.Screen());
+		Assert.Contains("  2: 1.1", Game.Screen());
+		Assert.Contains("  1.5", Game.Screen());
+	}
+
+	[Fact]
 	public void ASaveSendsTheCoinLogAndTheStoresPurchaseToTheServerAsTheyAre()
 	{
 		BririlinService s = StartNewGame();

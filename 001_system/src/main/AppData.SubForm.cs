@@ -30,8 +30,12 @@ namespace main
 		/// <summary>The boss shown on reports; none in this game, so reports show the clerk.</summary>
 		public object owner_;
 		public game.factory.MapFactory mapFactory_ = new game.factory.MapFactory();
-		public AubBonusData[] aubBonusData_ = new AubBonusData[0];
-		public ItemData[] aubItemData_ = new ItemData[0];
+		public AubBonusData[] aubBonusData_ = LoadTable<AubBonusData>("aub_bonus");
+		/// <summary>The orbs (items of category 14): one friend-bonus slot each.</summary>
+		public ItemData[] aubItemData_
+		{
+			get { return System.Array.FindAll(itemData_, i => i != null && i.category_ == 14); }
+		}
 		private int windowTitle_;
 
 		/// <summary>The items used on a person from the store.</summary>
