@@ -2,6 +2,7 @@
 // friend registration and lists, coin log, payment record, store purchases, arena log), served
 // over HTTP on 127.0.0.1 at a free port. It keeps what it is sent in memory and answers from it, in
 // the game's stream format (big-endian ints and longs, strings and blocks with their length first).
+// Given a file, it also writes each request there and reads them back at its next start.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +10,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Web;
 
 public class GameServer : IDisposable
 {
@@ -32,22 +34,32 @@ public class GameServer : IDisposable
 	private readonly Dictionary<int, List<long[]>> coinLogs_ = new Dictionary<int, List<long[]>>();
 	private readonly Dictionary<int, byte[]> payments_ = new Dictionary<int, byte[]>();
 	private readonly Dictionary<int, List<byte[]>> purchases_ = new Dictionary<int, List<byte[]>>();
+	private readonly string journal_;
 
-	private GameServer(int port)
+	private GameServer(int port, string journal)
 	{
 		Url = "http://127.0.0.1:" + port + "/";
+		if (journal != null && File.Exists(journal)) {
+			foreach (string line in File.ReadAllLines(journal)) {
+				string[] r = line.Split('\t');
+				Uri uri = new Uri(Url + r[0]);
+				Answer(uri.AbsolutePath.Trim('/'), HttpUtility.ParseQueryString(uri.Query), Convert.FromBase64String(r[1]));
+			}
+		}
+		journal_ = journal;
 		listener_.Prefixes.Add(Url);
 		listener_.Start();
 		new Thread(Serve) { IsBackground = true }.Start();
 	}
 
-	public static GameServer Start()
+	/// <summary>A server that keeps its requests in journal, or in memory only when that is null.</summary>
+	public static GameServer Start(string journal)
 	{
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
-		return new GameServer(port);
+		return new GameServer(port, journal);
 	}
 
 	/// <summary>Each request received so far: the CGI and its query.</summary>
@@ -92,12 +104,16 @@ public class GameServer : IDisposable
 			c.Request.InputStream.CopyTo(body);
 			byte[] reply;
 			lock (this) {
-				requests_.Add(c.Request.Url.PathAndQuery.TrimStart('/'));
+				string request = c.Request.Url.PathAndQuery.TrimStart('/');
+				requests_.Add(request);
 				try {
 					reply = Answer(c.Request.Url.AbsolutePath.Trim('/'), c.Request.QueryString, body.ToArray());
 				} catch (Exception) {
 					// A request missing what its CGI needs gets an error, as from the real server.
 					reply = null;
+				}
+				if (reply != null && journal_ != null) {
+					File.AppendAllText(journal_, request + "\t" + Convert.ToBase64String(body.ToArray()) + "\n");
 				}
 			}
 			c.Response.StatusCode = reply == null ? 404 : 200;

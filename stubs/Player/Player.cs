@@ -53,16 +53,16 @@ public static class Player
 		return true;
 	}
 
-	/// <summary>The game server stand-in, started with the first game; Config.URL_SERVER points at it.</summary>
+	/// <summary>The game server stand-in, started with the first game (the tests' in memory); Config.URL_SERVER points at it.</summary>
 	public static GameServer Server;
 
 	/// <summary>Makes the game's GameObject and runs its first frame.</summary>
 	public static main.unity.GameMain Start()
 	{
 		if (Server == null) {
-			Server = GameServer.Start();
-			bririlin.common.cfg.Config.URL_SERVER = Server.Url;
+			Server = GameServer.Start(null);
 		}
+		bririlin.common.cfg.Config.URL_SERVER = Server.Url;
 		GameObject.Quit();
 		main.unity.GameMain game = new GameObject("GameMain").AddComponent<main.unity.GameMain>();
 		GameObject.RunFrame();
@@ -73,6 +73,8 @@ public static class Player
 	{
 		Application.persistentDataPath = Environment.GetEnvironmentVariable("SAVE_DIR") ?? Path.Combine(Directory.GetCurrentDirectory(), "save");
 		Directory.CreateDirectory(Application.persistentDataPath);
+		// The server is the installs' one: it keeps what it is sent in the working directory, for every later start.
+		Server = GameServer.Start(Path.Combine(Directory.GetCurrentDirectory(), "game_server.log"));
 		main.unity.GameMain game = Start();
 		TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
 		string line;
