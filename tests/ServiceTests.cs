@@ -155,7 +155,7 @@ public class ServiceTests
 	[Fact]
 	public void ASaveSendsTheCoinLogAndTheStoresPurchaseToTheServerAsTheyAre()
 	{
-		BririlinService s = StartNewGame();
+		StartNewGame();
 		int id = Regist("Taro");
 		MyBilling b = MyBilling.GetInstance();
 		string json = "{\"orderId\":\"2\",\"productId\":\"medal_240_case0\",\"purchaseToken\":\"t2\"}";
