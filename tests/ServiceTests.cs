@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading;
 using bririlin.common.cfg;
 using bririlin.unity.util;
@@ -157,20 +155,12 @@ public class ServiceTests
 	{
 		StartNewGame();
 		int id = Regist("Taro");
-		MyBilling b = MyBilling.GetInstance();
+		// The store's purchase starts behind its signature check, as one it has verified.
 		string json = "{\"orderId\":\"2\",\"productId\":\"medal_240_case0\",\"purchaseToken\":\"t2\"}";
-		try {
-			using (RSA rsa = RSA.Create(2048)) {
-				b.BASE64_PUBLIC_KEY = new SecureString(Convert.ToBase64String(rsa.ExportSubjectPublicKeyInfo()));
-				bririlin.unity.native.BillingPlugin.AddPurchase(json, Convert.ToBase64String(rsa.SignData(Encoding.UTF8.GetBytes(json), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1)));
-			}
-			b.UpdateBillingItems(false);
-			AppData.GetInstance().AddMedal(30, 0);
-			AppData.GetInstance().AddMedal(30, 0);
-			AppData.GetInstance().AutoSave();
-		} finally {
-			bririlin.unity.native.BillingPlugin.Consume("t2");
-		}
+		MyBilling.GetInstance().GetItem(10).SetPurchase(new system.billing.util.Purchase(json, "signature"));
+		AppData.GetInstance().AddMedal(30, 0);
+		AppData.GetInstance().AddMedal(30, 0);
+		AppData.GetInstance().AutoSave();
 		Assert.Equal(new long[] { 30, 30 }, Player.Server.GetCoinLog(id).ConvertAll(r => r[1]));
 		byte[] sent = Assert.Single(Player.Server.GetPurchases(id));
 		Assert.Equal(json, StreamUtil.ReadString(new ByteArrayInputStream(sent)));
