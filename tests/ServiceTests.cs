@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using bririlin.common.cfg;
 using bririlin.unity.util;
@@ -7,6 +8,7 @@ using game.multiplay;
 using java.io;
 using main;
 using system;
+using system.billing;
 using system.coin;
 using system.friend;
 using Xunit;
@@ -39,13 +41,14 @@ public class ServiceTests
 	}
 
 	[Fact]
-	public void StartUpWithoutAUserIdAsksTheServerNothing()
+	public void StartUpWithoutAUserIdChecksTheVersionAndSendsNothingElse()
 	{
-		Game.Start();
-		int before = Player.Server.GetRequests().Length;
-		Game.Do("wait 70", "key Return", "wait 5");
+		int before = Player.Server == null ? 0 : Player.Server.GetRequests().Length;
+		StartNewGame();
 		AppData.GetInstance().AutoSave();
-		Assert.Equal(before, Player.Server.GetRequests().Length);
+		string[] sent = Player.Server.GetRequests().Skip(before).Where(r => r.Contains("friendid=0")).ToArray();
+		Assert.Contains("version.php?friendid=0", sent);
+		Assert.All(sent, r => Assert.StartsWith("version.php", r));
 	}
 
 	[Fact]
@@ -87,6 +90,80 @@ public class ServiceTests
 		MyCoin.GetInstance().Init();
 		s.Load(old.ToByteArray());
 		Assert.Equal(700, MyCoin.GetInstance().GetCoinList()[0].Num.Get());
+	}
+
+	[Fact]
+	public void ANewGameAsksTheNameAndTheWelcomeCallsThePlayerByIt()
+	{
+		StartNewGame();
+		Game.Do("text Taro", "wait 2");
+		Assert.Contains("ようこそ、Taroさん。", Game.Screen());
+		Assert.Equal("Taro", AppData.GetInstance().save_.strs[0]);
+	}
+
+	[Fact]
+	public void TheFriendRowRegistersThePlayerByTheNameAskedThenListsOtherPlayers()
+	{
+		BririlinService s = StartNewGame();
+		Regist("Rival");
+		s.SetUserId(0);
+		MenuTests.OpenSystemMenu();
+		MenuTests.Choose(3);
+		Game.Do("text", "wait 1");
+		Assert.False(s.CheckUserId());
+		Game.Do("tap 120 470", "wait 2");
+		MenuTests.OpenSystemMenu();
+		MenuTests.Choose(3);
+		Game.Do("text Taro", "wait 2");
+		Assert.True(s.CheckUserId());
+		Assert.Equal("Taro", MyFriend.GetInstance().friSave_.strs[0].Get());
+		Assert.Contains(MyFriend.GetInstance().friendList_.ElementAt(0).name_, Game.Screen());
+	}
+
+	[Fact]
+	public void TheFriendListFetchedAtStartSurvivesAContinuedAndANewGame()
+	{
+		StartNewGame();
+		Regist("Rival");
+		int id = Regist("Taro");
+		Game.Current = Player.Start();
+		java.util.Vector<MyFriend.Friend> list = MyFriend.GetInstance().friendList_;
+		WaitFor(() => list.Size() == Math.Min(id - 1, MyFriend.GetInstance().FRIEND_FREE_MAX));
+		int[] ids = list.ConvertAll(f => f.id_).ToArray();
+		Game.Do("wait 70", "key Return", "wait 1");
+		Assert.Equal(ids, list.ConvertAll(f => f.id_));
+		MenuTests.OpenSystemMenu();
+		MenuTests.Choose(6);
+		Game.Do("key DownArrow", "key Return", "wait 1");
+		Assert.Equal(ids, list.ConvertAll(f => f.id_));
+	}
+
+	[Fact]
+	public void TheFriendBonusScreenListsTheBonusTableWithASlotForEachOrb()
+	{
+		StartNewGame();
+		Game.Do("tap 40 470", "wait 2");
+		MenuTests.Choose(5);
+		MenuTests.Choose(4);
+		Assert.Contains("フレンドボーナス編集", Game.Screen());
+		Assert.Contains("  2: 1.1", Game.Screen());
+		Assert.Contains("  1.5", Game.Screen());
+	}
+
+	[Fact]
+	public void ASaveSendsTheCoinLogAndTheStoresPurchaseToTheServerAsTheyAre()
+	{
+		StartNewGame();
+		int id = Regist("Taro");
+		// The store's purchase starts behind its signature check, as one it has verified.
+		string json = "{\"orderId\":\"2\",\"productId\":\"medal_240_case0\",\"purchaseToken\":\"t2\"}";
+		MyBilling.GetInstance().GetItem(10).SetPurchase(new system.billing.util.Purchase(json, "signature"));
+		AppData.GetInstance().AddMedal(30, 0);
+		AppData.GetInstance().AddMedal(30, 0);
+		AppData.GetInstance().AutoSave();
+		Assert.Equal(new long[] { 30, 30 }, Player.Server.GetCoinLog(id).ConvertAll(r => r[1]));
+		byte[] sent = Assert.Single(Player.Server.GetPurchases(id));
+		Assert.Equal(json, StreamUtil.ReadString(new ByteArrayInputStream(sent)));
 	}
 
 	[Fact]

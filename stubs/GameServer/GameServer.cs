@@ -1,7 +1,8 @@
 // Stand-in for the game server: the CGIs that BririlinBase and the game call (login, version,
-// friend registration and lists, coin log, payment record, arena log), served over HTTP on
-// 127.0.0.1 at a free port. It keeps what it is sent in memory and answers from it, in the game's
-// stream format (big-endian ints and longs, strings and blocks with their length first).
+// friend registration and lists, coin log, payment record, store purchases, arena log), served
+// over HTTP on 127.0.0.1 at a free port. It keeps what it is sent in memory and answers from it, in
+// the game's stream format (big-endian ints and longs, strings and blocks with their length first).
+// Given a file, it also writes each request there and reads them back at its next start.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +10,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Web;
 
 public class GameServer : IDisposable
 {
@@ -29,24 +31,35 @@ public class GameServer : IDisposable
 	private readonly Dictionary<int, int> values_ = new Dictionary<int, int>();
 	private readonly Dictionary<int, List<int>> friends_ = new Dictionary<int, List<int>>();
 	private readonly List<ArenaLog> arena_ = new List<ArenaLog>();
-	private readonly Dictionary<int, HashSet<string>> coinLogs_ = new Dictionary<int, HashSet<string>>();
+	private readonly Dictionary<int, List<long[]>> coinLogs_ = new Dictionary<int, List<long[]>>();
 	private readonly Dictionary<int, byte[]> payments_ = new Dictionary<int, byte[]>();
+	private readonly Dictionary<int, List<byte[]>> purchases_ = new Dictionary<int, List<byte[]>>();
+	private readonly string journal_;
 
-	private GameServer(int port)
+	private GameServer(int port, string journal)
 	{
 		Url = "http://127.0.0.1:" + port + "/";
+		if (journal != null && File.Exists(journal)) {
+			foreach (string line in File.ReadAllLines(journal)) {
+				string[] r = line.Split('\t');
+				Uri uri = new Uri(Url + r[0]);
+				Answer(uri.AbsolutePath.Trim('/'), HttpUtility.ParseQueryString(uri.Query), Convert.FromBase64String(r[1]));
+			}
+		}
+		journal_ = journal;
 		listener_.Prefixes.Add(Url);
 		listener_.Start();
 		new Thread(Serve) { IsBackground = true }.Start();
 	}
 
-	public static GameServer Start()
+	/// <summary>A server that keeps its requests in journal, or in memory only when that is null.</summary>
+	public static GameServer Start(string journal)
 	{
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
-		return new GameServer(port);
+		return new GameServer(port, journal);
 	}
 
 	/// <summary>Each request received so far: the CGI and its query.</summary>
@@ -54,6 +67,22 @@ public class GameServer : IDisposable
 	{
 		lock (this) {
 			return requests_.ToArray();
+		}
+	}
+
+	/// <summary>The coin log the player last sent: {time, change} in its order.</summary>
+	public List<long[]> GetCoinLog(int friendId)
+	{
+		lock (this) {
+			return coinLogs_.ContainsKey(friendId) ? new List<long[]>(coinLogs_[friendId]) : new List<long[]>();
+		}
+	}
+
+	/// <summary>The store purchases the player sent, each body as sent.</summary>
+	public List<byte[]> GetPurchases(int friendId)
+	{
+		lock (this) {
+			return purchases_.ContainsKey(friendId) ? new List<byte[]>(purchases_[friendId]) : new List<byte[]>();
 		}
 	}
 
@@ -75,19 +104,20 @@ public class GameServer : IDisposable
 			c.Request.InputStream.CopyTo(body);
 			byte[] reply;
 			lock (this) {
-				requests_.Add(c.Request.Url.PathAndQuery.TrimStart('/'));
+				string request = c.Request.Url.PathAndQuery.TrimStart('/');
+				requests_.Add(request);
 				try {
 					reply = Answer(c.Request.Url.AbsolutePath.Trim('/'), c.Request.QueryString, body.ToArray());
 				} catch (Exception) {
 					// A request missing what its CGI needs gets an error, as from the real server.
 					reply = null;
 				}
+				if (reply != null && journal_ != null) {
+					File.AppendAllText(journal_, request + "\t" + Convert.ToBase64String(body.ToArray()) + "\n");
+				}
 			}
 			c.Response.StatusCode = reply == null ? 404 : 200;
-			if (reply != null) {
-				c.Response.OutputStream.Write(reply, 0, reply.Length);
-			}
-			c.Response.Close();
+			c.Response.Close(reply ?? new byte[0], false);
 		}
 	}
 
@@ -135,12 +165,19 @@ public class GameServer : IDisposable
 			}
 			break;
 		case "coin_log.php:":
-			if (!coinLogs_.ContainsKey(id)) {
-				coinLogs_[id] = new HashSet<string>();
-			}
+			// The game sends its whole log each time: the last one sent is kept as it came.
+			coinLogs_[id] = new List<long[]>();
 			for (int n = ReadInt(body, 0), i = 0; i < n; i++) {
-				coinLogs_[id].Add(ReadLong(body, 4 + i * 16) + ":" + ReadLong(body, 12 + i * 16));
+				coinLogs_[id].Add(new long[] { ReadLong(body, 4 + i * 16), ReadLong(body, 12 + i * 16) });
 			}
+			break;
+		case "purchase.php:":
+			// The purchase's JSON and signature; the answer is how many the player has sent.
+			if (!purchases_.ContainsKey(id)) {
+				purchases_[id] = new List<byte[]>();
+			}
+			purchases_[id].Add(body);
+			WriteInt(os, purchases_[id].Count);
 			break;
 		case "payment.php:":
 			payments_[id] = body;
