@@ -9,13 +9,20 @@ public class DebugStateTests
 {
 	private const int ROW_CAR_GET = 18, ROW_COURSE = 33, ROW_SKILL = 41, ROW_CAR_REINFORCE = 49, ROW_GIFT = 60, ROW_LEVEL_UP = 61;
 
-	/// <summary>A new game with the race menu's debug key pressed, the list's cursor moved to row from row 0 and decided.</summary>
-	private static AppData OpenRow(int row, int from = 0)
+	/// <summary>
+	/// A new game with the race menu's debug key pressed, the list's cursor moved to row from row 0 and decided;
+	/// inRace: the menu of a race started as the Player starts it (README), else one pushed on the game screen.
+	/// </summary>
+	private static AppData OpenRow(int row, int from = 0, bool inRace = false)
 	{
 		Game.Start();
 		Game.Do("wait 70", "key Return", "wait 1");
 		AppData a = AppData.GetInstance();
-		a.Push(new SubForm(SubForm.TYPE_RACE_MENU) { list1_ = new int[] { 2, 3, 21, 32 }, list2_ = new int[] { 1, 1, 1, 0 } });
+		if (inRace) {
+			Game.Do("tap 40 470", "wait 2", "key DownArrow", "key Return", "wait 2", "key Return", "wait 2", "tap 40 470", "wait 300", "tap 40 470");
+		} else {
+			a.Push(new SubForm(SubForm.TYPE_RACE_MENU) { list1_ = new int[] { 2, 3, 21, 32 }, list2_ = new int[] { 1, 1, 1, 0 } });
+		}
 		Game.Do("wait 2", "key Alpha0", "wait 2");
 		GoTo(from, row);
 		return a;
@@ -62,16 +69,19 @@ public class DebugStateTests
 	}
 
 	[Fact]
-	public void CoursePreviewStartsARaceOnTheChosenCircuit()
+	public void CoursePreviewStartsANewRaceOnTheChosenCircuitFromQualifying()
 	{
-		AppData a = OpenRow(ROW_CAR_GET);
+		AppData a = OpenRow(ROW_CAR_GET, 0, true);
 		GoTo(ROW_CAR_GET, ROW_COURSE);
 		Game.Do("key RightArrow", "key RightArrow", "wait 1");
 		Assert.Contains("150,10 course02", Game.Screen());
 		// The stage row's left arrow: stage 1 of 2 wraps to stage 2, the desert road.
 		Game.Do("tap 90 40", "key Return", "wait 3");
-		Assert.IsType<RaceForm>(Game.Top());
+		RaceForm race = Assert.IsType<RaceForm>(Game.Top());
 		Assert.Equal(2, a.entryData_[0].circuits_[0][0]);
+		// Not the race the menu was opened from, resumed: the chosen one, from qualifying.
+		Assert.Equal(RaceForm.STATE_PRELIMINARY, race.state_);
+		Assert.Contains("予選結果", Game.Screen());
 	}
 
 	[Fact]

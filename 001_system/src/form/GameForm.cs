@@ -28,7 +28,8 @@ namespace form
 
 		public override bool Init()
 		{
-			ChangeMode(MODE_NORMAL);
+			// A mode set before the screen starts (moving a building, the debug menu's moving) stays.
+			ChangeMode(mode_);
 			apdat_.LoadMapResource(apdat_.mapFactory_);
 			system.install.MyInstall.GetInstance().LaunchBonusFlow();
 			return true;
@@ -109,6 +110,7 @@ namespace form
 		/// </summary>
 		private bool StartRace()
 		{
+			ChangeMode(MODE_NORMAL);
 			for (int i = 0; i < apdat_.groups_.Length; i++) {
 				Group group = apdat_.groups_[i];
 				Car car = group.car_ != null && group.car_.state_ == 0 ? group.car_ : apdat_.garage_.Find(c => c.state_ == 0);
@@ -120,7 +122,6 @@ namespace form
 					return formMan_.ChangeCurrentForm(apdat_.frmRace_, false);
 				}
 			}
-			ChangeMode(MODE_NORMAL);
 			apdat_.ExecEvent(222, null, null);
 			return true;
 		}

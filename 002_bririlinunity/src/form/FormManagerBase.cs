@@ -93,11 +93,11 @@ namespace bririlin.unity.form
 			return true;
 		}
 
-		/// <summary>Makes next the only form on the stack.</summary>
+		/// <summary>Makes next the only form on the stack: kept as it is with keep, else started anew (Init).</summary>
 		public bool ChangeCurrentForm(FormBase next, bool keep)
 		{
 			foreach (FormBase f in forms_.ToArray()) {
-				if (f != next) {
+				if (f != next || !keep) {
 					forms_.Remove(f);
 					Finish(f);
 				}
