@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using form;
 using game;
@@ -7,7 +8,7 @@ using Xunit;
 /// <summary>The debug menu's previews and editors, each opened from its row of the list.</summary>
 public class DebugStateTests
 {
-	private const int ROW_CAR_GET = 18, ROW_COURSE = 33, ROW_SKILL = 41, ROW_CAR_REINFORCE = 49, ROW_GIFT = 60, ROW_LEVEL_UP = 61;
+	private const int ROW_CAR_GET = 18, ROW_COURSE = 33, ROW_SKILL = 41, ROW_CAR_REINFORCE = 49, ROW_ATLAS_HINT = 53, ROW_GIFT = 60, ROW_LEVEL_UP = 61;
 
 	/// <summary>
 	/// A new game with the race menu's debug key pressed, the list's cursor moved to row from row 0 and decided;
@@ -82,6 +83,16 @@ public class DebugStateTests
 		// Not the race the menu was opened from, resumed: the chosen one, from qualifying.
 		Assert.Equal(RaceForm.STATE_PRELIMINARY, race.state_);
 		Assert.Contains("予選結果", Game.Screen());
+	}
+
+	[Fact]
+	public void AtlasHintsDifferPerMapAndTheRaceWhoseMapTheyTookEndsOnTheGameScreen()
+	{
+		OpenRow(ROW_ATLAS_HINT, 0, true);
+		Game.Do("wait 20", "key Escape", "wait 2", "key Escape", "wait 2");
+		Assert.IsType<GameForm>(Game.Top());
+		string[] hints = new[] { "course00_0", "course01_0", "course02_0", "factory00_0" }.Select(m => File.ReadAllText(Path.Combine(UnityEngine.Application.persistentDataPath, "atlas_hint", m + ".txt"))).ToArray();
+		Assert.Equal(hints.Length, hints.Distinct().Count());
 	}
 
 	[Fact]

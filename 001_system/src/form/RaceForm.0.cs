@@ -122,6 +122,10 @@ namespace form
 
 		public override bool Update()
 		{
+			// The debug menu's atlas hints take the race's map away: the race cannot go on.
+			if (apdat_.mapRace_ == null) {
+				return Leave();
+			}
 			frame_++;
 			if (state_ == STATE_PRELIMINARY) {
 				if (frame_ >= PRELIM_FRAMES) {
@@ -298,6 +302,9 @@ namespace form
 		public override void Draw(Graphics g)
 		{
 			Map map = apdat_.mapRace_;
+			if (map == null) {
+				return;
+			}
 			int w = offScreenWidth_;
 			int h = offScreenHeight_;
 			g.SetColor(map.light_ ? Graphics.GetColorOfRGB(20, 30, 60) : Graphics.GetColorOfRGB(40, 120, 40));

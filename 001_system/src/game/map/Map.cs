@@ -208,10 +208,14 @@ namespace game.map
 			chip.flag_ &= ~256;
 		}
 
-		/// <summary>Packs the chips' images into atlases of the given count.</summary>
+		/// <summary>Packs the map's own images, a picture of each chip of its grid (a blank of the chip's size), into atlases of the given count.</summary>
 		public ImageAtlas[] CreateImageAtras(int count, bool race)
 		{
-			ImageAtlas atlas = ImageAtlasManager.GetInstance().ImageToAtlas(count, 1024, main.AppData.GetInstance().resCom_.img, null);
+			Image[] images = new Image[GetWidthNum() * GetHeightNum()];
+			for (int i = 0; i < images.Length; i++) {
+				images[i] = new Image(MapChip.WIDTH, MapChip.HEIGHT);
+			}
+			ImageAtlas atlas = ImageAtlasManager.GetInstance().ImageToAtlas(count, 1024, images, null);
 			return new ImageAtlas[] { atlas };
 		}
 
