@@ -115,9 +115,8 @@ public class DebugStateTests
 		AppData a = OpenRow(ROW_LEVEL_UP);
 		data.Character hayate = a.characters_[1];
 		Assert.Contains("150,10 ハヤテ", Game.Screen());
-		// The level row has only its right arrow; a tap on it selects the row as this does.
-		Game.Top().SetTouchValue(1376256, 1);
-		Game.Do("key RightArrow", "wait 1");
+		// The level row has only its right arrow, whose zone's margin is negative: a tap on it raises the level.
+		Game.Do("tap 142 44", "wait 1");
 		Assert.Equal(4, hayate.level_);
 		Assert.Contains(Game.Screen().Split('\n'), l => l.EndsWith(",30 4/10"));
 		hayate.level_ = hayate.levelMax_;

@@ -19,10 +19,13 @@ namespace surface
 		{
 			int ox = g == null ? 0 : g.GetOriginX();
 			int oy = g == null ? 0 : g.GetOriginY();
-			if (opt != null) {
+			// A negative margin shrinks the zone, but one that would leave no zone on its axis is not taken.
+			if (opt != null && w + opt.margin_[0] + opt.margin_[2] > 0) {
 				x -= opt.margin_[0];
-				y -= opt.margin_[1];
 				w += opt.margin_[0] + opt.margin_[2];
+			}
+			if (opt != null && h + opt.margin_[1] + opt.margin_[3] > 0) {
+				y -= opt.margin_[1];
 				h += opt.margin_[1] + opt.margin_[3];
 			}
 			zones_.Add(new TouchComponent { id = id, x = x + ox, y = y + oy, w = w, h = h, value = value, option = opt, owner = owner_ });
