@@ -8,7 +8,7 @@ using Xunit;
 /// <summary>The debug menu's previews and editors, each opened from its row of the list.</summary>
 public class DebugStateTests
 {
-	private const int ROW_CAR_GET = 18, ROW_COURSE = 33, ROW_SKILL = 41, ROW_CAR_REINFORCE = 49, ROW_ATLAS_HINT = 53, ROW_GIFT = 60, ROW_LEVEL_UP = 61;
+	private const int ROW_CAR_GET = 18, ROW_COURSE = 33, ROW_SKILL = 41, ROW_CAR_REINFORCE = 49, ROW_ATLAS_HINT = 53, ROW_GIFT = 60, ROW_LEVEL_UP = 61, ROW_NEWS = 63;
 
 	/// <summary>
 	/// A new game with the race menu's debug key pressed, the list's cursor moved to row from row 0 and decided;
@@ -122,5 +122,14 @@ public class DebugStateTests
 		hayate.level_ = hayate.levelMax_;
 		Game.Do("key RightArrow", "wait 1");
 		Assert.Equal(10, hayate.level_);
+	}
+
+	[Fact]
+	public void NewsCheckShowsTheNewsTexts()
+	{
+		OpenRow(ROW_NEWS);
+		Assert.Contains("新しいサーキットが完成しました", Game.Screen());
+		Game.Do("key Return", "wait 1", "key RightArrow", "key Return", "wait 1");
+		Assert.Contains("大型スポンサーが名乗りを上げました", Game.Screen());
 	}
 }

@@ -193,10 +193,10 @@ namespace form
 			return f;
 		}
 
-		/// <summary>The news numbered index, told by its speaker.</summary>
+		/// <summary>The news numbered index (AppData.newsTexts_), told by its speaker.</summary>
 		public static SubForm MakeNews(int index, string p2)
 		{
-			SubForm f = MakeTalkForm(0, LT("ニュース") + " " + (index + 1), p2);
+			SubForm f = MakeTalkForm(0, LT(main.AppData.GetInstance().newsTexts_[index]), p2);
 			f.type_ = TYPE_NEWS;
 			return f;
 		}
