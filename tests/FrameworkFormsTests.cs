@@ -60,4 +60,20 @@ public class FrameworkFormsTests
 		Assert.Equal(5, Trophy.GetUnlockPoint());
 		Assert.Equal(0, Trophy.GetUnlockPoint(2));
 	}
+
+	[Fact]
+	public void ATalkWhoseSpeakerChangesHoldsTheInputForItsWait()
+	{
+		Game.Start();
+		Game.Do("wait 70", "key Return", "wait 1");
+		main.AppData a = main.AppData.GetInstance();
+		form.SubForm second = form.SubForm.MakeTalkForm(1, "b", null);
+		a.Push(second);
+		a.Push(form.SubForm.MakeTalkForm(0, "a", null));
+		// The first talk closes; the second, another speaker, takes no decide in its wait.
+		Game.Do("wait 1", "key Return", "key Return");
+		Assert.Same(second, Game.Top());
+		Game.Do("wait 5", "key Return");
+		Assert.NotSame(second, Game.Top());
+	}
 }

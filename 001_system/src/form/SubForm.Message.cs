@@ -48,6 +48,11 @@ namespace form
 		/// <summary>Left and right choose a button; decide closes with its index in result_, back with -1.</summary>
 		private bool MessageUpdate()
 		{
+			// The wait that FormManager sets when the speaker changes holds the input for its frames.
+			if (wait_ > 0) {
+				wait_--;
+				return true;
+			}
 			if (selectButtons_ != null) {
 				if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
 					select_ = (select_ + 1) % selectButtons_.Length;
