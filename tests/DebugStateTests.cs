@@ -86,6 +86,16 @@ public class DebugStateTests
 	}
 
 	[Fact]
+	public void CoursePreviewOfAStageWithNoCircuitShowsItsFailureOverThePreview()
+	{
+		OpenRow(ROW_CAR_GET, 0, true);
+		GoTo(ROW_CAR_GET, ROW_COURSE);
+		Game.Do("key RightArrow", "key RightArrow", "key Return", "wait 1");
+		Assert.IsType<DebugForm>(Game.Top());
+		Assert.Contains(Game.Screen().Split('\n'), l => l.EndsWith(" 失敗"));
+	}
+
+	[Fact]
 	public void AtlasHintsDifferPerMapAndTheRaceWhoseMapTheyTookEndsOnTheGameScreen()
 	{
 		OpenRow(ROW_ATLAS_HINT, 0, true);

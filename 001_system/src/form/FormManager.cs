@@ -100,6 +100,7 @@ namespace form {
 		
 		/// <summary>描画後処理</summary>
 		protected override void Drawn () {
+			game.ui.Toast.Draw (this.graphics_);
 			base.Drawn ();
 		}
 

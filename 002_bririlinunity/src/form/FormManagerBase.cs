@@ -21,7 +21,7 @@ namespace bririlin.unity.form
 		private readonly List<FormBase> forms_ = new List<FormBase>();
 		private bool pause_;
 		private int targetFps_ = 30;
-		private Graphics graphics_;
+		protected Graphics graphics_;
 
 		protected FormManagerBase()
 		{
