@@ -174,4 +174,17 @@ public class FrameworkLibraryTests
 		Assert.Equal("Won\nthe cup https://example.com", BririlinPlugin.Shared.Last());
 		Assert.Null(GameObject.Find("SNSShare"));
 	}
+
+	[Fact]
+	public void TextTagsAreDrawnAsTagsNotPrinted()
+	{
+		Game.Start();
+		Game.Do("wait 70", "key Return", "wait 1");
+		main.AppData.GetInstance().Push(new form.SubForm(form.SubForm.TYPE_TREASURE_SHOP));
+		Game.Do("wait 2");
+		string[] lines = Game.Screen().Split('\n');
+		int i = System.Array.FindIndex(lines, l => l.EndsWith(" メダルの購入履歴"));
+		Assert.EndsWith(" [image 10x10]", lines[i - 1]);
+		Assert.DoesNotContain("<pic", Game.Screen());
+	}
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using bririlin.unity.surface;
 
 namespace bririlin.unity.ui
@@ -17,6 +18,9 @@ namespace bririlin.unity.ui
 		public const int BOTTOM = 64;
 
 		internal const int DEFAULT_FONT = 12;
+
+		/// <summary>A tag in drawn text: &lt;name=value&gt; or &lt;/name&gt;.</summary>
+		private static readonly Regex TAG = new Regex("<(/?)(\\w*)(=[^<>]*)?>");
 
 		private readonly SurfaceBase view_;
 		private int color_;
@@ -104,11 +108,11 @@ namespace bririlin.unity.ui
 			return fonts_.Count > 0 ? fonts_.Peek() : DEFAULT_FONT;
 		}
 
-		/// <summary>Width in game units: half-width characters take half the font size.</summary>
+		/// <summary>Width in game units: half-width characters take half the font size, a picture tag a full-width letter's, other tags none.</summary>
 		public int StringWidth(string s)
 		{
 			int w = 0;
-			foreach (char c in s) {
+			foreach (char c in TAG.Replace(s, m => m.Groups[2].Value == "pic" ? "\u3000" : "")) {
 				w += CharWidth(c, GetFontSize());
 			}
 			return w;
@@ -146,14 +150,51 @@ namespace bririlin.unity.ui
 			}
 		}
 
+		/// <summary>
+		/// The text, its tags taken as tags: &lt;co=rrggbb&gt; or &lt;co=r,g,b&gt; colours what follows up
+		/// to &lt;/co&gt;, &lt;pic=name&gt; draws a picture a letter wide; others (an unfilled &lt;0&gt;) draw nothing.
+		/// </summary>
 		public void DrawString(string s, float x, float y, int anchor)
 		{
 			float w = StringWidth(s);
 			float h = GetFontSize();
 			Anchor(ref x, ref y, w, h, anchor);
 			if (!InClip(x, y, w, h)) return;
-			UnityEngine.GUI.color = ToEngineColor(color_);
-			UnityEngine.GUI.Label(ToScreen(x, y, w, h), s);
+			int color = color_;
+			int at = 0;
+			foreach (Match m in TAG.Matches(s)) {
+				x = DrawPlain(s.Substring(at, m.Index - at), x, y);
+				at = m.Index + m.Length;
+				if (m.Groups[2].Value == "co") {
+					color_ = m.Groups[1].Value == "/" ? color : TagColor(m.Groups[3].Value.Substring(1));
+				} else if (m.Groups[2].Value == "pic") {
+					DrawImage(new Image((int)h, (int)h), x, y, (int)h, (int)h, 0, 0);
+					x += h;
+				}
+			}
+			DrawPlain(s.Substring(at), x, y);
+			color_ = color;
+		}
+
+		/// <summary>A colour tag's value: "rrggbb" in hex or "r,g,b".</summary>
+		private static int TagColor(string v)
+		{
+			if (v.Contains(',')) {
+				int[] c = System.Array.ConvertAll(v.Split(','), int.Parse);
+				return GetColorOfRGB(c[0], c[1], c[2]);
+			}
+			return (0xff << 24) | System.Convert.ToInt32(v, 16);
+		}
+
+		/// <summary>Text with no tags at (x, y); where it ends.</summary>
+		private float DrawPlain(string s, float x, float y)
+		{
+			float w = StringWidth(s);
+			if (s.Length > 0) {
+				UnityEngine.GUI.color = ToEngineColor(color_);
+				UnityEngine.GUI.Label(ToScreen(x, y, w, GetFontSize()), s);
+			}
+			return x + w;
 		}
 
 		public void DrawStringBold(string s, float x, float y, int edgeColor, int anchor = 0)
