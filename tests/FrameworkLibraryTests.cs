@@ -187,4 +187,33 @@ public class FrameworkLibraryTests
 		Assert.EndsWith(" [image 10x10]", lines[i - 1]);
 		Assert.DoesNotContain("<pic", Game.Screen());
 	}
+
+	[Fact]
+	public void TheRecordPreferenceRecordsARunThatIsWrittenAtItsEndAndAReplaysSavesGoBackAtItsEnd()
+	{
+		Game.Start();
+		string[] before = Directory.Exists(ActionReplay.FOLDER) ? Directory.GetFiles(ActionReplay.FOLDER) : new string[0];
+		PlayerPrefs.SetString("DEVCMD_REPLAY_RECORD", "on");
+		ActionReplay.Init();
+		// The mode is latched at the first form's start, once a process.
+		ActionReplay.mode_ = ActionReplay.reserveMode_;
+		ActionReplay.records_.Clear();
+		Game.Do("tap 160 324");
+		GameObject.Quit();
+		ActionReplay.mode_ = ActionReplay.Modes.None;
+		string file = Directory.GetFiles(ActionReplay.FOLDER).Except(before).Single();
+
+		PlayerPrefs.SetString("DEVCMD_REPLAY_RECORD", "off");
+		PlayerPrefs.SetString("DEVCMD_REPLAY_PLAY", Path.GetFileNameWithoutExtension(file));
+		string mine = Path.Combine(Application.persistentDataPath, Application.productName, "rs", "mine.dat");
+		System.IO.File.WriteAllText(mine, "mine");
+		ActionReplay.Init();
+		System.IO.File.Delete(file);
+		Assert.Equal(ActionReplay.Modes.Play, ActionReplay.reserveMode_);
+		Assert.Contains(ActionReplay.replay_, r => r.buttonUp_[0]);
+		Assert.False(System.IO.File.Exists(mine));
+		Game.Current = Player.Start();
+		GameObject.Quit();
+		Assert.Equal("mine", System.IO.File.ReadAllText(mine));
+	}
 }

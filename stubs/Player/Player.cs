@@ -33,6 +33,10 @@ public static class Player
 			Input.SetKey(key, false);
 			GameObject.RunFrame();
 			break;
+		case "pref":
+			string[] kv = w[1].Split(' ', 2);
+			PlayerPrefs.SetString(kv[0], kv.Length > 1 ? kv[1] : "");
+			break;
 		case "text":
 			BririlinPlugin.TextAnswers.Enqueue(w.Length > 1 ? w[1] : null);
 			break;

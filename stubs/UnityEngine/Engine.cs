@@ -256,12 +256,37 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>The device's preferences: nothing has been set on it, so each read gives its default.</summary>
+	/// <summary>The device's preferences: what is set is kept from one start to the next, a "key, tab, value" line each in prefs.txt of the save folder.</summary>
 	public static class PlayerPrefs
 	{
 		public static string GetString(string key, string defaultValue)
 		{
-			return defaultValue;
+			string value;
+			return Read().TryGetValue(key, out value) ? value : defaultValue;
+		}
+
+		public static void SetString(string key, string value)
+		{
+			Dictionary<string, string> prefs = Read();
+			prefs[key] = value;
+			System.IO.File.WriteAllLines(PrefsFile(), System.Linq.Enumerable.Select(prefs, p => p.Key + "\t" + p.Value));
+		}
+
+		private static string PrefsFile()
+		{
+			return System.IO.Path.Combine(Application.persistentDataPath, "prefs.txt");
+		}
+
+		private static Dictionary<string, string> Read()
+		{
+			Dictionary<string, string> prefs = new Dictionary<string, string>();
+			if (System.IO.File.Exists(PrefsFile())) {
+				foreach (string line in System.IO.File.ReadAllLines(PrefsFile())) {
+					string[] kv = line.Split('\t', 2);
+					prefs[kv[0]] = kv.Length > 1 ? kv[1] : "";
+				}
+			}
+			return prefs;
 		}
 	}
 

@@ -36,6 +36,8 @@ public class ActionReplay {
 	internal static List<Record> oldReplay_ = null;
 	static bool start_ = false;
 	static bool backupExist_ = false;
+	/// <summary>The folder of the recordings, relative to the working directory.</summary>
+	internal static readonly string FOLDER = Path.Combine( "Assets", "Resources", "Replay" );
 	//
 	public static Modes Mode {
 		get {
@@ -57,10 +59,9 @@ public class ActionReplay {
 		}
 		reserveMode_ = Modes.None;
 		if( CheckReplayFile() ) {
-			string folder = "Assets\\Resources\\Replay";
-			if( Directory.Exists( folder ) ) {
-				string file = folder + "\\" + PlayerPrefs.GetString(
-				  "DEVCMD_REPLAY_PLAY", "") + ".bin";
+			if( Directory.Exists( FOLDER ) ) {
+				string file = Path.Combine( FOLDER, PlayerPrefs.GetString(
+				  "DEVCMD_REPLAY_PLAY", "") + ".bin" );
 				if( File.Exists( file ) ) {
 					Load( File.ReadAllBytes( file ) );
 					reserveMode_ = Modes.Play; } } }
@@ -223,10 +224,8 @@ public class ActionReplay {
 	internal static bool CheckReplayFile() {
 		string name = PlayerPrefs.GetString( "DEVCMD_REPLAY_PLAY", "" );
 		if( name.Length > 0 ) {
-			// The path is relative to the working directory and uses backslash separators.
-			string folder = "Assets\\Resources\\Replay";
-			if( Directory.Exists( folder ) ) {
-				if( File.Exists( folder + "\\" + name + ".bin" ) ) {
+			if( Directory.Exists( FOLDER ) ) {
+				if( File.Exists( Path.Combine( FOLDER, name + ".bin" ) ) ) {
 					return true; } } }
 		return false;
 	}

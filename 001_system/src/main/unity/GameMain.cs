@@ -51,6 +51,14 @@ namespace main.unity
 			service.SaveAll();
 			service.Finish();
 			system.lobi.MyLobi.GetInstance().Finish();
+			// A recording goes to the replay folder under its time; the saves a replay swapped in go back.
+			if (ActionReplay.mode_ == ActionReplay.Modes.Record) {
+				string name = System.DateTime.Now.ToString("yyyyMMddHHmmss");
+				System.IO.Directory.CreateDirectory(ActionReplay.FOLDER);
+				System.IO.File.WriteAllBytes(System.IO.Path.Combine(ActionReplay.FOLDER, name + ".bin"), ActionReplay.Save());
+				bririlin.unity.util.Log.Info("[replay] recorded " + name);
+			}
+			ActionReplay.Restore();
 		}
 
 		/// <summary>Whether any form is left to run.</summary>
