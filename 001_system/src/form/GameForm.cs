@@ -40,7 +40,7 @@ namespace form
 
 		public override bool Init()
 		{
-			// A mode set while the game screen was away (the debug menu's moving) holds.
+			// A mode set before the screen starts (moving a building, the debug menu's moving) stays.
 			ChangeMode(mode_);
 			apdat_.LoadMapResource(apdat_.mapFactory_);
 			system.install.MyInstall.GetInstance().LaunchBonusFlow();
