@@ -12,7 +12,11 @@ public static class Game
 
 	public static main.unity.GameMain Start()
 	{
-		// The running game ends (and saves) in its own folder before the new one is set.
+		// The running game ends (and saves) in its own folder before the new one is set, its
+		// start-up worker too, which would otherwise write its saves into the new folder.
+		if (Current != null) {
+			WaitForStartUp();
+		}
 		GameObject.Quit();
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "rt-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Application.persistentDataPath);
