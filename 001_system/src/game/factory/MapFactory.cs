@@ -26,13 +26,12 @@ namespace game.factory
 			size_ = site_ + extention;
 		}
 
-		/// <summary>Writes what play changes on the grounds: the buildings (entries may be null).</summary>
+		/// <summary>Writes what play changes on the grounds: the buildings.</summary>
 		public void Write(OutputStream os, List<Car> garage)
 		{
 			StreamUtil.WriteInt(os, buildings_.Size());
 			foreach (object o in buildings_) {
-				StreamUtil.WriteBoolean(os, o != null);
-				((Building)o)?.Write(os, garage);
+				((Building)o).Write(os, garage);
 			}
 		}
 
@@ -41,7 +40,7 @@ namespace game.factory
 		{
 			java.util.Vector buildings = new java.util.Vector();
 			for (int i = StreamUtil.ReadInt(s); i > 0; i--) {
-				buildings.AddElement(StreamUtil.ReadBoolean(s) ? Building.Read(s, garage) : null);
+				buildings.AddElement(Building.Read(s, garage));
 			}
 			return buildings;
 		}

@@ -44,11 +44,11 @@ namespace game.map
 			model_ = model;
 		}
 
-		/// <summary>Writes the building; its car as its place in the garage (-1 none), its cell as {column, row} of its map piece (-1 none).</summary>
+		/// <summary>Writes the building; its car as its place in the garage (-1 none), its cell as {column, row} of its map piece.</summary>
 		public void Write(OutputStream os, List<Car> garage)
 		{
-			MapChip chip = mapchip_ as MapChip;
-			main.SaveData.WriteInts(os, new int[] { model_.id_, level_, crop_, sponsor_, garage.IndexOf(car_), chip == null ? -1 : chip.xi_, chip == null ? -1 : chip.yi_,
+			MapChip chip = (MapChip)mapchip_;
+			main.SaveData.WriteInts(os, new int[] { model_.id_, level_, crop_, sponsor_, garage.IndexOf(car_), chip.xi_, chip.yi_,
 				isUpgrade_ ? 1 : 0, isToggle_ ? 1 : 0, linkedGate_ ? 1 : 0, speedUp_ ? 1 : 0 });
 			foreach (long t in new long[] { progressConstructTime_, progressUpgradeTime_, speedUpTime_, speedUpLastTime_, lastTime_ }) {
 				StreamUtil.WriteLong(os, t);
@@ -64,9 +64,7 @@ namespace game.map
 			b.crop_ = v[2];
 			b.sponsor_ = v[3];
 			b.car_ = v[4] < 0 ? null : garage[v[4]];
-			if (v[5] >= 0) {
-				b.mapchip_ = new MapChip { xi_ = v[5], yi_ = v[6] };
-			}
+			b.mapchip_ = new MapChip { xi_ = v[5], yi_ = v[6], model_ = b.model_ };
 			b.isUpgrade_ = v[7] != 0;
 			b.isToggle_ = v[8] != 0;
 			b.linkedGate_ = v[9] != 0;
