@@ -8,7 +8,7 @@ using Xunit;
 /// <summary>The debug menu's previews and editors, each opened from its row of the list.</summary>
 public class DebugStateTests
 {
-	private const int ROW_CAR_GET = 18, ROW_COURSE = 33, ROW_SKILL = 41, ROW_CAR_REINFORCE = 49, ROW_ATLAS_HINT = 53, ROW_GIFT = 60, ROW_LEVEL_UP = 61, ROW_NEWS = 63;
+	private const int ROW_CAR_GET = 18, ROW_MEC_SKILL = 19, ROW_COURSE = 33, ROW_SKILL = 41, ROW_CAR_REINFORCE = 49, ROW_ATLAS_HINT = 53, ROW_GIFT = 60, ROW_LEVEL_UP = 61, ROW_NEWS = 63;
 
 	/// <summary>
 	/// A new game with the race menu's debug key pressed, the list's cursor moved to row from row 0 and decided;
@@ -67,6 +67,27 @@ public class DebugStateTests
 		Assert.Contains("+4", Game.Screen());
 		Game.Do("key LeftArrow", "wait 1");
 		Assert.Equal(speed, car.GetSpeck(1));
+	}
+
+	[Fact]
+	public void MechanicSkillsWorkOnTheCrewAndTheRaceRunsOn()
+	{
+		// ヒートアップ, the row's first skill, cheers the crew up.
+		AppData a = OpenRow(ROW_MEC_SKILL, 0, true);
+		data.Character hayate = a.characters_[1];
+		Assert.Equal(1, hayate.tension_);
+		// 手当て (right of it) fills the stamina, 勉強会 (left of it) raises each figure by one.
+		hayate.energy_ = 10;
+		int[] status = (int[])hayate.status_.Clone();
+		foreach (string skill in new[] { "key RightArrow", "key LeftArrow" }) {
+			Game.Do("key Escape", "wait 2", "tap 40 470", "wait 2", "key Alpha0", "wait 2");
+			Game.Do(Enumerable.Repeat("key DownArrow", ROW_MEC_SKILL).Append(skill).ToArray());
+			Game.Do("key Return", "wait 5");
+		}
+		Assert.Equal(hayate.GetEnergyMax(), hayate.energy_);
+		Assert.Equal(status.Select(s => s + 1), hayate.status_);
+		Game.Do("key Escape", "wait 20");
+		Assert.Equal(RaceForm.STATE_RACE, Assert.IsType<RaceForm>(Game.Top()).state_);
 	}
 
 	[Fact]

@@ -97,14 +97,14 @@ namespace main
 		/// <summary>The person of a character on the grounds, who comes onto them when first asked for.</summary>
 		public Human SearchHuman(int charaId)
 		{
-			for (int i = 0; i < allHumans_.Size(); i++) {
-				Human h = (Human)allHumans_.ElementAt(i);
+			for (int i = 0; i < humans_[0].Size(); i++) {
+				Human h = (Human)humans_[0].ElementAt(i);
 				if (h.driver_ != null && h.driver_.id_ == charaId) {
 					return h;
 				}
 			}
 			Human human = new Human(0, charaId);
-			allHumans_.AddElement(human);
+			humans_[0].AddElement(human);
 			return human;
 		}
 

@@ -26,6 +26,7 @@ namespace main
 
 		public RaceForm frmRace_;
 		public Map mapRace_;
+		/// <summary>People by place: [0] the grounds' (SearchHuman), [1] the racers.</summary>
 		public Vector[] humans_ = { new Vector(), new Vector() };
 		public Vector allHumans_ = new Vector();
 		/// <summary>A layout of the race atlas saved from an earlier run; none is shipped.</summary>

@@ -47,11 +47,12 @@ namespace main
 			get { return System.Array.FindAll(itemData_, i => i != null && i.IsUsable()); }
 		}
 
-		/// <summary>Lays the open game's grounds out (its map and site from the save) with the buildings given.</summary>
+		/// <summary>Lays the open game's grounds out (its map and site from the save) with the buildings given; its people come onto it afresh, as they are asked for.</summary>
 		public void LoadFactory(java.util.Vector buildings)
 		{
 			mapFactory_ = new game.factory.MapFactory(save_.ints[SAVE_FACTORY], save_.ints[SAVE_EXTENTION]);
 			mapFactory_.buildings_ = buildings;
+			humans_[0] = new java.util.Vector();
 		}
 
 		/// <summary>Moves the team to the grounds' map number with its buildings; false when they do not all fit on its site.</summary>
