@@ -163,6 +163,22 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void ARepairOrderedBeforeAQuitEndsAtTheNextStartOnTheTimeThatPassed()
+	{
+		AppData a = NewGame();
+		a.garage_[0].durability_ = 40;
+		OpenTalent(1);
+		Game.Do("key Return", "wait 60");
+		// The clock moves on with no frame of the game screen, and the program ends.
+		a.save_.lngs[3] += game.Group.GetRepairTime(a.garage_[0]);
+		Game.Current = Player.Start();
+		Game.Do("wait 70", "key Return", "wait 2");
+		a = AppData.GetInstance();
+		Assert.Equal(a.garage_[0].GetSpeck(0), a.garage_[0].durability_);
+		Assert.Contains("修理が終わりました", Game.Screen());
+	}
+
+	[Fact]
 	public void AnItemFromTheTalentMenuFillsTheMembersEnergyByItsOwnData()
 	{
 		AppData a = NewGame();

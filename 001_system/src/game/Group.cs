@@ -36,6 +36,7 @@ namespace game
 		{
 			main.SaveData.WriteInts(os, new int[] { id_, driver_, garage.IndexOf(car_), garage.IndexOf(repair_), mecWork_ });
 			StreamUtil.WriteLong(os, mecTime_);
+			StreamUtil.WriteLong(os, lastTime_);
 			main.SaveData.WriteInts(os, main.Util.IntegerVectorToIntAry(mechanic_));
 		}
 
@@ -48,6 +49,7 @@ namespace game
 			g.repair_ = v[3] < 0 ? null : garage[v[3]];
 			g.mecWork_ = v[4];
 			g.mecTime_ = StreamUtil.ReadLong(s);
+			g.lastTime_ = StreamUtil.ReadLong(s);
 			foreach (int m in main.SaveData.ReadInts(s)) {
 				g.mechanic_.AddElement(new JInteger(m));
 			}
