@@ -21,18 +21,27 @@ public class SubFormTests
 	}
 
 	[Fact]
-	public void CarShopSellsAKitForItsPriceAndRefusesOneBeyondTheMoney()
+	public void CarShopSellsACarIntoTheGarageWithItsKitAndRefusesOneBeyondTheMoneyOrTheGarage()
 	{
 		AppData a = NewGame();
 		Open(new SubForm(SubForm.TYPE_CAR_SHOP));
 		Assert.Contains("ベーシックセダン", Game.Screen());
 		Game.Do("key Return", "wait 1", "key Return", "wait 2");
 		Assert.Equal(100000, a.save_.lngs[0]);
-		Assert.Equal("ベーシックセダン", Assert.Single(a.store_.stock_).GetName());
+		Car car = a.garage_[1];
+		Assert.Same(car, Assert.Single(a.store_.stock_).Get<CarKit>().GetCar());
+		Assert.Equal("ベーシックセダン", car.GetData().name_);
+		Assert.Equal(new[] { 0, 100 }, new[] { car.state_, car.durability_ });
 		Game.Do("key DownArrow", "key Return", "wait 1", "key Return", "wait 2");
 		Assert.Contains("お金が足りません", Game.Screen());
 		Assert.Equal(100000, a.save_.lngs[0]);
 		Assert.Single(a.store_.stock_);
+		// The garage holds a car for each crew and two more.
+		a.garage_.Add(car);
+		Game.Do("key Return", "wait 1", "key UpArrow", "key Return", "wait 1", "key Return", "wait 2");
+		Assert.Contains("ガレージがいっぱいです", Game.Screen());
+		Assert.Equal(100000, a.save_.lngs[0]);
+		Assert.Equal(3, a.garage_.Count);
 	}
 
 	[Fact]

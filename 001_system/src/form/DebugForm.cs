@@ -839,28 +839,7 @@ namespace form {
                             getCarIndex_ = (getCarIndex_ + 1 + carList_.Length) % carList_.Length;
                         }
                         if (canvas_.CheckKeyPulse(1048576)) {
-                            int id = carList_[getCarIndex_];
-                            CarData carData = apdat_.carData_[id];
-                            // devcnt_ numbers the generated name. ints[19] supplies the new car's
-                            // id and is advanced afterwards.
-                            carData.devcnt_++;
-                            Car car = new Car(0, apdat_.save_.ints[19], id, 0);
-                            car.color_ = apdat_.teamData_[0].color_;
-                            // Copies all 28 spec slots from the car data; durability then starts
-                            // at spec 0.
-                            for (int i = 0; i < 28; i++) {
-                                car.speck_[i] = carData.GetSpeck(i, null, false, true);
-                            }
-                            car.durability_ = car.GetSpeck(0);
-                            if (Jp()) {
-                                car.name_ = carData.omitName_ + apdat_.driveData_[0].name_ + carData.devcnt_;
-                            } else {
-                                car.name_ = carData.omitName_ + " " + apdat_.driveData_[0].name_ + carData.devcnt_;
-                            }
-                            car.ChangeState(0);
-                            // Wraps to 0 after int.MaxValue - 1, because (int.MaxValue - 1 + 1) %
-                            // int.MaxValue is 0.
-                            apdat_.save_.ints[19] = (apdat_.save_.ints[19] + 1) % int.MaxValue;
+                            Car car = apdat_.CreateCar(carList_[getCarIndex_]);
                             // When the garage is at GetCarMax, the new car replaces the last slot
                             // instead of growing the garage.
                             if (apdat_.garage_.Count < apdat_.GetCarMax()) {
@@ -1613,21 +1592,7 @@ namespace form {
                             // as in the car GET row and added as a kit.
                             foreach (CarData car in apdat_.carData_) {
                                 if (car != null && car.bodyStyle_ == i) {
-                                    car.devcnt_++;
-                                    Car myCar = new Car(0, apdat_.save_.ints[19], car.id_, 0);
-                                    myCar.color_ = apdat_.teamData_[0].color_;
-                                    for (int j = 0; j < 28; j++) {
-                                        myCar.speck_[j] = car.GetSpeck(j, null, false, true);
-                                    }
-                                    myCar.durability_ = myCar.GetSpeck(0);
-                                    if (Jp()) {
-                                        myCar.name_ = car.omitName_ + apdat_.driveData_[0].name_ + car.devcnt_;
-                                    } else {
-                                        myCar.name_ = car.omitName_ + " " + apdat_.driveData_[0].name_ + car.devcnt_;
-                                    }
-                                    myCar.ChangeState(0);
-                                    apdat_.save_.ints[19] = (apdat_.save_.ints[19] + 1) % int.MaxValue;
-                                    CarKit kitCar = new CarKit(myCar);
+                                    CarKit kitCar = new CarKit(apdat_.CreateCar(car.id_));
                                     Store.GetInstance().Add(kitCar);
                                     break;
                                 }

@@ -136,7 +136,7 @@ namespace form
 			return true;
 		}
 
-		/// <summary>Pays the row's price and puts a new one of it in the store; a billing item goes to the app store.</summary>
+		/// <summary>Pays the row's price and puts a new one of it in the store, a car in the garage too (refused when it is full); a billing item goes to the app store.</summary>
 		private bool Buy(DataPack p)
 		{
 			ItemData item = p.Get<ItemData>();
@@ -151,6 +151,9 @@ namespace form
 			}
 			if (store_.GetTotal() >= store_.GetMax()) {
 				return Push(LT("持ち物がいっぱいです"));
+			}
+			if (p.type_ == DataPack.TYPE_CARKIT && apdat_.garage_.Count >= apdat_.GetCarMax()) {
+				return Push(LT("ガレージがいっぱいです"));
 			}
 			int points, medals;
 			long money = GetPrice(p, out points, out medals);
@@ -174,7 +177,9 @@ namespace form
 			} else if (p.type_ == DataPack.TYPE_PARTS) {
 				store_.Add(new Parts(p.Get<Parts>().GetData(), null), true);
 			} else {
-				store_.Add(new CarKit(new Car(0, apdat_.save_.ints[19]++, p.Get<CarKit>().GetCar().GetData().id_)));
+				Car car = apdat_.CreateCar(p.Get<CarKit>().GetCar().GetData().id_);
+				apdat_.garage_.Add(car);
+				store_.Add(new CarKit(car));
 			}
 			apdat_.AddPopupMessage(0, LT("<0>を購入しました", p.GetName()));
 			return true;

@@ -94,6 +94,33 @@ namespace main
 			return groups_.Length + 2;
 		}
 
+		/// <summary>A new car of the model for the team (the debug menu's and the car shop's), usable and whole, named after the model, the team's first drive and its count.</summary>
+		public Car CreateCar(int id)
+		{
+			CarData carData = carData_[id];
+			// devcnt_ numbers the generated name. ints[19] supplies the new car's
+			// id and is advanced afterwards.
+			carData.devcnt_++;
+			Car car = new Car(0, save_.ints[19], id, 0);
+			car.color_ = teamData_[0].color_;
+			// Copies all 28 spec slots from the car data; durability then starts
+			// at spec 0.
+			for (int i = 0; i < 28; i++) {
+				car.speck_[i] = carData.GetSpeck(i, null, false, true);
+			}
+			car.durability_ = car.GetSpeck(0);
+			if (form.MyFormBase.Jp()) {
+				car.name_ = carData.omitName_ + driveData_[0].name_ + carData.devcnt_;
+			} else {
+				car.name_ = carData.omitName_ + " " + driveData_[0].name_ + carData.devcnt_;
+			}
+			car.ChangeState(0);
+			// Wraps to 0 after int.MaxValue - 1, because (int.MaxValue - 1 + 1) %
+			// int.MaxValue is 0.
+			save_.ints[19] = (save_.ints[19] + 1) % int.MaxValue;
+			return car;
+		}
+
 		/// <summary>The person of a character on the grounds, who comes onto them when first asked for.</summary>
 		public Human SearchHuman(int charaId)
 		{
