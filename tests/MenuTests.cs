@@ -226,6 +226,23 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void TechnologyUpgradePagesOnlyThroughOpenTechnologies()
+	{
+		AppData a = NewGame();
+		a.save_.ints[21] = 30;
+		Game.Do("tap 40 470", "wait 2");
+		Choose(2);
+		Game.Do("key Return", "wait 2", "key RightArrow", "wait 1");
+		Assert.Contains("< 1/1 >", Game.Screen());
+		Game.Do("key Return", "wait 2");
+		Assert.Equal(new[] { 1, 0 }, new[] { a.technologyData_[0].level_, a.technologyData_[1].level_ });
+		// Opened, 空力技術 is the next page and is raised.
+		a.technologyData_[1].ChangeState(1);
+		Game.Do("key Escape", "wait 2", "key Return", "wait 2", "key RightArrow", "key Return", "wait 2");
+		Assert.Equal(1, a.technologyData_[1].level_);
+	}
+
+	[Fact]
 	public void ItemDialogSellsForMedalsOnlyWhenThereAreEnoughAndHandsTheItemOver()
 	{
 		AppData a = NewGame();

@@ -8,9 +8,10 @@ namespace data
 		public int level_;
 		public int levelLimit_;
 
+		/// <summary>The level research can raise it to; 0 while it is not open (state 0).</summary>
 		public int GetLevelLimit(object arg)
 		{
-			return levelLimit_;
+			return state_ == 0 ? 0 : levelLimit_;
 		}
 
 		public override void Write(OutputStream os)
