@@ -55,7 +55,7 @@ public class BillingTests
 		Assert.Equal(240 + 60 + 100 + 400 + 120, ad.GetMedal());
 		Assert.Equal(new[] { 0, 0 }, new[] { ad.itemData_[6].saleNum_, ad.itemData_[7].saleNum_ });
 		Assert.Equal(3, ad.itemData_[3].GetStock());
-		Assert.Contains(ad.store_.stock_, p => p.Get<data.ItemData>() == ad.itemData_[3]);
+		Assert.Contains(ad.store_.GetList(), p => p.Get<data.ItemData>() == ad.itemData_[3]);
 		ad.Push(new form.SubForm(form.SubForm.TYPE_MARKET_RIREKI));
 		Game.Do("wait 2");
 		Assert.Contains("季節の得々ﾊﾟｯｸ", Game.Screen());

@@ -51,7 +51,7 @@ public class GameCoreTests
 		Assert.Equal(new[] { 5, 1, 2 }, new[] { a.garage_[1].id_, a.garage_[1].GetData().id_, a.garage_[1].grade_ });
 		Assert.Equal(a.partsData_[0], a.garage_[1].parts_[1].GetData());
 		Assert.Equal(a.characters_[2], a.groups_[0].GetMembers()[1]);
-		Assert.Equal(new[] { "ニトロ", "ベーシックセダン" }, a.store_.stock_.ConvertAll(p => p.GetName()));
+		Assert.Equal(new[] { "ベーシックセダン", "ニトロ" }, a.store_.GetList().ConvertAll(p => p.GetName()));
 	}
 
 	[Fact]

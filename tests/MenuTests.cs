@@ -282,11 +282,24 @@ public class MenuTests
 		AppData a = NewGame();
 		OpenDebug(a);
 		Choose(34);
-		Assert.Empty(a.store_.stock_);
+		Assert.Empty(a.store_.GetList());
 		Choose(6);
 		a.RemoveAllMenuForms();
 		Game.Do("wait 1", "tap 40 470");
-		Assert.Equal(1, Assert.Single(a.store_.stock_).Get<data.ItemData>().category_);
+		Assert.Equal(1, Assert.Single(a.store_.GetList()).Get<data.ItemData>().category_);
 		Assert.Equal(6, a.mapFactory_.size_);
+	}
+
+	[Fact]
+	public void TheStoreListsTheOrbsAndTheBananaThatDebugRowsAddToTheStock()
+	{
+		AppData a = NewGame();
+		OpenDebug(a);
+		Game.Do(Enumerable.Repeat("key DownArrow", 17).Append("key RightArrow").ToArray());
+		Choose(31);
+		a.Push(new SubForm(SubForm.TYPE_STORE));
+		Game.Do("wait 2");
+		Assert.Contains(" レッドオーブ", Game.Screen());
+		Assert.Contains(" バナナ", Game.Screen());
 	}
 }

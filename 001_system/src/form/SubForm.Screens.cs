@@ -498,9 +498,6 @@ namespace form
 		private void UseItem(ItemData item, Character chara)
 		{
 			item.SubStock(1);
-			if (item.GetStock() <= 0) {
-				store_.stock_.RemoveAll(p => p != null && p.Get<ItemData>() == item);
-			}
 			int percent = item.data_[0][0];
 			if (chara != null) {
 				chara.energy_ = main.AppData.ClampMax(chara.energy_ + chara.GetEnergyMax() * percent / 100, chara.GetEnergyMax());

@@ -30,9 +30,10 @@ namespace form
 			dataTable_ = new List<DataTable>();
 			List<string> names = new List<string>();
 			if (type_ == 95) {
-				AddPage(names, LT("キット"), store_.stock_.FindAll(p => p != null && p.type_ == DataPack.TYPE_CARKIT));
-				AddPage(names, LT("パーツ"), store_.stock_.FindAll(p => p != null && p.type_ == DataPack.TYPE_PARTS));
-				AddPage(names, LT("アイテム"), store_.stock_.FindAll(p => p != null && p.type_ == DataPack.TYPE_ITEM && GetPrice(p, out _, out _) > 0));
+				List<DataPack> all = store_.GetList();
+				AddPage(names, LT("キット"), all.FindAll(p => p.type_ == DataPack.TYPE_CARKIT));
+				AddPage(names, LT("パーツ"), all.FindAll(p => p.type_ == DataPack.TYPE_PARTS));
+				AddPage(names, LT("アイテム"), all.FindAll(p => p.type_ == DataPack.TYPE_ITEM && GetPrice(p, out _, out _) > 0));
 			} else if (type_ == TYPE_CAR_SHOP) {
 				List<DataPack> kits = new List<DataPack>();
 				foreach (CarData cd in apdat_.carData_) {
@@ -295,12 +296,7 @@ namespace form
 		{
 			dataTable_ = new List<DataTable>();
 			List<string> names = new List<string>();
-			List<DataPack> all = store_.stock_.FindAll(p => p != null);
-			foreach (DataPack p in all) {
-				if (p.type_ == DataPack.TYPE_ITEM) {
-					p.num_ = p.Get<ItemData>().GetStock();
-				}
-			}
+			List<DataPack> all = store_.GetList();
 			AddPage(names, LT("全て"), all);
 			AddPage(names, LT("アイテム"), all.FindAll(p => p.type_ == DataPack.TYPE_ITEM));
 			AddPage(names, LT("パーツ"), all.FindAll(p => p.type_ == DataPack.TYPE_PARTS));

@@ -27,12 +27,9 @@ namespace game
 			stock_.Add(new DataPack(parts));
 		}
 
-		/// <summary>Adds to an item's stock; an item gets one stock entry, whatever its count.</summary>
+		/// <summary>Adds to an item's stock, which is all that the store keeps of an item.</summary>
 		public void Add(ItemData item, int count)
 		{
-			if (item.GetStock() <= 0 && stock_.Find(p => p != null && p.Get<ItemData>() == item) == null) {
-				stock_.Add(new DataPack(item));
-			}
 			item.AddStock(count);
 		}
 
@@ -44,9 +41,21 @@ namespace game
 			}
 		}
 
+		/// <summary>What the team holds: the kits and parts, then every item whose stock is above 0, counted by its stock.</summary>
+		public List<DataPack> GetList()
+		{
+			List<DataPack> list = stock_.FindAll(p => p != null);
+			foreach (ItemData item in main.AppData.GetInstance().itemData_) {
+				if (item != null && item.GetStock() > 0) {
+					list.Add(new DataPack(item) { num_ = item.GetStock() });
+				}
+			}
+			return list;
+		}
+
 		public int GetTotal()
 		{
-			return stock_.FindAll(p => p != null).Count;
+			return GetList().Count;
 		}
 
 		public int GetMax()
