@@ -53,17 +53,19 @@ public class SubFormTests
 	}
 
 	[Fact]
-	public void BuyBackListsOnlyTheItemsItBuysAndPaysHalfForOne()
+	public void BuyBackListsOnlyTheItemsItBuysPaysHalfForOneAndCountsTheStockLeft()
 	{
 		AppData a = NewGame();
 		a.store_.Add(a.itemData_[2], 5);
-		a.store_.Add(a.itemData_[0], 1);
+		a.store_.Add(a.itemData_[0], 2);
 		Open(new SubForm(95));
 		Game.Do("key RightArrow", "wait 1", "key RightArrow", "wait 1");
 		Assert.DoesNotContain("ＧＰメダル", Game.Screen());
+		Assert.Contains("180,190 ×2", Game.Screen());
 		Game.Do("key Return", "wait 1", "key Return", "wait 2");
 		Assert.Equal(300000 + 250, a.save_.lngs[0]);
-		Assert.Equal(0, a.itemData_[0].GetStock());
+		Assert.Equal(1, a.itemData_[0].GetStock());
+		Assert.Contains("180,190 ×1", Game.Screen());
 	}
 
 	[Fact]

@@ -196,6 +196,7 @@ namespace form
 			ItemData item = p.Get<ItemData>();
 			if (item != null) {
 				item.SubStock(1);
+				p.num_ = item.GetStock();
 			}
 			if (item == null || item.GetStock() <= 0) {
 				store_.stock_.Remove(p);
