@@ -121,6 +121,31 @@ public class ServiceTests
 	}
 
 	[Fact]
+	public void ANameConfirmedWhileTheStartUpRunsTopsTheFriendListUpOnce()
+	{
+		BririlinService s = StartNewGame();
+		for (int i = 0; i < 5; i++) {
+			Regist("Rival");
+		}
+		for (int i = 0; i < 5; i++) {
+			int id = Regist("Taro");
+			s.SetUserId(0);
+			MenuTests.OpenSystemMenu();
+			MenuTests.Choose(3);
+			// The start-up runs on its worker beside the frame that confirms the name, and sees the
+			// user id as it does once the name's registration has given one.
+			s.SetUserId(id);
+			Thread worker = new Thread(s.OnStart);
+			worker.Start();
+			Game.Do("text Taro", "wait 1");
+			worker.Join();
+			Assert.Single(Player.Server.GetRequests(), r => r.StartsWith("friend.php?mode=random&friendid=" + id + "&"));
+			Assert.Equal(5, MyFriend.GetInstance().friendList_.Size());
+			Game.Do("tap 120 470", "wait 2");
+		}
+	}
+
+	[Fact]
 	public void TheFriendListFetchedAtStartSurvivesAContinuedAndANewGame()
 	{
 		StartNewGame();

@@ -139,6 +139,8 @@ namespace system
             {
                 // Any friend registration failure is swallowed so startup still reaches 100
                 // percent.
+                // The friend screen registers under the same lock: the list is topped up once.
+                lock (friend_)
                 try
                 {
                     // BririlinServer登録.

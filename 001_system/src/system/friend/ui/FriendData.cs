@@ -42,6 +42,8 @@ namespace system.friend.ui
 					return;
 				}
 				MyFriend friend = MyFriend.GetInstance();
+				// The start-up's registration takes the same lock: the two runs do not overlap.
+				lock (friend)
 				try {
 					friend.CgiRegistFriend(name, friend.friSave_.ints[1].Get());
 					friend.RefreshFriendList();
