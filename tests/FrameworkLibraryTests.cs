@@ -110,6 +110,8 @@ public class FrameworkLibraryTests
 		Directory.CreateDirectory(rs);
 		string save = Path.Combine(rs, "save.dat");
 		System.IO.File.WriteAllText(save, "recorded");
+		PlayerPrefs.SetString("DEVCMD_REPLAY_RECORD", "on");
+		ActionReplay.Init();
 		DialogForm d = new DialogForm(LibraryFormBase.DIALOG_CHECK, "t", "m", null);
 		d.Push(d);
 		ActionReplay.records_.Clear();
@@ -189,7 +191,7 @@ public class FrameworkLibraryTests
 	}
 
 	[Fact]
-	public void TheRecordPreferenceRecordsARunThatIsWrittenAtItsEndAndAReplaysSavesGoBackAtItsEnd()
+	public void TheRecordPreferenceRecordsARunWhoseReplayStartsFromTheSavesItBeganWithAndAReplaysSavesGoBackAtItsEnd()
 	{
 		Game.Start();
 		string[] before = Directory.Exists(ActionReplay.FOLDER) ? Directory.GetFiles(ActionReplay.FOLDER) : new string[0];
@@ -198,7 +200,7 @@ public class FrameworkLibraryTests
 		// The mode is latched at the first form's start, once a process.
 		ActionReplay.mode_ = ActionReplay.reserveMode_;
 		ActionReplay.records_.Clear();
-		Game.Do("tap 160 324");
+		Game.Do("wait 70", "tap 150 320", "text Taro", "wait 2");
 		GameObject.Quit();
 		ActionReplay.mode_ = ActionReplay.Modes.None;
 		string file = Directory.GetFiles(ActionReplay.FOLDER).Except(before).Single();
@@ -213,7 +215,12 @@ public class FrameworkLibraryTests
 		Assert.Contains(ActionReplay.replay_, r => r.buttonUp_[0]);
 		Assert.False(System.IO.File.Exists(mine));
 		Game.Current = Player.Start();
+		ActionReplay.mode_ = ActionReplay.Modes.Play;
+		Game.Do("wait 70");
+		// The title of the recorded run's start: the new game that the run saved is not there to continue.
+		Assert.DoesNotContain("つづきから", Game.Screen());
 		GameObject.Quit();
+		ActionReplay.mode_ = ActionReplay.Modes.None;
 		Assert.Equal("mine", System.IO.File.ReadAllText(mine));
 	}
 }

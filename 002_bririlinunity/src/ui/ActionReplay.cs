@@ -73,6 +73,11 @@ public class ActionReplay {
 			if( !oldVersion_ ) {
 				replay_.Clear();
 			}
+			// The recording holds the saves as they are at its start, from which its replay starts.
+			string rs = Application.persistentDataPath + "/" +
+			  Application.productName + "/rs";
+			Directory.CreateDirectory( rs );
+			saves_ = Directory.GetFiles( rs, "*.*" ).ToDictionary( Path.GetFileName, File.ReadAllBytes );
 		}
 		if( PlayerPrefs.GetString(
 			  "DEVCMD_REPLAY_CAPTURE", "off") == "on" ) {
@@ -97,13 +102,9 @@ public class ActionReplay {
 		mode_ = reserveMode_;
 	}
 	internal static byte[] Save() {
-		string rs = Application.persistentDataPath + "/" +
-		  Application.productName + "/rs";
-		Directory.CreateDirectory( rs );
-		string[] files = Directory.GetFiles( rs, "*.*" );
 		using( ByteArrayOutputStream a = new ByteArrayOutputStream() ) {
 			// Layout: version 1, record count, six floats, a capture flag, three flags per button,
-			// then every file in the save folder as name and bytes.
+			// then every file that the save folder held when recording began as name and bytes.
 			StreamUtil.WriteInt( a, 1 );
 			StreamUtil.WriteInt( a, records_.Count );
 			foreach( Record r in records_ ) {
@@ -118,11 +119,10 @@ public class ActionReplay {
 					StreamUtil.WriteBoolean( a, r.button_[m] );
 					StreamUtil.WriteBoolean( a, r.buttonDown_[m] );
 					StreamUtil.WriteBoolean( a, r.buttonUp_[m] ); } }
-			StreamUtil.WriteInt( a, files.Length );
-			foreach( var f in files ) {
-				byte[] d = File.ReadAllBytes( f );
-				StreamUtil.WriteString( a, Path.GetFileName( f ) );
-				StreamUtil.Write( a, d, true );  }
+			StreamUtil.WriteInt( a, saves_.Count );
+			foreach( var f in saves_ ) {
+				StreamUtil.WriteString( a, f.Key );
+				StreamUtil.Write( a, f.Value, true );  }
 			return a.ToByteArray();
 		}
 	}
@@ -230,6 +230,8 @@ public class ActionReplay {
 		return false;
 	}
 	static Dictionary<string, byte[]> backup_ =
+	  new Dictionary<string, byte[]>();
+	static Dictionary<string, byte[]> saves_ =
 	  new Dictionary<string, byte[]>();
 }
 }
