@@ -223,6 +223,28 @@ public class GameCoreTests
 		Assert.Equal(SubForm.TYPE_STORE, Assert.IsType<SubForm>(Game.Top()).type_);
 	}
 
+	/// <summary>A finished building of model on the grounds' first cell, where the game screen's cursor starts, opened by decide.</summary>
+	private static game.map.Building OpenBuilding(AppData a, int model)
+	{
+		game.map.Building b = new game.map.Building(a.chipModels_[model]);
+		b.BuildEnd(false);
+		a.mapFactory_.Place(b);
+		Game.Do("wait 1", "key Return", "wait 2");
+		return b;
+	}
+
+	[Fact]
+	public void TheShopOffersItsTwoActionsAndTheSecondOpensTheEntryList()
+	{
+		AppData a = StartNewGame();
+		OpenBuilding(a, 249);
+		Assert.Contains("> エサを買い", Game.Screen());
+		Assert.Contains("  レースに申し込む", Game.Screen());
+		Game.Do("key DownArrow", "key Return", "wait 2");
+		SubForm list = Assert.IsType<SubForm>(Game.Top());
+		Assert.Equal(new[] { SubForm.TYPE_ENTRY_LIST, 1 }, new[] { list.type_, list.arg1_ });
+	}
+
 	[Fact]
 	public void GroundsModesMoveTheTeamWidenTheSiteAndMoveABuildingAndAreSaved()
 	{

@@ -170,6 +170,9 @@ namespace form
 			case TYPE_EVOLUTION_SELECT:
 				return TYPE_STORE_Update();
 			case TYPE_BUILD_INFO:
+				if (GetBuildingChoices() != null) {
+					ScrollControl(2, 2);
+				}
 				return TYPE_BUILD_INFO_Update();
 			case TYPE_HEAD_SELECT:
 				return TYPE_HEAD_SELECT_Update();
@@ -636,9 +639,20 @@ namespace form
 				} else {
 					lines.Add(LT("アップグレード費用") + " " + YEN(building_.GetUpgradeCost(-1)));
 				}
+				if (GetBuildingChoices() != null) {
+					DrawRows(g, title, lines[0], GetBuildingChoices(), lines.GetRange(1, lines.Count - 1));
+					return true;
+				}
 			}
 			DrawLines(g, title, lines);
 			return true;
+		}
+
+		/// <summary>The two actions that select_ chooses between on the shop's and the parking building's screen, as the model's explain text names them; null for other buildings.</summary>
+		private List<string> GetBuildingChoices()
+		{
+			int id = building_ == null ? -1 : building_.model_.id_;
+			return id == 249 || id == 254 ? new List<string>(building_.model_.explain_.Split('、')) : null;
 		}
 
 		/// <summary>Starts building model on a free cell of the grounds for its price and one of its stock; the screen then shows the new building.</summary>
