@@ -246,6 +246,56 @@ public class GameCoreTests
 	}
 
 	[Fact]
+	public void TheTrainingBuildingTrainsTheChosenMechanicForItsCostUntilTheClockEndsIt()
+	{
+		AppData a = StartNewGame();
+		game.map.Building b = OpenBuilding(a, 208);
+		data.Character minami = a.characters_[2];
+		int level = minami.level_;
+		Game.Do("key Return", "wait 2", "key Return", "key Escape", "wait 2");
+		Assert.Equal(-1, b.laboTask_.type_);
+		Game.Do("key Return", "wait 2");
+		Assert.Contains("ミナミ Lv" + level, Game.Screen());
+		Game.Do("key Return", "key DownArrow", "key Return", "wait 2");
+		Assert.Equal(300000 - b.GetTrainingCost(), a.save_.lngs[0]);
+		Assert.Equal(1, b.laboTask_.type_);
+		a.save_.lngs[3] += b.laboTask_.GetRemainingTime();
+		Game.Do("wait 2");
+		Assert.Equal(level + 1, minami.level_);
+	}
+
+	[Fact]
+	public void TheOfficeListsItsSponsorFirstAndMakesTheChosenOneItsSponsor()
+	{
+		AppData a = StartNewGame();
+		game.map.Building b = OpenBuilding(a, 221);
+		b.level_ = 2;
+		b.sponsor_ = 0;
+		a.sponsorData_[1].ChangeState(1);
+		Game.Do("key Return", "wait 2", "key Escape", "wait 2");
+		Assert.Equal(0, b.sponsor_);
+		Game.Do("key Return", "wait 2", "key DownArrow", "key DownArrow", "key Return", "wait 2");
+		Assert.Equal(1, b.sponsor_);
+		Assert.IsType<GameForm>(Game.Top());
+		Game.Do("key Return", "wait 2", "key Return", "wait 2");
+		Assert.Equal(1, Assert.IsType<SubForm>(Game.Top()).list1_[0]);
+		Assert.Contains("自動車メーカー", Game.Screen());
+	}
+
+	[Fact]
+	public void TheStatueParksTheChosenCar()
+	{
+		AppData a = StartNewGame();
+		a.garage_.Add(new game.Car(0, 5, 1));
+		game.map.Building b = OpenBuilding(a, 241);
+		Game.Do("key Return", "wait 2");
+		Assert.Contains("スポーツクーペ", Game.Screen());
+		Game.Do("key DownArrow", "key Return", "wait 2");
+		Assert.Same(a.garage_[1], b.car_);
+		Assert.IsType<GameForm>(Game.Top());
+	}
+
+	[Fact]
 	public void GroundsModesMoveTheTeamWidenTheSiteAndMoveABuildingAndAreSaved()
 	{
 		AppData a = StartNewGame();

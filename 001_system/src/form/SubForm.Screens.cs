@@ -146,6 +146,19 @@ namespace form
 					return Refuse(LT("エントリーできるレースがありません"));
 				}
 				break;
+			case TYPE_MEC_TRAINING_MEMBER:
+				List<int> mechanics = new List<int>();
+				foreach (Group gr in apdat_.groups_) {
+					mechanics.AddRange(main.Util.IntegerVectorToIntAry(gr.mechanic_));
+				}
+				list1_ = mechanics.ToArray();
+				list2_ = System.Array.ConvertAll(list1_, m => -1);
+				break;
+			case TYPE_PARKING_SELECT:
+				// The parking building offers the cars parked nowhere, the statue the garage's cars not in state 1.
+				List<Car> cars = building_.model_.id_ == 254 ? apdat_.GetParkingCarList(null) : apdat_.garage_.FindAll(c => c.state_ != 1);
+				list1_ = cars.ConvertAll(c => apdat_.garage_.IndexOf(c)).ToArray();
+				break;
 			}
 			return true;
 		}
@@ -174,6 +187,10 @@ namespace form
 					ScrollControl(2, 2);
 				}
 				return TYPE_BUILD_INFO_Update();
+			case TYPE_MEC_TRAINING_MEMBER:
+			case TYPE_PARKING_SELECT:
+			case 27:
+				return BuildingChoiceUpdate();
 			case TYPE_HEAD_SELECT:
 				return TYPE_HEAD_SELECT_Update();
 			case TYPE_EQUIP_PARTS:
@@ -259,6 +276,20 @@ namespace form
 				break;
 			case TYPE_ENTRY_LIST:
 				TYPE_ENTRY_LIST_Draw(g);
+				break;
+			case TYPE_MEC_TRAINING_MEMBER:
+				List<string> rows = new List<string>();
+				for (int i = 0; i < list1_.Length; i++) {
+					rows.Add((list2_[i] == -1 ? "  " : "* ") + apdat_.characters_[list1_[i]].name_ + " Lv" + apdat_.characters_[list1_[i]].level_);
+				}
+				rows.Add(LT("教育を開始") + " " + YEN(GetTrainingCost()));
+				DrawChoices(g, LT("メカニックの教育"), rows);
+				break;
+			case TYPE_PARKING_SELECT:
+				DrawChoices(g, LT("駐車する車"), System.Array.ConvertAll(list1_, c => apdat_.garage_[c].name_));
+				break;
+			case 27:
+				DrawChoices(g, LT("スポンサー"), System.Array.ConvertAll(list1_, s => apdat_.sponsorData_[s].name_));
 				break;
 			default:
 				return DrawPlainScreen(g);
@@ -636,8 +667,13 @@ namespace form
 					lines.Add(LT("建設中 残り<0>分", (building_.model_.GetBuildTime() - building_.progressConstructTime_) / 60000));
 				} else if (building_.isUpgrade_) {
 					lines.Add(LT("アップグレード中 残り<0>分", (building_.GetUpgradeTime(-1) - building_.progressUpgradeTime_) / 60000));
+				} else if (building_.laboTask_.type_ != -1) {
+					lines.Add(LT("教育中 残り<0>分", building_.laboTask_.GetRemainingTime() / 60000));
 				} else {
 					lines.Add(LT("アップグレード費用") + " " + YEN(building_.GetUpgradeCost(-1)));
+				}
+				if (building_.car_ != null) {
+					lines.Add(LT("駐車中") + " " + building_.car_.name_);
 				}
 				if (GetBuildingChoices() != null) {
 					DrawRows(g, title, lines[0], GetBuildingChoices(), lines.GetRange(1, lines.Count - 1));
@@ -653,6 +689,38 @@ namespace form
 		{
 			int id = building_ == null ? -1 : building_.model_.id_;
 			return id == 249 || id == 254 ? new List<string>(building_.model_.explain_.Split('、')) : null;
+		}
+
+		/// <summary>
+		/// The pickers a building's action opens. Mechanic training: decide puts a mechanic in
+		/// its slot or takes them out, the last row starts with those chosen. Sponsors: decide
+		/// gives the office the sponsor. Parking: decide parks the car.
+		/// </summary>
+		private bool BuildingChoiceUpdate()
+		{
+			ScrollControl(list1_.Length + (type_ == TYPE_MEC_TRAINING_MEMBER ? 1 : 0), list1_.Length + 1);
+			if (canvas_.CheckKeyPulse(KeyCode.A)) {
+				if (type_ == 27) {
+					building_.sponsor_ = list1_[select_];
+					return Pop(select_);
+				} else if (type_ == TYPE_PARKING_SELECT) {
+					building_.car_ = apdat_.garage_[list1_[select_]];
+					return Pop(1);
+				} else if (select_ < list1_.Length) {
+					list2_[select_] = list2_[select_] == -1 ? list1_[select_] : -1;
+				} else if (!apdat_.CheckMoney(GetTrainingCost())) {
+					return Push(LT("お金が足りません"), 0, GetTrainingCost());
+				} else if (GetTrainingCost() > 0) {
+					return Pop(0);
+				}
+			}
+			return !apdat_.IsPushSoftLabel(3) || Pop();
+		}
+
+		/// <summary>What training the mechanics in the slots costs.</summary>
+		private long GetTrainingCost()
+		{
+			return building_.GetTrainingCost() * System.Array.FindAll(list2_, m => m != -1).Length;
 		}
 
 		/// <summary>Starts building model on a free cell of the grounds for its price and one of its stock; the screen then shows the new building.</summary>
