@@ -296,6 +296,17 @@ public class GameCoreTests
 	}
 
 	[Fact]
+	public void AnEventShowsOverTheScreenItsCallerOpens()
+	{
+		AppData a = StartNewGame();
+		OpenBuilding(a, 221);
+		Game.Do("key Return", "wait 3");
+		Assert.IsType<bririlin.unity.form.DialogForm>(Game.Top());
+		string screen = Game.Screen();
+		Assert.InRange(screen.IndexOf("地元商店街"), 0, screen.IndexOf("スポンサーの候補が1社あります"));
+	}
+
+	[Fact]
 	public void GroundsModesMoveTheTeamWidenTheSiteAndMoveABuildingAndAreSaved()
 	{
 		AppData a = StartNewGame();

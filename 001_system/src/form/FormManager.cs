@@ -60,6 +60,7 @@ namespace form {
 		/// <summary>更新前処理</summary>
 		protected override void PreUpdate () {
 			base.PreUpdate ();
+			AppData.GetInstance ().PushEvents ();
 
 			FormBase topForm = this.GetTopForm ();
 
