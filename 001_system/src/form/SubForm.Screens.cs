@@ -708,8 +708,6 @@ namespace form
 					return Pop(1);
 				} else if (select_ < list1_.Length) {
 					list2_[select_] = list2_[select_] == -1 ? list1_[select_] : -1;
-				} else if (!apdat_.CheckMoney(GetTrainingCost())) {
-					return Push(LT("お金が足りません"), 0, GetTrainingCost());
 				} else if (GetTrainingCost() > 0) {
 					return Pop(0);
 				}
