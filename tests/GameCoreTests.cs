@@ -274,12 +274,28 @@ public class GameCoreTests
 		a.sponsorData_[1].ChangeState(1);
 		Game.Do("key Return", "wait 2", "key Escape", "wait 2");
 		Assert.Equal(0, b.sponsor_);
-		Game.Do("key Return", "wait 2", "key DownArrow", "key DownArrow", "key Return", "wait 2");
+		Game.Do("key Return", "wait 2", "key DownArrow", "key Return", "wait 2");
 		Assert.Equal(1, b.sponsor_);
 		Assert.IsType<GameForm>(Game.Top());
 		Game.Do("key Return", "wait 2", "key Return", "wait 2");
-		Assert.Equal(1, Assert.IsType<SubForm>(Game.Top()).list1_[0]);
+		Assert.Equal(new[] { 1, 0 }, Assert.IsType<SubForm>(Game.Top()).list1_);
 		Assert.Contains("自動車メーカー", Game.Screen());
+	}
+
+	[Fact]
+	public void TheParkingBuildingIsBuiltThenParksAGarageCarAndTakesItOut()
+	{
+		AppData a = StartNewGame();
+		Build(7);
+		game.map.Building b = (game.map.Building)a.mapFactory_.buildings_.ElementAt(0);
+		Assert.Equal("立体駐車場", b.GetName());
+		a.save_.lngs[3] += 1800000L;
+		Game.Do("key Escape", "key Escape", "key Escape", "wait 2", "key Return", "wait 2", "key Return", "wait 2", "key Return", "wait 2");
+		Assert.Same(a.garage_[0], b.car_);
+		Game.Do("key Return", "wait 2");
+		Assert.Contains("駐車中 ベーシックセダン", Game.Screen());
+		Game.Do("key DownArrow", "key Return", "wait 2");
+		Assert.Null(b.car_);
 	}
 
 	[Fact]

@@ -679,9 +679,9 @@ namespace form
                             }
                             foreach (data.SponsorData lead in apdat_.sponsorData_)
                             {
-                                // The list holds the current sponsor first, then each enabled
+                                // The list holds the current sponsor first, then each other enabled
                                 // sponsor in state 1 whose office level this building meets.
-                                if (lead != null && lead.CheckEnable() && lead.state_ == 1 && lead.officeLevel_ <= building_.level_)
+                                if (lead != null && lead != going && lead.CheckEnable() && lead.state_ == 1 && lead.officeLevel_ <= building_.level_)
                                 {
                                     list.Add(lead.id_);
                                 }
