@@ -335,4 +335,17 @@ public class MenuTests
 		Assert.Contains(" レッドオーブ", Game.Screen());
 		Assert.Contains(" バナナ", Game.Screen());
 	}
+
+	[Fact]
+	public void TheStatuesWinningRecordComesBackAfterARestart()
+	{
+		AppData a = NewGame();
+		OpenDebug(a);
+		Choose(55);
+		Game.Current = Player.Start();
+		a = AppData.GetInstance();
+		Game.Do("wait 70", "key Return", "wait 1");
+		game.CarRecord r = a.entryData_[9].winningRecord_;
+		Assert.Equal(new object[] { "ベーシックセダン", a.garage_[0].GetData().id_, a.groups_[0].GetDriver().id_ }, new object[] { r.carName_, r.carDataId_, r.driver_ });
+	}
 }

@@ -60,11 +60,12 @@ namespace data
 			return name_;
 		}
 
-		/// <summary>Keeps the round to run next and the results.</summary>
+		/// <summary>Keeps the round to run next, the results and the winning record.</summary>
 		public override void Write(OutputStream os)
 		{
 			base.Write(os);
 			main.SaveData.WriteInts(os, new int[] { nextCircuit_, entryCount_, championCount_, highRank_, levelupPossible_ ? 1 : 0 });
+			game.CarRecord.Write(os, winningRecord_);
 		}
 
 		public override void Read(InputStream s)
@@ -76,6 +77,7 @@ namespace data
 			championCount_ = v[2];
 			highRank_ = v[3];
 			levelupPossible_ = v[4] != 0;
+			winningRecord_ = game.CarRecord.Read(s);
 		}
 
 		/// <summary>Whether the game clock is in its entry period (-1: from the start; 0: no end).</summary>

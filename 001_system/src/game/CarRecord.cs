@@ -1,4 +1,6 @@
+using bririlin.unity.util;
 using data;
+using java.io;
 
 namespace game
 {
@@ -23,6 +25,28 @@ namespace game
 			if (driver != null) {
 				driver_ = driver.id_;
 			}
+		}
+
+		private CarRecord()
+		{
+		}
+
+		/// <summary>Writes the record, or none for null, as an entry's save keeps it.</summary>
+		public static void Write(OutputStream os, CarRecord r)
+		{
+			main.SaveData.WriteInts(os, r == null ? new int[] { -1 } : new int[] { (int)r.type_, r.carDataId_, r.driver_ });
+			if (r != null) {
+				StreamUtil.WriteString(os, r.carName_);
+			}
+		}
+
+		public static CarRecord Read(InputStream s)
+		{
+			int[] v = main.SaveData.ReadInts(s);
+			if (v[0] < 0) {
+				return null;
+			}
+			return new CarRecord { type_ = (Type)v[0], carDataId_ = v[1], driver_ = v[2], carName_ = StreamUtil.ReadString(s) };
 		}
 	}
 }
