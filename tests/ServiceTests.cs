@@ -152,15 +152,15 @@ public class ServiceTests
 		Regist("Rival");
 		int id = Regist("Taro");
 		Game.Current = Player.Start();
-		java.util.Vector<MyFriend.Friend> list = MyFriend.GetInstance().friendList_;
-		WaitFor(() => list.Size() == Math.Min(id - 1, MyFriend.GetInstance().FRIEND_FREE_MAX));
-		int[] ids = list.ConvertAll(f => f.id_).ToArray();
+		Func<java.util.Vector<MyFriend.Friend>> list = () => MyFriend.GetInstance().friendList_;
+		WaitFor(() => list().Size() == Math.Min(id - 1, MyFriend.GetInstance().FRIEND_FREE_MAX));
+		int[] ids = list().ConvertAll(f => f.id_).ToArray();
 		Game.Do("wait 70", "key Return", "wait 1");
-		Assert.Equal(ids, list.ConvertAll(f => f.id_));
+		Assert.Equal(ids, list().ConvertAll(f => f.id_));
 		MenuTests.OpenSystemMenu();
 		MenuTests.Choose(6);
 		Game.Do("key DownArrow", "key Return", "wait 1");
-		Assert.Equal(ids, list.ConvertAll(f => f.id_));
+		Assert.Equal(ids, list().ConvertAll(f => f.id_));
 	}
 
 	[Fact]

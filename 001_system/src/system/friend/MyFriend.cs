@@ -81,22 +81,25 @@ namespace system.friend
 
 		public void RefreshFriendList()
 		{
-			friendList_.Clear();
-			AddFriends("list", 0);
+			AddFriends(new java.util.Vector<Friend>(), "list", 0);
 		}
 
 		public void UpdateRandomFriend()
 		{
-			AddFriends("random", FRIEND_FREE_MAX - friendList_.Size());
+			java.util.Vector<Friend> list = new java.util.Vector<Friend>();
+			list.AddRange(friendList_);
+			AddFriends(list, "random", FRIEND_FREE_MAX - friendList_.Size());
 		}
 
-		private void AddFriends(string mode, int num)
+		/// <summary>Adds the server's friends to list and swaps it in, so the friend screen never reads a list being filled.</summary>
+		private void AddFriends(java.util.Vector<Friend> list, string mode, int num)
 		{
 			system.BririlinService service = Service();
 			string cgi = FRIEND_CGI + service.MakeQuery("mode", mode) + service.MakeQuery("friendid", service.GetFriendId()) + service.MakeQuery("num", num);
 			foreach (byte[] b in service.Connect(cgi, null, true, true)) {
-				friendList_.Add(Friend.Read(new ByteArrayInputStream(b)));
+				list.Add(Friend.Read(new ByteArrayInputStream(b)));
 			}
+			friendList_ = list;
 		}
 
 		private static system.BririlinService Service()
