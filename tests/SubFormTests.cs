@@ -78,6 +78,17 @@ public class SubFormTests
 	}
 
 	[Fact]
+	public void TheItemShopShowsTheStockLeftAfterASaleInTheBuyBack()
+	{
+		AppData a = NewGame();
+		a.store_.Add(a.itemData_[0], 3);
+		SubForm shop = Open(new SubForm(SubForm.TYPE_ITEM_SHOP));
+		Game.Do("key UpArrow", "key Return", "wait 2", "key RightArrow", "wait 1", "key RightArrow", "wait 1", "key Return", "wait 1", "key Return", "wait 2", "key Escape", "wait 2");
+		Assert.Same(shop, Game.Top());
+		Assert.Contains("×2", Game.Screen());
+	}
+
+	[Fact]
 	public void ALimitedSaleRunsOut()
 	{
 		AppData a = NewGame();

@@ -105,6 +105,8 @@ namespace form
 				if (d.result_ == 0 && d.data_ != null) {
 					return type_ == 95 ? Sell(d.data_) : Buy(d.data_);
 				}
+				// A sale in the buy-back changes the stocks that the item rows show.
+				dataTable_.ForEach(t => t.List.FindAll(r => r.type_ == DataPack.TYPE_ITEM).ForEach(r => r.num_ = r.Get<ItemData>().GetStock()));
 			}
 			if (swipeBox_.GetDecide() != -1) {
 				page_ = swipeBox_.GetDecide();
@@ -117,7 +119,8 @@ namespace form
 			if (canvas_.CheckKeyPulse(KeyCode.A) && select_ < rows.Count) {
 				DataPack p = rows[select_];
 				if (p.type_ == DataPack.TYPE_INT) {
-					return Push(new SubForm(p.Get<int>() == 0 ? 95 : TYPE_MARKET_NOTES));
+					dialog_ = new SubForm(p.Get<int>() == 0 ? 95 : TYPE_MARKET_NOTES);
+					return Push(dialog_);
 				}
 				dialog_ = MakeDialog(LT(type_ == 95 ? "<0>を売却します" : "<0>を購入します", p.GetName()), LT(BUTTONSTR_HAI_IIE));
 				dialog_.data_ = p;
