@@ -70,6 +70,19 @@ public class ServiceTests
 	}
 
 	[Fact]
+	public void AStartUpSaveAfterTheProgramsEndLeavesTheSystemSaveItWroteLast()
+	{
+		BririlinService s = StartNewGame();
+		int id = Regist("Team A");
+		UnityEngine.GameObject.Quit();
+		// The start-up's worker, back from the server after the end, saves the service it began with.
+		s.Save();
+		Game.Current = Player.Start();
+		Assert.Equal(id, BririlinService.GetInstance().GetUserIdInt());
+		Assert.Equal("Team A", MyFriend.GetInstance().friSave_.strs[0].Get());
+	}
+
+	[Fact]
 	public void AnOlderSystemSaveWithoutTheInstallBlockStillReadsTheCoinBlock()
 	{
 		BririlinService s = StartNewGame();

@@ -120,9 +120,14 @@ namespace main
 
 		public void SaveSystem()
 		{
+			// A save after the program's end (the start-up's worker) finds a new service that has loaded nothing: the record stays.
+			system.BririlinService service = system.BririlinService.GetInstance();
+			if (!service.init_) {
+				return;
+			}
 			using (ByteArrayOutputStream os = new ByteArrayOutputStream()) {
 				sysSave_.Write(os);
-				StreamUtil.Write(os, system.BririlinService.GetInstance().Write());
+				StreamUtil.Write(os, service.Write());
 				Write(RECORD_SYSTEM, os.ToByteArray());
 			}
 		}

@@ -9,6 +9,8 @@ namespace bririlin.unity.io
 	/// </summary>
 	public class RecordStore
 	{
+		private static readonly object writing_ = new object();
+
 		private readonly int storeId_;
 
 		private RecordStore(int storeId)
@@ -45,10 +47,13 @@ namespace bririlin.unity.io
 
 		public void WriteRecord(int recordId, byte[] data)
 		{
-			// Written beside and then moved over, so a failed write leaves the old record whole.
+			// Written beside and then moved over, so a failed write leaves the old record whole; one
+			// write at a time, as the start-up's worker saves beside the game.
 			string path = GetPath(storeId_, recordId);
-			File.WriteAllBytes(path + ".tmp", data);
-			File.Move(path + ".tmp", path, true);
+			lock (writing_) {
+				File.WriteAllBytes(path + ".tmp", data);
+				File.Move(path + ".tmp", path, true);
+			}
 		}
 	}
 }

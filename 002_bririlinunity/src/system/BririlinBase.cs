@@ -31,6 +31,8 @@ namespace bririlin.unity.system
 		protected bool login_;
 		/// <summary>Whether start-up has finished (OnStart reached 100).</summary>
 		public volatile bool start_;
+		/// <summary>Whether Init has run: a service that GetInstance makes after Finish has loaded nothing.</summary>
+		public bool init_;
 		private int flags_;
 		private int userId_;
 
@@ -40,6 +42,7 @@ namespace bririlin.unity.system
 
 		public void Init()
 		{
+			init_ = true;
 			OnInit();
 		}
 
