@@ -8,7 +8,7 @@ using Xunit;
 /// <summary>The debug menu's previews and editors, each opened from its row of the list.</summary>
 public class DebugStateTests
 {
-	private const int ROW_CAR_GET = 18, ROW_MEC_SKILL = 19, ROW_COURSE = 33, ROW_SKILL = 41, ROW_CAR_REINFORCE = 49, ROW_ATLAS_HINT = 53, ROW_GIFT = 60, ROW_LEVEL_UP = 61, ROW_NEWS = 63;
+	private const int ROW_ATLAS = 11, ROW_CAR_GET = 18, ROW_MEC_SKILL = 19, ROW_COURSE = 33, ROW_SKILL = 41, ROW_CAR_REINFORCE = 49, ROW_ATLAS_HINT = 53, ROW_GIFT = 60, ROW_LEVEL_UP = 61, ROW_NEWS = 63;
 
 	/// <summary>
 	/// A new game with the race menu's debug key pressed, the list's cursor moved to row from row 0 and decided;
@@ -93,7 +93,12 @@ public class DebugStateTests
 	[Fact]
 	public void CoursePreviewStartsANewRaceOnTheChosenCircuitFromQualifying()
 	{
-		AppData a = OpenRow(ROW_CAR_GET, 0, true);
+		// The atlas level 1 builds the car atlas of every racer when the race starts.
+		AppData a = OpenRow(ROW_ATLAS, 0, true);
+		Game.Do("key RightArrow");
+		GoTo(ROW_ATLAS, ROW_CAR_GET);
+		Assert.Equal(2, a.garage_.Count);
+		int car = a.garage_.First(c => c.state_ == 0).id_;
 		GoTo(ROW_CAR_GET, ROW_COURSE);
 		Game.Do("key RightArrow", "key RightArrow", "wait 1");
 		Assert.Contains("150,10 course02", Game.Screen());
@@ -101,6 +106,7 @@ public class DebugStateTests
 		Game.Do("tap 90 40", "key Return", "wait 3");
 		RaceForm race = Assert.IsType<RaceForm>(Game.Top());
 		Assert.Equal(2, a.entryData_[0].circuits_[0][0]);
+		Assert.Equal(car, a.save_.ints[26]);
 		// Not the race the menu was opened from, resumed: the chosen one, from qualifying.
 		Assert.Equal(RaceForm.STATE_PRELIMINARY, race.state_);
 		Assert.Contains("予選結果", Game.Screen());

@@ -259,6 +259,10 @@ public class GameCoreTests
 		Game.Do("key Return", "key DownArrow", "key Return", "wait 2");
 		Assert.Equal(300000 - b.GetTrainingCost(), a.save_.lngs[0]);
 		Assert.Equal(1, b.laboTask_.type_);
+		// An upgrade started while the mechanics train is what the second button's medals finish.
+		a.AddMedal(1000, 0);
+		Game.Do("key Return", "wait 2", "key E", "wait 2", "key Return", "wait 2", "key Return", "wait 2", "key E", "wait 2", "key Return", "wait 2");
+		Assert.Equal(new object[] { false, 2, 1, 994 }, new object[] { b.isUpgrade_, b.level_, b.laboTask_.type_, a.GetMedal() });
 		a.save_.lngs[3] += b.laboTask_.GetRemainingTime();
 		Game.Do("wait 2");
 		Assert.Equal(level + 1, minami.level_);

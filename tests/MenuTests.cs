@@ -201,7 +201,8 @@ public class MenuTests
 		Game.Do("tap 40 470", "wait 2");
 		Choose(3);
 		Assert.Contains("最高速 40", Game.Screen());
-		Game.Do("key Return", "wait 2", "key DownArrow", "key Return", "wait 2");
+		// The second button on the first row, which empties the slot, has no part to compose.
+		Game.Do("key Return", "wait 2", "key E", "wait 2", "key DownArrow", "key Return", "wait 2");
 		Assert.Same(tyre, a.garage_[0].parts_[0]);
 		Assert.Empty(a.store_.stock_);
 		Assert.Contains("最高速 42 (+2)", Game.Screen());

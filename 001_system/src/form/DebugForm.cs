@@ -424,7 +424,7 @@ namespace form {
                     // ids plus 2000. Draw picks the source from the range and recovers the id with
                     // % 1000, so every id added here must stay below 1000.
                     limitedContents_ = new List<int>();
-                    foreach (LimitedLotteryData limited in limitedLottery) {
+                    foreach (LimitedLotteryData limited in limitedLottery_) {
                         limitedContents_.Add(limited.id_);
                     }
                     foreach (ItemData item in apdat_.itemData_) {
@@ -2006,6 +2006,9 @@ namespace form {
                     // below.
                     for (int i = 0; i < apdat_.groups_.Length; i++) {
                         Group group = apdat_.groups_[i];
+                        if (group == null) {
+                            continue;
+                        }
                         Character chara = group.GetDriver();
                         if (chara != null) {
                             driver = i;
@@ -2044,9 +2047,9 @@ namespace form {
                         entry.ClearRecord();
                         apdat_.AddFuel(apdat_.GetFuelMax());
                         for (int i = 0; i < apdat_.garage_.Count; i++) {
-                            car = apdat_.garage_[i];
-                            car.nitro_ = car.GetNitroMax();
-                            car.durability_ = car.GetSpeck(0);
+                            Car refill = apdat_.garage_[i];
+                            refill.nitro_ = refill.GetNitroMax();
+                            refill.durability_ = refill.GetSpeck(0);
                         }
                         entry.nextCircuit_ = 0;
                         entry.record_.progress_ = 0;
@@ -2211,7 +2214,10 @@ namespace form {
                         store = RecordStore.OpenRecordStore(1);
                         jar = new JarInflater("map");
                         // The record store and map archive stay open only while LoadMap reads, and
-                        // both are closed in finally.
+                        // both are closed in finally. The previous entry's map is disposed first.
+                        if (makeAtlasCount_ > 0) {
+                            apdat_.mapRace_.Dispose();
+                        }
                         apdat_.mapRace_ = apdat_.LoadMap(p[0] + ".mab", true, null);
                     } finally {
                         if (jar != null) {

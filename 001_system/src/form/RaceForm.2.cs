@@ -109,13 +109,13 @@ namespace form
                     }
                     num4++;
                 }
-                // This builds a doubly linked chain in race order. The leader has no front car and
-                // the last slot has no back car. Every slot must be filled here, because the loop
-                // does not skip nulls.
-                for (int l = 0; l < rankCars_.Length; l++)
+                // This builds a doubly linked chain in race order over the num4 ranked cars before
+                // the first empty or unranked slot. The leader has no front car and the last of
+                // them has no back car.
+                for (int l = 0; l < num4; l++)
                 {
                     rankCars_[l].frontCar_ = ((l != 0) ? rankCars_[l - 1] : null);
-                    rankCars_[l].backCar_ = ((l != rankCars_.Length - 1) ? rankCars_[l + 1] : null);
+                    rankCars_[l].backCar_ = ((l != num4 - 1) ? rankCars_[l + 1] : null);
                 }
                 // Pacing for non-player cars. Each car looks at the nearest still-racing
                 // non-player car behind it and adjusts only against that one car, because of the
@@ -593,7 +593,7 @@ namespace form
                                 float drawY = mapChip2.GetDrawY();
                                 if (collisionType_ == 1)
                                 {
-                                    flag3 = BririlinMath.CheckHitLineCircle(vector2, vector3, new Vector3D(drawX + 30f, 0f, drawY + 15f), 8f, vector4);
+                                    flag3 = BririlinMath.CheckHitLineCircle(vector2, vector3 - vector2, new Vector3D(drawX + 30f, 0f, drawY + 15f), 8f, vector4);
                                 }
                                 else if (collisionType_ == 2)
                                 {

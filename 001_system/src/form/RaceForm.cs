@@ -512,6 +512,10 @@ namespace form {
 					var h = (Human)((java.util.Vector<object>)apdat_.humans_[1]).ElementAt(i);
 					var car = h.car_;
 					var driver = h.driver_;
+					// A racer with no car has nothing to put in the car atlas.
+					if (car == null) {
+						continue;
+					}
 
 					Image img;
 					Seb seb = car.GetSeb();

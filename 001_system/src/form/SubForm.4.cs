@@ -617,6 +617,10 @@ namespace form
                     {
                         for (int i = 0; i < list1_.Length; ++i)
                         {
+                            if (list1_[i] == -1)
+                            {
+                                continue;
+                            }
                             data.TrainingData td = apdat_.trainingData_[list1_[i]];
                             td.new_ = false;
                         }

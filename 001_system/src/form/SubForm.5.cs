@@ -416,11 +416,13 @@ namespace form
                          dialog_.result_ == 0)
                 {
                     // dialogId_ 104 is the "finish now with medals" confirmation. The medal price
-                    // is worked out again here with the same rule used when asking. Construction
-                    // comes first, then a running lab task, then an upgrade.
+                    // is worked out again here with the same rule used when asking. An upgrade
+                    // asked for by the second button is finished as asked; otherwise construction
+                    // comes first, then a running lab task.
+                    bool upgrade = dialog_.arg1_ == TYPE_BUILD_UPGRADE;
                     dialog_ = null;
 
-                    if (building_.IsConstructing())
+                    if (!upgrade && building_.IsConstructing())
                     {
                         // Cost is based on the construction time still left. For example, a 600
                         // unit build with 450 done is charged for 150 remaining.
@@ -434,7 +436,7 @@ namespace form
                         Toast.Add(LT("<0>が完成しました", building_.GetName()),
                                   Graphics.GetColorOfRGB(0, 255, 255));
                     }
-                    else if (building_.laboTask_ != null &&
+                    else if (!upgrade && building_.laboTask_ != null &&
                              building_.laboTask_.type_ != -1)
                     {
                         int medal = TimeManager.GetSkipTimeMedal(building_.laboTask_.GetRemainingTime());
@@ -550,9 +552,8 @@ namespace form
                 dialog_ = null;
             }
 
-            // model is read before building_ is checked. In picker mode it is the chip model from
-            // the previous frame, so a confirm on the same frame as a page change builds the
-            // previously shown model.
+            // model is read before building_ is checked. In picker mode it is taken again once
+            // this frame's page change has set chipModel_.
             ChipModel model = chipModel_;
 
             if (building_ == null)
@@ -573,6 +574,7 @@ namespace form
                     page_ = (((page_ + 1) + list1_.Length) % list1_.Length);
                 }
                 chipModel_ = apdat_.chipModels_[list1_[page_]];
+                model = chipModel_;
                 if (canvas_.CheckKeyPulse(1048576))
                 {
                     if (arg1_ == 0)
@@ -616,14 +618,13 @@ namespace form
                 if (canvas_.CheckKeyPulse(1048576))
                 {
                     // A building that is constructing or running a lab task can only be finished
-                    // early. The lab task's remaining time takes priority for the price.
+                    // early. Construction takes priority for the price, as in the confirmation.
                     if (building_.IsConstructing() ||
                         (building_.laboTask_ != null &&
                          building_.laboTask_.type_ != -1))
                     {
                         int medal = TimeManager.GetSkipTimeMedal(building_.model_.GetBuildTime() - building_.progressConstructTime_);
-                        if (building_.laboTask_ != null &&
-                            building_.laboTask_.type_ != -1)
+                        if (!building_.IsConstructing())
                         {
                             medal = TimeManager.GetSkipTimeMedal(building_.laboTask_.GetRemainingTime());
                         }
@@ -834,6 +835,7 @@ namespace form
                         }
                         dialog_ = MakeDialog(LT("メダルを使って、\nすぐ終わらせます"), LT(BUTTONSTR_HAI_IIE));
                         dialog_.dialogId_ = 104;
+                        dialog_.arg1_ = TYPE_BUILD_UPGRADE;
                         return Push(dialog_);
                     }
 
@@ -962,7 +964,7 @@ namespace form
 
                     return Pop();
                 }
-                else if (canvas_.CheckKeyPulse(33554432))
+                else if (canvas_.CheckKeyPulse(33554432) && ary1_.ElementAt(select_) != null)
                 {
                     DataPack data = (DataPack)ary1_.ElementAt(select_);
                     dialog_ = new SubForm(TYPE_COMPOSE_MATERIAL);
