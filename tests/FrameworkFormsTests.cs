@@ -47,6 +47,34 @@ public class FrameworkFormsTests
 	}
 
 	[Fact]
+	public void EveryButtonOfAMessageWithItsOwnLabelsAcknowledgesIt()
+	{
+		Game.Start();
+		DialogForm d = new DialogForm(LibraryFormBase.DIALOG_MESSAGE, "t", "m", "A,B");
+		form.FormManager.GetInstance().Push(d);
+		Game.Do("wait 1", "key RightArrow", "key Return");
+		Assert.Equal(1, d.result_);
+	}
+
+	[Fact]
+	public void ASplashSetToTheResumeCheckChecksTheCloudAndClosesWhenNothingChanged()
+	{
+		Game.Start();
+		Game.Do("wait 70", "key Return", "wait 1");
+		FormBase game = Game.Top();
+		SplashForm check = new SplashForm();
+		check.SetState(SplashForm.STATE_RESUMECHECK);
+		form.FormManager.GetInstance().Push(check);
+		Game.Do("wait 1");
+		Assert.DoesNotContain("システム準備中", Game.Screen());
+		for (int i = 0; i < 100 && check.IsAlive(); i++) {
+			System.Threading.Thread.Sleep(10);
+			Game.Do("wait 1");
+		}
+		Assert.Same(game, Game.Top());
+	}
+
+	[Fact]
 	public void TrophyUnlocksOnceAndCountsItsPoints()
 	{
 		Trophy.SetData(3);

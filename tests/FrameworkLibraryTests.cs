@@ -23,6 +23,8 @@ public class FrameworkLibraryTests
 		Assert.Equal("-2.30", (a / b).ToString());
 		Assert.True(b < a);
 		Assert.Equal("-0.05", FixedFloat.Parse("-0.05").ToString());
+		Assert.Equal("2.95", (a + -0.5f).ToString());
+		Assert.Equal("3.95", (a - -0.5f).ToString());
 		ByteArrayOutputStream os = new ByteArrayOutputStream();
 		b.Serialize(os);
 		FixedFloat c = 0;
@@ -58,6 +60,8 @@ public class FrameworkLibraryTests
 		Id read = new Id();
 		read.Deserialize(new ByteArrayInputStream(os.ToByteArray()));
 		Assert.True(read == Ids.START);
+		Assert.False(read == null);
+		Assert.Contains(read, new System.Collections.Generic.HashSet<Id> { Ids.START });
 		Assert.Equal("START(7)", read.ToString());
 	}
 

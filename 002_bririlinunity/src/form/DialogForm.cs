@@ -85,7 +85,11 @@ namespace bririlin.unity.form
 				}else{
 					buttonTexts_ = StringUtil.Split (cmds, ",");
 				}
-				buttonResults_ = new int[]{1};
+				// Every button of a message acknowledges it with 1.
+				buttonResults_ = new int[buttonTexts_.Length];
+				for(int i = 0; i < buttonResults_.Length; i++){
+					buttonResults_[i] = 1;
+				}
 				break;
 			case DIALOG_CHECK:
                     if (cmds == null)

@@ -68,7 +68,7 @@ namespace bririlin.unity.form
 
 		private bool tagChange_;
 
-		private java.lang.JThread th_;
+		private volatile java.lang.JThread th_;
 
 		private const string ICLOUD_UPDATE_MESSAGE = "別の端末でiCloudのセーブデータが更新されました。<br>iCloudから受信すると現在のこの端末のデータに上書きされます。<br><br>このまま続けてプレイした後にセーブをすると、現在のデータがサーバーに上書きされます。";
 
@@ -107,7 +107,10 @@ namespace bririlin.unity.form
 		{
 			base.Init();
 			frame_ = 0;
-			ChangeState(STATE_SPLASHWAIT);
+			// A state set by SetState before the form starts is kept.
+			if(state_ == -1){
+				ChangeState(STATE_SPLASHWAIT);
+			}
 			
 			// ソフトラベル設定する
 			SetSoftLabel(null, null, null, null);

@@ -127,7 +127,7 @@ namespace bririlin.unity.type
 		}
 	    public static FixedFloat operator +(FixedFloat z, float w)
 	    {
-	    	z.value_ += (long)(w * 100f + 0.1f);
+	    	z.value_ += (long)(w * 100f + (w < 0 ? -0.1f : 0.1f));
 			return z;
 		}
 	    public static FixedFloat operator +(FixedFloat z, FixedFloat w)
@@ -164,7 +164,7 @@ namespace bririlin.unity.type
 		}
 	    public static FixedFloat operator -(FixedFloat z, float w)
 	    {
-	    	z.value_ -= (long)(w * 100f + 0.1f);
+	    	z.value_ -= (long)(w * 100f + (w < 0 ? -0.1f : 0.1f));
 			return z;
 		}
 	    public static FixedFloat operator -(FixedFloat z, FixedFloat w)
@@ -284,7 +284,7 @@ namespace bririlin.unity.type
 		
 		public static bool operator ==(FixedFloat a, float b)
 		{
-			return a.value_ == (long)(b * 100.0f);
+			return a.value_ == (long)(b * 100.0f + (b < 0 ? -0.1f : 0.1f));
 		}
 		public static bool operator !=(FixedFloat a, float b)
 		{

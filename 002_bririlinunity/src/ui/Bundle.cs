@@ -72,7 +72,7 @@ namespace bririlin.unity.ui
 					}
 				}
 				
-				if(result.Length == 0 && c == '"')
+				if(result.Length == 0 && c == '"' && !isWrapped)
 				{
 					isWrapped = true;
 					continue;

@@ -32,7 +32,7 @@ public class Id : ISerializable {
 	public string Type { get; private set; }
 	public string Key { get; private set; }
 	public int Value { get; private set; } = -1;
-	public Id() : this( -1 ) {
+	public Id() : this( -1, new StackFrame( 1 ).GetMethod()?.ReflectedType ) {
 	}
 	public Id( int id ) {
 		// Frame 1 is the caller, so type_ becomes the class whose code created this Id.
@@ -72,10 +72,12 @@ public class Id : ISerializable {
 		return a.Value != b;
 	}
 	public static bool operator ==( Id a, Id b ) {
+		// Null equals only null.
+		if( (object)a == null || (object)b == null ) return (object)a == (object)b;
 		return a.Value == b.Value;
 	}
 	public static bool operator !=( Id a, Id b ) {
-		return a.Value != b.Value;
+		return !( a == b );
 	}
 	public static implicit operator int( Id id ) {
 		return id.Value;
@@ -126,6 +128,9 @@ public class Id : ISerializable {
 		} else {
 			return base.Equals( obj );
 		}
+	}
+	public override int GetHashCode() {
+		return this.Value;
 	}
 }
 }

@@ -281,7 +281,7 @@ public class WebBox : IDisposable
 			}
 
 			// プロセス殺す
-			if (this.Process != null)
+			if (this.Process != null && !this.Process.HasExited)
 			{
 				this.Process.Kill();
 			}
@@ -342,7 +342,8 @@ public class WebBox : IDisposable
 				this.Process = bririlin.unity.native.util.Dialog.LastProcess;
 			}
 			// 標準出力を受け取るスレッドを起こす
-			this.th_ = new JThread(WebEventHandler);
+			Process process = this.Process;
+			this.th_ = new JThread(() => WebEventHandler(process));
 			this.th_.Start();
 			return;
 		}
@@ -395,7 +396,7 @@ public class WebBox : IDisposable
 	}
 
 	/// <summary> 標準出力からURLの読み込み結果を受け取る</summary>
-	private void WebEventHandler()
+	private void WebEventHandler(Process process)
 	{
 		// Helper output is a stream of messages, each ended by a 0 byte. The first character picks
 		// the handler ('0' error, '1' loaded, '2' page script) and the rest is its argument. Bytes
@@ -404,9 +405,9 @@ public class WebBox : IDisposable
 		MemoryStream stream = new MemoryStream();
 		try
 		{
-			while (!this.Process.HasExited)
+			while (!process.HasExited)
 			{
-				int c = this.Process.StandardOutput.BaseStream.ReadByte();
+				int c = process.StandardOutput.BaseStream.ReadByte();
 				if (c == -1)
 				{
 					// A read of -1 means no byte was returned while the process still runs, so it
@@ -418,17 +419,26 @@ public class WebBox : IDisposable
 					stream = new MemoryStream();
 					if(message.Length > 0)
 					{
-						if(message[0] == '0')
+						// A callback that throws is reported, and the reader goes on to the next
+						// message.
+						try
 						{
-							this.OnError(message.Substring(1));
+							if(message[0] == '0')
+							{
+								this.OnError(message.Substring(1));
+							}
+							if(message[0] == '1')
+							{
+								this.OnLoaded(message.Substring(1));
+							}
+							if(message[0] == '2')
+							{
+								this.OnJS(message.Substring(1));
+							}
 						}
-						if(message[0] == '1')
+						catch (System.Exception e)
 						{
-							this.OnLoaded(message.Substring(1));
-						}
-						if(message[0] == '2')
-						{
-							this.OnJS(message.Substring(1));
+							bririlin.unity.util.Log.Info("WebBox callback failed", e);
 						}
 					}
 				}
