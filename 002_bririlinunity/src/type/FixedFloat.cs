@@ -63,24 +63,24 @@ namespace bririlin.unity.type
 	    
 		public static implicit operator FixedFloat(float v)
 		{
-			int m = 1;
+			int sign = 1;
 			if (v < 0.0f)
 			{
-				m = -1;
+				sign = -1;
 			}
 			// The 0.1 nudge keeps float error from losing a hundredth. 1.23f * 100 is about
 			// 122.99997, which becomes 123. Digits past the hundredths are dropped.
-			return new FixedFloat((int)Math.Abs(v) * m, (int)(Math.Abs(v) * 100 + 0.1f) % 100 * m);
+			return new FixedFloat((int)Math.Abs(v) * sign, (int)(Math.Abs(v) * 100 + 0.1f) % 100 * sign);
 		}
 
 	    public FixedFloat(int value)
 	    {
-	        this.value_ = value * 100;
+	        value_ = value * 100;
 	    }
 	    
 	    public FixedFloat(float value)
 	    {
-	        this.value_ = (long)(value * 100);
+	        value_ = (long)(value * 100);
 	    }
 	    
 	    /// <summary>
@@ -89,7 +89,7 @@ namespace bririlin.unity.type
 	    /// </summary>
 	    public FixedFloat(int intValue, int decimalValue)
 	    {
-	        this.value_ = Math.Abs(intValue) * 100 + Math.Abs(decimalValue) % 100;
+	        value_ = Math.Abs(intValue) * 100 + Math.Abs(decimalValue) % 100;
 			if (intValue < 0 || decimalValue < 0)
 			{
 				value_ *= -1;
@@ -100,292 +100,292 @@ namespace bririlin.unity.type
 	    /// With an int or long on the left, the result is an integer and the hundredths are
 	    /// dropped, so 5 + 2.75 is 7.
 	    /// </summary>
-	    public static int operator +(int z, FixedFloat w)
+	    public static int operator +(int left, FixedFloat right)
 	    {
-			z += w.Integer;
-			return z;
+			left += right.Integer;
+			return left;
 		}
-	    public static long operator +(long z, FixedFloat w)
+	    public static long operator +(long left, FixedFloat right)
 	    {
-			z += w.Integer;
-			return z;
+			left += right.Integer;
+			return left;
 		}
-	    public static float operator +(float z, FixedFloat w)
+	    public static float operator +(float left, FixedFloat right)
 	    {
-			z += ((float)w.value_ / 100);
-			return z;
+			left += ((float)right.value_ / 100);
+			return left;
 		}
-	    public static FixedFloat operator +(FixedFloat z, int w)
+	    public static FixedFloat operator +(FixedFloat left, int right)
 	    {
-	    	z.value_ += w * 100;
-			return z;
+	    	left.value_ += right * 100;
+			return left;
 		}
-	    public static FixedFloat operator +(FixedFloat z, long w)
+	    public static FixedFloat operator +(FixedFloat left, long right)
 	    {
-	    	z.value_ += w * 100;
-			return z;
+	    	left.value_ += right * 100;
+			return left;
 		}
-	    public static FixedFloat operator +(FixedFloat z, float w)
+	    public static FixedFloat operator +(FixedFloat left, float right)
 	    {
-	    	z.value_ += (long)(w * 100f + (w < 0 ? -0.1f : 0.1f));
-			return z;
+	    	left.value_ += (long)(right * 100f + (right < 0 ? -0.1f : 0.1f));
+			return left;
 		}
-	    public static FixedFloat operator +(FixedFloat z, FixedFloat w)
+	    public static FixedFloat operator +(FixedFloat left, FixedFloat right)
 	    {
-	    	z.value_ += w.value_;
-			return z;
-		}
-
-	    
-	    public static int operator -(int z, FixedFloat w)
-	    {
-			z -= w.Integer;
-			return z;
-		}
-	    public static long operator -(long z, FixedFloat w)
-	    {
-			z -= w.Integer;
-			return z;
-		}
-	    public static float operator -(float z, FixedFloat w)
-	    {
-			z -= ((float)w.value_ / 100);
-			return z;
-		}
-	    public static FixedFloat operator -(FixedFloat z, int w)
-	    {
-	    	z.value_ -= w * 100;
-			return z;
-		}
-	    public static FixedFloat operator -(FixedFloat z, long w)
-	    {
-	    	z.value_ -= w * 100;
-			return z;
-		}
-	    public static FixedFloat operator -(FixedFloat z, float w)
-	    {
-	    	z.value_ -= (long)(w * 100f + (w < 0 ? -0.1f : 0.1f));
-			return z;
-		}
-	    public static FixedFloat operator -(FixedFloat z, FixedFloat w)
-	    {
-	    	z.value_ -= w.value_;
-			return z;
+	    	left.value_ += right.value_;
+			return left;
 		}
 
 	    
-	    public static int operator *(int z, FixedFloat w)
+	    public static int operator -(int left, FixedFloat right)
 	    {
-			z = (int)(z * w.value_ / 100);
-			return z;
+			left -= right.Integer;
+			return left;
 		}
-	    public static long operator *(long z, FixedFloat w)
+	    public static long operator -(long left, FixedFloat right)
 	    {
-			z = z * w.value_ / 100;
-			return z;
+			left -= right.Integer;
+			return left;
 		}
-	    public static float operator *(float z, FixedFloat w)
+	    public static float operator -(float left, FixedFloat right)
 	    {
-			z = z * w.value_ / 100f;
-			return z;
+			left -= ((float)right.value_ / 100);
+			return left;
 		}
-	    public static FixedFloat operator *(FixedFloat z, int w)
+	    public static FixedFloat operator -(FixedFloat left, int right)
 	    {
-	    	z.value_ *= w;
-			return z;
+	    	left.value_ -= right * 100;
+			return left;
 		}
-	    public static FixedFloat operator *(FixedFloat z, long w)
+	    public static FixedFloat operator -(FixedFloat left, long right)
 	    {
-	    	z.value_ *= w;
-			return z;
+	    	left.value_ -= right * 100;
+			return left;
 		}
-	    public static FixedFloat operator *(FixedFloat z, float w)
+	    public static FixedFloat operator -(FixedFloat left, float right)
 	    {
-	    	z.value_ = (long)(z.value_ * w);
-			return z;
+	    	left.value_ -= (long)(right * 100f + (right < 0 ? -0.1f : 0.1f));
+			return left;
 		}
-	    public static FixedFloat operator *(FixedFloat z, FixedFloat w)
+	    public static FixedFloat operator -(FixedFloat left, FixedFloat right)
+	    {
+	    	left.value_ -= right.value_;
+			return left;
+		}
+
+	    
+	    public static int operator *(int left, FixedFloat right)
+	    {
+			left = (int)(left * right.value_ / 100);
+			return left;
+		}
+	    public static long operator *(long left, FixedFloat right)
+	    {
+			left = left * right.value_ / 100;
+			return left;
+		}
+	    public static float operator *(float left, FixedFloat right)
+	    {
+			left = left * right.value_ / 100f;
+			return left;
+		}
+	    public static FixedFloat operator *(FixedFloat left, int right)
+	    {
+	    	left.value_ *= right;
+			return left;
+		}
+	    public static FixedFloat operator *(FixedFloat left, long right)
+	    {
+	    	left.value_ *= right;
+			return left;
+		}
+	    public static FixedFloat operator *(FixedFloat left, float right)
+	    {
+	    	left.value_ = (long)(left.value_ * right);
+			return left;
+		}
+	    public static FixedFloat operator *(FixedFloat left, FixedFloat right)
 	    {
 	    	// The product of two hundredths counts is rescaled once: 1.50 * 2.00 is 150 * 200 /
 	    	// 100 = 300, which is 3.00. Any remainder truncates toward zero.
-	    	z.value_ = z.value_ * w.value_ / 100;
-			return z;
+	    	left.value_ = left.value_ * right.value_ / 100;
+			return left;
 		}
 
 	    
-	    public static int operator /(int z, FixedFloat w)
+	    public static int operator /(int left, FixedFloat right)
 	    {
-			z = (int)(z * 100 / w.value_);
-			return z;
+			left = (int)(left * 100 / right.value_);
+			return left;
 		}
-	    public static long operator /(long z, FixedFloat w)
+	    public static long operator /(long left, FixedFloat right)
 	    {
-			z = z * 100 / w.value_;
-			return z;
+			left = left * 100 / right.value_;
+			return left;
 		}
-	    public static float operator /(float z, FixedFloat w)
+	    public static float operator /(float left, FixedFloat right)
 	    {
-			z = z * 100 / w.value_;
-			return z;
+			left = left * 100 / right.value_;
+			return left;
 		}
-	    public static FixedFloat operator /(FixedFloat z, int w)
+	    public static FixedFloat operator /(FixedFloat left, int right)
 	    {
-	    	z.value_ /= w;
-			return z;
+	    	left.value_ /= right;
+			return left;
 		}
-	    public static FixedFloat operator /(FixedFloat z, long w)
+	    public static FixedFloat operator /(FixedFloat left, long right)
 	    {
-	    	z.value_ /= w;
-			return z;
+	    	left.value_ /= right;
+			return left;
 		}
-	    public static FixedFloat operator /(FixedFloat z, float w)
+	    public static FixedFloat operator /(FixedFloat left, float right)
 	    {
-	    	z.value_ = (long)(z.value_ / w);
-			return z;
+	    	left.value_ = (long)(left.value_ / right);
+			return left;
 		}
-	    public static FixedFloat operator /(FixedFloat z, FixedFloat w)
+	    public static FixedFloat operator /(FixedFloat left, FixedFloat right)
 	    {
 	    	// The dividend is scaled up first to keep two decimals: 3.00 / 2.00 is 300 * 100 / 200
 	    	// = 150, which is 1.50. A zero divisor throws DivideByZeroException.
-	    	z.value_ = z.value_ * 100 / w.value_;
-			return z;
+	    	left.value_ = left.value_ * 100 / right.value_;
+			return left;
 		}
 
 	    
-	    public static FixedFloat operator ++(FixedFloat z)
+	    public static FixedFloat operator ++(FixedFloat v)
 	    {
-			z.value_ += 100;
-			return z;
+			v.value_ += 100;
+			return v;
 		}
-	    public static FixedFloat operator --(FixedFloat z)
+	    public static FixedFloat operator --(FixedFloat v)
 	    {
-			z.value_ -= 100;
-			return z;
+			v.value_ -= 100;
+			return v;
 		}
 
 
-	    public static bool operator ==(FixedFloat a, int b)
+	    public static bool operator ==(FixedFloat left, int right)
 	    {
-			return a.value_ == b * 100;
+			return left.value_ == right * 100;
 		}
-		public static bool operator !=(FixedFloat a, int b)
+		public static bool operator !=(FixedFloat left, int right)
 		{
-			return !(a == b);
+			return !(left == right);
 		}
 		
-		public static bool operator ==(FixedFloat a, long b)
+		public static bool operator ==(FixedFloat left, long right)
 		{
-			return a.value_ == b * 100;
+			return left.value_ == right * 100;
 		}
-		public static bool operator !=(FixedFloat a, long b)
+		public static bool operator !=(FixedFloat left, long right)
 		{
-			return !(a == b);
+			return !(left == right);
 		}
 		
-		public static bool operator ==(FixedFloat a, float b)
+		public static bool operator ==(FixedFloat left, float right)
 		{
-			return a.value_ == (long)(b * 100.0f + (b < 0 ? -0.1f : 0.1f));
+			return left.value_ == (long)(right * 100.0f + (right < 0 ? -0.1f : 0.1f));
 		}
-		public static bool operator !=(FixedFloat a, float b)
+		public static bool operator !=(FixedFloat left, float right)
 		{
-			return !(a == b);
+			return !(left == right);
 		}
 		
-		public static bool operator ==(FixedFloat a, FixedFloat b)
+		public static bool operator ==(FixedFloat left, FixedFloat right)
 		{
-			return a.value_ == b.value_;
+			return left.value_ == right.value_;
 		}
-		public static bool operator !=(FixedFloat a, FixedFloat b)
+		public static bool operator !=(FixedFloat left, FixedFloat right)
 		{
-			return !(a == b);
+			return !(left == right);
 		}
 		
-	    public static bool operator <(FixedFloat a, int b)
+	    public static bool operator <(FixedFloat left, int right)
 	    {
-			return a.value_ < b * 100;
+			return left.value_ < right * 100;
 		}
-	    public static bool operator <(FixedFloat a, long b)
+	    public static bool operator <(FixedFloat left, long right)
 	    {
-			return a.value_ < b * 100;
+			return left.value_ < right * 100;
 		}
-	    public static bool operator <(FixedFloat a, float b)
+	    public static bool operator <(FixedFloat left, float right)
 	    {
-			return a.value_ < b * 100.0f;
+			return left.value_ < right * 100.0f;
 		}
-	    public static bool operator <(FixedFloat a, FixedFloat b)
+	    public static bool operator <(FixedFloat left, FixedFloat right)
 	    {
-			return a.value_ < b.value_;
-		}
-
-	    public static bool operator >(FixedFloat a, int b)
-	    {
-			return a.value_ > b * 100;
-		}
-	    public static bool operator >(FixedFloat a, long b)
-	    {
-			return a.value_ > b * 100;
-		}
-	    public static bool operator >(FixedFloat a, float b)
-	    {
-			return a.value_ > b * 100.0f;
-		}
-	    public static bool operator >(FixedFloat a, FixedFloat b)
-	    {
-			return a.value_ > b.value_;
+			return left.value_ < right.value_;
 		}
 
-	    public static bool operator <=(FixedFloat a, int b)
+	    public static bool operator >(FixedFloat left, int right)
 	    {
-			return a.value_ <= b * 100;
+			return left.value_ > right * 100;
 		}
-	    public static bool operator <=(FixedFloat a, long b)
+	    public static bool operator >(FixedFloat left, long right)
 	    {
-			return a.value_ <= b * 100;
+			return left.value_ > right * 100;
 		}
-	    public static bool operator <=(FixedFloat a, float b)
+	    public static bool operator >(FixedFloat left, float right)
 	    {
-			return a.value_ <= b * 100.0f;
+			return left.value_ > right * 100.0f;
 		}
-	    public static bool operator <=(FixedFloat a, FixedFloat b)
+	    public static bool operator >(FixedFloat left, FixedFloat right)
 	    {
-			return a.value_ <= b.value_;
+			return left.value_ > right.value_;
 		}
 
-	    public static bool operator >=(FixedFloat a, int b)
+	    public static bool operator <=(FixedFloat left, int right)
 	    {
-			return a.value_ >= b * 100;
+			return left.value_ <= right * 100;
 		}
-	    public static bool operator >=(FixedFloat a, long b)
+	    public static bool operator <=(FixedFloat left, long right)
 	    {
-			return a.value_ >= b * 100;
+			return left.value_ <= right * 100;
 		}
-	    public static bool operator >=(FixedFloat a, float b)
+	    public static bool operator <=(FixedFloat left, float right)
 	    {
-			return a.value_ >= b * 100.0f;
+			return left.value_ <= right * 100.0f;
 		}
-	    public static bool operator >=(FixedFloat a, FixedFloat b)
+	    public static bool operator <=(FixedFloat left, FixedFloat right)
 	    {
-			return a.value_ >= b.value_;
+			return left.value_ <= right.value_;
+		}
+
+	    public static bool operator >=(FixedFloat left, int right)
+	    {
+			return left.value_ >= right * 100;
+		}
+	    public static bool operator >=(FixedFloat left, long right)
+	    {
+			return left.value_ >= right * 100;
+		}
+	    public static bool operator >=(FixedFloat left, float right)
+	    {
+			return left.value_ >= right * 100.0f;
+		}
+	    public static bool operator >=(FixedFloat left, FixedFloat right)
+	    {
+			return left.value_ >= right.value_;
 		}
 		
 		public override string ToString()
 		{
-			string s = "";
+			string sign = "";
 			// The sign comes once from the whole value, because Integer is 0 between -1 and 1. So
 			// -5 hundredths prints "-0.05".
 			if(value_ < 0)
 			{
-				s = "-";
+				sign = "-";
 			}
 			string result;
 			// The hundredths are padded to two digits, so 1.05 is not shown as 1.5.
-			if(Math.Abs(this.Decimal) < 10)
+			if(Math.Abs(Decimal) < 10)
 			{
-				result = s + Math.Abs(this.Integer) + ".0" + Math.Abs(this.Decimal);
+				result = sign + Math.Abs(Integer) + ".0" + Math.Abs(Decimal);
 			}
 			else
 			{
-				result = s + Math.Abs(this.Integer) + "." + Math.Abs(this.Decimal);
+				result = sign + Math.Abs(Integer) + "." + Math.Abs(Decimal);
 			}
 			return result;
 		}
@@ -404,7 +404,7 @@ namespace bririlin.unity.type
 		
 	    public override int GetHashCode()
 	    {
-	        return this.value_.GetHashCode();
+	        return value_.GetHashCode();
 	    }
 
 	    public override bool Equals(object obj)
@@ -429,13 +429,13 @@ namespace bririlin.unity.type
 	      return base.Equals(obj);
   	    }
 	    
-	    public int CompareTo(FixedFloat obj)
+	    public int CompareTo(FixedFloat other)
 	    {
-	      if (this.value_ > obj.value_)
+	      if (value_ > other.value_)
 	      {
 	        return 1;
 	      }
-	      if (this.value_ < obj.value_)
+	      if (value_ < other.value_)
 	      {
 	        return -1;
 	      }
@@ -486,11 +486,11 @@ namespace bririlin.unity.type
 	      if (obj is FixedFloat)
 	      {
 	        FixedFloat v = (FixedFloat)obj;
-	        if (this.value_ > v.value_)
+	        if (value_ > v.value_)
 	        {
 	          return 1;
 	        }
-	        if (this.value_ < v.value_)
+	        if (value_ < v.value_)
 	        {
 	          return -1;
 	        }
@@ -500,15 +500,15 @@ namespace bririlin.unity.type
 
 		public static FixedFloat Parse(string s)
 		{
-			string[] sp = s.Split('.');
-			if(sp.Length == 1)
+			string[] parts = s.Split('.');
+			if(parts.Length == 1)
 			{
-				return new FixedFloat(int.Parse(sp[0]), 0);
+				return new FixedFloat(int.Parse(parts[0]), 0);
 			}
 			// The decimals are read as hundredths ("1.5" is 1.50) and take the sign of the whole
 			// text, which int.Parse loses for "-0".
-			int d = int.Parse((sp[1] + "0").Substring(0, 2));
-			return new FixedFloat(int.Parse(sp[0]), sp[0].StartsWith("-") ? -d : d);
+			int hundredths = int.Parse((parts[1] + "0").Substring(0, 2));
+			return new FixedFloat(int.Parse(parts[0]), parts[0].StartsWith("-") ? -hundredths : hundredths);
 		}
 		
 		public static bool TryParse(string s, out FixedFloat result)
