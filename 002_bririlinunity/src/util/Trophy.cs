@@ -58,7 +58,7 @@ namespace bririlin.unity.util {
 			// current table stays.
 			if (points.Length != TROPHY_GRADE_MAX) {
 				if (bririlin.common.cfg.Config.PRINT) {
-					bririlin.unity.util.Log.Info("Trophy.SetPoints[ERROR]    points.Length = " + points.Length + "(MISMATCH)");
+					Log.Info("Trophy.SetPoints[ERROR]    points.Length = " + points.Length + "(MISMATCH)");
 				}
 				return;
 			}
@@ -72,7 +72,7 @@ namespace bririlin.unity.util {
 
 			if (trophyDatas_ == null) {
 				if (bririlin.common.cfg.Config.PRINT) {
-					bririlin.unity.util.Log.Info("Trophy.Unlock(" + trophyId + ")    [ERROR]Not Set Data");
+					Log.Info("Trophy.Unlock(" + trophyId + ")    [ERROR]Not Set Data");
 				}
 				return;
 			}
@@ -81,17 +81,17 @@ namespace bririlin.unity.util {
 			// the native layer again, but its first unlock time is kept.
 			if (checkOnetime == true && trophyDatas_[trophyId].getDate_ != -1) {
 				if (bririlin.common.cfg.Config.PRINT) {
-					bririlin.unity.util.Log.Info("Trophy.Unlock(" + trophyId + ")    ALREADY");
+					Log.Info("Trophy.Unlock(" + trophyId + ")    ALREADY");
 				}
 				return ;
 			}
 
 			if (trophyDatas_[trophyId].getDate_ == -1) {
-				trophyDatas_[trophyId].getDate_ = java.lang.JSystem.CurrentTimeMillis();
+				trophyDatas_[trophyId].getDate_ = JSystem.CurrentTimeMillis();
 			}
 
 			if (bririlin.common.cfg.Config.PRINT) {
-				bririlin.unity.util.Log.Info("Trophy.Unlock(" + trophyId + ")");
+				Log.Info("Trophy.Unlock(" + trophyId + ")");
 			}
 			BririlinPlugin.TrophyUnlock(trophyId);
 		}
@@ -101,7 +101,7 @@ namespace bririlin.unity.util {
 
 			if (trophyDatas_ == null) {
 				if (bririlin.common.cfg.Config.PRINT) {
-					bririlin.unity.util.Log.Info("Trophy.IsUnlock(" + trophyId + ")    [ERROR]Not Set Data");
+					Log.Info("Trophy.IsUnlock(" + trophyId + ")    [ERROR]Not Set Data");
 				}
 				return false ;
 			}
@@ -133,25 +133,25 @@ namespace bririlin.unity.util {
 
 			if (trophyDatas_ == null) {
 				if (bririlin.common.cfg.Config.PRINT) {
-					bririlin.unity.util.Log.Info("Trophy._getUnlockPoint(" + trophyId + ")    [ERROR]Not Set Data");
+					Log.Info("Trophy._getUnlockPoint(" + trophyId + ")    [ERROR]Not Set Data");
 				}
 				return 0;
 			}
 
-			int res = 0;
+			int points = 0;
 			if (trophyId != -1) {
  				if (trophyDatas_[trophyId].getDate_ != -1) {
- 					res += GetGradePoint(trophyDatas_[trophyId].grade_);
+ 					points += GetGradePoint(trophyDatas_[trophyId].grade_);
  				}
 			}
 			else {
 				for (int i = 0; i < trophyDatas_.Length; i++) {
 		 			if (trophyDatas_[i].getDate_ != -1) {
-		 				res += GetGradePoint(trophyDatas_[i].grade_);
+		 				points += GetGradePoint(trophyDatas_[i].grade_);
 		 			}
 				}
 			}
-			return res;
+			return points;
 		}
 
 		// トロフィーデータ
@@ -179,20 +179,20 @@ namespace bririlin.unity.util {
 			public void Load(string src) {
 				
 				// Fields are tab-separated: id, grade, hide flag, title, explanation.
-				string[] sa = bririlin.unity.util.StringUtil.Split(src, "\t");
+				string[] fields = StringUtil.Split(src, "\t");
 				int i = 0;
 
-				id_     = JInteger.ParseInt(sa[i++]);
+				id_     = JInteger.ParseInt(fields[i++]);
 				// An id-only line is accepted. With two to four fields the later reads run past
 				// the array and throw.
-				if (sa.Length < 2) return;
+				if (fields.Length < 2) return;
 
-				grade_  = JInteger.ParseInt(sa[i++]);
+				grade_  = JInteger.ParseInt(fields[i++]);
 				// Only the value 1 sets hidden.
-				hide_   = JInteger.ParseInt(sa[i++]) == 1;
+				hide_   = JInteger.ParseInt(fields[i++]) == 1;
 
-				title_   = sa[i++];
-				explain_ = sa[i++];
+				title_   = fields[i++];
+				explain_ = fields[i++];
 			}
 		}
 	}
