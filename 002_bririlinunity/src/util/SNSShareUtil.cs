@@ -27,19 +27,19 @@ namespace bririlin.unity.util {
 			Log.Info("ストレージにアクセス出来ないのでこの機能は廃止中");
 			// Nothing is shared here; the callback runs on the UI thread about 2000 ms later, and
 			// only when one was given.
-			JThread jth = new JThread(delegate() {
+			JThread thread = new JThread(delegate() {
 				JThread.Sleep(2000);
 				IApplication.GetCurrentApp().RunOnUiThread(delegate() {
 					if (method != null) method();
 				}, true);
-			}); jth.Start();
+			}); thread.Start();
 		}
 		private static void ShareScreenshot2(string text, string url, OnCaptureCompleted method = null) {
 			text = string.IsNullOrEmpty(text) ? "" : Language.LT(text).Replace("<br>", "\n");
 			url  = string.IsNullOrEmpty(url)  ? "" : url;
 			// SD に保存しないようキャプチャディレクトリを削除
 			BririlinPlugin.DeleteTmpCaptureDirectory();
-			bool includefg  = false;
+			bool includeForeground  = false;
 			FormManagerBase.GetInstance().Capture(SurfaceManagerBase.CurrentSurface, 
 												  GetCaptureTables(), 
 												  (string[] files) =>  {
@@ -56,18 +56,18 @@ namespace bririlin.unity.util {
 				textureUrl = filePath + fileName;
 				if (Config.PRINT) Log.Println("[SNSShareUtil.ShareScreenshot] textureUrl = " + textureUrl);
 				Share(text, url, textureUrl);
-			}, includefg, true);
+			}, includeForeground, true);
 		}
 
 		/** シェアを開始する */
 		private static void Share(string text, string url, string imagePath = null) {
 			// A static class cannot run coroutines, so a throwaway host object does, and it is
 			// destroyed after the chooser opens.
-			GameObject o = new GameObject("SNSShare");
-			ShareBehaviour b = o.AddComponent<ShareBehaviour>();
-			b.StartCoroutine(Share(o, text, url, imagePath));
+			GameObject host = new GameObject("SNSShare");
+			ShareBehaviour behaviour = host.AddComponent<ShareBehaviour>();
+			behaviour.StartCoroutine(Share(host, text, url, imagePath));
 		}
-		private static IEnumerator Share(GameObject obj, string text, string url, string imagePath = null) {
+		private static IEnumerator Share(GameObject host, string text, string url, string imagePath = null) {
 			if (imagePath != null) {
 				// 画像ファイルが出来上がるまで待機
 				do {
@@ -77,17 +77,17 @@ namespace bririlin.unity.util {
 				yield return new WaitForEndOfFrame();
 			}
 			BririlinPlugin.ShowShareChooser(text, url, imagePath);
-			MonoBehaviour.Destroy(obj);
+			MonoBehaviour.Destroy(host);
 		}
 
 		/** キャプチャ対象の追加 */
 		private static string[] GetCaptureTables() {
-			Canvas c = Canvas.GetInstance();
-			int w = c.GetWidth();
-			int h = c.GetHeight();
+			Canvas canvas = Canvas.GetInstance();
+			int width = canvas.GetWidth();
+			int height = canvas.GetHeight();
 			// A 640 by 960 canvas gives "640:960,_share_screenshot".
 			return new string[] {
-				w + ":" + h + ",_share_screenshot"
+				width + ":" + height + ",_share_screenshot"
 			};
 		}
 		
