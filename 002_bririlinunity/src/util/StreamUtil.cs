@@ -90,8 +90,8 @@ namespace bririlin.unity.util
 
 		public static string ReadString(InputStream s)
 		{
-			byte[] b = Read(s);
-			return b == null ? null : Encoding.UTF8.GetString(b);
+			byte[] bytes = Read(s);
+			return bytes == null ? null : Encoding.UTF8.GetString(bytes);
 		}
 
 		/// <summary>Reads a block written with its length; without it, the rest of the stream.</summary>
@@ -101,11 +101,11 @@ namespace bririlin.unity.util
 			if (len < 0) {
 				return null;
 			}
-			byte[] b = new byte[len];
+			byte[] bytes = new byte[len];
 			for (int i = 0; i < len; i++) {
-				b[i] = (byte)ReadByte(s);
+				bytes[i] = (byte)ReadByte(s);
 			}
-			return b;
+			return bytes;
 		}
 	}
 }

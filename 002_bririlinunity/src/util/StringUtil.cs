@@ -19,9 +19,9 @@ namespace bririlin.unity.util
 			if (string.IsNullOrEmpty(args)) {
 				return s;
 			}
-			string[] a = Split(args, "\t");
-			for (int i = 0; i < a.Length; i++) {
-				s = s.Replace("<" + i + ">", a[i]);
+			string[] values = Split(args, "\t");
+			for (int i = 0; i < values.Length; i++) {
+				s = s.Replace("<" + i + ">", values[i]);
 			}
 			return s;
 		}
