@@ -202,8 +202,8 @@ namespace bririlin.unity.system
 		/// <summary>The newest version on the server, asked by every install; when it can't be had this build counts as newest.</summary>
 		public int GetLatestVersion()
 		{
-			byte[] bs = Connect(VERSION_CGI + MakeQuery("friendid", GetFriendId()));
-			return bs == null || bs.Length < 4 ? appliVersion_ : StreamUtil.ReadInt(new ByteArrayInputStream(bs));
+			byte[] reply = Connect(VERSION_CGI + MakeQuery("friendid", GetFriendId()));
+			return reply == null || reply.Length < 4 ? appliVersion_ : StreamUtil.ReadInt(new ByteArrayInputStream(reply));
 		}
 
 		/// <summary>Sends the coin changes, each {time in ms, signed change}; with skipEmpty, no changes send nothing.</summary>
@@ -214,9 +214,9 @@ namespace bririlin.unity.system
 			}
 			ByteArrayOutputStream os = new ByteArrayOutputStream();
 			StreamUtil.WriteInt(os, records.Length);
-			foreach (long[] r in records) {
-				StreamUtil.WriteLong(os, r[0]);
-				StreamUtil.WriteLong(os, r[1]);
+			foreach (long[] record in records) {
+				StreamUtil.WriteLong(os, record[0]);
+				StreamUtil.WriteLong(os, record[1]);
 			}
 			Connect(COINLOG_CGI + MakeQuery("friendid", GetFriendId()), os.ToByteArray());
 		}
@@ -229,8 +229,8 @@ namespace bririlin.unity.system
 
 		public byte[] Connect(string cgi, byte[] send)
 		{
-			byte[][] r = Connect(cgi, send, false, false);
-			return r == null ? null : r[0];
+			byte[][] blocks = Connect(cgi, send, false, false);
+			return blocks == null ? null : blocks[0];
 		}
 
 		/// <summary>
@@ -268,8 +268,8 @@ namespace bririlin.unity.system
 				return;
 			}
 			try {
-				byte[] bs = Request(LOGIN_CGI + MakeQuery("friendid", GetFriendId()), null);
-				login_ = bs.Length >= 4 && StreamUtil.ReadInt(new ByteArrayInputStream(bs)) == 1;
+				byte[] reply = Request(LOGIN_CGI + MakeQuery("friendid", GetFriendId()), null);
+				login_ = reply.Length >= 4 && StreamUtil.ReadInt(new ByteArrayInputStream(reply)) == 1;
 			} catch (Exception e) {
 				Log.Info(e.Message);
 			}
@@ -277,9 +277,9 @@ namespace bririlin.unity.system
 
 		private static byte[] Request(string cgi, byte[] send)
 		{
-			int q = cgi.IndexOf('&');
-			if (q >= 0 && cgi.IndexOf('?') < 0) {
-				cgi = cgi.Substring(0, q) + "?" + cgi.Substring(q + 1);
+			int firstParam = cgi.IndexOf('&');
+			if (firstParam >= 0 && cgi.IndexOf('?') < 0) {
+				cgi = cgi.Substring(0, firstParam) + "?" + cgi.Substring(firstParam + 1);
 			}
 			if (string.IsNullOrEmpty(Config.URL_SERVER)) {
 				throw new InvalidOperationException("no game server set");
