@@ -20,12 +20,12 @@ namespace bririlin.unity.io
 				return;
 			}
 			using (ZipArchive zip = new ZipArchive(new MemoryStream(archive), ZipArchiveMode.Read)) {
-				foreach (ZipArchiveEntry e in zip.Entries) {
-					MemoryStream m = new MemoryStream();
-					using (Stream s = e.Open()) {
-						s.CopyTo(m);
+				foreach (ZipArchiveEntry entry in zip.Entries) {
+					MemoryStream content = new MemoryStream();
+					using (Stream stream = entry.Open()) {
+						stream.CopyTo(content);
 					}
-					files_[e.FullName] = m.ToArray();
+					files_[entry.FullName] = content.ToArray();
 				}
 			}
 		}

@@ -10,8 +10,8 @@ namespace bririlin.unity.io
 		{
 			string path = Path.Combine(UnityEngine.Application.persistentDataPath, name);
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			using (FileStream f = new FileStream(path, append ? FileMode.Append : FileMode.Create)) {
-				f.Write(data, 0, data.Length);
+			using (FileStream file = new FileStream(path, append ? FileMode.Append : FileMode.Create)) {
+				file.Write(data, 0, data.Length);
 			}
 		}
 	}

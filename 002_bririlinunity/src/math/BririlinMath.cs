@@ -8,8 +8,8 @@ namespace bririlin.unity.math
 		/// <summary>The direction of (x, y) in degrees, 0 along x, counter-clockwise, 0-360.</summary>
 		public static float VecToAngle(float x, float y)
 		{
-			float a = (float)(System.Math.Atan2(y, x) * 180 / System.Math.PI);
-			return a < 0 ? a + 360 : a;
+			float degrees = (float)(System.Math.Atan2(y, x) * 180 / System.Math.PI);
+			return degrees < 0 ? degrees + 360 : degrees;
 		}
 
 		/// <summary>Which side of the line from (x1, y1) to (x2, y2) the point is on: 1 left, -1 right, 0 on it.</summary>

@@ -9,11 +9,11 @@ namespace bririlin.unity.math
 
 		private static float[] MakeTable()
 		{
-			float[] t = new float[360];
-			for (int i = 0; i < t.Length; i++) {
-				t[i] = (float)Math.Sin(i * Math.PI / 180);
+			float[] table = new float[360];
+			for (int i = 0; i < table.Length; i++) {
+				table[i] = (float)Math.Sin(i * Math.PI / 180);
 			}
-			return t;
+			return table;
 		}
 
 		public static float Sin(int degrees)
