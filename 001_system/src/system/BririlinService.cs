@@ -28,7 +28,7 @@ namespace system
         private static system.install.MyInstall install_;
 		private static MyCoin coin_;
 		private static MyNotify notify_;
-        private global::java.lang.JThread provideThread_;
+        private JThread provideThread_;
         private bool autoProvision_ = true;
         private int lastFormId_ = -1;
 
@@ -59,7 +59,7 @@ namespace system
             apdat_ = main.AppData.GetInstance();
             billing_ = system.billing.MyBilling.GetInstance();
             friend_ = MyFriend.GetInstance();
-            lineup_ = system.lineup.MyLineup.GetInstance();
+            lineup_ = MyLineup.GetInstance();
             install_ = system.install.MyInstall.GetInstance();
             coin_ = MyCoin.GetInstance();
             notify_ = MyNotify.GetInstance();
@@ -98,11 +98,11 @@ namespace system
             if (appliVersion_ < latest)
             {
                 // 互換性が保証されない為、強制アップデート.
-                global::form.SubForm mfm = global::form.SubForm.MakeDialog(BririlinText.LT("ｱﾌﾟﾘのﾊﾞｰｼﾞｮﾝｱｯﾌﾟを行います"));
-                fm.Push(mfm);
+                global::form.SubForm dialog = global::form.SubForm.MakeDialog(BririlinText.LT("ｱﾌﾟﾘのﾊﾞｰｼﾞｮﾝｱｯﾌﾟを行います"));
+                fm.Push(dialog);
                 // Blocks this thread until the player closes the dialog, polling every 10 ms, so
                 // the store page opens only after confirmation.
-                while (mfm.CheckUsable())
+                while (dialog.CheckUsable())
                 {
                     try
                     {
@@ -160,7 +160,7 @@ namespace system
                 {
                     if (Config.PRINT)
                     {
-                        bririlin.unity.util.Log.Info(ex);
+                        Log.Info(ex);
                     }
                 }
             }
@@ -293,9 +293,9 @@ namespace system
             friend_.Load(StreamUtil.Read(stream));
             lineup_.Load(StreamUtil.Read(stream));
 
-            // The install block is read only when flag 1 is set, so older saves without it still
-            // load.
-            if (Check(1))
+            // The install block is read only when the system save flag is set, so older saves without
+            // it still load.
+            if (Check(FLAG_INSTALL_BONUS_SYSTEM_SAVE_DATA))
             {
                 // x.11.install.
                 install_.Load(StreamUtil.Read(stream));
@@ -390,7 +390,7 @@ namespace system
 			System.Collections.Generic.List<long[]> records = new System.Collections.Generic.List<long[]> ();
 			// Only entries whose value changed are sent; each record holds the time and the signed
 			// delta, e.g. before 100, after 70 gives -30.
-			foreach (system.coin.ui.CoinLogRecord r in system.coin.MyCoin.GetInstance().GetLog()) {
+			foreach (system.coin.ui.CoinLogRecord r in MyCoin.GetInstance().GetLog()) {
 				if (r.Before.Get () != r.After.Get ()) {
 					records.Add (new long[]{
 						r.Time.Get (),
@@ -513,10 +513,10 @@ namespace system
 	public static string LT(string text)
 	{
 		// SystemLanguageを取得.
-		string sate = Language.TranslateText(text, true);
-		if( sate != text )
+		string translated = Language.TranslateText(text, true);
+		if( translated != text )
 		{
-			return sate;
+			return translated;
 		}
 		else if( Language.Japanese() )
 		{
@@ -541,12 +541,12 @@ namespace system
 		
 		// Column 0 holds the source text and column 1 the translation; rows with no translation
 		// are skipped.
-		int startIndex = 1;
+		int translationColumn = 1;
 		for (int i=0; i<TRANSLATE_TABLE.Length; i++)
 		{
-			if (startIndex < TRANSLATE_TABLE[i].Length && TRANSLATE_TABLE[i][0].Equals(converted))
+			if (translationColumn < TRANSLATE_TABLE[i].Length && TRANSLATE_TABLE[i][0].Equals(converted))
 			{
-				return TRANSLATE_TABLE[i][startIndex];
+				return TRANSLATE_TABLE[i][translationColumn];
 			}
 		}
 		// Untranslated text is returned unchanged.
