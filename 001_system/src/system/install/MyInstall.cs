@@ -67,7 +67,7 @@ namespace system.install
         {
             // Clamp before reading the value so the result form and the actual grant show the same
             // number.
-            item.ClampBonusValue((int)BONUS_MAX);
+            item.ClampBonusValue(BONUS_MAX);
             SubForm sub = new SubForm(164);
             sub.value1_ = item.GetBonusValue();
             fm_.Push(sub);
@@ -84,16 +84,16 @@ namespace system.install
         public override void Provisioning(BonusItem item)
         {
 
-            item.ClampBonusValue((int)BONUS_MAX);
-            MyCoin mdat = MyCoin.GetInstance();
+            item.ClampBonusValue(BONUS_MAX);
+            MyCoin coin = MyCoin.GetInstance();
             // The coin cap is lifted to -1 only for the duration of AddMedal so the bonus is not
             // cut by the normal limit; finally restores it even if AddMedal throws.
-            int max = (int)mdat.COIN_MAX;
+            int coinMax = (int)coin.COIN_MAX;
             try {
-                mdat.COIN_MAX = (SecureInt)(-1); 
+                coin.COIN_MAX = (SecureInt)(-1); 
                 apdat_.AddMedal(item.GetBonusValue(), 2);
             }
-            finally { mdat.COIN_MAX = (SecureInt)max; }
+            finally { coin.COIN_MAX = (SecureInt)coinMax; }
 
             base.Provisioning(item);
         }
@@ -103,19 +103,19 @@ namespace system.install
         /// </summary>
         public int GetBonusFromPrice(int price)
         {
-            int[][] is_items = this.GetBonusItemRateTable();
-            for (int j = 0; j < is_items.Length; j++)
+            int[][] rateTable = this.GetBonusItemRateTable();
+            for (int j = 0; j < rateTable.Length; j++)
             {
-                if (is_items[j].Length <= 1)
+                if (rateTable[j].Length <= 1)
                 {
                 }
-                else if (price == 0 && is_items[j][0] == 0)
+                else if (price == 0 && rateTable[j][0] == 0)
                 {
-                    return is_items[j][1] / 100;
+                    return rateTable[j][1] / 100;
                 }
-                else if (price > 0 && is_items[j][0] > 0)
+                else if (price > 0 && rateTable[j][0] > 0)
                 {
-                    return price * is_items[j][1] / is_items[j][0] / 100;
+                    return price * rateTable[j][1] / rateTable[j][0] / 100;
                 }
             }
             // No usable row for this price, including negative prices.

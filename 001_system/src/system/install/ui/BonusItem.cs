@@ -36,18 +36,18 @@ namespace system.install.ui
             installDataGid_ = StreamUtil.ReadInt(input);
             
             gameAppliStateList_ = new java.util.Vector<InstallManager.GameAppliState>();
-            int gasl_size = StreamUtil.ReadInt(input);
+            int stateCount = StreamUtil.ReadInt(input);
             // Each entry takes 8 bytes, so a count above Length / 8 cannot fit and is rejected
             // before allocating a loop over garbage.
-            if (gasl_size < 0 || gasl_size > data.Length / 8)
+            if (stateCount < 0 || stateCount > data.Length / 8)
                 throw new FormatException("Invalid install bonus state count.");
             
-            for (int i = 0; i < gasl_size; i++) {
-                InstallManager.GameAppliState gas = new InstallManager.GameAppliState();
-                gas.gid_ = StreamUtil.ReadInt(input);
-                gas.flag_ = StreamUtil.ReadInt(input);
+            for (int i = 0; i < stateCount; i++) {
+                InstallManager.GameAppliState appliState = new InstallManager.GameAppliState();
+                appliState.gid_ = StreamUtil.ReadInt(input);
+                appliState.flag_ = StreamUtil.ReadInt(input);
                 
-                gameAppliStateList_.Add(gas);
+                gameAppliStateList_.Add(appliState);
             }
             input.Close();
         }
@@ -66,15 +66,15 @@ namespace system.install.ui
             installDataGid_ = StreamUtil.ReadInt(input);
             
             gameAppliStateList_ = new java.util.Vector<InstallManager.GameAppliState>();
-            int gasl_size = StreamUtil.ReadInt(input);            
-            if (gasl_size < 0 || gasl_size > serverBonusInfo.Length / 8)
+            int stateCount = StreamUtil.ReadInt(input);            
+            if (stateCount < 0 || stateCount > serverBonusInfo.Length / 8)
                 throw new FormatException("Invalid install bonus state count.");
-            for (int i = 0; i < gasl_size; i++) {
-                InstallManager.GameAppliState gas = new InstallManager.GameAppliState();
-                gas.gid_ = StreamUtil.ReadInt(input);
-                gas.flag_ = StreamUtil.ReadInt(input);
+            for (int i = 0; i < stateCount; i++) {
+                InstallManager.GameAppliState appliState = new InstallManager.GameAppliState();
+                appliState.gid_ = StreamUtil.ReadInt(input);
+                appliState.flag_ = StreamUtil.ReadInt(input);
                 
-                gameAppliStateList_.Add(gas);
+                gameAppliStateList_.Add(appliState);
             }
 
             input.Close();

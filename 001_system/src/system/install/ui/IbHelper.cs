@@ -53,19 +53,19 @@ namespace system.install.ui
             // Int32.Parse throws on a non-numeric code and nothing here catches it.
             string[] response = BririlinPlugin.LaunchBonusFlow((string)data, requestCode);
 
-            IbResult message = new IbResult(Int32.Parse(response[0]), response[1]);
-            BonusItem bundle = null;
+            IbResult result = new IbResult(Int32.Parse(response[0]), response[1]);
+            BonusItem bonus = null;
             if (response[2] != null) {
-                try { bundle = new BonusItem(response[2]); }
+                try { bonus = new BonusItem(response[2]); }
                 catch (Exception e) {
                     Log.Info("Failed to read install bonus data.");
                     Log.Info("" + e);
                     // A decode failure replaces the native result, so the listener sees an error
                     // with a null bonus.
-                    message = new IbResult(IBHELPER_BAD_RESPONSE, "Failed to read install bonus data.");
+                    result = new IbResult(IBHELPER_BAD_RESPONSE, "Failed to read install bonus data.");
                 }
             }
-            if (listener != null) listener.Invoke(message, bundle);
+            if (listener != null) listener.Invoke(result, bonus);
         }
 
         internal void LogDebug(String msg){
@@ -94,6 +94,6 @@ namespace system.install.ui
         /// <summary>
         /// Only RESPONSE_RESULT_OK counts as success.
         /// </summary>
-        public bool IsSuccess() { return response_ == 0; }
+        public bool IsSuccess() { return response_ == IbHelper.RESPONSE_RESULT_OK; }
     }
 }
