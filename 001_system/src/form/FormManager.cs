@@ -41,11 +41,11 @@ namespace form {
 			//------------------------
 			// フィールド初期化
 			//------------------------
-			this.SetTargetFps (20);
+			SetTargetFps (20);
 			// -1 means no previous top screen, so the first update never counts as the same screen
 			// staying on top.
-			this.lastTopFormId_ = -1;
-			this.lastTopFormType_ = -1;
+			lastTopFormId_ = -1;
+			lastTopFormType_ = -1;
 		}
 
 		//-----------------------------------------
@@ -62,35 +62,34 @@ namespace form {
 			base.PreUpdate ();
 			AppData.GetInstance ().PushEvents ();
 
-			FormBase topForm = this.GetTopForm ();
+			FormBase topForm = GetTopForm ();
 
 			// トップのサブ画面で表示キャラクタが切り替わったら待機を設定
 			if (topForm.GetId () == 5) {
 				// The cast holds only if every screen with id 5 is a SubForm.
-				SubForm trueTopForm = (SubForm)topForm;
-				// Applies the wait only when the same sub-screen (id 5) with type 0 stayed on top
+				SubForm topSubForm = (SubForm)topForm;
+				// Applies the wait only when the same sub-screen (id 5) of the talk type stayed on top
 				// since the previous update and only the character index changed; a change of
 				// screen or type just records the new state.
-				if (topForm.GetId () == this.lastTopFormId_ && trueTopForm.type_ == 0
-					&& trueTopForm.type_ == this.lastTopFormType_
-					&& trueTopForm.humanCharaIndex_ != this.lastTopFormChara_) {
-					trueTopForm.wait_ = 5;
+				if (topForm.GetId () == lastTopFormId_ && topSubForm.type_ == SubForm.TYPE_TALK
+					&& topSubForm.type_ == lastTopFormType_
+					&& topSubForm.humanCharaIndex_ != lastTopFormChara_) {
+					topSubForm.wait_ = 5;
 				}
 				// Type and character are recorded only while the top screen has id 5, so they keep
 				// their values while other screens are on top.
-				this.lastTopFormType_ = trueTopForm.type_;
-				this.lastTopFormChara_ = trueTopForm.humanCharaIndex_;
+				lastTopFormType_ = topSubForm.type_;
+				lastTopFormChara_ = topSubForm.humanCharaIndex_;
 			}
 
-			this.lastTopFormId_ = topForm.GetId ();
+			lastTopFormId_ = topForm.GetId ();
 		}
 		
 		/// <summary>更新後処理</summary>
 		protected override void Updated () {
-			main.AppData appData = AppData.GetInstance ();
 			// The modulo keeps the counter in 0..Int32.MaxValue-1: at MaxValue-1 the next step
 			// gives MaxValue, which wraps to 0 instead of overflowing.
-			this.loopCounter_ = (this.loopCounter_ + 1) % System.Int32.MaxValue;
+			loopCounter_ = (loopCounter_ + 1) % System.Int32.MaxValue;
 			base.Updated ();
 		}
 
@@ -101,7 +100,7 @@ namespace form {
 		
 		/// <summary>描画後処理</summary>
 		protected override void Drawn () {
-			game.ui.Toast.Draw (this.graphics_);
+			game.ui.Toast.Draw (graphics_);
 			base.Drawn ();
 		}
 
