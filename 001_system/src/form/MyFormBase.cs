@@ -116,23 +116,23 @@ namespace form
 		/// <summary>The same with page tabs: "page/pageCount" at the title's right, whose arrows turn the page (touch ids 24 and 25).</summary>
 		public int[] DrawWindow(Graphics g, int w, int h, string title, int style, int headerH, int footerH, int margin, int page, int pageCount, int x, int y)
 		{
-			int[] r = DrawWindow(g, w, h, title, style, headerH, footerH, margin);
+			int[] layout = DrawWindow(g, w, h, title, style, headerH, footerH, margin);
 			g.SetColor(255, 255, 255);
-			g.DrawString("< " + (page + 1) + "/" + pageCount + " >", r[1] - 4 + x, r[0] + 3 + y, Graphics.RIGHT);
-			global::surface.GameView.AddTouch(g, 24, r[1] - 60 + x, r[0] + y, 30, TITLE_H);
-			global::surface.GameView.AddTouch(g, 25, r[1] - 30 + x, r[0] + y, 30, TITLE_H);
-			return r;
+			g.DrawString("< " + (page + 1) + "/" + pageCount + " >", layout[1] - 4 + x, layout[0] + 3 + y, Graphics.RIGHT);
+			global::surface.GameView.AddTouch(g, 24, layout[1] - 60 + x, layout[0] + y, 30, TITLE_H);
+			global::surface.GameView.AddTouch(g, 25, layout[1] - 30 + x, layout[0] + y, 30, TITLE_H);
+			return layout;
 		}
 
 		/// <summary>A titled window with a line of text a row; returns its layout as DrawWindow.</summary>
 		public int[] DrawLines(Graphics g, string title, List<string> lines)
 		{
-			int[] w = DrawWindow(g, 218, 40 + lines.Count * 18, title, 8, 0, 0, 8);
+			int[] layout = DrawWindow(g, 218, 40 + lines.Count * 18, title, 8, 0, 0, 8);
 			g.SetColor(30, 30, 30);
 			for (int i = 0; i < lines.Count; i++) {
-				g.DrawString(lines[i], w[9], w[6] + 4 + i * 18);
+				g.DrawString(lines[i], layout[9], layout[6] + 4 + i * 18);
 			}
-			return w;
+			return layout;
 		}
 
 		/// <summary>A command button with its label at (x, y), highlighted when selected; returns its box {x, y, w, h}.</summary>
