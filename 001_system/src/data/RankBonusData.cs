@@ -15,12 +15,12 @@ namespace data
 			if (state_ == 1 && !force) {
 				return;
 			}
-			main.AppData a = main.AppData.GetInstance();
+			main.AppData apdat = main.AppData.GetInstance();
 			foreach (int money in bonus_) {
-				a.AddMoney(money);
+				apdat.AddMoney(money);
 			}
 			foreach (int[] sale in sales_) {
-				game.DataPack pack = a.UnpackElements(sale[0]);
+				game.DataPack pack = apdat.UnpackElements(sale[0]);
 				if (pack != null && pack.type_ == game.DataPack.TYPE_ITEM) {
 					pack.Get<ItemData>().AddShopSale(true, pack.num_);
 				}

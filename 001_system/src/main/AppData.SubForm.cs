@@ -211,9 +211,9 @@ namespace main
 		}
 
 		/// <summary>The options a part is drawn with: {shadow, grade, outline, new mark, lock}.</summary>
-		public bool[] GetDrawParts(bool a, bool b, bool c, bool d, bool e)
+		public bool[] GetDrawParts(bool shadow, bool grade, bool outline, bool newMark, bool locked)
 		{
-			return new bool[] { a, b, c, d, e };
+			return new bool[] { shadow, grade, outline, newMark, locked };
 		}
 
 		public void DrawParts(Graphics g, int x, int y, Parts parts, int size, bool[] options, bool a, bool b)
