@@ -21,7 +21,7 @@ namespace system.notification
 
         void Start()
         {
-            LogEnabled = bririlin.common.cfg.Config.PRINT;
+            LogEnabled = Config.PRINT;
             FirebaseMessaging.TokenRegistrationOnInitEnabled = true;
 
             // The continuation may run off the Unity main thread; task.Result throws here if the
@@ -121,9 +121,9 @@ namespace system.notification
         /// </summary>
         private string GetString(System.Collections.Generic.IDictionary<string, string> data, string key)
         {
-            string str = null;
-            data.TryGetValue(key, out str);
-            return str;
+            string value = null;
+            data.TryGetValue(key, out value);
+            return value;
         }
 
         protected void Print(string s)
