@@ -73,7 +73,7 @@ namespace system.install
             fm_.Push(sub);
             
             // The grant itself happens here, after the result form is queued.
-            this.Provisioning(item);
+            Provisioning(item);
             return true;
         }
         
@@ -103,7 +103,7 @@ namespace system.install
         /// </summary>
         public int GetBonusFromPrice(int price)
         {
-            int[][] rateTable = this.GetBonusItemRateTable();
+            int[][] rateTable = GetBonusItemRateTable();
             for (int j = 0; j < rateTable.Length; j++)
             {
                 if (rateTable[j].Length <= 1)
