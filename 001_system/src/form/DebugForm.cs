@@ -607,8 +607,8 @@ namespace form {
         public override bool Update() {
             base.Update();
             if (state_ == STATE_MAIN) {
-                // The key code 65536 lowers the selected row's value, 262144 raises it and 1048576
-                // runs its action; 131072 and 524288 move the selection back and forward. Each
+                // KeyCode.LEFT lowers the selected row's value, KeyCode.RIGHT raises it and KeyCode.A
+                // runs its action; KeyCode.UP and KeyCode.DOWN move the selection back and forward. Each
                 // `select_ == idx++` test advances idx whether or not it matches, because the left
                 // operand of && is always evaluated. So idx counts the rows in order, and after
                 // the last block it equals texts.Length.
@@ -617,56 +617,56 @@ namespace form {
                 // PTW builds offer only the one-hour time step.
                 if (Config.PTW) {
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             // 3,600,000 ms is one hour. ClampMin keeps the offset from going below
                             // 0.
                             apdat_.save_.lngs[3] = AppData.ClampMin(apdat_.save_.lngs[3] - 3600000L, 0L);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.lngs[3] = apdat_.save_.lngs[3] + 3600000L;
                         }
                     }
                 } else {
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             apdat_.save_.lngs[3] = AppData.ClampMin(apdat_.save_.lngs[3] - 3600000L, 0L);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.lngs[3] = apdat_.save_.lngs[3] + 3600000L;
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             // 86,400,000 ms is one day.
                             apdat_.save_.lngs[3] = AppData.ClampMin(apdat_.save_.lngs[3] - 86400000L, 0L);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.lngs[3] = apdat_.save_.lngs[3] + 86400000L;
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             // Money moves in steps of 100,000 and never goes below 0.
                             apdat_.save_.lngs[0x0] = AppData.ClampMin(apdat_.save_.lngs[0x0] - 100000, 0L);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.lngs[0x0] = apdat_.save_.lngs[0x0] + 100000;
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             apdat_.save_.ints[21] = AppData.ClampMin(apdat_.save_.ints[21] - 10, 0);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.ints[21] = apdat_.save_.ints[21] + 10;
                         }
                     }
                     if (select_ == idx++) {
                         int medal = 0;
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             medal = -1000;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             medal = 1000;
                         }
                         // A decrease is capped at the current count, so the medal total cannot go
@@ -680,10 +680,10 @@ namespace form {
                     }
                     if (select_ == idx++) {
                         int count = 0;
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             count = -10;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             count = 10;
                         }
                         if (count != 0) {
@@ -694,10 +694,10 @@ namespace form {
                     }
                     if (select_ == idx++) {
                         int count = 0;
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             count = -10;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             count = 10;
                         }
                         if (count != 0) {
@@ -705,42 +705,42 @@ namespace form {
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             apdat_.save_.ints[0] = AppData.ClampMin(apdat_.save_.ints[0] - 1, 0);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.ints[0] = apdat_.save_.ints[0] + 1;
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             apdat_.save_.ints[1] = AppData.ClampMin(apdat_.save_.ints[1] - 1, 0);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             // Month stays within 0..11.
                             apdat_.save_.ints[1] = AppData.ClampMax(apdat_.save_.ints[1] + 1, 11);
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             addRank_ = AppData.ClampMin(addRank_ - 1, 0);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             addRank_ = addRank_ + 1;
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             // Wrap-around step: adding Length before % keeps the result
                             // non-negative. Example: Length 5, index 0, step -1 gives (0 - 1 + 5)
                             // % 5 = 4. The same pattern is used for every cycling index in this
                             // form.
                             rankBonusIndex_ = (rankBonusIndex_ - 1 + rankBonusList_.Length) % rankBonusList_.Length;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             rankBonusIndex_ = (rankBonusIndex_ + 1 + rankBonusList_.Length) % rankBonusList_.Length;
                         }
-                        if (canvas_.CheckKeyPulse(1048576)) {
+                        if (canvas_.CheckKeyPulse(KeyCode.A)) {
                             RankBonusData r = rankBonusList_[rankBonusIndex_];
                             // A bonus with state_ != 0 is left alone; otherwise Execute(true) runs
                             // it.
@@ -751,10 +751,10 @@ namespace form {
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             apdat_.save_.ints[113] = AppData.ClampMin(apdat_.save_.ints[113] - 1, 0);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.ints[113] = AppData.ClampMax(apdat_.save_.ints[113] + 1, 3);
                         }
                     }
@@ -764,35 +764,35 @@ namespace form {
                         // row is selected.
                         int[] blowups = new int[] { 20, 30, 60, 120 };
                         int blowup = ArrayUtil.Search(blowups, apdat_.save_.ints[116]);
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             blowup = AppData.ClampMin(blowup - 1, 0);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             blowup = AppData.ClampMax(blowup + 1, blowups.Length - 1);
                         }
                         apdat_.save_.ints[116] = blowups[blowup];
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             apdat_.save_.ints[117] = 1;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.ints[117] = 0;
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             apdat_.save_.ints[118] = 1;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.ints[118] = 0;
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             apdat_.save_.ints[119] = 1;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.ints[119] = 0;
                         }
                     }
@@ -801,10 +801,10 @@ namespace form {
                         // Recomputed and written on every frame this row is selected, so chip
                         // model 6 is set to match model 5 even when no key is pressed.
                         int staticProp = chip.Check(32768L) ? 0 : 1;
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             staticProp = 0;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             staticProp = 1;
                         }
                         if (staticProp == 0) {
@@ -817,10 +817,10 @@ namespace form {
                     }
                     if (select_ == idx++) {
                         int bnNum = 0;
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             bnNum = -1;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             bnNum = 1;
                         }
                         if (bnNum > 0) {
@@ -832,13 +832,13 @@ namespace form {
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             getCarIndex_ = (getCarIndex_ - 1 + carList_.Length) % carList_.Length;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             getCarIndex_ = (getCarIndex_ + 1 + carList_.Length) % carList_.Length;
                         }
-                        if (canvas_.CheckKeyPulse(1048576)) {
+                        if (canvas_.CheckKeyPulse(KeyCode.A)) {
                             Car car = apdat_.CreateCar(carList_[getCarIndex_]);
                             // When the garage is at GetCarMax, the new car replaces the last slot
                             // instead of growing the garage.
@@ -853,13 +853,13 @@ namespace form {
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             mecSkillIndex_ = (mecSkillIndex_ - 1 + mecSKillList_.Length) % mecSKillList_.Length;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             mecSkillIndex_ = (mecSkillIndex_ + 1 + mecSKillList_.Length) % mecSKillList_.Length;
                         }
-                        if (canvas_.CheckKeyPulse(1048576)) {
+                        if (canvas_.CheckKeyPulse(KeyCode.A)) {
                             SkillData skill = mecSKillList_[mecSkillIndex_];
                             // The skill command goes to the first mechanic of group 0, and the
                             // form is then popped.
@@ -876,12 +876,12 @@ namespace form {
                             return Pop();
                         }
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         // Passes int.MaxValue, which has every bit set except the sign bit.
                         apdat_.On(int.MaxValue);
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.carData_.Length; i++) {
                             if (apdat_.carData_[i] != null) {
                                 apdat_.carData_[i].ChangeState(1);
@@ -889,7 +889,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.partsData_.Length; i++) {
                             if (apdat_.partsData_[i] != null) {
                                 apdat_.partsData_[i].ChangeState(1);
@@ -902,7 +902,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.entryData_.Length; i++) {
                             if (apdat_.entryData_[i] != null) {
                                 apdat_.entryData_[i].ChangeState(1);
@@ -913,7 +913,7 @@ namespace form {
                         // sponsor and the building unlock.
                         apdat_.save_.ints[6] |= 1;
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.sponsorData_.Length; i++) {
                             if (apdat_.sponsorData_[i] != null) {
                                 apdat_.sponsorData_[i].ChangeState(1);
@@ -922,7 +922,7 @@ namespace form {
                         ShowText(texts[select_][0]);
                         apdat_.save_.ints[6] |= 2;
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.chipModels_.Length; i++) {
                             // Only chip models with flag 128 are unlocked, each with one unit of
                             // stock.
@@ -934,7 +934,7 @@ namespace form {
                         ShowText(texts[select_][0]);
                         apdat_.save_.ints[6] |= 2;
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.licenseData_.Length; i++) {
                             if (apdat_.licenseData_[i] != null) {
                                 apdat_.licenseData_[i].ChangeState(1);
@@ -942,7 +942,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.driveData_.Length; i++) {
                             if (apdat_.driveData_[i] != null) {
                                 apdat_.driveData_[i].ChangeState(1);
@@ -950,7 +950,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.technologyData_.Length; i++) {
                             if (apdat_.technologyData_[i] != null) {
                                 apdat_.technologyData_[i].ChangeState(1);
@@ -958,14 +958,14 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         ChangeState(STATE_CHARA);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         car_ = 0;
                         ChangeState(STATE_CAR);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.garage_.Count; i++) {
                             // Adds 10 to specs 0..2 and to durability for every garage car.
                             apdat_.garage_[i].speck_[(1)] += 10;
@@ -976,7 +976,7 @@ namespace form {
                         text_ = "全マシンを+10強化しました";
                         wait_ = 5;
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         Store store = Store.GetInstance();
                         // Store adjustment is off for the bulk add and turned back on after it.
                         // Only item categories 0, 10 and 13 are added.
@@ -993,10 +993,10 @@ namespace form {
                         store.SetAdjustEnable(true);
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         ChangeState(STATE_COURSE);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (Character firstman in apdat_.characters_) {
                             // Only the first flag-128 character whose RandomGift returns a pack
                             // gives a gift. A null pack passes on to the next character.
@@ -1011,7 +1011,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         // Each resource is filled to its max only when that max is positive; the
                         // amount added is max minus current.
                         if (apdat_.GetFuelMax() > 0) {
@@ -1032,25 +1032,25 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         ChangeState(STATE_PARTS);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         // The terrain probe starts at the screen center. Touches on component 17
                         // move it (see OnTouchEvent).
                         terrainPointX_ = view_.GetGameWidth() / 2;
                         terrainPointY_ = view_.GetGameHeight() / 2;
                         ChangeState(STATE_TERRAIN);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         apdat_.itemData_[92].AddShopSale(true, 1);
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         apdat_.frmGame_.MovingMode();
                         return Pop();
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         // Counts rank-bonus sale entries that unpack to item 92 or 124 (type 4)
                         // and passes twice that count to ExtentionMode.
                         int SuperKnowledge = 0;
@@ -1072,10 +1072,10 @@ namespace form {
                         apdat_.frmGame_.ExtentionMode(SuperKnowledge * 2);
                         return Pop();
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         ChangeState(STATE_SKILL);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (EntryData entry in apdat_.entryData_) {
                             if (entry == null) {
                                 continue;
@@ -1090,7 +1090,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (Car car in apdat_.garage_) {
                             if (car == null) {
                                 continue;
@@ -1100,7 +1100,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (BodyStyleData bodyStyle in apdat_.bodyStyleData_) {
                             if (bodyStyle != null) {
                                 // Grade limits become 3 for every body style and part type.
@@ -1115,7 +1115,7 @@ namespace form {
                         apdat_.On(262144);
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (DataPack pack in apdat_.store_.stock_) {
                             if (pack == null || pack.type_ != 1) {
                                 continue;
@@ -1139,7 +1139,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.licenseData_.Length; i++) {
                             LicenseData licenseData = apdat_.licenseData_[i];
                             // Only the first license not in state 2 is shown per press; the return
@@ -1153,21 +1153,21 @@ namespace form {
                         ShowText("全部獲得してます");
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             // Mode cycles through 0..2.
                             offscreenMode_ = (offscreenMode_ - 1 + 3) % 3;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             offscreenMode_ = (offscreenMode_ + 1 + 3) % 3;
                         }
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.aubItemData_.Length; i++) {
                             apdat_.aubItemData_[i].AddStock(1);
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         List<Car> v = new List<Car>();
                         foreach (Car car in apdat_.garage_) {
                             if (car == null) {
@@ -1190,7 +1190,7 @@ namespace form {
                             ShowText("車がありません");
                         }
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (Car car in apdat_.garage_) {
                             if (car == null) {
                                 continue;
@@ -1202,7 +1202,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         List<Parts> v = new List<Parts>();
                         foreach (DataPack pack in Store.GetInstance().stock_) {
                             if (pack != null && pack.type_ == 1) {
@@ -1222,7 +1222,7 @@ namespace form {
                             ShowText("パーツがありません");
                         }
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         RecordStore store = RecordStore.OpenRecordStore(1);
                         JarInflater jar = new JarInflater("map");
                         // Each line holds tab-separated fields read in the order course, reverse,
@@ -1405,7 +1405,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         List<String[]> v = new List<String[]>();
                         for (int i = 0; i < 3; i++) {
                             // Three factory maps at stage 0 come first, then every stage of every
@@ -1424,11 +1424,11 @@ namespace form {
                         circuitAudiences_ = String.Empty;
                         ChangeState(STATE_MAKEATLAS);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         apdat_.frmGame_.AppearChindon();
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         // Both grand prix tests need a car in the garage, because garage slot 0 is
                         // used.
                         if (apdat_.garage_.Count <= 0) {
@@ -1440,7 +1440,7 @@ namespace form {
                         apdat_.chipModels_[241].ChangeState(1);
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         if (apdat_.garage_.Count <= 0) {
                             ShowText("車がありません");
                             return true;
@@ -1481,7 +1481,7 @@ namespace form {
                         apdat_.UpdatePromoGrandprix();
                         return Pop();
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         // Selection is reset because the lottery list reuses select_ and
                         // scrollValue_ to scroll limitedContents_.
                         apdat_.UpdateLimitedLottery();
@@ -1489,56 +1489,56 @@ namespace form {
                         scrollValue_ = 0;
                         ChangeState(STATE_LIMITED_LOTTERY);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         car_ = 0;
                         ChangeState(STATE_SRANK_CAR);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         car_ = 0;
                         ChangeState(STATE_CAR_CHECK);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         select_ = 0;
                         scrollValue_ = 0;
                         ChangeState(STATE_GIFT);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         ChangeState(STATE_CHARA_LVUP);
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             talkIndex_ = (talkIndex_ - 1 + main.AppData.talks_.Length) % main.AppData.talks_.Length;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             talkIndex_ = (talkIndex_ + 1 + main.AppData.talks_.Length) % main.AppData.talks_.Length;
                         }
-                        if (canvas_.CheckKeyPulse(1048576)) {
+                        if (canvas_.CheckKeyPulse(KeyCode.A)) {
                             return Push(SubForm.MakeTalkForm(talkIndex_, (string)null));
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             newsIndex_ = (newsIndex_ - 1 + apdat_.newsTexts_.Length) % apdat_.newsTexts_.Length;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             newsIndex_ = (newsIndex_ + 1 + apdat_.newsTexts_.Length) % apdat_.newsTexts_.Length;
                         }
-                        if (canvas_.CheckKeyPulse(1048576)) {
+                        if (canvas_.CheckKeyPulse(KeyCode.A)) {
                             return Push(SubForm.MakeNews(newsIndex_, null));
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             evtIndex_ = (evtIndex_ - 1 + apdat_.eventMsgs_.Length) % apdat_.eventMsgs_.Length;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             evtIndex_ = (evtIndex_ + 1 + apdat_.eventMsgs_.Length) % apdat_.eventMsgs_.Length;
                         }
-                        if (canvas_.CheckKeyPulse(1048576)) {
+                        if (canvas_.CheckKeyPulse(KeyCode.A)) {
                             return Push(SubForm.MakeEvent(apdat_.eventMsgs_[evtIndex_], null));
                         }
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         SubForm subForm = new SubForm(60);
                         subForm.list1_ = charactersA_;
                         Push(subForm);
@@ -1555,13 +1555,13 @@ namespace form {
                         // Keys are ignored while the B list is empty, which also keeps the modulo
                         // from dividing by zero.
                         if (charactersB_.Length > 0) {
-                            if (canvas_.CheckKeyRepeat(65536)) {
+                            if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                                 charaIndex_ = (charaIndex_ - 1 + charactersB_.Length) % charactersB_.Length;
                             }
-                            if (canvas_.CheckKeyRepeat(262144)) {
+                            if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                                 charaIndex_ = (charaIndex_ + 1 + charactersB_.Length) % charactersB_.Length;
                             }
-                            if (canvas_.CheckKeyPulse(1048576)) {
+                            if (canvas_.CheckKeyPulse(KeyCode.A)) {
                                 Character chara = apdat_.characters_[charactersB_[charaIndex_]];
                                 if (chara.alsoKnownAs_.Length > 0) {
                                     apdat_.save_.ints[0x64] = 1;
@@ -1575,7 +1575,7 @@ namespace form {
                             }
                         }
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         List<int> v = new List<int>();
                         foreach (CarData car in apdat_.carData_) {
                             if (car != null) {
@@ -1586,7 +1586,7 @@ namespace form {
                         subForm.list1_ = v.ToArray();
                         return Push(subForm);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.bodyStyleData_.Length; i++) {
                             // One car per body style: the first car data with that style is built
                             // as in the car GET row and added as a kit.
@@ -1602,7 +1602,7 @@ namespace form {
                         subForm.arg1_ = 3;
                         return Push(subForm);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (PartsData parts in apdat_.partsData_) {
                             if (parts == null) {
                                 continue;
@@ -1627,7 +1627,7 @@ namespace form {
                         subForm.arg1_ = 2;
                         return Push(subForm);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         apdat_.On(776);
                         foreach (ItemData item in apdat_.itemData_) {
                             if (item == null) {
@@ -1658,7 +1658,7 @@ namespace form {
                         subForm = new SubForm(29);
                         Push(subForm);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (LimitedLotteryData LIMIT_LOTTERY in apdat_.limitedLotData_) {
                             if (LIMIT_LOTTERY == null || LIMIT_LOTTERY.startDay_ == -1) {
                                 continue;
@@ -1672,7 +1672,7 @@ namespace form {
                         }
                         return Push(new SubForm(97));
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (DriveData DRIVE in apdat_.driveData_) {
                             if (DRIVE == null) {
                                 continue;
@@ -1681,7 +1681,7 @@ namespace form {
                         }
                         return Push(new SubForm(30));
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (LicenseData license in apdat_.licenseData_) {
                             if (license == null) {
                                 continue;
@@ -1690,7 +1690,7 @@ namespace form {
                         }
                         return Push(new SubForm(124));
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         apdat_.On(33554433);
                         foreach (EntryData ENTRY in apdat_.entryData_) {
                             if (ENTRY == null) {
@@ -1702,7 +1702,7 @@ namespace form {
                         subForm.ltCheck_ = true;
                         return Push(subForm);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         // Uses the first circuit in circuitList_ and a new EntryData whose circuit
                         // table comes from main.Util.ArrayCopy of entry 0's table.
                         CircuitData circuit = apdat_.circuitData_[circuitList_[0]];
@@ -1718,7 +1718,7 @@ namespace form {
                         subForm.ltCheck_ = true;
                         return Push(subForm);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         List<int> v = new List<int>();
                         foreach (ChipModel model in apdat_.chipModels_) {
                             if (model == null || model.explain_ == null || model.explain_.Length <= 0) {
@@ -1732,10 +1732,10 @@ namespace form {
                         subForm.list1_ = v.ToArray();
                         return Push(subForm);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         return Push(new SubForm(176));
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (TechnologyData technology in apdat_.technologyData_) {
                             if (technology == null) {
                                 continue;
@@ -1744,26 +1744,26 @@ namespace form {
                         }
                         return Push(new SubForm(107));
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         return Push(new SubForm(177));
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         return Push(new SubForm(178));
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             popupIndex_ = (popupIndex_ - 1 + POPUPMESSAGES.Length) % POPUPMESSAGES.Length;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             popupIndex_ = (popupIndex_ + 1 + POPUPMESSAGES.Length) % POPUPMESSAGES.Length;
                         }
-                        if (canvas_.CheckKeyPulse(1048576)) {
+                        if (canvas_.CheckKeyPulse(KeyCode.A)) {
                             // Clears the queue first, so only the chosen message is shown.
                             apdat_.ClearPopupMessages();
                             apdat_.AddPopupMessage(0, POPUPMESSAGES[popupIndex_]);
                         }
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         // The first building of model 221 on the factory map has its sponsor
                         // cleared before the sponsor list opens.
                         Building building = apdat_.mapFactory_.modelBuildings_[221][0];
@@ -1783,10 +1783,10 @@ namespace form {
                 }
                 apdat_.UpdatePopupMessage();
                 // idx now equals the row count, so the selection wraps at both ends.
-                if (canvas_.CheckKeyRepeat(131072)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.UP)) {
                     select_ = (select_ - 1 + idx) % idx;
                 }
-                if (canvas_.CheckKeyRepeat(524288)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.DOWN)) {
                     select_ = (select_ + 1 + idx) % idx;
                 }
                 // Keeps the selection inside the visible window, then pulls the window back when
@@ -1807,25 +1807,25 @@ namespace form {
                     return formMan_.Pop();
                 }
             } else if (state_ == STATE_CHARA) {
-                if (canvas_.CheckKeyRepeat(131072)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.UP)) {
                     select2_ = (select2_ - 1 + 2) % 2;
                 }
-                if (canvas_.CheckKeyRepeat(524288)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.DOWN)) {
                     select2_ = (select2_ + 1) % 2;
                 }
                 if (select2_ == 0) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         chara_ = (chara_ - 1 + charaList_.Length) % charaList_.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         chara_ = (chara_ + 1 + charaList_.Length) % charaList_.Length;
                     }
                 }
                 if (select2_ == 1) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         color_ = (color_ - 1 + 9) % 9;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         color_ = (color_ + 1 + 9) % 9;
                     }
                 }
@@ -1833,31 +1833,31 @@ namespace form {
                     ChangeState(STATE_MAIN);
                 }
             } else if (state_ == STATE_BODY) {
-                if (canvas_.CheckKeyRepeat(131072)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.UP)) {
                     color_ = (color_ - 1 + 9) % 9;
                 }
-                if (canvas_.CheckKeyRepeat(524288)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.DOWN)) {
                     color_ = (color_ + 1 + 9) % 9;
                 }
-                if (canvas_.CheckKeyRepeat(131072)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.UP)) {
                     select2_ = (select2_ - 1 + 2) % 2;
                 }
-                if (canvas_.CheckKeyRepeat(524288)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.DOWN)) {
                     select2_ = (select2_ + 1) % 2;
                 }
                 if (select2_ == 0) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         headIndex_ = (headIndex_ - 1 + headList_.Length) % headList_.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         headIndex_ = (headIndex_ + 1 + headList_.Length) % headList_.Length;
                     }
                 }
                 if (select2_ == 1) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         bodyIndex_ = (bodyIndex_ - 1 + bodyList_.Length) % bodyList_.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         bodyIndex_ = (bodyIndex_ + 1 + bodyList_.Length) % bodyList_.Length;
                     }
                 }
@@ -1873,66 +1873,66 @@ namespace form {
                 color_ = AppData.ClampMax(color_, colorMax - 1);
                 grade_ = AppData.ClampMax(grade_, gradeMax - 1);
                 if (select2_ == 0) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         car_ = (car_ - 1 + carList_.Length) % carList_.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         car_ = (car_ + 1 + carList_.Length) % carList_.Length;
                     }
                 }
                 if (select2_ == 1) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         color_ = (color_ - 1 + colorMax) % colorMax;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         color_ = (color_ + 1 + colorMax) % colorMax;
                     }
                 }
                 if (select2_ == 2) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         grade_ = (grade_ - 1 + gradeMax) % gradeMax;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         grade_ = (grade_ + 1 + gradeMax) % gradeMax;
                     }
                 }
                 if (select2_ == 3) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         tire_ = (tire_ - 1 + 3) % 3;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         tire_ = (tire_ + 1 + 3) % 3;
                     }
                 }
                 if (select2_ == 4) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         driver_ = (driver_ - 1 + driverList_.Length) % driverList_.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         driver_ = (driver_ + 1 + driverList_.Length) % driverList_.Length;
                     }
                 }
                 if (select2_ == 5) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         lamp_ = !lamp_;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         lamp_ = !lamp_;
                     }
                 }
                 if (select2_ == 6) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         brake_ = !brake_;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         brake_ = !brake_;
                     }
                 }
                 if (select2_ == 7) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         damage_ = !damage_;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         damage_ = !damage_;
                     }
                 }
@@ -1942,10 +1942,10 @@ namespace form {
             } else if (state_ == STATE_COURSE) {
                 if (select2_ == 0) {
                     int prevCourse = courseIndex_;
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         courseIndex_ = (courseIndex_ - 1 + courses_.Count) % courses_.Count;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         courseIndex_ = (courseIndex_ + 1 + courses_.Count) % courses_.Count;
                     }
                     // Changing the course resets the stage, because the new course may have fewer
@@ -1957,31 +1957,31 @@ namespace form {
                 if (select2_ == 1) {
                     // Stage keys are ignored for a course with no stages, which also avoids % 0.
                     if (courses_[courseIndex_].Value > 0) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             stageIndex_ = (stageIndex_ - 1 + courses_[courseIndex_].Value) % courses_[courseIndex_].Value;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             stageIndex_ = (stageIndex_ + 1 + courses_[courseIndex_].Value) % courses_[courseIndex_].Value;
                         }
                     }
                 }
                 if (select2_ == 2) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         timezoneIndex_ = (timezoneIndex_ - 1 + EntryData.TIMEZONENAMES.Length) % EntryData.TIMEZONENAMES.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         timezoneIndex_ = (timezoneIndex_ + 1 + EntryData.TIMEZONENAMES.Length) % EntryData.TIMEZONENAMES.Length;
                     }
                 }
                 if (select2_ == 3) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         weatherIndex_ = (weatherIndex_ - 1 + EntryData.WEATHERICONS.Length) % EntryData.WEATHERICONS.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         weatherIndex_ = (weatherIndex_ + 1 + EntryData.WEATHERICONS.Length) % EntryData.WEATHERICONS.Length;
                     }
                 }
-                if (canvas_.CheckKeyPulse(1048576)) {
+                if (canvas_.CheckKeyPulse(KeyCode.A)) {
                     // A course with zero stages cannot start a race.
                     if (courses_[courseIndex_].Value <= 0) {
                         text_ = "データが壊れています。保存しなおすと良いかも？";
@@ -2078,7 +2078,7 @@ namespace form {
                     ChangeState(STATE_MAIN);
                 }
             } else if (state_ == STATE_SKILL) {
-                if (canvas_.CheckKeyRepeat(65536) || canvas_.CheckKeyRepeat(262144)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.LEFT) || canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                     // select_ indexes skillList_ here. ChangeState zeroed it on entry and restores
                     // the main selection on exit.
                     SkillData skill = skillList_[select_];
@@ -2090,10 +2090,10 @@ namespace form {
             } else if (state_ == STATE_CAR_REINFORCE) {
                 if (select2_ == 0) {
                     int prevCarIndex = reinforceIndex_;
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         reinforceIndex_ = (reinforceIndex_ - 1 + reinforceCarList_.Length) % reinforceCarList_.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         reinforceIndex_ = (reinforceIndex_ + 1 + reinforceCarList_.Length) % reinforceCarList_.Length;
                     }
                     // Deltas are cleared when switching cars, so the previous car's +N is not
@@ -2111,10 +2111,10 @@ namespace form {
                 int parames = car.GetSpeck(0);
                 if (select2_ == 1) {
                     int reinforceGrade = car.grade_;
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         reinforceGrade = AppData.ClampMin(reinforceGrade - 1, 0);
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         reinforceGrade = AppData.ClampMax(reinforceGrade + 1, car.GetData().gradeMax_);
                     }
                     if (reinforceGrade != car.grade_) {
@@ -2124,10 +2124,10 @@ namespace form {
                 if (select2_ == 2) {
                     // Level range is 1..200; grade range is 0..gradeMax_.
                     int reinforceLevel = car.level_;
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         reinforceLevel = AppData.ClampMin(reinforceLevel - 1, 1);
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         reinforceLevel = AppData.ClampMax(reinforceLevel + 1, 200);
                     }
                     if (reinforceLevel != car.level_) {
@@ -2148,10 +2148,10 @@ namespace form {
             } else if (state_ == STATE_PARTS_REINFORCE) {
                 if (select2_ == 0) {
                     int prevPartsIndex = reinforceIndex_;
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         reinforceIndex_ = (reinforceIndex_ - 1 + reinforcePartsList_.Length) % reinforcePartsList_.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         reinforceIndex_ = (reinforceIndex_ + 1 + reinforcePartsList_.Length) % reinforcePartsList_.Length;
                     }
                     if (reinforceIndex_ != prevPartsIndex) {
@@ -2170,10 +2170,10 @@ namespace form {
                 int reinforceLevel = parts.level_;
                 if (select2_ == 1) {
                     int grade = parts.grade_;
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         grade = AppData.ClampMin(grade - 1, 0);
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         grade = AppData.ClampMax(grade + 1, partsData.gradeMax_);
                     }
                     if (grade != parts.grade_) {
@@ -2182,10 +2182,10 @@ namespace form {
                 }
                 if (select2_ == 2) {
                     int level = parts.level_;
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         level = AppData.ClampMin(level - 1, 1);
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         level = AppData.ClampMax(level + 1, 200);
                     }
                     if (level != parts.level_) {
@@ -2262,10 +2262,10 @@ namespace form {
             } else if (state_ == STATE_SRANK_CAR) {
                 int carId = srankCarList_[car_];
                 CarData carData = apdat_.carData_[carId];
-                if (canvas_.CheckKeyRepeat(65536)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                     car_ = (car_ - 1 + srankCarList_.Length) % srankCarList_.Length;
                 }
-                if (canvas_.CheckKeyRepeat(262144)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                     car_ = (car_ + 1 + srankCarList_.Length) % srankCarList_.Length;
                 }
                 if (apdat_.IsPushSoftLabel(3)) {
@@ -2273,10 +2273,10 @@ namespace form {
                 }
             } else if (state_ == STATE_CAR_CHECK) {
                 CarData carData = apdat_.carData_[carList_[car_]];
-                if (canvas_.CheckKeyRepeat(65536)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                     car_ = (car_ - 1 + carList_.Length) % carList_.Length;
                 }
-                if (canvas_.CheckKeyRepeat(262144)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                     car_ = (car_ + 1 + carList_.Length) % carList_.Length;
                 }
                 if (apdat_.IsPushSoftLabel(3)) {
@@ -2289,16 +2289,16 @@ namespace form {
             } else if (state_ == STATE_CHARA_LVUP) {
                 Character chara = lvupCharas_[lvupIndex_];
                 if (select2_ == 0) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         lvupIndex_ = (lvupIndex_ - 1 + lvupCharas_.Length) % lvupCharas_.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         lvupIndex_ = (lvupIndex_ + 1 + lvupCharas_.Length) % lvupCharas_.Length;
                     }
                 }
                 if (select2_ == 1) {
                     // Level can only be raised, one step per key repeat, up to GetLevelMax.
-                    if (canvas_.CheckKeyRepeat(262144) && chara.level_ < chara.GetLevelMax()) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT) && chara.level_ < chara.GetLevelMax()) {
                         chara.LevelUp();
                     }
                 }
