@@ -235,7 +235,7 @@ namespace form {
             int[] calendar = apdat_.GetCalendar(main.AppData.GetTimeMillis(), false);
             // Labels for the atlas level in ints[113]. Update clamps that value to 0..3, so it
             // always indexes this four-entry array.
-            String[] str = new String[] { "無し", "低", "中", "高" };
+            String[] atlasLevelNames = new String[] { "無し", "低", "中", "高" };
             // The PTW build exposes only the first row. Update's PTW branch has a single block to
             // match, which keeps the row count and idx in step.
             if (Config.PTW) {
@@ -245,7 +245,7 @@ namespace form {
                 // saved rank plus the pending addRank_. The three render toggles show ON for a
                 // stored 0. The stand row reads flag 32768 of chip model 5 only, and Update keeps
                 // model 6 matching it.
-                return new String[][] { new String[] { "経過時間(+1h)", calendar[2] + "日" + calendar[4] + "時" + calendar[5] + "分" }, new String[] { "経過時間(+1d)", calendar[2] + "日" + calendar[4] + "時" + calendar[5] + "分" }, new String[] { "資金", main.AppData.CommaSeparate(apdat_.save_.lngs[0]) + " G" }, new String[] { "研究データ", apdat_.save_.ints[21] + " P" }, new String[] { "メダル", apdat_.GetMedal() + " 枚" }, new String[] { "ピース", apdat_.save_.ints[150] + " 枚" }, new String[] { "ガンボル", apdat_.save_.ints[153] + " 匹" }, new String[] { "年", apdat_.save_.ints[0] + 1 + " 年" }, new String[] { "月", apdat_.save_.ints[1] + 1 + " 月" }, new String[] { "ランク", String.Empty + (apdat_.save_.ints[53] + addRank_) }, new String[] { "ﾗﾝｸﾎﾞｰﾅｽ", String.Empty + Format(rankBonusIndex_ + 1, 2) + "/" + rankBonusList_.Length + " ID[" + Format(rankBonusList_[rankBonusIndex_].id_, 2) + "] " + ((rankBonusList_[rankBonusIndex_].state_ == 1) ? "○" : "－") }, new String[] { "ｱﾄﾗｽLv", String.Empty + str[apdat_.save_.ints[113]] }, new String[] { "ﾌﾚｰﾑﾚｰﾄ", String.Empty + apdat_.save_.ints[116] }, new String[] { "描画", String.Empty + ((apdat_.save_.ints[117] == 0) ? "ON" : "OFF") }, new String[] { "更新", String.Empty + ((apdat_.save_.ints[118] == 0) ? "ON" : "OFF") }, new String[] { "ﾚﾝﾀﾞﾘﾝｸﾞ", String.Empty + ((apdat_.save_.ints[119] == 0) ? "ON" : "OFF") }, new String[] { "スタンド", (apdat_.chipModels_[5].Check(32768L)) ? "static" : "dynamic" }, new String[] { "ﾊﾞﾅﾅ", apdat_.itemData_[200].GetStock() + "個" }, new String[] { "車GET", Format(getCarIndex_ + 1, 2) + "/" + carList_.Length + " " + apdat_.carData_[carList_[getCarIndex_]].name_ }, new String[] { "ﾒｶﾆｯｸｽｷﾙ", Format(mecSkillIndex_ + 1, 2) + "/" + mecSKillList_.Length + " " + mecSKillList_[mecSkillIndex_].name_ }, new String[] { "フラグALL", String.Empty }, new String[] { "車種ALL", String.Empty }, new String[] { "パーツALL", String.Empty }, new String[] { "ｴﾝﾄﾘｰALL", String.Empty }, new String[] { "ｽﾎﾟﾝｻｰALL", String.Empty }, new String[] { "建築ALL", String.Empty }, new String[] { "ﾗｲｾﾝｽALL", String.Empty }, new String[] { "駆動方式ALL", String.Empty }, new String[] { "ﾃｸﾉﾛｼﾞｰALL", String.Empty }, new String[] { "ｷｬﾗｸﾀ確認", String.Empty }, new String[] { "車確認", String.Empty }, new String[] { "ﾏｼﾝ強化", String.Empty }, new String[] { "ｱｲﾃﾑ追加", String.Empty }, new String[] { "ｺｰｽ確認", String.Empty }, new String[] { "宅配便", String.Empty }, new String[] { "満ﾀﾝ", String.Empty }, new String[] { "ﾊﾟｰﾂ情報", String.Empty }, new String[] { "地形ﾁｪｯｸ", String.Empty }, new String[] { "権利証", String.Empty }, new String[] { "引っ越し", String.Empty }, new String[] { "敷地・超拡大", String.Empty }, new String[] { "ｽｷﾙﾃﾞﾊﾞｯｸﾞ", String.Empty }, new String[] { "ﾚｰｽを優勝済みに", String.Empty }, new String[] { "車にﾀﾞﾒｰｼﾞを与える", String.Empty }, new String[] { "進化可能に", String.Empty }, new String[] { "ﾊﾟｰﾂのｸﾞﾚｰﾄﾞｱｯﾌﾟ", String.Empty }, new String[] { "ﾗｲｾﾝｽの獲得", String.Empty }, new String[] { "ｵﾌｽｸﾘｰﾝﾃｽﾄ", (offscreenMode_ + 1) + "/3" }, new String[] { "オーブ増加", String.Empty }, new String[] { "車強化", String.Empty }, new String[] { "車超強化", String.Empty }, new String[] { "パーツ強化", String.Empty }, new String[] { "ｻｰｷｯﾄ情報の出力", String.Empty }, new String[] { "ｻｰｷｯﾄのｱﾄﾗｽﾋﾝﾄ出力", String.Empty }, new String[] { "ちんどん屋", String.Empty }, new String[] { "カイロくん像", String.Empty }, new String[] { "上級グランプリテスト", String.Empty }, new String[] { "限定コンテンツ確認", String.Empty }, new String[] { "Sランクカー", String.Empty }, new String[] { "車破損チェック", String.Empty }, new String[] { "補償コード", String.Empty }, new String[] { "キャラLVUP", String.Empty }, new String[] { "LTﾁｪｯｸ 会話", String.Empty + (talkIndex_ + 1) + "/" + main.AppData.talks_.Length }, new String[] { "LTﾁｪｯｸ ﾆｭｰｽ", String.Empty + (newsIndex_ + 1) + "/" + apdat_.newsTexts_.Length }, new String[] { "LTﾁｪｯｸ ｲﾍﾞﾝﾄﾒｯｾｰｼﾞ", String.Empty + (evtIndex_ + 1) + "/" + apdat_.eventMsgs_.Length }, new String[] { "LTﾁｪｯｸ ｷｬﾗｸﾀ.A", String.Empty }, new String[] { "LTﾁｪｯｸ ｷｬﾗｸﾀ.B", charaIndex_ + 1 + "/" + charactersB_.Length + " " + ((charactersB_.Length <= 0) ? String.Empty : apdat_.characters_[charactersB_[charaIndex_]].name_) }, new String[] { "LTﾁｪｯｸ 車種", String.Empty }, new String[] { "LTﾁｪｯｸ ﾎﾞﾃﾞｨｽﾀｲﾙ", String.Empty }, new String[] { "LTﾁｪｯｸ ﾊﾟｰﾂ", String.Empty }, new String[] { "LTﾁｪｯｸ ｱｲﾃﾑ", String.Empty }, new String[] { "LTﾁｪｯｸ 限定くじ", String.Empty }, new String[] { "LTﾁｪｯｸ 駆動方式", String.Empty }, new String[] { "LTﾁｪｯｸ ライセンス", String.Empty }, new String[] { "LTﾁｪｯｸ レース", String.Empty }, new String[] { "LTﾁｪｯｸ サーキット", String.Empty }, new String[] { "LTﾁｪｯｸ チップ", String.Empty }, new String[] { "LTﾁｪｯｸ ヒント", String.Empty }, new String[] { "LTﾁｪｯｸ ﾃｸﾉﾛｼﾞｰ", String.Empty }, new String[] { "LTﾁｪｯｸ PHASE_STR", String.Empty }, new String[] { "LTﾁｪｯｸ FUKIDASHITEXT", String.Empty }, new String[] { "LTﾁｪｯｸ ポップアップ", String.Empty + (popupIndex_ + 1) + "/" + POPUPMESSAGES.Length }, new String[] { "LTﾁｪｯｸ スポンサー", String.Empty } };
+                return new String[][] { new String[] { "経過時間(+1h)", calendar[2] + "日" + calendar[4] + "時" + calendar[5] + "分" }, new String[] { "経過時間(+1d)", calendar[2] + "日" + calendar[4] + "時" + calendar[5] + "分" }, new String[] { "資金", main.AppData.CommaSeparate(apdat_.save_.lngs[0]) + " G" }, new String[] { "研究データ", apdat_.save_.ints[21] + " P" }, new String[] { "メダル", apdat_.GetMedal() + " 枚" }, new String[] { "ピース", apdat_.save_.ints[150] + " 枚" }, new String[] { "ガンボル", apdat_.save_.ints[153] + " 匹" }, new String[] { "年", apdat_.save_.ints[0] + 1 + " 年" }, new String[] { "月", apdat_.save_.ints[1] + 1 + " 月" }, new String[] { "ランク", String.Empty + (apdat_.save_.ints[53] + addRank_) }, new String[] { "ﾗﾝｸﾎﾞｰﾅｽ", String.Empty + Format(rankBonusIndex_ + 1, 2) + "/" + rankBonusList_.Length + " ID[" + Format(rankBonusList_[rankBonusIndex_].id_, 2) + "] " + ((rankBonusList_[rankBonusIndex_].state_ == 1) ? "○" : "－") }, new String[] { "ｱﾄﾗｽLv", String.Empty + atlasLevelNames[apdat_.save_.ints[113]] }, new String[] { "ﾌﾚｰﾑﾚｰﾄ", String.Empty + apdat_.save_.ints[116] }, new String[] { "描画", String.Empty + ((apdat_.save_.ints[117] == 0) ? "ON" : "OFF") }, new String[] { "更新", String.Empty + ((apdat_.save_.ints[118] == 0) ? "ON" : "OFF") }, new String[] { "ﾚﾝﾀﾞﾘﾝｸﾞ", String.Empty + ((apdat_.save_.ints[119] == 0) ? "ON" : "OFF") }, new String[] { "スタンド", (apdat_.chipModels_[5].Check(32768L)) ? "static" : "dynamic" }, new String[] { "ﾊﾞﾅﾅ", apdat_.itemData_[200].GetStock() + "個" }, new String[] { "車GET", Format(getCarIndex_ + 1, 2) + "/" + carList_.Length + " " + apdat_.carData_[carList_[getCarIndex_]].name_ }, new String[] { "ﾒｶﾆｯｸｽｷﾙ", Format(mecSkillIndex_ + 1, 2) + "/" + mecSKillList_.Length + " " + mecSKillList_[mecSkillIndex_].name_ }, new String[] { "フラグALL", String.Empty }, new String[] { "車種ALL", String.Empty }, new String[] { "パーツALL", String.Empty }, new String[] { "ｴﾝﾄﾘｰALL", String.Empty }, new String[] { "ｽﾎﾟﾝｻｰALL", String.Empty }, new String[] { "建築ALL", String.Empty }, new String[] { "ﾗｲｾﾝｽALL", String.Empty }, new String[] { "駆動方式ALL", String.Empty }, new String[] { "ﾃｸﾉﾛｼﾞｰALL", String.Empty }, new String[] { "ｷｬﾗｸﾀ確認", String.Empty }, new String[] { "車確認", String.Empty }, new String[] { "ﾏｼﾝ強化", String.Empty }, new String[] { "ｱｲﾃﾑ追加", String.Empty }, new String[] { "ｺｰｽ確認", String.Empty }, new String[] { "宅配便", String.Empty }, new String[] { "満ﾀﾝ", String.Empty }, new String[] { "ﾊﾟｰﾂ情報", String.Empty }, new String[] { "地形ﾁｪｯｸ", String.Empty }, new String[] { "権利証", String.Empty }, new String[] { "引っ越し", String.Empty }, new String[] { "敷地・超拡大", String.Empty }, new String[] { "ｽｷﾙﾃﾞﾊﾞｯｸﾞ", String.Empty }, new String[] { "ﾚｰｽを優勝済みに", String.Empty }, new String[] { "車にﾀﾞﾒｰｼﾞを与える", String.Empty }, new String[] { "進化可能に", String.Empty }, new String[] { "ﾊﾟｰﾂのｸﾞﾚｰﾄﾞｱｯﾌﾟ", String.Empty }, new String[] { "ﾗｲｾﾝｽの獲得", String.Empty }, new String[] { "ｵﾌｽｸﾘｰﾝﾃｽﾄ", (offscreenMode_ + 1) + "/3" }, new String[] { "オーブ増加", String.Empty }, new String[] { "車強化", String.Empty }, new String[] { "車超強化", String.Empty }, new String[] { "パーツ強化", String.Empty }, new String[] { "ｻｰｷｯﾄ情報の出力", String.Empty }, new String[] { "ｻｰｷｯﾄのｱﾄﾗｽﾋﾝﾄ出力", String.Empty }, new String[] { "ちんどん屋", String.Empty }, new String[] { "カイロくん像", String.Empty }, new String[] { "上級グランプリテスト", String.Empty }, new String[] { "限定コンテンツ確認", String.Empty }, new String[] { "Sランクカー", String.Empty }, new String[] { "車破損チェック", String.Empty }, new String[] { "補償コード", String.Empty }, new String[] { "キャラLVUP", String.Empty }, new String[] { "LTﾁｪｯｸ 会話", String.Empty + (talkIndex_ + 1) + "/" + main.AppData.talks_.Length }, new String[] { "LTﾁｪｯｸ ﾆｭｰｽ", String.Empty + (newsIndex_ + 1) + "/" + apdat_.newsTexts_.Length }, new String[] { "LTﾁｪｯｸ ｲﾍﾞﾝﾄﾒｯｾｰｼﾞ", String.Empty + (evtIndex_ + 1) + "/" + apdat_.eventMsgs_.Length }, new String[] { "LTﾁｪｯｸ ｷｬﾗｸﾀ.A", String.Empty }, new String[] { "LTﾁｪｯｸ ｷｬﾗｸﾀ.B", charaIndex_ + 1 + "/" + charactersB_.Length + " " + ((charactersB_.Length <= 0) ? String.Empty : apdat_.characters_[charactersB_[charaIndex_]].name_) }, new String[] { "LTﾁｪｯｸ 車種", String.Empty }, new String[] { "LTﾁｪｯｸ ﾎﾞﾃﾞｨｽﾀｲﾙ", String.Empty }, new String[] { "LTﾁｪｯｸ ﾊﾟｰﾂ", String.Empty }, new String[] { "LTﾁｪｯｸ ｱｲﾃﾑ", String.Empty }, new String[] { "LTﾁｪｯｸ 限定くじ", String.Empty }, new String[] { "LTﾁｪｯｸ 駆動方式", String.Empty }, new String[] { "LTﾁｪｯｸ ライセンス", String.Empty }, new String[] { "LTﾁｪｯｸ レース", String.Empty }, new String[] { "LTﾁｪｯｸ サーキット", String.Empty }, new String[] { "LTﾁｪｯｸ チップ", String.Empty }, new String[] { "LTﾁｪｯｸ ヒント", String.Empty }, new String[] { "LTﾁｪｯｸ ﾃｸﾉﾛｼﾞｰ", String.Empty }, new String[] { "LTﾁｪｯｸ PHASE_STR", String.Empty }, new String[] { "LTﾁｪｯｸ FUKIDASHITEXT", String.Empty }, new String[] { "LTﾁｪｯｸ ポップアップ", String.Empty + (popupIndex_ + 1) + "/" + POPUPMESSAGES.Length }, new String[] { "LTﾁｪｯｸ スポンサー", String.Empty } };
             }
         }
 
@@ -285,18 +285,18 @@ namespace form {
                         v.AddElement(new JInteger(i));
                     }
                     driverList_ = apdat_.IntegerVectorToIntAry(v);
-                    bool[] exists = new bool[256];
-                    bool[] exists2 = new bool[256];
+                    bool[] bodyExists = new bool[256];
+                    bool[] headExists = new bool[256];
                     v = new Vector();
-                    for (int i = 0; i < exists2.Length; i++) {
-                        if (exists2[i]) {
+                    for (int i = 0; i < headExists.Length; i++) {
+                        if (headExists[i]) {
                             v.AddElement(new JInteger(i));
                         }
                     }
                     headList_ = apdat_.IntegerVectorToIntAry(v);
                     v = new Vector();
-                    for (int i = 0; i < exists.Length; i++) {
-                        if (exists[i]) {
+                    for (int i = 0; i < bodyExists.Length; i++) {
+                        if (bodyExists[i]) {
                             v.AddElement(new JInteger(i));
                         }
                     }
@@ -398,16 +398,16 @@ namespace form {
                             partsTable_[i][j] = new int[] { -1, 0 };
                         }
                     }
-                    int idx2 = 0;
+                    int cell = 0;
                     for (int i = 0; i < dataList.Count; i++) {
                         for (int j = 0; j < 2; j++) {
-                            // Despite the x/y names, idx2 / countW is the row and idx2 % countW is
-                            // the column: cell 5 lands in row 1, column 1.
-                            int x = idx2 / countW;
-                            int y = idx2 % countW;
-                            partsTable_[x][y][0] = dataList[i].id_;
-                            partsTable_[x][y][1] = j;
-                            idx2++;
+                            // cell / countW is the row and cell % countW is the column: cell 5
+                            // lands in row 1, column 1.
+                            int row = cell / countW;
+                            int column = cell % countW;
+                            partsTable_[row][column][0] = dataList[i].id_;
+                            partsTable_[row][column][1] = j;
+                            cell++;
                         }
                     }
                     List<LimitedLotteryData> limitedLottery = new List<LimitedLotteryData>();
@@ -418,8 +418,7 @@ namespace form {
                         limitedLottery.Add(limitedLot);
                     }
                     limitedLottery_ = limitedLottery.ToArray();
-                    LimitedLotteryData[] vlot = limitedLottery_;
-                    ArrayUtil.Sort<LimitedLotteryData>(vlot, (x, y) => (x.sort_ - y.sort_));
+                    ArrayUtil.Sort<LimitedLotteryData>(limitedLottery_, (x, y) => (x.sort_ - y.sort_));
                     // Content codes: lottery ids are stored as is, item ids plus 1000 and entry
                     // ids plus 2000. Draw picks the source from the range and recovers the id with
                     // % 1000, so every id added here must stay below 1000.
@@ -535,29 +534,29 @@ namespace form {
                             store = null;
                         }
                     }
-                    List<int> vCharaA = new List<int>();
+                    List<int> ids = new List<int>();
                     foreach (Character chara in apdat_.characters_) {
                         if (chara != null && chara.Check(16L)) {
-                            vCharaA.Add(chara.id_);
+                            ids.Add(chara.id_);
                         }
                     }
-                    charactersA_ = vCharaA.ToArray();
-                    vCharaA = new List<int>();
+                    charactersA_ = ids.ToArray();
+                    ids = new List<int>();
                     foreach (Character chara in apdat_.characters_) {
                         // B list: characters without flag 16 whose name contains a Latin letter.
                         if (chara != null && !chara.Check(16L) && chara.name_ != null && System.Text.RegularExpressions.Regex.IsMatch(chara.name_, "[a-zA-Z]")) {
-                            vCharaA.Add(chara.id_);
+                            ids.Add(chara.id_);
                         }
                     }
-                    charactersB_ = vCharaA.ToArray();
-                    vCharaA = new List<int>();
+                    charactersB_ = ids.ToArray();
+                    ids = new List<int>();
                     foreach (CircuitData circuit in apdat_.circuitData_) {
                         if (circuit == null) {
                             continue;
                         }
-                        vCharaA.Add(circuit.id_);
+                        ids.Add(circuit.id_);
                     }
-                    circuitList_ = vCharaA.ToArray();
+                    circuitList_ = ids.ToArray();
                     // Gift list: all items, then all parts, then all cars, in data order.
                     foreach (ItemData item in apdat_.itemData_) {
                         if (item == null) {
@@ -582,16 +581,16 @@ namespace form {
                         if (group == null) {
                             continue;
                         }
-                        Character driver = group.GetDriver();
-                        if (driver != null) {
-                            vCharacterLvUp.Add(driver);
+                        Character member = group.GetDriver();
+                        if (member != null) {
+                            vCharacterLvUp.Add(member);
                         }
                         // mechanic_ holds boxed character ids, not Character objects, so each id
                         // is looked up in characters_.
                         for (int j = 0; j < group.mechanic_.Size(); j++) {
                             int charaId = ((JInteger)group.mechanic_.ElementAt(j)).IntValue();
-                            driver = apdat_.characters_[charaId];
-                            vCharacterLvUp.Add(driver);
+                            member = apdat_.characters_[charaId];
+                            vCharacterLvUp.Add(member);
                         }
                     }
                     lvupCharas_ = vCharacterLvUp.ToArray();
