@@ -807,11 +807,11 @@ namespace form {
                             staticProp = 1;
                         }
                         if (staticProp == 0) {
-                            apdat_.chipModels_[6].flag_ = bririlin.unity.util.BitUtil.On(apdat_.chipModels_[6].flag_, 32768L);
-                            apdat_.chipModels_[5].flag_ = bririlin.unity.util.BitUtil.On(apdat_.chipModels_[5].flag_, 32768L);
+                            apdat_.chipModels_[6].flag_ = BitUtil.On(apdat_.chipModels_[6].flag_, 32768L);
+                            apdat_.chipModels_[5].flag_ = BitUtil.On(apdat_.chipModels_[5].flag_, 32768L);
                         } else {
-                            apdat_.chipModels_[6].flag_ = bririlin.unity.util.BitUtil.Off(apdat_.chipModels_[6].flag_, 32768L);
-                            apdat_.chipModels_[5].flag_ = bririlin.unity.util.BitUtil.Off(apdat_.chipModels_[5].flag_, 32768L);
+                            apdat_.chipModels_[6].flag_ = BitUtil.Off(apdat_.chipModels_[6].flag_, 32768L);
+                            apdat_.chipModels_[5].flag_ = BitUtil.Off(apdat_.chipModels_[5].flag_, 32768L);
                         }
                     }
                     if (select_ == idx++) {
@@ -1052,7 +1052,7 @@ namespace form {
                     if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         // Counts rank-bonus sale entries that unpack to item 92 or 124 (type 4)
                         // and passes twice that count to ExtentionMode.
-                        int SuperKnowledge = 0;
+                        int superKnowledgeCount = 0;
                         foreach (RankBonusData rankBonus in apdat_.rankBonusData_) {
                             if (rankBonus == null) {
                                 continue;
@@ -1063,12 +1063,12 @@ namespace form {
                                 if (pack != null && pack.type_ == 4) {
                                     ItemData item = pack.Get<ItemData>();
                                     if (item.id_ == 92 || item.id_ == 124) {
-                                        SuperKnowledge++;
+                                        superKnowledgeCount++;
                                     }
                                 }
                             }
                         }
-                        apdat_.frmGame_.ExtentionMode(SuperKnowledge * 2);
+                        apdat_.frmGame_.ExtentionMode(superKnowledgeCount * 2);
                         return Pop();
                     }
                     if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
@@ -1144,7 +1144,7 @@ namespace form {
                             // Only the first license not in state 2 is shown per press; the return
                             // ends the scan there.
                             if (licenseData != null && licenseData.state_ != 2) {
-                                SubForm subForm = new SubForm(148);
+                                SubForm subForm = new SubForm(SubForm.TYPE_LICENSE_ACQUIRE);
                                 subForm.license_ = licenseData;
                                 return Push(subForm);
                             }
@@ -1231,19 +1231,19 @@ namespace form {
                         jar.Close();
                         store.CloseRecordStore();
                         store = null;
-                        List<int[]> vAll = new List<int[]>();
-                        String[] KIND_NAMES = new String[] { "道路", "土", "草", "砂", "雪", "凍結", "水", "溶岩", "牧場", "砂礫", "濡れ" };
+                        List<int[]> rows = new List<int[]>();
+                        String[] kindNames = new String[] { "道路", "土", "草", "砂", "雪", "凍結", "水", "溶岩", "牧場", "砂礫", "濡れ" };
                         String csv = "\"ID\",\"ステージ\",\"逆走/照明\",\"路面\",\"ｵﾝ/ｵﾌ/凍\",\"距離\",\"カーブ\",\"強カーブ\"\n";
                         for (int line = 0; line < lines.Length; line++) {
-                            String[] p = lines[line].Split('\t');
-                            int pIdx = 0;
-                            int course = int.Parse(p[pIdx++]);
-                            bool reverse = (int.Parse(p[pIdx++]) == 1);
-                            bool nightLight = (int.Parse(p[pIdx++]) == 1);
-                            int[][] terrain = main.Util.GetInt2Array(p[pIdx++]);
-                            int[][] terrain2 = main.Util.GetInt2Array(p[pIdx++]);
-                            int[] distances = main.Util.GetIntArray(p[pIdx++]);
-                            int[][] bends = main.Util.GetInt2Array(p[pIdx++]);
+                            String[] fields = lines[line].Split('\t');
+                            int fieldIdx = 0;
+                            int course = int.Parse(fields[fieldIdx++]);
+                            bool reverse = (int.Parse(fields[fieldIdx++]) == 1);
+                            bool nightLight = (int.Parse(fields[fieldIdx++]) == 1);
+                            int[][] terrain = main.Util.GetInt2Array(fields[fieldIdx++]);
+                            int[][] terrain2 = main.Util.GetInt2Array(fields[fieldIdx++]);
+                            int[] distances = main.Util.GetIntArray(fields[fieldIdx++]);
+                            int[][] bends = main.Util.GetInt2Array(fields[fieldIdx++]);
                             // One CSV row per stage (page). Only the first row of a course carries
                             // its id.
                             for (int page = 0; page < distances.Length; page++) {
@@ -1254,15 +1254,15 @@ namespace form {
                                 }
                                 // Picks the index of the largest terrain value. The strict > keeps
                                 // the first index on a tie, so {40, 40, 20} gives 0.
-                                int groundHard = -1;
-                                for (int from = 0; from < terrain[page].Length; from++) {
-                                    if (groundHard == -1 || terrain[page][from] > terrain[page][groundHard]) {
-                                        groundHard = from;
+                                int mainTerrain = -1;
+                                for (int terrainIdx = 0; terrainIdx < terrain[page].Length; terrainIdx++) {
+                                    if (mainTerrain == -1 || terrain[page][terrainIdx] > terrain[page][mainTerrain]) {
+                                        mainTerrain = terrainIdx;
                                     }
                                 }
-                                String ROAD = AppData.ROADNAMES[groundHard];
+                                String roadName = AppData.ROADNAMES[mainTerrain];
                                 csv += ",\"" + page + "\",\"" + (reverse ? "○" : "×") + "/" + (nightLight ? "○" : "×") + "\",";
-                                csv += "\"" + ROAD + "\",\"" + terrain[page][0] + "/" + terrain[page][1] + "/" + terrain[page][2] + "\",\"" + Comma(distances[page]) + "m\",\"" + bends[page][0] + "\",\"" + bends[page][1] + "\"\n";
+                                csv += "\"" + roadName + "\",\"" + terrain[page][0] + "/" + terrain[page][1] + "/" + terrain[page][2] + "\",\"" + Comma(distances[page]) + "m\",\"" + bends[page][0] + "\",\"" + bends[page][1] + "\"\n";
                             }
                             csv += "\n";
                             for (int page = 0; page < distances.Length; page++) {
@@ -1282,40 +1282,40 @@ namespace form {
                                         }
                                     }
                                 }
-                                int groundHard = rateTerrain[0][0];
-                                int rateHard = rateTerrain[0][1];
-                                int ratePt2 = -1;
-                                int rateHard2 = 0;
+                                int mainTerrain = rateTerrain[0][0];
+                                int mainTerrainRate = rateTerrain[0][1];
+                                int subTerrain = -1;
+                                int subTerrainRate = 0;
                                 // A secondary entry is kept only when its share is at least 30.
                                 // Otherwise it stays -1 and is written as a blank cell.
                                 if (rateTerrain[1][1] >= 30) {
-                                    ratePt2 = rateTerrain[1][0];
-                                    rateHard2 = rateTerrain[1][1];
+                                    subTerrain = rateTerrain[1][0];
+                                    subTerrainRate = rateTerrain[1][1];
                                 }
-                                int[][] rateBends = new int[terrain2[page].Length][];
+                                int[][] rateKinds = new int[terrain2[page].Length][];
                                 // Turns each value into an integer percentage of the page total.
                                 // Example: {30, 50, 20} sums to 100 and stays 30, 50, 20; {1, 2}
                                 // gives 33 and 66, because integer division drops the remainder.
-                                int allVal = main.Util.Sum(terrain2[page]);
-                                for (int i = 0; i < rateBends.Length; i++) {
-                                    rateBends[i] = new int[] { i, terrain2[page][i] * 100 / allVal };
+                                int kindTotal = main.Util.Sum(terrain2[page]);
+                                for (int i = 0; i < rateKinds.Length; i++) {
+                                    rateKinds[i] = new int[] { i, terrain2[page][i] * 100 / kindTotal };
                                 }
-                                for (int i = 0; i < rateBends.Length - 1; i++) {
-                                    for (int j = rateBends.Length - 1; j > i; j--) {
-                                        int[] p1 = rateBends[j - 1];
-                                        int[] p2 = rateBends[j];
+                                for (int i = 0; i < rateKinds.Length - 1; i++) {
+                                    for (int j = rateKinds.Length - 1; j > i; j--) {
+                                        int[] p1 = rateKinds[j - 1];
+                                        int[] p2 = rateKinds[j];
                                         if (p1[1] < p2[1]) {
-                                            main.Util.ArrayChange(rateBends, j - 1, j);
+                                            main.Util.ArrayChange(rateKinds, j - 1, j);
                                         }
                                     }
                                 }
-                                int groundHard2 = rateBends[0][0];
-                                int rateBnd = rateBends[0][1];
-                                int rateBnd2 = -1;
-                                int rateHard8 = 0;
-                                if (rateBends[1][1] >= 30) {
-                                    rateBnd2 = rateBends[1][0];
-                                    rateHard8 = rateBends[1][1];
+                                int mainKind = rateKinds[0][0];
+                                int mainKindRate = rateKinds[0][1];
+                                int subKind = -1;
+                                int subKindRate = 0;
+                                if (rateKinds[1][1] >= 30) {
+                                    subKind = rateKinds[1][0];
+                                    subKindRate = rateKinds[1][1];
                                 }
                                 // Score for a stage. bends[1] weighs three times as much as
                                 // bends[0], scaled by 16000 over a length term that grows by one
@@ -1324,12 +1324,12 @@ namespace form {
                                 // at 16,000 m give (10 + 6) × 16000 / (10000 + 2000) = 21. Below
                                 // 10,000 m the divisor drops under 10000, so short stages score
                                 // higher for the same bends.
-                                int TYPE = (int)((((bends[page][0] + bends[page][1] * 3L) * 16000L) / (10000 + (distances[page] - 10000L) / 3)));
+                                int score = (int)((((bends[page][0] + bends[page][1] * 3L) * 16000L) / (10000 + (distances[page] - 10000L) / 3)));
                                 // Row layout: 0 course, 1 page, 2 distance, 3 score, 4/5 main
                                 // terrain index and share, 6/7 secondary terrain, 8/9 main kind
                                 // and share, 10/11 secondary kind, 12 reverse, 13 light. The
                                 // grouping and output below read these positions by number.
-                                vAll.Add(new int[] { course, page, distances[page], TYPE, groundHard, rateHard, ratePt2, rateHard2, groundHard2, rateBnd, rateBnd2, rateHard8, reverse ? 1 : 0, nightLight ? 1 : 0 });
+                                rows.Add(new int[] { course, page, distances[page], score, mainTerrain, mainTerrainRate, subTerrain, subTerrainRate, mainKind, mainKindRate, subKind, subKindRate, reverse ? 1 : 0, nightLight ? 1 : 0 });
                             }
                         }
                         Log.Info(csv, null);
@@ -1342,60 +1342,60 @@ namespace form {
                         // Rows are grouped by main terrain index 0..3, and a row with any other
                         // index falls into no group. Each group is then sorted by distance in
                         // ascending order.
-                        List<int[]>[] byVal = new List<int[]>[4];
-                        for (int q = 0; q < byVal.Length; q++) {
-                            byVal[q] = new List<int[]>();
-                            for (int line = 0; line < vAll.Count; line++) {
-                                if (vAll[line][4] == q) {
-                                    byVal[q].Add(vAll[line]);
+                        List<int[]>[] byMainTerrain = new List<int[]>[4];
+                        for (int q = 0; q < byMainTerrain.Length; q++) {
+                            byMainTerrain[q] = new List<int[]>();
+                            for (int line = 0; line < rows.Count; line++) {
+                                if (rows[line][4] == q) {
+                                    byMainTerrain[q].Add(rows[line]);
                                 }
                             }
-                            for (int i = 0; i < byVal[q].Count - 1; i++) {
-                                for (int j = byVal[q].Count - 1; j > i; j--) {
-                                    int[] p1 = byVal[q][j - 1];
-                                    int[] p2 = byVal[q][j];
+                            for (int i = 0; i < byMainTerrain[q].Count - 1; i++) {
+                                for (int j = byMainTerrain[q].Count - 1; j > i; j--) {
+                                    int[] p1 = byMainTerrain[q][j - 1];
+                                    int[] p2 = byMainTerrain[q][j];
                                     if (p1[2] > p2[2]) {
-                                        main.Util.ArrayChange(byVal[q], j - 1, j);
+                                        main.Util.ArrayChange(byMainTerrain[q], j - 1, j);
                                     }
                                 }
                             }
                             csv += "\n";
                             csv += "\"" + CarData.SPECKNAMES[22 + q] + "\"";
-                            foreach (int[] A1 in byVal[q]) {
+                            foreach (int[] row in byMainTerrain[q]) {
                                 foreach (CircuitData circuit in apdat_.circuitData_) {
                                     if (circuit == null) {
                                         continue;
                                     }
                                     // Circuits are matched by course and stage. A row with no
                                     // matching circuit produces no line.
-                                    if (circuit.course_ == A1[0] && circuit.stage_ == A1[1]) {
+                                    if (circuit.course_ == row[0] && circuit.stage_ == row[1]) {
                                         csv += "\n";
-                                        csv += "\"" + circuit.course_ + "\",\"" + circuit.name_ + "\",\"" + Comma(A1[2]) + "m\",\"" + A1[3] + "\"";
-                                        csv += ",\"" + ((A1[4] == -1) ? String.Empty : CarData.SPECKNAMES[22 + A1[4]] + " " + A1[5] + "%") + "\"";
-                                        csv += ",\"" + ((A1[6] == -1) ? String.Empty : CarData.SPECKNAMES[22 + A1[6]] + " " + A1[7] + "%") + "\"";
-                                        csv += ",\"" + ((A1[8] == -1) ? String.Empty : KIND_NAMES[A1[8]] + " " + A1[9] + "%") + "\"";
-                                        csv += ",\"" + ((A1[10] == -1) ? String.Empty : KIND_NAMES[A1[10]] + " " + A1[11] + "%") + "\"";
-                                        csv += ",\"" + ((A1[12] == 1) ? "○" : "×") + "/" + ((A1[13] == 1) ? "○" : "×") + "\"";
+                                        csv += "\"" + circuit.course_ + "\",\"" + circuit.name_ + "\",\"" + Comma(row[2]) + "m\",\"" + row[3] + "\"";
+                                        csv += ",\"" + ((row[4] == -1) ? String.Empty : CarData.SPECKNAMES[22 + row[4]] + " " + row[5] + "%") + "\"";
+                                        csv += ",\"" + ((row[6] == -1) ? String.Empty : CarData.SPECKNAMES[22 + row[6]] + " " + row[7] + "%") + "\"";
+                                        csv += ",\"" + ((row[8] == -1) ? String.Empty : kindNames[row[8]] + " " + row[9] + "%") + "\"";
+                                        csv += ",\"" + ((row[10] == -1) ? String.Empty : kindNames[row[10]] + " " + row[11] + "%") + "\"";
+                                        csv += ",\"" + ((row[12] == 1) ? "○" : "×") + "/" + ((row[13] == 1) ? "○" : "×") + "\"";
                                     }
                                 }
                             }
                         }
                         csv = String.Empty;
-                        for (int i = 0; i < vAll.Count; i++) {
-                            int course = vAll[i][0];
-                            int page = vAll[i][1];
+                        for (int i = 0; i < rows.Count; i++) {
+                            int course = rows[i][0];
+                            int page = rows[i][1];
                             foreach (CircuitData circuit in apdat_.circuitData_) {
                                 if (circuit == null) {
                                     continue;
                                 }
                                 if (circuit.course_ == course && circuit.stage_ == page) {
-                                    int[] A1 = vAll[i];
+                                    int[] row = rows[i];
                                     csv += "\n";
-                                    csv += "\"" + circuit.name_ + "\",\"" + A1[3] + "\"";
-                                    csv += ",\"" + ((A1[4] == -1) ? String.Empty : CarData.SPECKNAMES[22 + A1[4]] + " " + A1[5] + "%") + "\"";
-                                    csv += ",\"" + ((A1[6] == -1) ? String.Empty : CarData.SPECKNAMES[22 + A1[6]] + " " + A1[7] + "%") + "\"";
-                                    csv += ",\"" + ((A1[8] == -1) ? String.Empty : KIND_NAMES[A1[8]] + " " + A1[9] + "%") + "\"";
-                                    csv += ",\"" + ((A1[10] == -1) ? String.Empty : KIND_NAMES[A1[10]] + " " + A1[11] + "%") + "\"";
+                                    csv += "\"" + circuit.name_ + "\",\"" + row[3] + "\"";
+                                    csv += ",\"" + ((row[4] == -1) ? String.Empty : CarData.SPECKNAMES[22 + row[4]] + " " + row[5] + "%") + "\"";
+                                    csv += ",\"" + ((row[6] == -1) ? String.Empty : CarData.SPECKNAMES[22 + row[6]] + " " + row[7] + "%") + "\"";
+                                    csv += ",\"" + ((row[8] == -1) ? String.Empty : kindNames[row[8]] + " " + row[9] + "%") + "\"";
+                                    csv += ",\"" + ((row[10] == -1) ? String.Empty : kindNames[row[10]] + " " + row[11] + "%") + "\"";
                                 }
                             }
                         }
@@ -1512,7 +1512,7 @@ namespace form {
                             talkIndex_ = (talkIndex_ + 1 + main.AppData.talks_.Length) % main.AppData.talks_.Length;
                         }
                         if (canvas_.CheckKeyPulse(KeyCode.A)) {
-                            return Push(SubForm.MakeTalkForm(talkIndex_, (string)null));
+                            return Push(SubForm.MakeTalkForm(talkIndex_, null));
                         }
                     }
                     if (select_ == idx++) {
@@ -1597,7 +1597,7 @@ namespace form {
                                 }
                             }
                         }
-                        SubForm subForm = new SubForm(86);
+                        SubForm subForm = new SubForm(SubForm.TYPE_STORE);
                         subForm.arg1_ = 3;
                         return Push(subForm);
                     }
@@ -1622,7 +1622,7 @@ namespace form {
                             Parts myParts = new Parts(parts, null);
                             Store.GetInstance().Add(myParts, true);
                         }
-                        SubForm subForm = new SubForm(86);
+                        SubForm subForm = new SubForm(SubForm.TYPE_STORE);
                         subForm.arg1_ = 2;
                         return Push(subForm);
                     }
@@ -1647,36 +1647,36 @@ namespace form {
                                 }
                             }
                         }
-                        SubForm subForm = new SubForm(86);
+                        SubForm subForm = new SubForm(SubForm.TYPE_STORE);
                         subForm.arg1_ = 1;
                         Push(subForm);
-                        subForm = new SubForm(93);
+                        subForm = new SubForm(SubForm.TYPE_ITEM_SHOP);
                         Push(subForm);
-                        subForm = new SubForm(94);
+                        subForm = new SubForm(SubForm.TYPE_TREASURE_SHOP);
                         Push(subForm);
-                        subForm = new SubForm(29);
+                        subForm = new SubForm(SubForm.TYPE_RESEARCH);
                         Push(subForm);
                     }
                     if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
-                        foreach (LimitedLotteryData LIMIT_LOTTERY in apdat_.limitedLotData_) {
-                            if (LIMIT_LOTTERY == null || LIMIT_LOTTERY.startDay_ == -1) {
+                        foreach (LimitedLotteryData lottery in apdat_.limitedLotData_) {
+                            if (lottery == null || lottery.startDay_ == -1) {
                                 continue;
                             }
                             // Every dated limited lottery opens now for 7 days: 7 × 24 × 60 × 60 ×
                             // 1000 = 604,800,000 ms. That product still fits in int before it is
                             // added to the long start date.
-                            LIMIT_LOTTERY.startDate_ = AppData.GetTimeMillis();
-                            LIMIT_LOTTERY.lastDate_ = LIMIT_LOTTERY.startDate_ + 7 * 24 * 60 * 60 * 1000;
-                            LIMIT_LOTTERY.shown_ = true;
+                            lottery.startDate_ = AppData.GetTimeMillis();
+                            lottery.lastDate_ = lottery.startDate_ + 7 * 24 * 60 * 60 * 1000;
+                            lottery.shown_ = true;
                         }
                         return Push(new SubForm(97));
                     }
                     if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
-                        foreach (DriveData DRIVE in apdat_.driveData_) {
-                            if (DRIVE == null) {
+                        foreach (DriveData drive in apdat_.driveData_) {
+                            if (drive == null) {
                                 continue;
                             }
-                            DRIVE.ChangeState(1);
+                            drive.ChangeState(1);
                         }
                         return Push(new SubForm(30));
                     }
@@ -1691,11 +1691,11 @@ namespace form {
                     }
                     if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         apdat_.On(33554433);
-                        foreach (EntryData ENTRY in apdat_.entryData_) {
-                            if (ENTRY == null) {
+                        foreach (EntryData entry in apdat_.entryData_) {
+                            if (entry == null) {
                                 continue;
                             }
-                            ENTRY.ChangeState(1);
+                            entry.ChangeState(1);
                         }
                         SubForm subForm = new SubForm(122);
                         subForm.ltCheck_ = true;
@@ -1710,7 +1710,7 @@ namespace form {
                         entry.type_ = 0;
                         entry.circuits_ = main.Util.ArrayCopy(apdat_.entryData_[0].circuits_);
                         entry.circuits_[0][0] = circuit.id_;
-                        SubForm subForm = new SubForm(19);
+                        SubForm subForm = new SubForm(SubForm.TYPE_NEW_ENTRY);
                         subForm.entry_ = entry;
                         subForm.circuit_ = circuit;
                         subForm.list1_ = circuitList_;
