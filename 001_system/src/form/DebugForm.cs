@@ -2000,8 +2000,8 @@ namespace form {
                         wait_ = 20;
                         return true;
                     }
-                    int driver = -1;
-                    // driver holds the group index, not a character id; it is written to ints[25]
+                    int driverGroup = -1;
+                    // driverGroup holds the group index, not a character id; it is written to ints[25]
                     // below.
                     for (int i = 0; i < apdat_.groups_.Length; i++) {
                         Group group = apdat_.groups_[i];
@@ -2010,11 +2010,11 @@ namespace form {
                         }
                         Character chara = group.GetDriver();
                         if (chara != null) {
-                            driver = i;
+                            driverGroup = i;
                             break;
                         }
                     }
-                    if (driver == -1) {
+                    if (driverGroup == -1) {
                         text_ = "ドライバーがいません";
                         wait_ = 20;
                         return true;
@@ -2059,7 +2059,7 @@ namespace form {
                         // 26 (car id), and slot 91 is reset, before the race form replaces this
                         // one.
                         apdat_.save_.ints[(24)] = entry.id_;
-                        apdat_.save_.ints[(25)] = driver;
+                        apdat_.save_.ints[(25)] = driverGroup;
                         apdat_.save_.ints[(26)] = car.id_;
                         apdat_.save_.ints[(91)] = 0;
                         return formMan_.ChangeCurrentForm(apdat_.frmRace_, false);
@@ -2104,10 +2104,10 @@ namespace form {
                 // Specs are read before any grade or level change so that the difference can be
                 // shown.
                 Car car = reinforceCarList_[reinforceIndex_];
-                int aero = car.GetSpeck(1);
-                int support = car.GetSpeck(2);
-                int body = car.GetSpeck(3);
-                int parames = car.GetSpeck(0);
+                int topSpeed = car.GetSpeck(1);
+                int acceleration = car.GetSpeck(2);
+                int cornering = car.GetSpeck(3);
+                int weight = car.GetSpeck(0);
                 if (select2_ == 1) {
                     int reinforceGrade = car.grade_;
                     if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
@@ -2134,11 +2134,11 @@ namespace form {
                     }
                 }
                 // frame_ = 0 restarts the +N animation, which Draw shows while frame_ < 40.
-                if (aero != car.GetSpeck(1) || support != car.GetSpeck(2) || body != car.GetSpeck(3) || parames != car.GetSpeck(0)) {
-                    reinforceSpecks_[0] = car.GetSpeck(1) - aero;
-                    reinforceSpecks_[1] = car.GetSpeck(2) - support;
-                    reinforceSpecks_[2] = car.GetSpeck(3) - body;
-                    reinforceSpecks_[3] = car.GetSpeck(0) - parames;
+                if (topSpeed != car.GetSpeck(1) || acceleration != car.GetSpeck(2) || cornering != car.GetSpeck(3) || weight != car.GetSpeck(0)) {
+                    reinforceSpecks_[0] = car.GetSpeck(1) - topSpeed;
+                    reinforceSpecks_[1] = car.GetSpeck(2) - acceleration;
+                    reinforceSpecks_[2] = car.GetSpeck(3) - cornering;
+                    reinforceSpecks_[3] = car.GetSpeck(0) - weight;
                     frame_ = 0;
                 }
                 if (apdat_.IsPushSoftLabel(3)) {
@@ -2205,8 +2205,8 @@ namespace form {
                 // One atlas entry is processed per frame. The map is reloaded only when its file
                 // name differs from the previous entry's. Entries of the same file must therefore
                 // stay adjacent, and the main menu builds the list that way.
-                String[] p = makeAtlasList_[makeAtlasCount_];
-                if (makeAtlasCount_ == 0 || p[0] != makeAtlasList_[makeAtlasCount_ - 1][0]) {
+                String[] atlasEntry = makeAtlasList_[makeAtlasCount_];
+                if (makeAtlasCount_ == 0 || atlasEntry[0] != makeAtlasList_[makeAtlasCount_ - 1][0]) {
                     RecordStore store = null;
                     JarInflater jar = null;
                     try {
@@ -2217,7 +2217,7 @@ namespace form {
                         if (makeAtlasCount_ > 0) {
                             apdat_.mapRace_.Dispose();
                         }
-                        apdat_.mapRace_ = apdat_.LoadMap(p[0] + ".mab", true, null);
+                        apdat_.mapRace_ = apdat_.LoadMap(atlasEntry[0] + ".mab", true, null);
                     } finally {
                         if (jar != null) {
                             jar.Close();
@@ -2229,19 +2229,19 @@ namespace form {
                         store = null;
                     }
                 }
-                apdat_.mapRace_.Setup(int.Parse(p[1]), false);
+                apdat_.mapRace_.Setup(int.Parse(atlasEntry[1]), false);
                 // Factory maps have no audience. For other maps the seat count is appended as
                 // name_stage:count to the text logged at the end.
                 if (apdat_.mapRace_.isFactory_ == false) {
                     AudienceManager manager = AudienceManager.GetInstance();
                     manager.Create(apdat_.mapRace_);
-                    circuitAudiences_ += p[0] + "_" + p[1] + ":" + manager.seatMax_ + "\n";
+                    circuitAudiences_ += atlasEntry[0] + "_" + atlasEntry[1] + ":" + manager.seatMax_ + "\n";
                 }
                 apdat_.LoadMapResource(apdat_.mapRace_);
                 // Only the first atlas's hint is written, to atlas_hint/<map>_<stage>.txt.
                 ImageAtlas[] atlas = apdat_.mapRace_.CreateImageAtras(10, false);
                 String hint = atlas[0].GetHint();
-                Storage.Write(1, false, "atlas_hint/" + p[0] + "_" + p[1] + ".txt", StringEx.GetBytes(hint));
+                Storage.Write(1, false, "atlas_hint/" + atlasEntry[0] + "_" + atlasEntry[1] + ".txt", StringEx.GetBytes(hint));
                 makeAtlasCount_++;
                 // After the last entry the race map is disposed and the factory map's resources
                 // are loaded again before returning to main.
