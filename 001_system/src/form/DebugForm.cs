@@ -2573,38 +2573,38 @@ namespace form {
                         }
                         // Slipstream offsets are stored for five directions only. d + 1 is folded
                         // so that 5..7 map back to 3..1, and x is mirrored for those. Example: d =
-                        // 4 gives d2 = 5, which folds to 3 with dx negated; d = 7 gives d2 = 0.
+                        // 4 gives slipDir = 5, which folds to 3 with dx negated; d = 7 gives slipDir = 0.
                         bool reverse = false;
-                        int d2 = (d + 1) % 8;
-                        if (d2 >= 5) {
-                            d2 = 8 - d2;
+                        int slipDir = (d + 1) % 8;
+                        if (slipDir >= 5) {
+                            slipDir = 8 - slipDir;
                             reverse = true;
                         }
-                        int dx = carData.slipstreamOffset_[d2][0];
-                        int dy = carData.slipstreamOffset_[d2][1];
+                        int dx = carData.slipstreamOffset_[slipDir][0];
+                        int dy = carData.slipstreamOffset_[slipDir][1];
                         if (reverse) {
                             dx = -dx;
                         }
                         // Two puffs, four half-steps apart. Each shows for 5 of its 8 phases using
                         // sprite d * 5 + phase.
-                        int d3 = frame_ / 2 % 8;
-                        if (d3 < 5) {
-                            apdat_.resRace_.DrawSeb(g, x + dx, y + dy, 63, d * 5 + d3);
+                        int puffPhase = frame_ / 2 % 8;
+                        if (puffPhase < 5) {
+                            apdat_.resRace_.DrawSeb(g, x + dx, y + dy, 63, d * 5 + puffPhase);
                         }
-                        d3 = (4 + frame_ / 2) % 8;
-                        if (d3 < 5) {
-                            apdat_.resRace_.DrawSeb(g, x + dx, y + dy, 63, d * 5 + d3);
+                        puffPhase = (4 + frame_ / 2) % 8;
+                        if (puffPhase < 5) {
+                            apdat_.resRace_.DrawSeb(g, x + dx, y + dy, 63, d * 5 + puffPhase);
                         }
                     }
                 }
                 apdat_.resCom_.DrawSebAnchor(g, 1, view_.GetGameHeight() - 1, 34, carData.GetRank(), 64);
-                Car temp = new Car(0, 0, carData.id_, 0);
-                temp.SetGrade(grade_);
+                Car kitCar = new Car(0, 0, carData.id_, 0);
+                kitCar.SetGrade(grade_);
                 // The bracketed number is PackElements of a kit for this car at the selected
                 // grade.
-                int util = apdat_.PackElements(new DataPack(new CarKit(temp)));
+                int compensationCode = apdat_.PackElements(new DataPack(new CarKit(kitCar)));
                 g.SetColor(255, 255, 255);
-                g.DrawString("補償[" + util + "]", view_.GetGameWidth() - 1, view_.GetGameHeight() - 1, 68);
+                g.DrawString("補償[" + compensationCode + "]", view_.GetGameWidth() - 1, view_.GetGameHeight() - 1, 68);
             } else if (state_ == STATE_BODY) {
                 frame_ = (frame_ + 1) % int.MaxValue;
                 g.SetColor(Graphics.GetColorOfRGB(128, 128, 128));
@@ -2815,9 +2815,9 @@ namespace form {
                 g.SetColor(Graphics.GetColorOfRGB(128, 128, 128));
                 g.FillRect(0, 0, view_.GetGameWidth(), view_.GetGameHeight());
                 ChipModel model = apdat_.chipModels_[9];
-                int max = model.GetSeb().GetMaxFrame();
-                bool indicate = false;
-                for (int i = 0; i < max; i++) {
+                int frameCount = model.GetSeb().GetMaxFrame();
+                bool hit = false;
+                for (int i = 0; i < frameCount; i++) {
                     // Terrain frames sit in a three-column grid, 70 by 40 px apart, each 60 by 30.
                     int x = 10 + i % 3 * 70;
                     int y = 10 + i / 3 * 40;
@@ -2833,20 +2833,20 @@ namespace form {
                         int[] offset = apdat_.GetIsometric(1, 1);
                         int[] cell = apdat_.mapFactory_.GetCellLocation(offset[0] + terrainPointX_ - x, offset[1] + terrainPointY_ - y);
                         if (cell[0] == 1 && cell[1] == 1) {
-                            int[] indicates = AppData.TERRAIN_COLLISION[model.terrainTable_[i]];
-                            if (indicates != null) {
+                            int[] collisionLine = AppData.TERRAIN_COLLISION[model.terrainTable_[i]];
+                            if (collisionLine != null) {
                                 // A negative line side marks the probe as hitting.
-                                int result = BririlinMath.GetLineSide(terrainPointX_, terrainPointY_, x + indicates[0], y + indicates[1], x + indicates[2], y + indicates[3]);
+                                int result = BririlinMath.GetLineSide(terrainPointX_, terrainPointY_, x + collisionLine[0], y + collisionLine[1], x + collisionLine[2], y + collisionLine[3]);
                                 if (result < 0) {
-                                    indicate = true;
+                                    hit = true;
                                 }
                             } else {
-                                indicate = true;
+                                hit = true;
                             }
                         }
                     }
                 }
-                if (indicate) {
+                if (hit) {
                     g.SetColor(255, 0, 0);
                 } else {
                     g.SetColor(0, 255, 255);
@@ -2914,17 +2914,17 @@ namespace form {
                 y += 50;
                 // Display order of the specs: 1, 2, 3, 0. Update fills reinforceSpecks_ in the
                 // same order.
-                int[] reinforceIndex = new int[] { 1, 2, 3, 0 };
-                for (int reinforceIndexIdx = 0; reinforceIndexIdx < reinforceIndex.Length; reinforceIndexIdx++) {
-                    int performance = reinforceIndex[reinforceIndexIdx];
+                int[] speckOrder = new int[] { 1, 2, 3, 0 };
+                for (int row = 0; row < speckOrder.Length; row++) {
+                    int performance = speckOrder[row];
                     g.SetColor(255, 255, 255);
                     g.DrawString(CarData.SPECKNAMES[performance], 20, y);
                     g.DrawString("" + car.GetSpeck(performance), 80, y, 4);
                     // The +N is shown for 40 frames after a change.
-                    if (reinforceSpecks_[reinforceIndexIdx] > 0 && frame_ < 40) {
+                    if (reinforceSpecks_[row] > 0 && frame_ < 40) {
                         int tx = 80 + Graph.Easing(-5, 5, 5, frame_, 80);
                         g.SetColor(0, 255, 255);
-                        g.DrawString("+" + reinforceSpecks_[reinforceIndexIdx], tx, y);
+                        g.DrawString("+" + reinforceSpecks_[row], tx, y);
                     }
                     y += 20;
                 }
@@ -2994,7 +2994,7 @@ namespace form {
                         String name = String.Empty;
                         long start = 0;
                         long last = 0;
-                        bool one = false;
+                        bool active = false;
                         // Decodes the content codes built in Init: below 1000 a lottery, below
                         // 2000 an item, below 3000 an entry. % 1000 restores the id.
                         if (code < 1000) {
@@ -3011,22 +3011,22 @@ namespace form {
                             }
                             start = apdat_.limitedLotData_[code].startDate_;
                             last = apdat_.limitedLotData_[code].lastDate_;
-                            one = apdat_.limitedLotData_[code].shown_;
+                            active = apdat_.limitedLotData_[code].shown_;
                         } else if (code < 2000) {
                             code = code % 1000;
                             name = apdat_.itemData_[code].name_;
                             start = apdat_.itemData_[code].saleStartDate_;
                             last = apdat_.itemData_[code].saleLastDate_;
-                            one = apdat_.itemData_[code].CheckSalesPeriod();
+                            active = apdat_.itemData_[code].CheckSalesPeriod();
                         } else if (code < 3000) {
                             code = code % 1000;
                             name = apdat_.entryData_[code].name_;
                             start = apdat_.entryData_[code].entryStartDate_;
                             last = apdat_.entryData_[code].entryLastDate_;
-                            one = apdat_.entryData_[code].CheckEntryPeriod();
+                            active = apdat_.entryData_[code].CheckEntryPeriod();
                         }
                         g.SetColor(255, 255, 255);
-                        if (one) {
+                        if (active) {
                             g.DrawString("○", 5, y + 1);
                         } else {
                             g.DrawString("－", 5, y + 1);
@@ -3070,14 +3070,14 @@ namespace form {
                     if (drawCarId != carId) {
                         g.PushRenderMode(0, 128, 0);
                     }
-                    int f = 0;
+                    int drawFrame = 0;
                     if (drawCarId == carId) {
-                        f = frame_;
+                        drawFrame = frame_;
                     }
                     CarData drawCarData = apdat_.carData_[drawCarId];
-                    PaintCar paintCar = new PaintCar(drawCarData, 2, 0, 0, false, 0, f / 2, f / 3);
+                    PaintCar paintCar = new PaintCar(drawCarData, 2, 0, 0, false, 0, drawFrame / 2, drawFrame / 3);
                     // Transforming cars switch form every 20 frames.
-                    if (drawCarData.Check(8192L) && f / 20 % 2 == 1) {
+                    if (drawCarData.Check(8192L) && drawFrame / 20 % 2 == 1) {
                         paintCar.Transform = true;
                         paintCar.Jump = 3;
                     }
@@ -3126,8 +3126,8 @@ namespace form {
                         }
                     }
                 }
-                PaintCar paintCarS = new PaintCar(carData, 2, 0, 0, true, 0, frame_ / 2, frame_ / 3);
-                apdat_.DrawCar(g, 120, 300, paintCarS);
+                PaintCar damagedCar = new PaintCar(carData, 2, 0, 0, true, 0, frame_ / 2, frame_ / 3);
+                apdat_.DrawCar(g, 120, 300, damagedCar);
             } else if (state_ == STATE_GIFT) {
                 g.PushFont(10);
                 int showMax = GetScrollShowMax();
@@ -3141,7 +3141,7 @@ namespace form {
                         g.SetColor(255, 255, 255);
                         g.DrawString(name, 25, y + 1);
                         g.SetColor(255, 255, 255);
-                        g.DrawString((long)value, view_.GetGameWidth() - 20, y + 1, 4);
+                        g.DrawString(value, view_.GetGameWidth() - 20, y + 1, 4);
                     }
                 }
                 g.PopFont();
