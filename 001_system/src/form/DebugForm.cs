@@ -761,15 +761,15 @@ namespace form {
                         // The frame rate is one of these four values. The stored value is mapped
                         // to its position, stepped within 0..3 and written back on every frame the
                         // row is selected.
-                        int[] blowups = new int[] { 20, 30, 60, 120 };
-                        int blowup = ArrayUtil.Search(blowups, apdat_.save_.ints[116]);
+                        int[] frameRates = new int[] { 20, 30, 60, 120 };
+                        int rateIdx = ArrayUtil.Search(frameRates, apdat_.save_.ints[116]);
                         if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
-                            blowup = AppData.ClampMin(blowup - 1, 0);
+                            rateIdx = AppData.ClampMin(rateIdx - 1, 0);
                         }
                         if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
-                            blowup = AppData.ClampMax(blowup + 1, blowups.Length - 1);
+                            rateIdx = AppData.ClampMax(rateIdx + 1, frameRates.Length - 1);
                         }
-                        apdat_.save_.ints[116] = blowups[blowup];
+                        apdat_.save_.ints[116] = frameRates[rateIdx];
                     }
                     if (select_ == idx++) {
                         if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
@@ -815,18 +815,18 @@ namespace form {
                         }
                     }
                     if (select_ == idx++) {
-                        int bnNum = 0;
+                        int bananaStep = 0;
                         if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
-                            bnNum = -1;
+                            bananaStep = -1;
                         }
                         if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
-                            bnNum = 1;
+                            bananaStep = 1;
                         }
-                        if (bnNum > 0) {
+                        if (bananaStep > 0) {
                             apdat_.itemData_[200].AddStock(1);
                         }
                         // Stock is removed only while it is above zero.
-                        if (bnNum < 0 && apdat_.itemData_[200].GetStock() > 0) {
+                        if (bananaStep < 0 && apdat_.itemData_[200].GetStock() > 0) {
                             apdat_.itemData_[200].SubStock(1);
                         }
                     }
@@ -996,15 +996,15 @@ namespace form {
                         ChangeState(STATE_COURSE);
                     }
                     if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
-                        foreach (Character firstman in apdat_.characters_) {
+                        foreach (Character chara in apdat_.characters_) {
                             // Only the first flag-128 character whose RandomGift returns a pack
                             // gives a gift. A null pack passes on to the next character.
-                            if (firstman != null && firstman.Check(128L)) {
-                                DataPack pack = firstman.RandomGift();
+                            if (chara != null && chara.Check(128L)) {
+                                DataPack pack = chara.RandomGift();
                                 if (pack == null) {
                                     continue;
                                 }
-                                apdat_.audienceGifts_.Add(new object[] { firstman.id_, pack });
+                                apdat_.audienceGifts_.Add(new object[] { chara.id_, pack });
                                 break;
                             }
                         }
@@ -2357,9 +2357,9 @@ namespace form {
                     g.SetColor(Graphics.GetColorOfRGB(0, 255, 255));
                     g.DrawString(text_, 2, view_.GetGameHeight() - 14);
                 } else if (select_ < 2) {
-                    int[] c = apdat_.GetCalendar(null, false);
+                    int[] calendar = apdat_.GetCalendar(null, false);
                     g.SetColor(Graphics.GetColorOfRGB(0, 255, 255));
-                    g.DrawString(c[0] + "年 " + c[1] + "月 " + c[2] + "日(" + AppData.WEEKS[c[3]].Trim() + ") " + Format(c[4], 2, ' ') + ":" + Format(c[5], 2, '0') + ":" + Format(c[6], 2, '0'), 2, view_.GetGameHeight() - 14);
+                    g.DrawString(calendar[0] + "年 " + calendar[1] + "月 " + calendar[2] + "日(" + AppData.WEEKS[calendar[3]].Trim() + ") " + Format(calendar[4], 2, ' ') + ":" + Format(calendar[5], 2, '0') + ":" + Format(calendar[6], 2, '0'), 2, view_.GetGameHeight() - 14);
                 }
                 apdat_.DrawPopupMessage(g, view_.GetGameHeight());
             } else if (state_ == STATE_CHARA) {
@@ -3039,9 +3039,9 @@ namespace form {
                     }
                 }
                 g.PopFont();
-                int[] c = apdat_.GetCalendar(null, false);
+                int[] calendar = apdat_.GetCalendar(null, false);
                 g.SetColor(Graphics.GetColorOfRGB(0, 255, 255));
-                g.DrawString(c[0] + "年 " + c[1] + "月 " + c[2] + "日(" + AppData.WEEKS[c[3]].Trim() + ") " + Format(c[4], 2, ' ') + ":" + Format(c[5], 2, '0') + ":" + Format(c[6], 2, '0'), 2, view_.GetGameHeight() - 14);
+                g.DrawString(calendar[0] + "年 " + calendar[1] + "月 " + calendar[2] + "日(" + AppData.WEEKS[calendar[3]].Trim() + ") " + Format(calendar[4], 2, ' ') + ":" + Format(calendar[5], 2, '0') + ":" + Format(calendar[6], 2, '0'), 2, view_.GetGameHeight() - 14);
                 GameView.AddTouch(g, 12, view_.GetGameWidth() - 12, 1, 12 - 9, view_.GetGameHeight() - 2, 262144, TouchOption.Create(new int[] { limitedContents_.Count, showMax, 131072 }));
             } else if (state_ == STATE_SRANK_CAR) {
                 frame_ = (frame_ + 1) % int.MaxValue;
@@ -3135,13 +3135,13 @@ namespace form {
                     int idx = scrollValue_ + i;
                     if (idx < gifts_.Count) {
                         int y = 10 + i * 14;
-                        int value = apdat_.PackElements(gifts_[idx]);
+                        int compensationCode = apdat_.PackElements(gifts_[idx]);
                         String name = gifts_[idx].GetName();
                         apdat_.DrawIcon(g, 5, y - 2, gifts_[idx], 0);
                         g.SetColor(255, 255, 255);
                         g.DrawString(name, 25, y + 1);
                         g.SetColor(255, 255, 255);
-                        g.DrawString(value, view_.GetGameWidth() - 20, y + 1, 4);
+                        g.DrawString(compensationCode, view_.GetGameWidth() - 20, y + 1, 4);
                     }
                 }
                 g.PopFont();
@@ -3328,10 +3328,9 @@ namespace form {
         }
 
         public override bool OnTouchEvent(TouchEvent e) {
-            TouchComponent component = e.component;
-            int type = component.id;
+            int componentId = e.component.id;
             // Component 17 is the terrain screen's touch area, and its coordinates move the probe.
-            if (type == 17) {
+            if (componentId == 17) {
                 terrainPointX_ = e.x;
                 terrainPointY_ = e.y;
             }
