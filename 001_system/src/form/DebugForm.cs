@@ -235,7 +235,7 @@ namespace form {
             int[] calendar = apdat_.GetCalendar(main.AppData.GetTimeMillis(), false);
             // Labels for the atlas level in ints[113]. Update clamps that value to 0..3, so it
             // always indexes this four-entry array.
-            String[] str = new String[] { "無し", "低", "中", "高" };
+            String[] atlasLevelNames = new String[] { "無し", "低", "中", "高" };
             // The PTW build exposes only the first row. Update's PTW branch has a single block to
             // match, which keeps the row count and idx in step.
             if (Config.PTW) {
@@ -245,7 +245,7 @@ namespace form {
                 // saved rank plus the pending addRank_. The three render toggles show ON for a
                 // stored 0. The stand row reads flag 32768 of chip model 5 only, and Update keeps
                 // model 6 matching it.
-                return new String[][] { new String[] { "経過時間(+1h)", calendar[2] + "日" + calendar[4] + "時" + calendar[5] + "分" }, new String[] { "経過時間(+1d)", calendar[2] + "日" + calendar[4] + "時" + calendar[5] + "分" }, new String[] { "資金", main.AppData.CommaSeparate(apdat_.save_.lngs[0]) + " G" }, new String[] { "研究データ", apdat_.save_.ints[21] + " P" }, new String[] { "メダル", apdat_.GetMedal() + " 枚" }, new String[] { "ピース", apdat_.save_.ints[150] + " 枚" }, new String[] { "ガンボル", apdat_.save_.ints[153] + " 匹" }, new String[] { "年", apdat_.save_.ints[0] + 1 + " 年" }, new String[] { "月", apdat_.save_.ints[1] + 1 + " 月" }, new String[] { "ランク", String.Empty + (apdat_.save_.ints[53] + addRank_) }, new String[] { "ﾗﾝｸﾎﾞｰﾅｽ", String.Empty + Format(rankBonusIndex_ + 1, 2) + "/" + rankBonusList_.Length + " ID[" + Format(rankBonusList_[rankBonusIndex_].id_, 2) + "] " + ((rankBonusList_[rankBonusIndex_].state_ == 1) ? "○" : "－") }, new String[] { "ｱﾄﾗｽLv", String.Empty + str[apdat_.save_.ints[113]] }, new String[] { "ﾌﾚｰﾑﾚｰﾄ", String.Empty + apdat_.save_.ints[116] }, new String[] { "描画", String.Empty + ((apdat_.save_.ints[117] == 0) ? "ON" : "OFF") }, new String[] { "更新", String.Empty + ((apdat_.save_.ints[118] == 0) ? "ON" : "OFF") }, new String[] { "ﾚﾝﾀﾞﾘﾝｸﾞ", String.Empty + ((apdat_.save_.ints[119] == 0) ? "ON" : "OFF") }, new String[] { "スタンド", (apdat_.chipModels_[5].Check(32768L)) ? "static" : "dynamic" }, new String[] { "ﾊﾞﾅﾅ", apdat_.itemData_[200].GetStock() + "個" }, new String[] { "車GET", Format(getCarIndex_ + 1, 2) + "/" + carList_.Length + " " + apdat_.carData_[carList_[getCarIndex_]].name_ }, new String[] { "ﾒｶﾆｯｸｽｷﾙ", Format(mecSkillIndex_ + 1, 2) + "/" + mecSKillList_.Length + " " + mecSKillList_[mecSkillIndex_].name_ }, new String[] { "フラグALL", String.Empty }, new String[] { "車種ALL", String.Empty }, new String[] { "パーツALL", String.Empty }, new String[] { "ｴﾝﾄﾘｰALL", String.Empty }, new String[] { "ｽﾎﾟﾝｻｰALL", String.Empty }, new String[] { "建築ALL", String.Empty }, new String[] { "ﾗｲｾﾝｽALL", String.Empty }, new String[] { "駆動方式ALL", String.Empty }, new String[] { "ﾃｸﾉﾛｼﾞｰALL", String.Empty }, new String[] { "ｷｬﾗｸﾀ確認", String.Empty }, new String[] { "車確認", String.Empty }, new String[] { "ﾏｼﾝ強化", String.Empty }, new String[] { "ｱｲﾃﾑ追加", String.Empty }, new String[] { "ｺｰｽ確認", String.Empty }, new String[] { "宅配便", String.Empty }, new String[] { "満ﾀﾝ", String.Empty }, new String[] { "ﾊﾟｰﾂ情報", String.Empty }, new String[] { "地形ﾁｪｯｸ", String.Empty }, new String[] { "権利証", String.Empty }, new String[] { "引っ越し", String.Empty }, new String[] { "敷地・超拡大", String.Empty }, new String[] { "ｽｷﾙﾃﾞﾊﾞｯｸﾞ", String.Empty }, new String[] { "ﾚｰｽを優勝済みに", String.Empty }, new String[] { "車にﾀﾞﾒｰｼﾞを与える", String.Empty }, new String[] { "進化可能に", String.Empty }, new String[] { "ﾊﾟｰﾂのｸﾞﾚｰﾄﾞｱｯﾌﾟ", String.Empty }, new String[] { "ﾗｲｾﾝｽの獲得", String.Empty }, new String[] { "ｵﾌｽｸﾘｰﾝﾃｽﾄ", (offscreenMode_ + 1) + "/3" }, new String[] { "オーブ増加", String.Empty }, new String[] { "車強化", String.Empty }, new String[] { "車超強化", String.Empty }, new String[] { "パーツ強化", String.Empty }, new String[] { "ｻｰｷｯﾄ情報の出力", String.Empty }, new String[] { "ｻｰｷｯﾄのｱﾄﾗｽﾋﾝﾄ出力", String.Empty }, new String[] { "ちんどん屋", String.Empty }, new String[] { "カイロくん像", String.Empty }, new String[] { "上級グランプリテスト", String.Empty }, new String[] { "限定コンテンツ確認", String.Empty }, new String[] { "Sランクカー", String.Empty }, new String[] { "車破損チェック", String.Empty }, new String[] { "補償コード", String.Empty }, new String[] { "キャラLVUP", String.Empty }, new String[] { "LTﾁｪｯｸ 会話", String.Empty + (talkIndex_ + 1) + "/" + main.AppData.talks_.Length }, new String[] { "LTﾁｪｯｸ ﾆｭｰｽ", String.Empty + (newsIndex_ + 1) + "/" + apdat_.newsTexts_.Length }, new String[] { "LTﾁｪｯｸ ｲﾍﾞﾝﾄﾒｯｾｰｼﾞ", String.Empty + (evtIndex_ + 1) + "/" + apdat_.eventMsgs_.Length }, new String[] { "LTﾁｪｯｸ ｷｬﾗｸﾀ.A", String.Empty }, new String[] { "LTﾁｪｯｸ ｷｬﾗｸﾀ.B", charaIndex_ + 1 + "/" + charactersB_.Length + " " + ((charactersB_.Length <= 0) ? String.Empty : apdat_.characters_[charactersB_[charaIndex_]].name_) }, new String[] { "LTﾁｪｯｸ 車種", String.Empty }, new String[] { "LTﾁｪｯｸ ﾎﾞﾃﾞｨｽﾀｲﾙ", String.Empty }, new String[] { "LTﾁｪｯｸ ﾊﾟｰﾂ", String.Empty }, new String[] { "LTﾁｪｯｸ ｱｲﾃﾑ", String.Empty }, new String[] { "LTﾁｪｯｸ 限定くじ", String.Empty }, new String[] { "LTﾁｪｯｸ 駆動方式", String.Empty }, new String[] { "LTﾁｪｯｸ ライセンス", String.Empty }, new String[] { "LTﾁｪｯｸ レース", String.Empty }, new String[] { "LTﾁｪｯｸ サーキット", String.Empty }, new String[] { "LTﾁｪｯｸ チップ", String.Empty }, new String[] { "LTﾁｪｯｸ ヒント", String.Empty }, new String[] { "LTﾁｪｯｸ ﾃｸﾉﾛｼﾞｰ", String.Empty }, new String[] { "LTﾁｪｯｸ PHASE_STR", String.Empty }, new String[] { "LTﾁｪｯｸ FUKIDASHITEXT", String.Empty }, new String[] { "LTﾁｪｯｸ ポップアップ", String.Empty + (popupIndex_ + 1) + "/" + POPUPMESSAGES.Length }, new String[] { "LTﾁｪｯｸ スポンサー", String.Empty } };
+                return new String[][] { new String[] { "経過時間(+1h)", calendar[2] + "日" + calendar[4] + "時" + calendar[5] + "分" }, new String[] { "経過時間(+1d)", calendar[2] + "日" + calendar[4] + "時" + calendar[5] + "分" }, new String[] { "資金", main.AppData.CommaSeparate(apdat_.save_.lngs[0]) + " G" }, new String[] { "研究データ", apdat_.save_.ints[21] + " P" }, new String[] { "メダル", apdat_.GetMedal() + " 枚" }, new String[] { "ピース", apdat_.save_.ints[150] + " 枚" }, new String[] { "ガンボル", apdat_.save_.ints[153] + " 匹" }, new String[] { "年", apdat_.save_.ints[0] + 1 + " 年" }, new String[] { "月", apdat_.save_.ints[1] + 1 + " 月" }, new String[] { "ランク", String.Empty + (apdat_.save_.ints[53] + addRank_) }, new String[] { "ﾗﾝｸﾎﾞｰﾅｽ", String.Empty + Format(rankBonusIndex_ + 1, 2) + "/" + rankBonusList_.Length + " ID[" + Format(rankBonusList_[rankBonusIndex_].id_, 2) + "] " + ((rankBonusList_[rankBonusIndex_].state_ == 1) ? "○" : "－") }, new String[] { "ｱﾄﾗｽLv", String.Empty + atlasLevelNames[apdat_.save_.ints[113]] }, new String[] { "ﾌﾚｰﾑﾚｰﾄ", String.Empty + apdat_.save_.ints[116] }, new String[] { "描画", String.Empty + ((apdat_.save_.ints[117] == 0) ? "ON" : "OFF") }, new String[] { "更新", String.Empty + ((apdat_.save_.ints[118] == 0) ? "ON" : "OFF") }, new String[] { "ﾚﾝﾀﾞﾘﾝｸﾞ", String.Empty + ((apdat_.save_.ints[119] == 0) ? "ON" : "OFF") }, new String[] { "スタンド", (apdat_.chipModels_[5].Check(32768L)) ? "static" : "dynamic" }, new String[] { "ﾊﾞﾅﾅ", apdat_.itemData_[200].GetStock() + "個" }, new String[] { "車GET", Format(getCarIndex_ + 1, 2) + "/" + carList_.Length + " " + apdat_.carData_[carList_[getCarIndex_]].name_ }, new String[] { "ﾒｶﾆｯｸｽｷﾙ", Format(mecSkillIndex_ + 1, 2) + "/" + mecSKillList_.Length + " " + mecSKillList_[mecSkillIndex_].name_ }, new String[] { "フラグALL", String.Empty }, new String[] { "車種ALL", String.Empty }, new String[] { "パーツALL", String.Empty }, new String[] { "ｴﾝﾄﾘｰALL", String.Empty }, new String[] { "ｽﾎﾟﾝｻｰALL", String.Empty }, new String[] { "建築ALL", String.Empty }, new String[] { "ﾗｲｾﾝｽALL", String.Empty }, new String[] { "駆動方式ALL", String.Empty }, new String[] { "ﾃｸﾉﾛｼﾞｰALL", String.Empty }, new String[] { "ｷｬﾗｸﾀ確認", String.Empty }, new String[] { "車確認", String.Empty }, new String[] { "ﾏｼﾝ強化", String.Empty }, new String[] { "ｱｲﾃﾑ追加", String.Empty }, new String[] { "ｺｰｽ確認", String.Empty }, new String[] { "宅配便", String.Empty }, new String[] { "満ﾀﾝ", String.Empty }, new String[] { "ﾊﾟｰﾂ情報", String.Empty }, new String[] { "地形ﾁｪｯｸ", String.Empty }, new String[] { "権利証", String.Empty }, new String[] { "引っ越し", String.Empty }, new String[] { "敷地・超拡大", String.Empty }, new String[] { "ｽｷﾙﾃﾞﾊﾞｯｸﾞ", String.Empty }, new String[] { "ﾚｰｽを優勝済みに", String.Empty }, new String[] { "車にﾀﾞﾒｰｼﾞを与える", String.Empty }, new String[] { "進化可能に", String.Empty }, new String[] { "ﾊﾟｰﾂのｸﾞﾚｰﾄﾞｱｯﾌﾟ", String.Empty }, new String[] { "ﾗｲｾﾝｽの獲得", String.Empty }, new String[] { "ｵﾌｽｸﾘｰﾝﾃｽﾄ", (offscreenMode_ + 1) + "/3" }, new String[] { "オーブ増加", String.Empty }, new String[] { "車強化", String.Empty }, new String[] { "車超強化", String.Empty }, new String[] { "パーツ強化", String.Empty }, new String[] { "ｻｰｷｯﾄ情報の出力", String.Empty }, new String[] { "ｻｰｷｯﾄのｱﾄﾗｽﾋﾝﾄ出力", String.Empty }, new String[] { "ちんどん屋", String.Empty }, new String[] { "カイロくん像", String.Empty }, new String[] { "上級グランプリテスト", String.Empty }, new String[] { "限定コンテンツ確認", String.Empty }, new String[] { "Sランクカー", String.Empty }, new String[] { "車破損チェック", String.Empty }, new String[] { "補償コード", String.Empty }, new String[] { "キャラLVUP", String.Empty }, new String[] { "LTﾁｪｯｸ 会話", String.Empty + (talkIndex_ + 1) + "/" + main.AppData.talks_.Length }, new String[] { "LTﾁｪｯｸ ﾆｭｰｽ", String.Empty + (newsIndex_ + 1) + "/" + apdat_.newsTexts_.Length }, new String[] { "LTﾁｪｯｸ ｲﾍﾞﾝﾄﾒｯｾｰｼﾞ", String.Empty + (evtIndex_ + 1) + "/" + apdat_.eventMsgs_.Length }, new String[] { "LTﾁｪｯｸ ｷｬﾗｸﾀ.A", String.Empty }, new String[] { "LTﾁｪｯｸ ｷｬﾗｸﾀ.B", charaIndex_ + 1 + "/" + charactersB_.Length + " " + ((charactersB_.Length <= 0) ? String.Empty : apdat_.characters_[charactersB_[charaIndex_]].name_) }, new String[] { "LTﾁｪｯｸ 車種", String.Empty }, new String[] { "LTﾁｪｯｸ ﾎﾞﾃﾞｨｽﾀｲﾙ", String.Empty }, new String[] { "LTﾁｪｯｸ ﾊﾟｰﾂ", String.Empty }, new String[] { "LTﾁｪｯｸ ｱｲﾃﾑ", String.Empty }, new String[] { "LTﾁｪｯｸ 限定くじ", String.Empty }, new String[] { "LTﾁｪｯｸ 駆動方式", String.Empty }, new String[] { "LTﾁｪｯｸ ライセンス", String.Empty }, new String[] { "LTﾁｪｯｸ レース", String.Empty }, new String[] { "LTﾁｪｯｸ サーキット", String.Empty }, new String[] { "LTﾁｪｯｸ チップ", String.Empty }, new String[] { "LTﾁｪｯｸ ヒント", String.Empty }, new String[] { "LTﾁｪｯｸ ﾃｸﾉﾛｼﾞｰ", String.Empty }, new String[] { "LTﾁｪｯｸ PHASE_STR", String.Empty }, new String[] { "LTﾁｪｯｸ FUKIDASHITEXT", String.Empty }, new String[] { "LTﾁｪｯｸ ポップアップ", String.Empty + (popupIndex_ + 1) + "/" + POPUPMESSAGES.Length }, new String[] { "LTﾁｪｯｸ スポンサー", String.Empty } };
             }
         }
 
@@ -285,18 +285,18 @@ namespace form {
                         v.AddElement(new JInteger(i));
                     }
                     driverList_ = apdat_.IntegerVectorToIntAry(v);
-                    bool[] exists = new bool[256];
-                    bool[] exists2 = new bool[256];
+                    bool[] bodyExists = new bool[256];
+                    bool[] headExists = new bool[256];
                     v = new Vector();
-                    for (int i = 0; i < exists2.Length; i++) {
-                        if (exists2[i]) {
+                    for (int i = 0; i < headExists.Length; i++) {
+                        if (headExists[i]) {
                             v.AddElement(new JInteger(i));
                         }
                     }
                     headList_ = apdat_.IntegerVectorToIntAry(v);
                     v = new Vector();
-                    for (int i = 0; i < exists.Length; i++) {
-                        if (exists[i]) {
+                    for (int i = 0; i < bodyExists.Length; i++) {
+                        if (bodyExists[i]) {
                             v.AddElement(new JInteger(i));
                         }
                     }
@@ -398,16 +398,16 @@ namespace form {
                             partsTable_[i][j] = new int[] { -1, 0 };
                         }
                     }
-                    int idx2 = 0;
+                    int cell = 0;
                     for (int i = 0; i < dataList.Count; i++) {
                         for (int j = 0; j < 2; j++) {
-                            // Despite the x/y names, idx2 / countW is the row and idx2 % countW is
-                            // the column: cell 5 lands in row 1, column 1.
-                            int x = idx2 / countW;
-                            int y = idx2 % countW;
-                            partsTable_[x][y][0] = dataList[i].id_;
-                            partsTable_[x][y][1] = j;
-                            idx2++;
+                            // cell / countW is the row and cell % countW is the column: cell 5
+                            // lands in row 1, column 1.
+                            int row = cell / countW;
+                            int column = cell % countW;
+                            partsTable_[row][column][0] = dataList[i].id_;
+                            partsTable_[row][column][1] = j;
+                            cell++;
                         }
                     }
                     List<LimitedLotteryData> limitedLottery = new List<LimitedLotteryData>();
@@ -418,8 +418,7 @@ namespace form {
                         limitedLottery.Add(limitedLot);
                     }
                     limitedLottery_ = limitedLottery.ToArray();
-                    LimitedLotteryData[] vlot = limitedLottery_;
-                    ArrayUtil.Sort<LimitedLotteryData>(vlot, (x, y) => (x.sort_ - y.sort_));
+                    ArrayUtil.Sort<LimitedLotteryData>(limitedLottery_, (x, y) => (x.sort_ - y.sort_));
                     // Content codes: lottery ids are stored as is, item ids plus 1000 and entry
                     // ids plus 2000. Draw picks the source from the range and recovers the id with
                     // % 1000, so every id added here must stay below 1000.
@@ -535,29 +534,29 @@ namespace form {
                             store = null;
                         }
                     }
-                    List<int> vCharaA = new List<int>();
+                    List<int> ids = new List<int>();
                     foreach (Character chara in apdat_.characters_) {
                         if (chara != null && chara.Check(16L)) {
-                            vCharaA.Add(chara.id_);
+                            ids.Add(chara.id_);
                         }
                     }
-                    charactersA_ = vCharaA.ToArray();
-                    vCharaA = new List<int>();
+                    charactersA_ = ids.ToArray();
+                    ids = new List<int>();
                     foreach (Character chara in apdat_.characters_) {
                         // B list: characters without flag 16 whose name contains a Latin letter.
                         if (chara != null && !chara.Check(16L) && chara.name_ != null && System.Text.RegularExpressions.Regex.IsMatch(chara.name_, "[a-zA-Z]")) {
-                            vCharaA.Add(chara.id_);
+                            ids.Add(chara.id_);
                         }
                     }
-                    charactersB_ = vCharaA.ToArray();
-                    vCharaA = new List<int>();
+                    charactersB_ = ids.ToArray();
+                    ids = new List<int>();
                     foreach (CircuitData circuit in apdat_.circuitData_) {
                         if (circuit == null) {
                             continue;
                         }
-                        vCharaA.Add(circuit.id_);
+                        ids.Add(circuit.id_);
                     }
-                    circuitList_ = vCharaA.ToArray();
+                    circuitList_ = ids.ToArray();
                     // Gift list: all items, then all parts, then all cars, in data order.
                     foreach (ItemData item in apdat_.itemData_) {
                         if (item == null) {
@@ -582,16 +581,16 @@ namespace form {
                         if (group == null) {
                             continue;
                         }
-                        Character driver = group.GetDriver();
-                        if (driver != null) {
-                            vCharacterLvUp.Add(driver);
+                        Character member = group.GetDriver();
+                        if (member != null) {
+                            vCharacterLvUp.Add(member);
                         }
                         // mechanic_ holds boxed character ids, not Character objects, so each id
                         // is looked up in characters_.
                         for (int j = 0; j < group.mechanic_.Size(); j++) {
                             int charaId = ((JInteger)group.mechanic_.ElementAt(j)).IntValue();
-                            driver = apdat_.characters_[charaId];
-                            vCharacterLvUp.Add(driver);
+                            member = apdat_.characters_[charaId];
+                            vCharacterLvUp.Add(member);
                         }
                     }
                     lvupCharas_ = vCharacterLvUp.ToArray();
@@ -607,8 +606,8 @@ namespace form {
         public override bool Update() {
             base.Update();
             if (state_ == STATE_MAIN) {
-                // The key code 65536 lowers the selected row's value, 262144 raises it and 1048576
-                // runs its action; 131072 and 524288 move the selection back and forward. Each
+                // KeyCode.LEFT lowers the selected row's value, KeyCode.RIGHT raises it and KeyCode.A
+                // runs its action; KeyCode.UP and KeyCode.DOWN move the selection back and forward. Each
                 // `select_ == idx++` test advances idx whether or not it matches, because the left
                 // operand of && is always evaluated. So idx counts the rows in order, and after
                 // the last block it equals texts.Length.
@@ -617,56 +616,56 @@ namespace form {
                 // PTW builds offer only the one-hour time step.
                 if (Config.PTW) {
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             // 3,600,000 ms is one hour. ClampMin keeps the offset from going below
                             // 0.
                             apdat_.save_.lngs[3] = AppData.ClampMin(apdat_.save_.lngs[3] - 3600000L, 0L);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.lngs[3] = apdat_.save_.lngs[3] + 3600000L;
                         }
                     }
                 } else {
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             apdat_.save_.lngs[3] = AppData.ClampMin(apdat_.save_.lngs[3] - 3600000L, 0L);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.lngs[3] = apdat_.save_.lngs[3] + 3600000L;
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             // 86,400,000 ms is one day.
                             apdat_.save_.lngs[3] = AppData.ClampMin(apdat_.save_.lngs[3] - 86400000L, 0L);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.lngs[3] = apdat_.save_.lngs[3] + 86400000L;
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             // Money moves in steps of 100,000 and never goes below 0.
                             apdat_.save_.lngs[0x0] = AppData.ClampMin(apdat_.save_.lngs[0x0] - 100000, 0L);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.lngs[0x0] = apdat_.save_.lngs[0x0] + 100000;
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             apdat_.save_.ints[21] = AppData.ClampMin(apdat_.save_.ints[21] - 10, 0);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.ints[21] = apdat_.save_.ints[21] + 10;
                         }
                     }
                     if (select_ == idx++) {
                         int medal = 0;
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             medal = -1000;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             medal = 1000;
                         }
                         // A decrease is capped at the current count, so the medal total cannot go
@@ -680,10 +679,10 @@ namespace form {
                     }
                     if (select_ == idx++) {
                         int count = 0;
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             count = -10;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             count = 10;
                         }
                         if (count != 0) {
@@ -694,10 +693,10 @@ namespace form {
                     }
                     if (select_ == idx++) {
                         int count = 0;
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             count = -10;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             count = 10;
                         }
                         if (count != 0) {
@@ -705,42 +704,42 @@ namespace form {
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             apdat_.save_.ints[0] = AppData.ClampMin(apdat_.save_.ints[0] - 1, 0);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.ints[0] = apdat_.save_.ints[0] + 1;
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             apdat_.save_.ints[1] = AppData.ClampMin(apdat_.save_.ints[1] - 1, 0);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             // Month stays within 0..11.
                             apdat_.save_.ints[1] = AppData.ClampMax(apdat_.save_.ints[1] + 1, 11);
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             addRank_ = AppData.ClampMin(addRank_ - 1, 0);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             addRank_ = addRank_ + 1;
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             // Wrap-around step: adding Length before % keeps the result
                             // non-negative. Example: Length 5, index 0, step -1 gives (0 - 1 + 5)
                             // % 5 = 4. The same pattern is used for every cycling index in this
                             // form.
                             rankBonusIndex_ = (rankBonusIndex_ - 1 + rankBonusList_.Length) % rankBonusList_.Length;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             rankBonusIndex_ = (rankBonusIndex_ + 1 + rankBonusList_.Length) % rankBonusList_.Length;
                         }
-                        if (canvas_.CheckKeyPulse(1048576)) {
+                        if (canvas_.CheckKeyPulse(KeyCode.A)) {
                             RankBonusData r = rankBonusList_[rankBonusIndex_];
                             // A bonus with state_ != 0 is left alone; otherwise Execute(true) runs
                             // it.
@@ -751,10 +750,10 @@ namespace form {
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             apdat_.save_.ints[113] = AppData.ClampMin(apdat_.save_.ints[113] - 1, 0);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.ints[113] = AppData.ClampMax(apdat_.save_.ints[113] + 1, 3);
                         }
                     }
@@ -762,37 +761,37 @@ namespace form {
                         // The frame rate is one of these four values. The stored value is mapped
                         // to its position, stepped within 0..3 and written back on every frame the
                         // row is selected.
-                        int[] blowups = new int[] { 20, 30, 60, 120 };
-                        int blowup = ArrayUtil.Search(blowups, apdat_.save_.ints[116]);
-                        if (canvas_.CheckKeyRepeat(65536)) {
-                            blowup = AppData.ClampMin(blowup - 1, 0);
+                        int[] frameRates = new int[] { 20, 30, 60, 120 };
+                        int rateIdx = ArrayUtil.Search(frameRates, apdat_.save_.ints[116]);
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
+                            rateIdx = AppData.ClampMin(rateIdx - 1, 0);
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
-                            blowup = AppData.ClampMax(blowup + 1, blowups.Length - 1);
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
+                            rateIdx = AppData.ClampMax(rateIdx + 1, frameRates.Length - 1);
                         }
-                        apdat_.save_.ints[116] = blowups[blowup];
+                        apdat_.save_.ints[116] = frameRates[rateIdx];
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             apdat_.save_.ints[117] = 1;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.ints[117] = 0;
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             apdat_.save_.ints[118] = 1;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.ints[118] = 0;
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             apdat_.save_.ints[119] = 1;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             apdat_.save_.ints[119] = 0;
                         }
                     }
@@ -801,44 +800,44 @@ namespace form {
                         // Recomputed and written on every frame this row is selected, so chip
                         // model 6 is set to match model 5 even when no key is pressed.
                         int staticProp = chip.Check(32768L) ? 0 : 1;
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             staticProp = 0;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             staticProp = 1;
                         }
                         if (staticProp == 0) {
-                            apdat_.chipModels_[6].flag_ = bririlin.unity.util.BitUtil.On(apdat_.chipModels_[6].flag_, 32768L);
-                            apdat_.chipModels_[5].flag_ = bririlin.unity.util.BitUtil.On(apdat_.chipModels_[5].flag_, 32768L);
+                            apdat_.chipModels_[6].flag_ = BitUtil.On(apdat_.chipModels_[6].flag_, 32768L);
+                            apdat_.chipModels_[5].flag_ = BitUtil.On(apdat_.chipModels_[5].flag_, 32768L);
                         } else {
-                            apdat_.chipModels_[6].flag_ = bririlin.unity.util.BitUtil.Off(apdat_.chipModels_[6].flag_, 32768L);
-                            apdat_.chipModels_[5].flag_ = bririlin.unity.util.BitUtil.Off(apdat_.chipModels_[5].flag_, 32768L);
+                            apdat_.chipModels_[6].flag_ = BitUtil.Off(apdat_.chipModels_[6].flag_, 32768L);
+                            apdat_.chipModels_[5].flag_ = BitUtil.Off(apdat_.chipModels_[5].flag_, 32768L);
                         }
                     }
                     if (select_ == idx++) {
-                        int bnNum = 0;
-                        if (canvas_.CheckKeyRepeat(65536)) {
-                            bnNum = -1;
+                        int bananaStep = 0;
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
+                            bananaStep = -1;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
-                            bnNum = 1;
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
+                            bananaStep = 1;
                         }
-                        if (bnNum > 0) {
+                        if (bananaStep > 0) {
                             apdat_.itemData_[200].AddStock(1);
                         }
                         // Stock is removed only while it is above zero.
-                        if (bnNum < 0 && apdat_.itemData_[200].GetStock() > 0) {
+                        if (bananaStep < 0 && apdat_.itemData_[200].GetStock() > 0) {
                             apdat_.itemData_[200].SubStock(1);
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             getCarIndex_ = (getCarIndex_ - 1 + carList_.Length) % carList_.Length;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             getCarIndex_ = (getCarIndex_ + 1 + carList_.Length) % carList_.Length;
                         }
-                        if (canvas_.CheckKeyPulse(1048576)) {
+                        if (canvas_.CheckKeyPulse(KeyCode.A)) {
                             Car car = apdat_.CreateCar(carList_[getCarIndex_]);
                             // When the garage is at GetCarMax, the new car replaces the last slot
                             // instead of growing the garage.
@@ -853,13 +852,13 @@ namespace form {
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             mecSkillIndex_ = (mecSkillIndex_ - 1 + mecSKillList_.Length) % mecSKillList_.Length;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             mecSkillIndex_ = (mecSkillIndex_ + 1 + mecSKillList_.Length) % mecSKillList_.Length;
                         }
-                        if (canvas_.CheckKeyPulse(1048576)) {
+                        if (canvas_.CheckKeyPulse(KeyCode.A)) {
                             SkillData skill = mecSKillList_[mecSkillIndex_];
                             // The skill command goes to the first mechanic of group 0, and the
                             // form is then popped.
@@ -876,12 +875,12 @@ namespace form {
                             return Pop();
                         }
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         // Passes int.MaxValue, which has every bit set except the sign bit.
                         apdat_.On(int.MaxValue);
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.carData_.Length; i++) {
                             if (apdat_.carData_[i] != null) {
                                 apdat_.carData_[i].ChangeState(1);
@@ -889,7 +888,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.partsData_.Length; i++) {
                             if (apdat_.partsData_[i] != null) {
                                 apdat_.partsData_[i].ChangeState(1);
@@ -902,7 +901,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.entryData_.Length; i++) {
                             if (apdat_.entryData_[i] != null) {
                                 apdat_.entryData_[i].ChangeState(1);
@@ -913,7 +912,7 @@ namespace form {
                         // sponsor and the building unlock.
                         apdat_.save_.ints[6] |= 1;
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.sponsorData_.Length; i++) {
                             if (apdat_.sponsorData_[i] != null) {
                                 apdat_.sponsorData_[i].ChangeState(1);
@@ -922,7 +921,7 @@ namespace form {
                         ShowText(texts[select_][0]);
                         apdat_.save_.ints[6] |= 2;
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.chipModels_.Length; i++) {
                             // Only chip models with flag 128 are unlocked, each with one unit of
                             // stock.
@@ -934,7 +933,7 @@ namespace form {
                         ShowText(texts[select_][0]);
                         apdat_.save_.ints[6] |= 2;
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.licenseData_.Length; i++) {
                             if (apdat_.licenseData_[i] != null) {
                                 apdat_.licenseData_[i].ChangeState(1);
@@ -942,7 +941,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.driveData_.Length; i++) {
                             if (apdat_.driveData_[i] != null) {
                                 apdat_.driveData_[i].ChangeState(1);
@@ -950,7 +949,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.technologyData_.Length; i++) {
                             if (apdat_.technologyData_[i] != null) {
                                 apdat_.technologyData_[i].ChangeState(1);
@@ -958,14 +957,14 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         ChangeState(STATE_CHARA);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         car_ = 0;
                         ChangeState(STATE_CAR);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.garage_.Count; i++) {
                             // Adds 10 to specs 0..2 and to durability for every garage car.
                             apdat_.garage_[i].speck_[(1)] += 10;
@@ -976,7 +975,7 @@ namespace form {
                         text_ = "全マシンを+10強化しました";
                         wait_ = 5;
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         Store store = Store.GetInstance();
                         // Store adjustment is off for the bulk add and turned back on after it.
                         // Only item categories 0, 10 and 13 are added.
@@ -993,25 +992,25 @@ namespace form {
                         store.SetAdjustEnable(true);
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         ChangeState(STATE_COURSE);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
-                        foreach (Character firstman in apdat_.characters_) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
+                        foreach (Character chara in apdat_.characters_) {
                             // Only the first flag-128 character whose RandomGift returns a pack
                             // gives a gift. A null pack passes on to the next character.
-                            if (firstman != null && firstman.Check(128L)) {
-                                DataPack pack = firstman.RandomGift();
+                            if (chara != null && chara.Check(128L)) {
+                                DataPack pack = chara.RandomGift();
                                 if (pack == null) {
                                     continue;
                                 }
-                                apdat_.audienceGifts_.Add(new object[] { firstman.id_, pack });
+                                apdat_.audienceGifts_.Add(new object[] { chara.id_, pack });
                                 break;
                             }
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         // Each resource is filled to its max only when that max is positive; the
                         // amount added is max minus current.
                         if (apdat_.GetFuelMax() > 0) {
@@ -1032,28 +1031,28 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         ChangeState(STATE_PARTS);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         // The terrain probe starts at the screen center. Touches on component 17
                         // move it (see OnTouchEvent).
                         terrainPointX_ = view_.GetGameWidth() / 2;
                         terrainPointY_ = view_.GetGameHeight() / 2;
                         ChangeState(STATE_TERRAIN);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         apdat_.itemData_[92].AddShopSale(true, 1);
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         apdat_.frmGame_.MovingMode();
                         return Pop();
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         // Counts rank-bonus sale entries that unpack to item 92 or 124 (type 4)
                         // and passes twice that count to ExtentionMode.
-                        int SuperKnowledge = 0;
+                        int superKnowledgeCount = 0;
                         foreach (RankBonusData rankBonus in apdat_.rankBonusData_) {
                             if (rankBonus == null) {
                                 continue;
@@ -1064,18 +1063,18 @@ namespace form {
                                 if (pack != null && pack.type_ == 4) {
                                     ItemData item = pack.Get<ItemData>();
                                     if (item.id_ == 92 || item.id_ == 124) {
-                                        SuperKnowledge++;
+                                        superKnowledgeCount++;
                                     }
                                 }
                             }
                         }
-                        apdat_.frmGame_.ExtentionMode(SuperKnowledge * 2);
+                        apdat_.frmGame_.ExtentionMode(superKnowledgeCount * 2);
                         return Pop();
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         ChangeState(STATE_SKILL);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (EntryData entry in apdat_.entryData_) {
                             if (entry == null) {
                                 continue;
@@ -1090,7 +1089,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (Car car in apdat_.garage_) {
                             if (car == null) {
                                 continue;
@@ -1100,7 +1099,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (BodyStyleData bodyStyle in apdat_.bodyStyleData_) {
                             if (bodyStyle != null) {
                                 // Grade limits become 3 for every body style and part type.
@@ -1115,7 +1114,7 @@ namespace form {
                         apdat_.On(262144);
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (DataPack pack in apdat_.store_.stock_) {
                             if (pack == null || pack.type_ != 1) {
                                 continue;
@@ -1139,13 +1138,13 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.licenseData_.Length; i++) {
                             LicenseData licenseData = apdat_.licenseData_[i];
                             // Only the first license not in state 2 is shown per press; the return
                             // ends the scan there.
                             if (licenseData != null && licenseData.state_ != 2) {
-                                SubForm subForm = new SubForm(148);
+                                SubForm subForm = new SubForm(SubForm.TYPE_LICENSE_ACQUIRE);
                                 subForm.license_ = licenseData;
                                 return Push(subForm);
                             }
@@ -1153,21 +1152,21 @@ namespace form {
                         ShowText("全部獲得してます");
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             // Mode cycles through 0..2.
                             offscreenMode_ = (offscreenMode_ - 1 + 3) % 3;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             offscreenMode_ = (offscreenMode_ + 1 + 3) % 3;
                         }
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.aubItemData_.Length; i++) {
                             apdat_.aubItemData_[i].AddStock(1);
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         List<Car> v = new List<Car>();
                         foreach (Car car in apdat_.garage_) {
                             if (car == null) {
@@ -1190,7 +1189,7 @@ namespace form {
                             ShowText("車がありません");
                         }
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (Car car in apdat_.garage_) {
                             if (car == null) {
                                 continue;
@@ -1202,7 +1201,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         List<Parts> v = new List<Parts>();
                         foreach (DataPack pack in Store.GetInstance().stock_) {
                             if (pack != null && pack.type_ == 1) {
@@ -1222,7 +1221,7 @@ namespace form {
                             ShowText("パーツがありません");
                         }
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         RecordStore store = RecordStore.OpenRecordStore(1);
                         JarInflater jar = new JarInflater("map");
                         // Each line holds tab-separated fields read in the order course, reverse,
@@ -1232,19 +1231,19 @@ namespace form {
                         jar.Close();
                         store.CloseRecordStore();
                         store = null;
-                        List<int[]> vAll = new List<int[]>();
-                        String[] KIND_NAMES = new String[] { "道路", "土", "草", "砂", "雪", "凍結", "水", "溶岩", "牧場", "砂礫", "濡れ" };
+                        List<int[]> rows = new List<int[]>();
+                        String[] kindNames = new String[] { "道路", "土", "草", "砂", "雪", "凍結", "水", "溶岩", "牧場", "砂礫", "濡れ" };
                         String csv = "\"ID\",\"ステージ\",\"逆走/照明\",\"路面\",\"ｵﾝ/ｵﾌ/凍\",\"距離\",\"カーブ\",\"強カーブ\"\n";
                         for (int line = 0; line < lines.Length; line++) {
-                            String[] p = lines[line].Split('\t');
-                            int pIdx = 0;
-                            int course = int.Parse(p[pIdx++]);
-                            bool reverse = (int.Parse(p[pIdx++]) == 1);
-                            bool nightLight = (int.Parse(p[pIdx++]) == 1);
-                            int[][] terrain = main.Util.GetInt2Array(p[pIdx++]);
-                            int[][] terrain2 = main.Util.GetInt2Array(p[pIdx++]);
-                            int[] distances = main.Util.GetIntArray(p[pIdx++]);
-                            int[][] bends = main.Util.GetInt2Array(p[pIdx++]);
+                            String[] fields = lines[line].Split('\t');
+                            int fieldIdx = 0;
+                            int course = int.Parse(fields[fieldIdx++]);
+                            bool reverse = (int.Parse(fields[fieldIdx++]) == 1);
+                            bool nightLight = (int.Parse(fields[fieldIdx++]) == 1);
+                            int[][] terrain = main.Util.GetInt2Array(fields[fieldIdx++]);
+                            int[][] terrain2 = main.Util.GetInt2Array(fields[fieldIdx++]);
+                            int[] distances = main.Util.GetIntArray(fields[fieldIdx++]);
+                            int[][] bends = main.Util.GetInt2Array(fields[fieldIdx++]);
                             // One CSV row per stage (page). Only the first row of a course carries
                             // its id.
                             for (int page = 0; page < distances.Length; page++) {
@@ -1255,15 +1254,15 @@ namespace form {
                                 }
                                 // Picks the index of the largest terrain value. The strict > keeps
                                 // the first index on a tie, so {40, 40, 20} gives 0.
-                                int groundHard = -1;
-                                for (int from = 0; from < terrain[page].Length; from++) {
-                                    if (groundHard == -1 || terrain[page][from] > terrain[page][groundHard]) {
-                                        groundHard = from;
+                                int mainTerrain = -1;
+                                for (int terrainIdx = 0; terrainIdx < terrain[page].Length; terrainIdx++) {
+                                    if (mainTerrain == -1 || terrain[page][terrainIdx] > terrain[page][mainTerrain]) {
+                                        mainTerrain = terrainIdx;
                                     }
                                 }
-                                String ROAD = AppData.ROADNAMES[groundHard];
+                                String roadName = AppData.ROADNAMES[mainTerrain];
                                 csv += ",\"" + page + "\",\"" + (reverse ? "○" : "×") + "/" + (nightLight ? "○" : "×") + "\",";
-                                csv += "\"" + ROAD + "\",\"" + terrain[page][0] + "/" + terrain[page][1] + "/" + terrain[page][2] + "\",\"" + Comma(distances[page]) + "m\",\"" + bends[page][0] + "\",\"" + bends[page][1] + "\"\n";
+                                csv += "\"" + roadName + "\",\"" + terrain[page][0] + "/" + terrain[page][1] + "/" + terrain[page][2] + "\",\"" + Comma(distances[page]) + "m\",\"" + bends[page][0] + "\",\"" + bends[page][1] + "\"\n";
                             }
                             csv += "\n";
                             for (int page = 0; page < distances.Length; page++) {
@@ -1283,40 +1282,40 @@ namespace form {
                                         }
                                     }
                                 }
-                                int groundHard = rateTerrain[0][0];
-                                int rateHard = rateTerrain[0][1];
-                                int ratePt2 = -1;
-                                int rateHard2 = 0;
+                                int mainTerrain = rateTerrain[0][0];
+                                int mainTerrainRate = rateTerrain[0][1];
+                                int subTerrain = -1;
+                                int subTerrainRate = 0;
                                 // A secondary entry is kept only when its share is at least 30.
                                 // Otherwise it stays -1 and is written as a blank cell.
                                 if (rateTerrain[1][1] >= 30) {
-                                    ratePt2 = rateTerrain[1][0];
-                                    rateHard2 = rateTerrain[1][1];
+                                    subTerrain = rateTerrain[1][0];
+                                    subTerrainRate = rateTerrain[1][1];
                                 }
-                                int[][] rateBends = new int[terrain2[page].Length][];
+                                int[][] rateKinds = new int[terrain2[page].Length][];
                                 // Turns each value into an integer percentage of the page total.
                                 // Example: {30, 50, 20} sums to 100 and stays 30, 50, 20; {1, 2}
                                 // gives 33 and 66, because integer division drops the remainder.
-                                int allVal = main.Util.Sum(terrain2[page]);
-                                for (int i = 0; i < rateBends.Length; i++) {
-                                    rateBends[i] = new int[] { i, terrain2[page][i] * 100 / allVal };
+                                int kindTotal = main.Util.Sum(terrain2[page]);
+                                for (int i = 0; i < rateKinds.Length; i++) {
+                                    rateKinds[i] = new int[] { i, terrain2[page][i] * 100 / kindTotal };
                                 }
-                                for (int i = 0; i < rateBends.Length - 1; i++) {
-                                    for (int j = rateBends.Length - 1; j > i; j--) {
-                                        int[] p1 = rateBends[j - 1];
-                                        int[] p2 = rateBends[j];
+                                for (int i = 0; i < rateKinds.Length - 1; i++) {
+                                    for (int j = rateKinds.Length - 1; j > i; j--) {
+                                        int[] p1 = rateKinds[j - 1];
+                                        int[] p2 = rateKinds[j];
                                         if (p1[1] < p2[1]) {
-                                            main.Util.ArrayChange(rateBends, j - 1, j);
+                                            main.Util.ArrayChange(rateKinds, j - 1, j);
                                         }
                                     }
                                 }
-                                int groundHard2 = rateBends[0][0];
-                                int rateBnd = rateBends[0][1];
-                                int rateBnd2 = -1;
-                                int rateHard8 = 0;
-                                if (rateBends[1][1] >= 30) {
-                                    rateBnd2 = rateBends[1][0];
-                                    rateHard8 = rateBends[1][1];
+                                int mainKind = rateKinds[0][0];
+                                int mainKindRate = rateKinds[0][1];
+                                int subKind = -1;
+                                int subKindRate = 0;
+                                if (rateKinds[1][1] >= 30) {
+                                    subKind = rateKinds[1][0];
+                                    subKindRate = rateKinds[1][1];
                                 }
                                 // Score for a stage. bends[1] weighs three times as much as
                                 // bends[0], scaled by 16000 over a length term that grows by one
@@ -1325,12 +1324,12 @@ namespace form {
                                 // at 16,000 m give (10 + 6) × 16000 / (10000 + 2000) = 21. Below
                                 // 10,000 m the divisor drops under 10000, so short stages score
                                 // higher for the same bends.
-                                int TYPE = (int)((((bends[page][0] + bends[page][1] * 3L) * 16000L) / (10000 + (distances[page] - 10000L) / 3)));
+                                int score = (int)((((bends[page][0] + bends[page][1] * 3L) * 16000L) / (10000 + (distances[page] - 10000L) / 3)));
                                 // Row layout: 0 course, 1 page, 2 distance, 3 score, 4/5 main
                                 // terrain index and share, 6/7 secondary terrain, 8/9 main kind
                                 // and share, 10/11 secondary kind, 12 reverse, 13 light. The
                                 // grouping and output below read these positions by number.
-                                vAll.Add(new int[] { course, page, distances[page], TYPE, groundHard, rateHard, ratePt2, rateHard2, groundHard2, rateBnd, rateBnd2, rateHard8, reverse ? 1 : 0, nightLight ? 1 : 0 });
+                                rows.Add(new int[] { course, page, distances[page], score, mainTerrain, mainTerrainRate, subTerrain, subTerrainRate, mainKind, mainKindRate, subKind, subKindRate, reverse ? 1 : 0, nightLight ? 1 : 0 });
                             }
                         }
                         Log.Info(csv, null);
@@ -1343,60 +1342,60 @@ namespace form {
                         // Rows are grouped by main terrain index 0..3, and a row with any other
                         // index falls into no group. Each group is then sorted by distance in
                         // ascending order.
-                        List<int[]>[] byVal = new List<int[]>[4];
-                        for (int q = 0; q < byVal.Length; q++) {
-                            byVal[q] = new List<int[]>();
-                            for (int line = 0; line < vAll.Count; line++) {
-                                if (vAll[line][4] == q) {
-                                    byVal[q].Add(vAll[line]);
+                        List<int[]>[] byMainTerrain = new List<int[]>[4];
+                        for (int q = 0; q < byMainTerrain.Length; q++) {
+                            byMainTerrain[q] = new List<int[]>();
+                            for (int line = 0; line < rows.Count; line++) {
+                                if (rows[line][4] == q) {
+                                    byMainTerrain[q].Add(rows[line]);
                                 }
                             }
-                            for (int i = 0; i < byVal[q].Count - 1; i++) {
-                                for (int j = byVal[q].Count - 1; j > i; j--) {
-                                    int[] p1 = byVal[q][j - 1];
-                                    int[] p2 = byVal[q][j];
+                            for (int i = 0; i < byMainTerrain[q].Count - 1; i++) {
+                                for (int j = byMainTerrain[q].Count - 1; j > i; j--) {
+                                    int[] p1 = byMainTerrain[q][j - 1];
+                                    int[] p2 = byMainTerrain[q][j];
                                     if (p1[2] > p2[2]) {
-                                        main.Util.ArrayChange(byVal[q], j - 1, j);
+                                        main.Util.ArrayChange(byMainTerrain[q], j - 1, j);
                                     }
                                 }
                             }
                             csv += "\n";
                             csv += "\"" + CarData.SPECKNAMES[22 + q] + "\"";
-                            foreach (int[] A1 in byVal[q]) {
+                            foreach (int[] row in byMainTerrain[q]) {
                                 foreach (CircuitData circuit in apdat_.circuitData_) {
                                     if (circuit == null) {
                                         continue;
                                     }
                                     // Circuits are matched by course and stage. A row with no
                                     // matching circuit produces no line.
-                                    if (circuit.course_ == A1[0] && circuit.stage_ == A1[1]) {
+                                    if (circuit.course_ == row[0] && circuit.stage_ == row[1]) {
                                         csv += "\n";
-                                        csv += "\"" + circuit.course_ + "\",\"" + circuit.name_ + "\",\"" + Comma(A1[2]) + "m\",\"" + A1[3] + "\"";
-                                        csv += ",\"" + ((A1[4] == -1) ? String.Empty : CarData.SPECKNAMES[22 + A1[4]] + " " + A1[5] + "%") + "\"";
-                                        csv += ",\"" + ((A1[6] == -1) ? String.Empty : CarData.SPECKNAMES[22 + A1[6]] + " " + A1[7] + "%") + "\"";
-                                        csv += ",\"" + ((A1[8] == -1) ? String.Empty : KIND_NAMES[A1[8]] + " " + A1[9] + "%") + "\"";
-                                        csv += ",\"" + ((A1[10] == -1) ? String.Empty : KIND_NAMES[A1[10]] + " " + A1[11] + "%") + "\"";
-                                        csv += ",\"" + ((A1[12] == 1) ? "○" : "×") + "/" + ((A1[13] == 1) ? "○" : "×") + "\"";
+                                        csv += "\"" + circuit.course_ + "\",\"" + circuit.name_ + "\",\"" + Comma(row[2]) + "m\",\"" + row[3] + "\"";
+                                        csv += ",\"" + ((row[4] == -1) ? String.Empty : CarData.SPECKNAMES[22 + row[4]] + " " + row[5] + "%") + "\"";
+                                        csv += ",\"" + ((row[6] == -1) ? String.Empty : CarData.SPECKNAMES[22 + row[6]] + " " + row[7] + "%") + "\"";
+                                        csv += ",\"" + ((row[8] == -1) ? String.Empty : kindNames[row[8]] + " " + row[9] + "%") + "\"";
+                                        csv += ",\"" + ((row[10] == -1) ? String.Empty : kindNames[row[10]] + " " + row[11] + "%") + "\"";
+                                        csv += ",\"" + ((row[12] == 1) ? "○" : "×") + "/" + ((row[13] == 1) ? "○" : "×") + "\"";
                                     }
                                 }
                             }
                         }
                         csv = String.Empty;
-                        for (int i = 0; i < vAll.Count; i++) {
-                            int course = vAll[i][0];
-                            int page = vAll[i][1];
+                        for (int i = 0; i < rows.Count; i++) {
+                            int course = rows[i][0];
+                            int page = rows[i][1];
                             foreach (CircuitData circuit in apdat_.circuitData_) {
                                 if (circuit == null) {
                                     continue;
                                 }
                                 if (circuit.course_ == course && circuit.stage_ == page) {
-                                    int[] A1 = vAll[i];
+                                    int[] row = rows[i];
                                     csv += "\n";
-                                    csv += "\"" + circuit.name_ + "\",\"" + A1[3] + "\"";
-                                    csv += ",\"" + ((A1[4] == -1) ? String.Empty : CarData.SPECKNAMES[22 + A1[4]] + " " + A1[5] + "%") + "\"";
-                                    csv += ",\"" + ((A1[6] == -1) ? String.Empty : CarData.SPECKNAMES[22 + A1[6]] + " " + A1[7] + "%") + "\"";
-                                    csv += ",\"" + ((A1[8] == -1) ? String.Empty : KIND_NAMES[A1[8]] + " " + A1[9] + "%") + "\"";
-                                    csv += ",\"" + ((A1[10] == -1) ? String.Empty : KIND_NAMES[A1[10]] + " " + A1[11] + "%") + "\"";
+                                    csv += "\"" + circuit.name_ + "\",\"" + row[3] + "\"";
+                                    csv += ",\"" + ((row[4] == -1) ? String.Empty : CarData.SPECKNAMES[22 + row[4]] + " " + row[5] + "%") + "\"";
+                                    csv += ",\"" + ((row[6] == -1) ? String.Empty : CarData.SPECKNAMES[22 + row[6]] + " " + row[7] + "%") + "\"";
+                                    csv += ",\"" + ((row[8] == -1) ? String.Empty : kindNames[row[8]] + " " + row[9] + "%") + "\"";
+                                    csv += ",\"" + ((row[10] == -1) ? String.Empty : kindNames[row[10]] + " " + row[11] + "%") + "\"";
                                 }
                             }
                         }
@@ -1405,7 +1404,7 @@ namespace form {
                         }
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         List<String[]> v = new List<String[]>();
                         for (int i = 0; i < 3; i++) {
                             // Three factory maps at stage 0 come first, then every stage of every
@@ -1424,11 +1423,11 @@ namespace form {
                         circuitAudiences_ = String.Empty;
                         ChangeState(STATE_MAKEATLAS);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         apdat_.frmGame_.AppearChindon();
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         // Both grand prix tests need a car in the garage, because garage slot 0 is
                         // used.
                         if (apdat_.garage_.Count <= 0) {
@@ -1440,7 +1439,7 @@ namespace form {
                         apdat_.chipModels_[241].ChangeState(1);
                         ShowText(texts[select_][0]);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         if (apdat_.garage_.Count <= 0) {
                             ShowText("車がありません");
                             return true;
@@ -1481,7 +1480,7 @@ namespace form {
                         apdat_.UpdatePromoGrandprix();
                         return Pop();
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         // Selection is reset because the lottery list reuses select_ and
                         // scrollValue_ to scroll limitedContents_.
                         apdat_.UpdateLimitedLottery();
@@ -1489,56 +1488,56 @@ namespace form {
                         scrollValue_ = 0;
                         ChangeState(STATE_LIMITED_LOTTERY);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         car_ = 0;
                         ChangeState(STATE_SRANK_CAR);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         car_ = 0;
                         ChangeState(STATE_CAR_CHECK);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         select_ = 0;
                         scrollValue_ = 0;
                         ChangeState(STATE_GIFT);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         ChangeState(STATE_CHARA_LVUP);
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             talkIndex_ = (talkIndex_ - 1 + main.AppData.talks_.Length) % main.AppData.talks_.Length;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             talkIndex_ = (talkIndex_ + 1 + main.AppData.talks_.Length) % main.AppData.talks_.Length;
                         }
-                        if (canvas_.CheckKeyPulse(1048576)) {
-                            return Push(SubForm.MakeTalkForm(talkIndex_, (string)null));
+                        if (canvas_.CheckKeyPulse(KeyCode.A)) {
+                            return Push(SubForm.MakeTalkForm(talkIndex_, null));
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             newsIndex_ = (newsIndex_ - 1 + apdat_.newsTexts_.Length) % apdat_.newsTexts_.Length;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             newsIndex_ = (newsIndex_ + 1 + apdat_.newsTexts_.Length) % apdat_.newsTexts_.Length;
                         }
-                        if (canvas_.CheckKeyPulse(1048576)) {
+                        if (canvas_.CheckKeyPulse(KeyCode.A)) {
                             return Push(SubForm.MakeNews(newsIndex_, null));
                         }
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             evtIndex_ = (evtIndex_ - 1 + apdat_.eventMsgs_.Length) % apdat_.eventMsgs_.Length;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             evtIndex_ = (evtIndex_ + 1 + apdat_.eventMsgs_.Length) % apdat_.eventMsgs_.Length;
                         }
-                        if (canvas_.CheckKeyPulse(1048576)) {
+                        if (canvas_.CheckKeyPulse(KeyCode.A)) {
                             return Push(SubForm.MakeEvent(apdat_.eventMsgs_[evtIndex_], null));
                         }
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         SubForm subForm = new SubForm(60);
                         subForm.list1_ = charactersA_;
                         Push(subForm);
@@ -1555,13 +1554,13 @@ namespace form {
                         // Keys are ignored while the B list is empty, which also keeps the modulo
                         // from dividing by zero.
                         if (charactersB_.Length > 0) {
-                            if (canvas_.CheckKeyRepeat(65536)) {
+                            if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                                 charaIndex_ = (charaIndex_ - 1 + charactersB_.Length) % charactersB_.Length;
                             }
-                            if (canvas_.CheckKeyRepeat(262144)) {
+                            if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                                 charaIndex_ = (charaIndex_ + 1 + charactersB_.Length) % charactersB_.Length;
                             }
-                            if (canvas_.CheckKeyPulse(1048576)) {
+                            if (canvas_.CheckKeyPulse(KeyCode.A)) {
                                 Character chara = apdat_.characters_[charactersB_[charaIndex_]];
                                 if (chara.alsoKnownAs_.Length > 0) {
                                     apdat_.save_.ints[0x64] = 1;
@@ -1575,7 +1574,7 @@ namespace form {
                             }
                         }
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         List<int> v = new List<int>();
                         foreach (CarData car in apdat_.carData_) {
                             if (car != null) {
@@ -1586,7 +1585,7 @@ namespace form {
                         subForm.list1_ = v.ToArray();
                         return Push(subForm);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         for (int i = 0; i < apdat_.bodyStyleData_.Length; i++) {
                             // One car per body style: the first car data with that style is built
                             // as in the car GET row and added as a kit.
@@ -1598,11 +1597,11 @@ namespace form {
                                 }
                             }
                         }
-                        SubForm subForm = new SubForm(86);
+                        SubForm subForm = new SubForm(SubForm.TYPE_STORE);
                         subForm.arg1_ = 3;
                         return Push(subForm);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (PartsData parts in apdat_.partsData_) {
                             if (parts == null) {
                                 continue;
@@ -1623,11 +1622,11 @@ namespace form {
                             Parts myParts = new Parts(parts, null);
                             Store.GetInstance().Add(myParts, true);
                         }
-                        SubForm subForm = new SubForm(86);
+                        SubForm subForm = new SubForm(SubForm.TYPE_STORE);
                         subForm.arg1_ = 2;
                         return Push(subForm);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         apdat_.On(776);
                         foreach (ItemData item in apdat_.itemData_) {
                             if (item == null) {
@@ -1648,40 +1647,40 @@ namespace form {
                                 }
                             }
                         }
-                        SubForm subForm = new SubForm(86);
+                        SubForm subForm = new SubForm(SubForm.TYPE_STORE);
                         subForm.arg1_ = 1;
                         Push(subForm);
-                        subForm = new SubForm(93);
+                        subForm = new SubForm(SubForm.TYPE_ITEM_SHOP);
                         Push(subForm);
-                        subForm = new SubForm(94);
+                        subForm = new SubForm(SubForm.TYPE_TREASURE_SHOP);
                         Push(subForm);
-                        subForm = new SubForm(29);
+                        subForm = new SubForm(SubForm.TYPE_RESEARCH);
                         Push(subForm);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
-                        foreach (LimitedLotteryData LIMIT_LOTTERY in apdat_.limitedLotData_) {
-                            if (LIMIT_LOTTERY == null || LIMIT_LOTTERY.startDay_ == -1) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
+                        foreach (LimitedLotteryData lottery in apdat_.limitedLotData_) {
+                            if (lottery == null || lottery.startDay_ == -1) {
                                 continue;
                             }
                             // Every dated limited lottery opens now for 7 days: 7 × 24 × 60 × 60 ×
                             // 1000 = 604,800,000 ms. That product still fits in int before it is
                             // added to the long start date.
-                            LIMIT_LOTTERY.startDate_ = AppData.GetTimeMillis();
-                            LIMIT_LOTTERY.lastDate_ = LIMIT_LOTTERY.startDate_ + 7 * 24 * 60 * 60 * 1000;
-                            LIMIT_LOTTERY.shown_ = true;
+                            lottery.startDate_ = AppData.GetTimeMillis();
+                            lottery.lastDate_ = lottery.startDate_ + 7 * 24 * 60 * 60 * 1000;
+                            lottery.shown_ = true;
                         }
                         return Push(new SubForm(97));
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
-                        foreach (DriveData DRIVE in apdat_.driveData_) {
-                            if (DRIVE == null) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
+                        foreach (DriveData drive in apdat_.driveData_) {
+                            if (drive == null) {
                                 continue;
                             }
-                            DRIVE.ChangeState(1);
+                            drive.ChangeState(1);
                         }
                         return Push(new SubForm(30));
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (LicenseData license in apdat_.licenseData_) {
                             if (license == null) {
                                 continue;
@@ -1690,19 +1689,19 @@ namespace form {
                         }
                         return Push(new SubForm(124));
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         apdat_.On(33554433);
-                        foreach (EntryData ENTRY in apdat_.entryData_) {
-                            if (ENTRY == null) {
+                        foreach (EntryData entry in apdat_.entryData_) {
+                            if (entry == null) {
                                 continue;
                             }
-                            ENTRY.ChangeState(1);
+                            entry.ChangeState(1);
                         }
                         SubForm subForm = new SubForm(122);
                         subForm.ltCheck_ = true;
                         return Push(subForm);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         // Uses the first circuit in circuitList_ and a new EntryData whose circuit
                         // table comes from main.Util.ArrayCopy of entry 0's table.
                         CircuitData circuit = apdat_.circuitData_[circuitList_[0]];
@@ -1711,14 +1710,14 @@ namespace form {
                         entry.type_ = 0;
                         entry.circuits_ = main.Util.ArrayCopy(apdat_.entryData_[0].circuits_);
                         entry.circuits_[0][0] = circuit.id_;
-                        SubForm subForm = new SubForm(19);
+                        SubForm subForm = new SubForm(SubForm.TYPE_NEW_ENTRY);
                         subForm.entry_ = entry;
                         subForm.circuit_ = circuit;
                         subForm.list1_ = circuitList_;
                         subForm.ltCheck_ = true;
                         return Push(subForm);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         List<int> v = new List<int>();
                         foreach (ChipModel model in apdat_.chipModels_) {
                             if (model == null || model.explain_ == null || model.explain_.Length <= 0) {
@@ -1732,10 +1731,10 @@ namespace form {
                         subForm.list1_ = v.ToArray();
                         return Push(subForm);
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         return Push(new SubForm(176));
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         foreach (TechnologyData technology in apdat_.technologyData_) {
                             if (technology == null) {
                                 continue;
@@ -1744,26 +1743,26 @@ namespace form {
                         }
                         return Push(new SubForm(107));
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         return Push(new SubForm(177));
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         return Push(new SubForm(178));
                     }
                     if (select_ == idx++) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             popupIndex_ = (popupIndex_ - 1 + POPUPMESSAGES.Length) % POPUPMESSAGES.Length;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             popupIndex_ = (popupIndex_ + 1 + POPUPMESSAGES.Length) % POPUPMESSAGES.Length;
                         }
-                        if (canvas_.CheckKeyPulse(1048576)) {
+                        if (canvas_.CheckKeyPulse(KeyCode.A)) {
                             // Clears the queue first, so only the chosen message is shown.
                             apdat_.ClearPopupMessages();
                             apdat_.AddPopupMessage(0, POPUPMESSAGES[popupIndex_]);
                         }
                     }
-                    if (select_ == idx++ && canvas_.CheckKeyPulse(1048576)) {
+                    if (select_ == idx++ && canvas_.CheckKeyPulse(KeyCode.A)) {
                         // The first building of model 221 on the factory map has its sponsor
                         // cleared before the sponsor list opens.
                         Building building = apdat_.mapFactory_.modelBuildings_[221][0];
@@ -1783,10 +1782,10 @@ namespace form {
                 }
                 apdat_.UpdatePopupMessage();
                 // idx now equals the row count, so the selection wraps at both ends.
-                if (canvas_.CheckKeyRepeat(131072)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.UP)) {
                     select_ = (select_ - 1 + idx) % idx;
                 }
-                if (canvas_.CheckKeyRepeat(524288)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.DOWN)) {
                     select_ = (select_ + 1 + idx) % idx;
                 }
                 // Keeps the selection inside the visible window, then pulls the window back when
@@ -1807,25 +1806,25 @@ namespace form {
                     return formMan_.Pop();
                 }
             } else if (state_ == STATE_CHARA) {
-                if (canvas_.CheckKeyRepeat(131072)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.UP)) {
                     select2_ = (select2_ - 1 + 2) % 2;
                 }
-                if (canvas_.CheckKeyRepeat(524288)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.DOWN)) {
                     select2_ = (select2_ + 1) % 2;
                 }
                 if (select2_ == 0) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         chara_ = (chara_ - 1 + charaList_.Length) % charaList_.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         chara_ = (chara_ + 1 + charaList_.Length) % charaList_.Length;
                     }
                 }
                 if (select2_ == 1) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         color_ = (color_ - 1 + 9) % 9;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         color_ = (color_ + 1 + 9) % 9;
                     }
                 }
@@ -1833,31 +1832,31 @@ namespace form {
                     ChangeState(STATE_MAIN);
                 }
             } else if (state_ == STATE_BODY) {
-                if (canvas_.CheckKeyRepeat(131072)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.UP)) {
                     color_ = (color_ - 1 + 9) % 9;
                 }
-                if (canvas_.CheckKeyRepeat(524288)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.DOWN)) {
                     color_ = (color_ + 1 + 9) % 9;
                 }
-                if (canvas_.CheckKeyRepeat(131072)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.UP)) {
                     select2_ = (select2_ - 1 + 2) % 2;
                 }
-                if (canvas_.CheckKeyRepeat(524288)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.DOWN)) {
                     select2_ = (select2_ + 1) % 2;
                 }
                 if (select2_ == 0) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         headIndex_ = (headIndex_ - 1 + headList_.Length) % headList_.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         headIndex_ = (headIndex_ + 1 + headList_.Length) % headList_.Length;
                     }
                 }
                 if (select2_ == 1) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         bodyIndex_ = (bodyIndex_ - 1 + bodyList_.Length) % bodyList_.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         bodyIndex_ = (bodyIndex_ + 1 + bodyList_.Length) % bodyList_.Length;
                     }
                 }
@@ -1873,66 +1872,66 @@ namespace form {
                 color_ = AppData.ClampMax(color_, colorMax - 1);
                 grade_ = AppData.ClampMax(grade_, gradeMax - 1);
                 if (select2_ == 0) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         car_ = (car_ - 1 + carList_.Length) % carList_.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         car_ = (car_ + 1 + carList_.Length) % carList_.Length;
                     }
                 }
                 if (select2_ == 1) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         color_ = (color_ - 1 + colorMax) % colorMax;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         color_ = (color_ + 1 + colorMax) % colorMax;
                     }
                 }
                 if (select2_ == 2) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         grade_ = (grade_ - 1 + gradeMax) % gradeMax;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         grade_ = (grade_ + 1 + gradeMax) % gradeMax;
                     }
                 }
                 if (select2_ == 3) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         tire_ = (tire_ - 1 + 3) % 3;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         tire_ = (tire_ + 1 + 3) % 3;
                     }
                 }
                 if (select2_ == 4) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         driver_ = (driver_ - 1 + driverList_.Length) % driverList_.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         driver_ = (driver_ + 1 + driverList_.Length) % driverList_.Length;
                     }
                 }
                 if (select2_ == 5) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         lamp_ = !lamp_;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         lamp_ = !lamp_;
                     }
                 }
                 if (select2_ == 6) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         brake_ = !brake_;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         brake_ = !brake_;
                     }
                 }
                 if (select2_ == 7) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         damage_ = !damage_;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         damage_ = !damage_;
                     }
                 }
@@ -1942,10 +1941,10 @@ namespace form {
             } else if (state_ == STATE_COURSE) {
                 if (select2_ == 0) {
                     int prevCourse = courseIndex_;
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         courseIndex_ = (courseIndex_ - 1 + courses_.Count) % courses_.Count;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         courseIndex_ = (courseIndex_ + 1 + courses_.Count) % courses_.Count;
                     }
                     // Changing the course resets the stage, because the new course may have fewer
@@ -1957,31 +1956,31 @@ namespace form {
                 if (select2_ == 1) {
                     // Stage keys are ignored for a course with no stages, which also avoids % 0.
                     if (courses_[courseIndex_].Value > 0) {
-                        if (canvas_.CheckKeyRepeat(65536)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                             stageIndex_ = (stageIndex_ - 1 + courses_[courseIndex_].Value) % courses_[courseIndex_].Value;
                         }
-                        if (canvas_.CheckKeyRepeat(262144)) {
+                        if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                             stageIndex_ = (stageIndex_ + 1 + courses_[courseIndex_].Value) % courses_[courseIndex_].Value;
                         }
                     }
                 }
                 if (select2_ == 2) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         timezoneIndex_ = (timezoneIndex_ - 1 + EntryData.TIMEZONENAMES.Length) % EntryData.TIMEZONENAMES.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         timezoneIndex_ = (timezoneIndex_ + 1 + EntryData.TIMEZONENAMES.Length) % EntryData.TIMEZONENAMES.Length;
                     }
                 }
                 if (select2_ == 3) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         weatherIndex_ = (weatherIndex_ - 1 + EntryData.WEATHERICONS.Length) % EntryData.WEATHERICONS.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         weatherIndex_ = (weatherIndex_ + 1 + EntryData.WEATHERICONS.Length) % EntryData.WEATHERICONS.Length;
                     }
                 }
-                if (canvas_.CheckKeyPulse(1048576)) {
+                if (canvas_.CheckKeyPulse(KeyCode.A)) {
                     // A course with zero stages cannot start a race.
                     if (courses_[courseIndex_].Value <= 0) {
                         text_ = "データが壊れています。保存しなおすと良いかも？";
@@ -2001,8 +2000,8 @@ namespace form {
                         wait_ = 20;
                         return true;
                     }
-                    int driver = -1;
-                    // driver holds the group index, not a character id; it is written to ints[25]
+                    int driverGroup = -1;
+                    // driverGroup holds the group index, not a character id; it is written to ints[25]
                     // below.
                     for (int i = 0; i < apdat_.groups_.Length; i++) {
                         Group group = apdat_.groups_[i];
@@ -2011,11 +2010,11 @@ namespace form {
                         }
                         Character chara = group.GetDriver();
                         if (chara != null) {
-                            driver = i;
+                            driverGroup = i;
                             break;
                         }
                     }
-                    if (driver == -1) {
+                    if (driverGroup == -1) {
                         text_ = "ドライバーがいません";
                         wait_ = 20;
                         return true;
@@ -2060,7 +2059,7 @@ namespace form {
                         // 26 (car id), and slot 91 is reset, before the race form replaces this
                         // one.
                         apdat_.save_.ints[(24)] = entry.id_;
-                        apdat_.save_.ints[(25)] = driver;
+                        apdat_.save_.ints[(25)] = driverGroup;
                         apdat_.save_.ints[(26)] = car.id_;
                         apdat_.save_.ints[(91)] = 0;
                         return formMan_.ChangeCurrentForm(apdat_.frmRace_, false);
@@ -2078,7 +2077,7 @@ namespace form {
                     ChangeState(STATE_MAIN);
                 }
             } else if (state_ == STATE_SKILL) {
-                if (canvas_.CheckKeyRepeat(65536) || canvas_.CheckKeyRepeat(262144)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.LEFT) || canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                     // select_ indexes skillList_ here. ChangeState zeroed it on entry and restores
                     // the main selection on exit.
                     SkillData skill = skillList_[select_];
@@ -2090,10 +2089,10 @@ namespace form {
             } else if (state_ == STATE_CAR_REINFORCE) {
                 if (select2_ == 0) {
                     int prevCarIndex = reinforceIndex_;
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         reinforceIndex_ = (reinforceIndex_ - 1 + reinforceCarList_.Length) % reinforceCarList_.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         reinforceIndex_ = (reinforceIndex_ + 1 + reinforceCarList_.Length) % reinforceCarList_.Length;
                     }
                     // Deltas are cleared when switching cars, so the previous car's +N is not
@@ -2105,16 +2104,16 @@ namespace form {
                 // Specs are read before any grade or level change so that the difference can be
                 // shown.
                 Car car = reinforceCarList_[reinforceIndex_];
-                int aero = car.GetSpeck(1);
-                int support = car.GetSpeck(2);
-                int body = car.GetSpeck(3);
-                int parames = car.GetSpeck(0);
+                int topSpeed = car.GetSpeck(1);
+                int acceleration = car.GetSpeck(2);
+                int cornering = car.GetSpeck(3);
+                int weight = car.GetSpeck(0);
                 if (select2_ == 1) {
                     int reinforceGrade = car.grade_;
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         reinforceGrade = AppData.ClampMin(reinforceGrade - 1, 0);
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         reinforceGrade = AppData.ClampMax(reinforceGrade + 1, car.GetData().gradeMax_);
                     }
                     if (reinforceGrade != car.grade_) {
@@ -2124,10 +2123,10 @@ namespace form {
                 if (select2_ == 2) {
                     // Level range is 1..200; grade range is 0..gradeMax_.
                     int reinforceLevel = car.level_;
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         reinforceLevel = AppData.ClampMin(reinforceLevel - 1, 1);
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         reinforceLevel = AppData.ClampMax(reinforceLevel + 1, 200);
                     }
                     if (reinforceLevel != car.level_) {
@@ -2135,11 +2134,11 @@ namespace form {
                     }
                 }
                 // frame_ = 0 restarts the +N animation, which Draw shows while frame_ < 40.
-                if (aero != car.GetSpeck(1) || support != car.GetSpeck(2) || body != car.GetSpeck(3) || parames != car.GetSpeck(0)) {
-                    reinforceSpecks_[0] = car.GetSpeck(1) - aero;
-                    reinforceSpecks_[1] = car.GetSpeck(2) - support;
-                    reinforceSpecks_[2] = car.GetSpeck(3) - body;
-                    reinforceSpecks_[3] = car.GetSpeck(0) - parames;
+                if (topSpeed != car.GetSpeck(1) || acceleration != car.GetSpeck(2) || cornering != car.GetSpeck(3) || weight != car.GetSpeck(0)) {
+                    reinforceSpecks_[0] = car.GetSpeck(1) - topSpeed;
+                    reinforceSpecks_[1] = car.GetSpeck(2) - acceleration;
+                    reinforceSpecks_[2] = car.GetSpeck(3) - cornering;
+                    reinforceSpecks_[3] = car.GetSpeck(0) - weight;
                     frame_ = 0;
                 }
                 if (apdat_.IsPushSoftLabel(3)) {
@@ -2148,10 +2147,10 @@ namespace form {
             } else if (state_ == STATE_PARTS_REINFORCE) {
                 if (select2_ == 0) {
                     int prevPartsIndex = reinforceIndex_;
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         reinforceIndex_ = (reinforceIndex_ - 1 + reinforcePartsList_.Length) % reinforcePartsList_.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         reinforceIndex_ = (reinforceIndex_ + 1 + reinforcePartsList_.Length) % reinforcePartsList_.Length;
                     }
                     if (reinforceIndex_ != prevPartsIndex) {
@@ -2170,10 +2169,10 @@ namespace form {
                 int reinforceLevel = parts.level_;
                 if (select2_ == 1) {
                     int grade = parts.grade_;
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         grade = AppData.ClampMin(grade - 1, 0);
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         grade = AppData.ClampMax(grade + 1, partsData.gradeMax_);
                     }
                     if (grade != parts.grade_) {
@@ -2182,10 +2181,10 @@ namespace form {
                 }
                 if (select2_ == 2) {
                     int level = parts.level_;
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         level = AppData.ClampMin(level - 1, 1);
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         level = AppData.ClampMax(level + 1, 200);
                     }
                     if (level != parts.level_) {
@@ -2206,8 +2205,8 @@ namespace form {
                 // One atlas entry is processed per frame. The map is reloaded only when its file
                 // name differs from the previous entry's. Entries of the same file must therefore
                 // stay adjacent, and the main menu builds the list that way.
-                String[] p = makeAtlasList_[makeAtlasCount_];
-                if (makeAtlasCount_ == 0 || p[0] != makeAtlasList_[makeAtlasCount_ - 1][0]) {
+                String[] atlasEntry = makeAtlasList_[makeAtlasCount_];
+                if (makeAtlasCount_ == 0 || atlasEntry[0] != makeAtlasList_[makeAtlasCount_ - 1][0]) {
                     RecordStore store = null;
                     JarInflater jar = null;
                     try {
@@ -2218,7 +2217,7 @@ namespace form {
                         if (makeAtlasCount_ > 0) {
                             apdat_.mapRace_.Dispose();
                         }
-                        apdat_.mapRace_ = apdat_.LoadMap(p[0] + ".mab", true, null);
+                        apdat_.mapRace_ = apdat_.LoadMap(atlasEntry[0] + ".mab", true, null);
                     } finally {
                         if (jar != null) {
                             jar.Close();
@@ -2230,19 +2229,19 @@ namespace form {
                         store = null;
                     }
                 }
-                apdat_.mapRace_.Setup(int.Parse(p[1]), false);
+                apdat_.mapRace_.Setup(int.Parse(atlasEntry[1]), false);
                 // Factory maps have no audience. For other maps the seat count is appended as
                 // name_stage:count to the text logged at the end.
                 if (apdat_.mapRace_.isFactory_ == false) {
                     AudienceManager manager = AudienceManager.GetInstance();
                     manager.Create(apdat_.mapRace_);
-                    circuitAudiences_ += p[0] + "_" + p[1] + ":" + manager.seatMax_ + "\n";
+                    circuitAudiences_ += atlasEntry[0] + "_" + atlasEntry[1] + ":" + manager.seatMax_ + "\n";
                 }
                 apdat_.LoadMapResource(apdat_.mapRace_);
                 // Only the first atlas's hint is written, to atlas_hint/<map>_<stage>.txt.
                 ImageAtlas[] atlas = apdat_.mapRace_.CreateImageAtras(10, false);
                 String hint = atlas[0].GetHint();
-                Storage.Write(1, false, "atlas_hint/" + p[0] + "_" + p[1] + ".txt", StringEx.GetBytes(hint));
+                Storage.Write(1, false, "atlas_hint/" + atlasEntry[0] + "_" + atlasEntry[1] + ".txt", StringEx.GetBytes(hint));
                 makeAtlasCount_++;
                 // After the last entry the race map is disposed and the factory map's resources
                 // are loaded again before returning to main.
@@ -2262,10 +2261,10 @@ namespace form {
             } else if (state_ == STATE_SRANK_CAR) {
                 int carId = srankCarList_[car_];
                 CarData carData = apdat_.carData_[carId];
-                if (canvas_.CheckKeyRepeat(65536)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                     car_ = (car_ - 1 + srankCarList_.Length) % srankCarList_.Length;
                 }
-                if (canvas_.CheckKeyRepeat(262144)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                     car_ = (car_ + 1 + srankCarList_.Length) % srankCarList_.Length;
                 }
                 if (apdat_.IsPushSoftLabel(3)) {
@@ -2273,10 +2272,10 @@ namespace form {
                 }
             } else if (state_ == STATE_CAR_CHECK) {
                 CarData carData = apdat_.carData_[carList_[car_]];
-                if (canvas_.CheckKeyRepeat(65536)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                     car_ = (car_ - 1 + carList_.Length) % carList_.Length;
                 }
-                if (canvas_.CheckKeyRepeat(262144)) {
+                if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                     car_ = (car_ + 1 + carList_.Length) % carList_.Length;
                 }
                 if (apdat_.IsPushSoftLabel(3)) {
@@ -2289,16 +2288,16 @@ namespace form {
             } else if (state_ == STATE_CHARA_LVUP) {
                 Character chara = lvupCharas_[lvupIndex_];
                 if (select2_ == 0) {
-                    if (canvas_.CheckKeyRepeat(65536)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT)) {
                         lvupIndex_ = (lvupIndex_ - 1 + lvupCharas_.Length) % lvupCharas_.Length;
                     }
-                    if (canvas_.CheckKeyRepeat(262144)) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT)) {
                         lvupIndex_ = (lvupIndex_ + 1 + lvupCharas_.Length) % lvupCharas_.Length;
                     }
                 }
                 if (select2_ == 1) {
                     // Level can only be raised, one step per key repeat, up to GetLevelMax.
-                    if (canvas_.CheckKeyRepeat(262144) && chara.level_ < chara.GetLevelMax()) {
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT) && chara.level_ < chara.GetLevelMax()) {
                         chara.LevelUp();
                     }
                 }
@@ -2358,9 +2357,9 @@ namespace form {
                     g.SetColor(Graphics.GetColorOfRGB(0, 255, 255));
                     g.DrawString(text_, 2, view_.GetGameHeight() - 14);
                 } else if (select_ < 2) {
-                    int[] c = apdat_.GetCalendar(null, false);
+                    int[] calendar = apdat_.GetCalendar(null, false);
                     g.SetColor(Graphics.GetColorOfRGB(0, 255, 255));
-                    g.DrawString(c[0] + "年 " + c[1] + "月 " + c[2] + "日(" + AppData.WEEKS[c[3]].Trim() + ") " + Format(c[4], 2, ' ') + ":" + Format(c[5], 2, '0') + ":" + Format(c[6], 2, '0'), 2, view_.GetGameHeight() - 14);
+                    g.DrawString(calendar[0] + "年 " + calendar[1] + "月 " + calendar[2] + "日(" + AppData.WEEKS[calendar[3]].Trim() + ") " + Format(calendar[4], 2, ' ') + ":" + Format(calendar[5], 2, '0') + ":" + Format(calendar[6], 2, '0'), 2, view_.GetGameHeight() - 14);
                 }
                 apdat_.DrawPopupMessage(g, view_.GetGameHeight());
             } else if (state_ == STATE_CHARA) {
@@ -2574,38 +2573,38 @@ namespace form {
                         }
                         // Slipstream offsets are stored for five directions only. d + 1 is folded
                         // so that 5..7 map back to 3..1, and x is mirrored for those. Example: d =
-                        // 4 gives d2 = 5, which folds to 3 with dx negated; d = 7 gives d2 = 0.
+                        // 4 gives slipDir = 5, which folds to 3 with dx negated; d = 7 gives slipDir = 0.
                         bool reverse = false;
-                        int d2 = (d + 1) % 8;
-                        if (d2 >= 5) {
-                            d2 = 8 - d2;
+                        int slipDir = (d + 1) % 8;
+                        if (slipDir >= 5) {
+                            slipDir = 8 - slipDir;
                             reverse = true;
                         }
-                        int dx = carData.slipstreamOffset_[d2][0];
-                        int dy = carData.slipstreamOffset_[d2][1];
+                        int dx = carData.slipstreamOffset_[slipDir][0];
+                        int dy = carData.slipstreamOffset_[slipDir][1];
                         if (reverse) {
                             dx = -dx;
                         }
                         // Two puffs, four half-steps apart. Each shows for 5 of its 8 phases using
                         // sprite d * 5 + phase.
-                        int d3 = frame_ / 2 % 8;
-                        if (d3 < 5) {
-                            apdat_.resRace_.DrawSeb(g, x + dx, y + dy, 63, d * 5 + d3);
+                        int puffPhase = frame_ / 2 % 8;
+                        if (puffPhase < 5) {
+                            apdat_.resRace_.DrawSeb(g, x + dx, y + dy, 63, d * 5 + puffPhase);
                         }
-                        d3 = (4 + frame_ / 2) % 8;
-                        if (d3 < 5) {
-                            apdat_.resRace_.DrawSeb(g, x + dx, y + dy, 63, d * 5 + d3);
+                        puffPhase = (4 + frame_ / 2) % 8;
+                        if (puffPhase < 5) {
+                            apdat_.resRace_.DrawSeb(g, x + dx, y + dy, 63, d * 5 + puffPhase);
                         }
                     }
                 }
                 apdat_.resCom_.DrawSebAnchor(g, 1, view_.GetGameHeight() - 1, 34, carData.GetRank(), 64);
-                Car temp = new Car(0, 0, carData.id_, 0);
-                temp.SetGrade(grade_);
+                Car kitCar = new Car(0, 0, carData.id_, 0);
+                kitCar.SetGrade(grade_);
                 // The bracketed number is PackElements of a kit for this car at the selected
                 // grade.
-                int util = apdat_.PackElements(new DataPack(new CarKit(temp)));
+                int compensationCode = apdat_.PackElements(new DataPack(new CarKit(kitCar)));
                 g.SetColor(255, 255, 255);
-                g.DrawString("補償[" + util + "]", view_.GetGameWidth() - 1, view_.GetGameHeight() - 1, 68);
+                g.DrawString("補償[" + compensationCode + "]", view_.GetGameWidth() - 1, view_.GetGameHeight() - 1, 68);
             } else if (state_ == STATE_BODY) {
                 frame_ = (frame_ + 1) % int.MaxValue;
                 g.SetColor(Graphics.GetColorOfRGB(128, 128, 128));
@@ -2816,9 +2815,9 @@ namespace form {
                 g.SetColor(Graphics.GetColorOfRGB(128, 128, 128));
                 g.FillRect(0, 0, view_.GetGameWidth(), view_.GetGameHeight());
                 ChipModel model = apdat_.chipModels_[9];
-                int max = model.GetSeb().GetMaxFrame();
-                bool indicate = false;
-                for (int i = 0; i < max; i++) {
+                int frameCount = model.GetSeb().GetMaxFrame();
+                bool hit = false;
+                for (int i = 0; i < frameCount; i++) {
                     // Terrain frames sit in a three-column grid, 70 by 40 px apart, each 60 by 30.
                     int x = 10 + i % 3 * 70;
                     int y = 10 + i / 3 * 40;
@@ -2834,20 +2833,20 @@ namespace form {
                         int[] offset = apdat_.GetIsometric(1, 1);
                         int[] cell = apdat_.mapFactory_.GetCellLocation(offset[0] + terrainPointX_ - x, offset[1] + terrainPointY_ - y);
                         if (cell[0] == 1 && cell[1] == 1) {
-                            int[] indicates = AppData.TERRAIN_COLLISION[model.terrainTable_[i]];
-                            if (indicates != null) {
+                            int[] collisionLine = AppData.TERRAIN_COLLISION[model.terrainTable_[i]];
+                            if (collisionLine != null) {
                                 // A negative line side marks the probe as hitting.
-                                int result = BririlinMath.GetLineSide(terrainPointX_, terrainPointY_, x + indicates[0], y + indicates[1], x + indicates[2], y + indicates[3]);
+                                int result = BririlinMath.GetLineSide(terrainPointX_, terrainPointY_, x + collisionLine[0], y + collisionLine[1], x + collisionLine[2], y + collisionLine[3]);
                                 if (result < 0) {
-                                    indicate = true;
+                                    hit = true;
                                 }
                             } else {
-                                indicate = true;
+                                hit = true;
                             }
                         }
                     }
                 }
-                if (indicate) {
+                if (hit) {
                     g.SetColor(255, 0, 0);
                 } else {
                     g.SetColor(0, 255, 255);
@@ -2915,17 +2914,17 @@ namespace form {
                 y += 50;
                 // Display order of the specs: 1, 2, 3, 0. Update fills reinforceSpecks_ in the
                 // same order.
-                int[] reinforceIndex = new int[] { 1, 2, 3, 0 };
-                for (int reinforceIndexIdx = 0; reinforceIndexIdx < reinforceIndex.Length; reinforceIndexIdx++) {
-                    int performance = reinforceIndex[reinforceIndexIdx];
+                int[] speckOrder = new int[] { 1, 2, 3, 0 };
+                for (int row = 0; row < speckOrder.Length; row++) {
+                    int performance = speckOrder[row];
                     g.SetColor(255, 255, 255);
                     g.DrawString(CarData.SPECKNAMES[performance], 20, y);
                     g.DrawString("" + car.GetSpeck(performance), 80, y, 4);
                     // The +N is shown for 40 frames after a change.
-                    if (reinforceSpecks_[reinforceIndexIdx] > 0 && frame_ < 40) {
+                    if (reinforceSpecks_[row] > 0 && frame_ < 40) {
                         int tx = 80 + Graph.Easing(-5, 5, 5, frame_, 80);
                         g.SetColor(0, 255, 255);
-                        g.DrawString("+" + reinforceSpecks_[reinforceIndexIdx], tx, y);
+                        g.DrawString("+" + reinforceSpecks_[row], tx, y);
                     }
                     y += 20;
                 }
@@ -2995,7 +2994,7 @@ namespace form {
                         String name = String.Empty;
                         long start = 0;
                         long last = 0;
-                        bool one = false;
+                        bool active = false;
                         // Decodes the content codes built in Init: below 1000 a lottery, below
                         // 2000 an item, below 3000 an entry. % 1000 restores the id.
                         if (code < 1000) {
@@ -3012,22 +3011,22 @@ namespace form {
                             }
                             start = apdat_.limitedLotData_[code].startDate_;
                             last = apdat_.limitedLotData_[code].lastDate_;
-                            one = apdat_.limitedLotData_[code].shown_;
+                            active = apdat_.limitedLotData_[code].shown_;
                         } else if (code < 2000) {
                             code = code % 1000;
                             name = apdat_.itemData_[code].name_;
                             start = apdat_.itemData_[code].saleStartDate_;
                             last = apdat_.itemData_[code].saleLastDate_;
-                            one = apdat_.itemData_[code].CheckSalesPeriod();
+                            active = apdat_.itemData_[code].CheckSalesPeriod();
                         } else if (code < 3000) {
                             code = code % 1000;
                             name = apdat_.entryData_[code].name_;
                             start = apdat_.entryData_[code].entryStartDate_;
                             last = apdat_.entryData_[code].entryLastDate_;
-                            one = apdat_.entryData_[code].CheckEntryPeriod();
+                            active = apdat_.entryData_[code].CheckEntryPeriod();
                         }
                         g.SetColor(255, 255, 255);
-                        if (one) {
+                        if (active) {
                             g.DrawString("○", 5, y + 1);
                         } else {
                             g.DrawString("－", 5, y + 1);
@@ -3040,9 +3039,9 @@ namespace form {
                     }
                 }
                 g.PopFont();
-                int[] c = apdat_.GetCalendar(null, false);
+                int[] calendar = apdat_.GetCalendar(null, false);
                 g.SetColor(Graphics.GetColorOfRGB(0, 255, 255));
-                g.DrawString(c[0] + "年 " + c[1] + "月 " + c[2] + "日(" + AppData.WEEKS[c[3]].Trim() + ") " + Format(c[4], 2, ' ') + ":" + Format(c[5], 2, '0') + ":" + Format(c[6], 2, '0'), 2, view_.GetGameHeight() - 14);
+                g.DrawString(calendar[0] + "年 " + calendar[1] + "月 " + calendar[2] + "日(" + AppData.WEEKS[calendar[3]].Trim() + ") " + Format(calendar[4], 2, ' ') + ":" + Format(calendar[5], 2, '0') + ":" + Format(calendar[6], 2, '0'), 2, view_.GetGameHeight() - 14);
                 GameView.AddTouch(g, 12, view_.GetGameWidth() - 12, 1, 12 - 9, view_.GetGameHeight() - 2, 262144, TouchOption.Create(new int[] { limitedContents_.Count, showMax, 131072 }));
             } else if (state_ == STATE_SRANK_CAR) {
                 frame_ = (frame_ + 1) % int.MaxValue;
@@ -3071,14 +3070,14 @@ namespace form {
                     if (drawCarId != carId) {
                         g.PushRenderMode(0, 128, 0);
                     }
-                    int f = 0;
+                    int drawFrame = 0;
                     if (drawCarId == carId) {
-                        f = frame_;
+                        drawFrame = frame_;
                     }
                     CarData drawCarData = apdat_.carData_[drawCarId];
-                    PaintCar paintCar = new PaintCar(drawCarData, 2, 0, 0, false, 0, f / 2, f / 3);
+                    PaintCar paintCar = new PaintCar(drawCarData, 2, 0, 0, false, 0, drawFrame / 2, drawFrame / 3);
                     // Transforming cars switch form every 20 frames.
-                    if (drawCarData.Check(8192L) && f / 20 % 2 == 1) {
+                    if (drawCarData.Check(8192L) && drawFrame / 20 % 2 == 1) {
                         paintCar.Transform = true;
                         paintCar.Jump = 3;
                     }
@@ -3127,8 +3126,8 @@ namespace form {
                         }
                     }
                 }
-                PaintCar paintCarS = new PaintCar(carData, 2, 0, 0, true, 0, frame_ / 2, frame_ / 3);
-                apdat_.DrawCar(g, 120, 300, paintCarS);
+                PaintCar damagedCar = new PaintCar(carData, 2, 0, 0, true, 0, frame_ / 2, frame_ / 3);
+                apdat_.DrawCar(g, 120, 300, damagedCar);
             } else if (state_ == STATE_GIFT) {
                 g.PushFont(10);
                 int showMax = GetScrollShowMax();
@@ -3136,13 +3135,13 @@ namespace form {
                     int idx = scrollValue_ + i;
                     if (idx < gifts_.Count) {
                         int y = 10 + i * 14;
-                        int value = apdat_.PackElements(gifts_[idx]);
+                        int compensationCode = apdat_.PackElements(gifts_[idx]);
                         String name = gifts_[idx].GetName();
                         apdat_.DrawIcon(g, 5, y - 2, gifts_[idx], 0);
                         g.SetColor(255, 255, 255);
                         g.DrawString(name, 25, y + 1);
                         g.SetColor(255, 255, 255);
-                        g.DrawString((long)value, view_.GetGameWidth() - 20, y + 1, 4);
+                        g.DrawString(compensationCode, view_.GetGameWidth() - 20, y + 1, 4);
                     }
                 }
                 g.PopFont();
@@ -3329,10 +3328,9 @@ namespace form {
         }
 
         public override bool OnTouchEvent(TouchEvent e) {
-            TouchComponent component = e.component;
-            int type = component.id;
+            int componentId = e.component.id;
             // Component 17 is the terrain screen's touch area, and its coordinates move the probe.
-            if (type == 17) {
+            if (componentId == 17) {
                 terrainPointX_ = e.x;
                 terrainPointY_ = e.y;
             }
