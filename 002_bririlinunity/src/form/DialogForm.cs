@@ -145,17 +145,17 @@ namespace bririlin.unity.form
                 }
             }
 
-            int buttonVary = BUTTON_H;
+            int buttonsH = BUTTON_H;
             if (cmdsVertical_)
             {
-                buttonVary = BUTTON_H * buttonTexts_.Length;
+                buttonsH = BUTTON_H * buttonTexts_.Length;
             }
-            int windowH = TITLE_H + MESSAGE_H + buttonVary;
+            int windowH = TITLE_H + MESSAGE_H + buttonsH;
 
 			textLay_ = new TextLayout(true, true);
-			// buttonVary cancels out here, so the message area is always MESSAGE_H - 8 = 81 high.
+			// buttonsH cancels out here, so the message area is always MESSAGE_H - 8 = 81 high.
 			// Only the window grows with stacked buttons; two stacked give 21 + 89 + 42 = 152.
-			textLay_.SetSize(WINDOW_W, windowH - (TITLE_H + 4 + buttonVary + 4));
+			textLay_.SetSize(WINDOW_W, windowH - (TITLE_H + 4 + buttonsH + 4));
 			textLay_.SetLineSpace(6);
 			textLay_.SetColor(Graphics.GetColorOfRGB(44, 21, 10));
 			textLay_.SetText(message_);
@@ -191,31 +191,31 @@ namespace bririlin.unity.form
 			if(size > 1){
                 if (cmdsVertical_)
                 {
-                    if (canvas_.CheckKeyRepeat(VALUE_SELECT))
+                    if (canvas_.CheckKeyRepeat(KeyCode.UP))
                     {
                         // Adding size before the modulo keeps the index non-negative, so moving
                         // back from the first button wraps to the last.
                         select_ = (select_ - 1 + size) % size;
                     }
-                    if (canvas_.CheckKeyRepeat(524288))
+                    if (canvas_.CheckKeyRepeat(KeyCode.DOWN))
                     {
                         select_ = (select_ + 1 + size) % size;
                     }
                 }
                 else
                 {
-                    if (canvas_.CheckKeyRepeat(VALUE_SCROLL))
+                    if (canvas_.CheckKeyRepeat(KeyCode.LEFT))
                     {
                         select_ = (select_ - 1 + size) % size;
                     }
-                    if (canvas_.CheckKeyRepeat(262144))
+                    if (canvas_.CheckKeyRepeat(KeyCode.RIGHT))
                     {
                         select_ = (select_ + 1 + size) % size;
                     }
                 }
 			}
 
-			if(canvas_.CheckKeyPulse(1048576)){
+			if(canvas_.CheckKeyPulse(KeyCode.A)){
 				result_ = buttonResults_[select_];
 				dialogResult_ = result_;
 				end_ = true;
@@ -236,23 +236,23 @@ namespace bririlin.unity.form
 			if(end_){
 				return;
 			}
-			int mox = g.GetOriginX();
-			int moy = g.GetOriginY();
+			int originX = g.GetOriginX();
+			int originY = g.GetOriginY();
 			// The origin is zeroed so the dialog draws in screen coordinates, and it is restored
 			// at the end to keep the caller's offset.
 			g.SetOrigin(0, 0);
 			int width = app_.GetWidth();
 			int height = app_.GetHeight();
 			float scale = app_.GetScaleRatio();
-			float[] frect = g.GetRenderRect ();
+			float[] renderRect = g.GetRenderRect ();
 			// The render rect overrides the app size when they differ. Dividing by scale and
 			// multiplying by 100 treats the ratio as a percentage; for example, 1920 at 600 gives
 			// 320.
-			if (width != frect [2]) {
-				width = (int)frect [2];
+			if (width != renderRect [2]) {
+				width = (int)renderRect [2];
 			}
-			if (height != frect [3]) {
-				height = (int)frect [3];
+			if (height != renderRect [3]) {
+				height = (int)renderRect [3];
 			}
 			float gw = width / scale * 100;
 			float gh = height / scale * 100;
@@ -262,21 +262,21 @@ namespace bririlin.unity.form
 				g.FillRect(0, 0, gw, gh);
 			}
 
-            int buttonVary = BUTTON_H;
+            int buttonsH = BUTTON_H;
             if (cmdsVertical_)
             {
-                buttonVary = BUTTON_H * buttonTexts_.Length;
+                buttonsH = BUTTON_H * buttonTexts_.Length;
             }
-            int windowH = TITLE_H + MESSAGE_H + buttonVary;
+            int windowH = TITLE_H + MESSAGE_H + buttonsH;
 
 			float posx = gw / 2 - WINDOW_W / 2;
 			float posy = gh / 2 - windowH / 2;
-			R.Library.Kairolib.Window.DrawRectLayer (g, (float)(posx - 8), posy - 8, WINDOW_W + 16, windowH + 16, 0, 0);
+			R.Library.Kairolib.Window.DrawRectLayer (g, posx - 8, posy - 8, WINDOW_W + 16, windowH + 16, 0, 0);
 			R.Library.Kairolib.Window.DrawHorizontalLayer (g, posx, posy, WINDOW_W, 0, 9);
 
 			g.SetColor(250, 250, 225);
 			g.DrawString(title_, gw / 2, posy + 5, Graphics.HCENTER);
-        	textLay_.Draw(g, (float)posx, posy + TITLE_H + 4);
+        	textLay_.Draw(g, posx, posy + TITLE_H + 4);
 
             if (cmdsVertical_)
             {
@@ -302,7 +302,7 @@ namespace bririlin.unity.form
                         {
                             low = 12;
                         }
-						AddTouch(2, (int)bx, (int)by - 2 + top, (int)buttonWidth_, BUTTON_H + low, VALUE_SELECT | i);
+						AddTouch(2, (int)bx, (int)by - 2 + top, buttonWidth_, BUTTON_H + low, VALUE_SELECT | i);
                     }
                 }
             }
@@ -321,7 +321,7 @@ namespace bririlin.unity.form
                     // AddTouch(2) below.
                     if (buttonTexts_.Length >= 2)
                     {
-						AddTouch(2, (int)bx, (int)by - 12, (int)buttonWidth_, BUTTON_H + 19, VALUE_SELECT | i);
+						AddTouch(2, (int)bx, (int)by - 12, buttonWidth_, BUTTON_H + 19, VALUE_SELECT | i);
                     }
                 }
             }
@@ -330,7 +330,7 @@ namespace bririlin.unity.form
 				AddTouch (2);
 			}
 
-			g.SetOrigin(mox, moy);
+			g.SetOrigin(originX, originY);
 		}
 
 		public override bool Resume()
@@ -353,7 +353,7 @@ namespace bririlin.unity.form
 
 		public void SetDrawBG(bool draw)
 		{
-			this.bgDraw_ = draw;
+			bgDraw_ = draw;
 		}
 	}
 }
