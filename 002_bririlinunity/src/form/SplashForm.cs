@@ -3,7 +3,6 @@ using bririlin.common.cfg;
 using bririlin.unity.native;
 using bririlin.unity.ui;
 using bririlin.unity.util;
-using bririlin.unity.form;
 using bririlin.unity.graph;
 
 namespace bririlin.unity.form
@@ -68,7 +67,7 @@ namespace bririlin.unity.form
 
 		private bool tagChange_;
 
-		private volatile java.lang.JThread th_;
+		private volatile JThread th_;
 
 		private const string ICLOUD_UPDATE_MESSAGE = "別の端末でiCloudのセーブデータが更新されました。<br>iCloudから受信すると現在のこの端末のデータに上書きされます。<br><br>このまま続けてプレイした後にセーブをすると、現在のデータがサーバーに上書きされます。";
 
@@ -95,8 +94,8 @@ namespace bririlin.unity.form
 			colorBG_ = Graphics.GetColorOfRGB(0, 0, 0);
 			colorFont_ = Graphics.GetColorOfRGB(255, 255, 255);
 			colorBold_ = Graphics.GetColorOfRGB(30, 30, 30);
-			this.trophySkip_ = false;
-			this.tagChange_ = false;
+			trophySkip_ = false;
+			tagChange_ = false;
 			state_ = -1;
 			subState_ = 0;
 			dialogForm_ = null;
@@ -121,7 +120,7 @@ namespace bririlin.unity.form
 				
 			}else if(state_ == STATE_RESUMECHECK) {
 				SetSoftLabel ("", SOFTLABEL_CANCEL, null, null);
-				th_ = new java.lang.JThread (this);
+				th_ = new JThread (this);
 				th_.Start ();
 			}
 
@@ -157,7 +156,7 @@ namespace bririlin.unity.form
 					if(Config.PRINT){
 						Log.Info("BririlinPlugin.TrophyInitialise[Start]");
 					}
-					bririlin.unity.util.Trophy.Initialise();
+					Trophy.Initialise();
 					if(Config.PRINT){
 						Log.Info("BririlinPlugin.TrophyInitialise[End]");
 					}
@@ -324,7 +323,7 @@ namespace bririlin.unity.form
 				g.DrawStringBold(LT("システム準備中"), tx - 24, ty - 6, colorBold_, Graphics.BOTTOM | Graphics.RIGHT);
 			}
 			if(state_ == STATE_AUTOSAVE){
-				g.PushFont(STATE_EXITGAME);
+				g.PushFont(10);
 				string msg = "このゲームはオートセーブに対応しています。" + "<br>" + "<br>" + 
 					"このアイコンが表示されている間は" + "<br>" + "電源を切らないでください。";
 				TextLayout.Draw(g, msg, gw / 2, gh / 2 - 12, colorFont_, Graphics.HCENTER | Graphics.BOTTOM);
@@ -336,8 +335,8 @@ namespace bririlin.unity.form
 			if(state_ == STATE_FADEIN){
 				// Overlay opacity eases from 255 down to 0 across FADE_MAX frames, revealing the
 				// screen beneath.
-				int o = Graph.Easing(255, 0, FADE_MAX, frame_, 0);
-				g.SetColor(0, 0, 0, o);
+				int alpha = Graph.Easing(255, 0, FADE_MAX, frame_, 0);
+				g.SetColor(0, 0, 0, alpha);
 				g.FillRect(0, 0, gw ,gh);
 			}
 		}
@@ -375,11 +374,11 @@ namespace bririlin.unity.form
 			// Otherwise the skip flag is always reset to false.
 			if (trophyMax == -1)
 			{
-				this.trophySkip_ = true;
+				trophySkip_ = true;
 			}
 			if (!Config.DEBUG)
 			{
-				this.trophySkip_ = false;
+				trophySkip_ = false;
 			}
         }
 
