@@ -74,10 +74,10 @@ public class ActionReplay {
 				replay_.Clear();
 			}
 			// The recording holds the saves as they are at its start, from which its replay starts.
-			string rs = Application.persistentDataPath + "/" +
+			string saveFolder = Application.persistentDataPath + "/" +
 			  Application.productName + "/rs";
-			Directory.CreateDirectory( rs );
-			saves_ = Directory.GetFiles( rs, "*.*" ).ToDictionary( Path.GetFileName, File.ReadAllBytes );
+			Directory.CreateDirectory( saveFolder );
+			saves_ = Directory.GetFiles( saveFolder, "*.*" ).ToDictionary( Path.GetFileName, File.ReadAllBytes );
 		}
 		if( PlayerPrefs.GetString(
 			  "DEVCMD_REPLAY_CAPTURE", "off") == "on" ) {
@@ -102,58 +102,58 @@ public class ActionReplay {
 		mode_ = reserveMode_;
 	}
 	internal static byte[] Save() {
-		using( ByteArrayOutputStream a = new ByteArrayOutputStream() ) {
+		using( ByteArrayOutputStream output = new ByteArrayOutputStream() ) {
 			// Layout: version 1, record count, six floats, a capture flag, three flags per button,
 			// then every file that the save folder held when recording began as name and bytes.
-			StreamUtil.WriteInt( a, 1 );
-			StreamUtil.WriteInt( a, records_.Count );
+			StreamUtil.WriteInt( output, 1 );
+			StreamUtil.WriteInt( output, records_.Count );
 			foreach( Record r in records_ ) {
-				StreamUtil.WriteFloat( a, r.scrollDelta_.x );
-				StreamUtil.WriteFloat( a, r.scrollDelta_.y );
-				StreamUtil.WriteFloat( a, r.position_.x );
-				StreamUtil.WriteFloat( a, r.position_.y );
-				StreamUtil.WriteFloat( a, r.position_.z );
-				StreamUtil.WriteFloat( a, r.wheel_ );
-				StreamUtil.WriteBoolean( a, r.capture_ );
+				StreamUtil.WriteFloat( output, r.scrollDelta_.x );
+				StreamUtil.WriteFloat( output, r.scrollDelta_.y );
+				StreamUtil.WriteFloat( output, r.position_.x );
+				StreamUtil.WriteFloat( output, r.position_.y );
+				StreamUtil.WriteFloat( output, r.position_.z );
+				StreamUtil.WriteFloat( output, r.wheel_ );
+				StreamUtil.WriteBoolean( output, r.capture_ );
 				for( int m = 0; m < r.button_.Length; m++ ) {
-					StreamUtil.WriteBoolean( a, r.button_[m] );
-					StreamUtil.WriteBoolean( a, r.buttonDown_[m] );
-					StreamUtil.WriteBoolean( a, r.buttonUp_[m] ); } }
-			StreamUtil.WriteInt( a, saves_.Count );
+					StreamUtil.WriteBoolean( output, r.button_[m] );
+					StreamUtil.WriteBoolean( output, r.buttonDown_[m] );
+					StreamUtil.WriteBoolean( output, r.buttonUp_[m] ); } }
+			StreamUtil.WriteInt( output, saves_.Count );
 			foreach( var f in saves_ ) {
-				StreamUtil.WriteString( a, f.Key );
-				StreamUtil.Write( a, f.Value, true );  }
-			return a.ToByteArray();
+				StreamUtil.WriteString( output, f.Key );
+				StreamUtil.Write( output, f.Value, true );  }
+			return output.ToByteArray();
 		}
 	}
 	internal static void Load( byte[] data ) {
-		string rs = Application.persistentDataPath + "/" +
+		string saveFolder = Application.persistentDataPath + "/" +
 		  Application.productName + "/rs";
-		Directory.CreateDirectory( rs );
-		string[] files = Directory.GetFiles( rs, "*.*" );
+		Directory.CreateDirectory( saveFolder );
+		string[] files = Directory.GetFiles( saveFolder, "*.*" );
 		replay_.Clear();
 		oldVersion_ = false;
 		backupExist_ = false;
-		ByteArrayInputStream a = new ByteArrayInputStream( data );
-		int ver = StreamUtil.ReadInt( a );
+		ByteArrayInputStream input = new ByteArrayInputStream( data );
+		int ver = StreamUtil.ReadInt( input );
 		// The first int is a version when it is 10 or less. Otherwise it is the record count of
 		// the older layout, which has no version field.
 		if( ver <= 10 ) {
-			int n = StreamUtil.ReadInt( a );
+			int n = StreamUtil.ReadInt( input );
 			for( int i = 0; i < n; i++ ) {
 				Record r = new Record();
-				r.scrollDelta_.x = StreamUtil.ReadFloat( a );
-				r.scrollDelta_.y = StreamUtil.ReadFloat( a );
-				r.position_.x = StreamUtil.ReadFloat( a );
-				r.position_.y = StreamUtil.ReadFloat( a );
-				r.position_.z = StreamUtil.ReadFloat( a );
-				r.wheel_ = StreamUtil.ReadFloat( a );
+				r.scrollDelta_.x = StreamUtil.ReadFloat( input );
+				r.scrollDelta_.y = StreamUtil.ReadFloat( input );
+				r.position_.x = StreamUtil.ReadFloat( input );
+				r.position_.y = StreamUtil.ReadFloat( input );
+				r.position_.z = StreamUtil.ReadFloat( input );
+				r.wheel_ = StreamUtil.ReadFloat( input );
 				// Version 0 has no capture flag.
-				if( ver >= 1 ) r.capture_ = StreamUtil.ReadBoolean( a );
+				if( ver >= 1 ) r.capture_ = StreamUtil.ReadBoolean( input );
 				for( int m = 0; m < r.button_.Length; m++ ) {
-					r.button_[m] = StreamUtil.ReadBoolean( a );
-					r.buttonDown_[m] = StreamUtil.ReadBoolean( a );
-					r.buttonUp_[m] = StreamUtil.ReadBoolean( a ); }
+					r.button_[m] = StreamUtil.ReadBoolean( input );
+					r.buttonDown_[m] = StreamUtil.ReadBoolean( input );
+					r.buttonUp_[m] = StreamUtil.ReadBoolean( input ); }
 				replay_.Add( r ); }
 			// The current save files are held in memory and deleted before the recorded ones are
 			// written, so playback starts from the recorded saves.
@@ -162,29 +162,29 @@ public class ActionReplay {
 				backup_[Path.GetFileName( f )] = File.ReadAllBytes( f );
 				File.Delete( f );  }
 			backupExist_ = true;
-			n = StreamUtil.ReadInt( a );
+			n = StreamUtil.ReadInt( input );
 			for( int i = 0; i < n; i++ ) {
-				string f = StreamUtil.ReadString( a );
-				byte[] d = StreamUtil.Read( a, true );
-				File.WriteAllBytes( rs + "/" + f, d ); }
+				string f = StreamUtil.ReadString( input );
+				byte[] bytes = StreamUtil.Read( input, true );
+				File.WriteAllBytes( saveFolder + "/" + f, bytes ); }
 		} else {
 			// The older layout has only position, scroll delta and button 0. It has no wheel, no
 			// capture flag and no files.
 			for( int i = 0, n = ver; i < n; i++ ) {
 				Record r = new Record();
-				r.scrollDelta_.x = StreamUtil.ReadFloat( a );
-				r.scrollDelta_.y = StreamUtil.ReadFloat( a );
-				r.position_.x = StreamUtil.ReadFloat( a );
-				r.position_.y = StreamUtil.ReadFloat( a );
-				r.position_.z = StreamUtil.ReadFloat( a );
-				r.button_[0] = StreamUtil.ReadBoolean( a );
-				r.buttonDown_[0] = StreamUtil.ReadBoolean( a );
-				r.buttonUp_[0] = StreamUtil.ReadBoolean( a );
+				r.scrollDelta_.x = StreamUtil.ReadFloat( input );
+				r.scrollDelta_.y = StreamUtil.ReadFloat( input );
+				r.position_.x = StreamUtil.ReadFloat( input );
+				r.position_.y = StreamUtil.ReadFloat( input );
+				r.position_.z = StreamUtil.ReadFloat( input );
+				r.button_[0] = StreamUtil.ReadBoolean( input );
+				r.buttonDown_[0] = StreamUtil.ReadBoolean( input );
+				r.buttonUp_[0] = StreamUtil.ReadBoolean( input );
 				replay_.Add( r ); }
 			backup_.Clear();
 			oldVersion_ = true;
 		}
-		a.Close();
+		input.Close();
 	}
 	internal static void Push( bool capture=false ) {
 		Record r = new Record();
@@ -213,12 +213,12 @@ public class ActionReplay {
 	internal static void Restore() {
 		// Deletes every file in the save folder and writes back the files held in backup_.
 		if( !backupExist_ ) return;
-		string rs = Application.persistentDataPath + "/" +
+		string saveFolder = Application.persistentDataPath + "/" +
 		  Application.productName + "/rs";
-		foreach( string f in Directory.GetFiles( rs, "*.*" ) ) {
+		foreach( string f in Directory.GetFiles( saveFolder, "*.*" ) ) {
 			File.Delete( f ); }
 		foreach( var kv in backup_ ) {
-			File.WriteAllBytes( rs + "/" + kv.Key, kv.Value ); }
+			File.WriteAllBytes( saveFolder + "/" + kv.Key, kv.Value ); }
 		backupExist_ = false;
 	}
 	internal static bool CheckReplayFile() {
