@@ -320,8 +320,8 @@ public class WebBox : IDisposable
 			{
 				WebList[row] = new KeyValuePair<int, WebBox>(WebList[row].Key, this);
 			}
-			var e = Graphics.GetColorElements(WebList[row].Key);
-			string color = e.R + "," + e.G + "," + e.B;
+			var rgb = Graphics.GetColorElements(WebList[row].Key);
+			string color = rgb.R + "," + rgb.G + "," + rgb.B;
 			
 			// プロセスを起こす
 			if (Fullscreen)
@@ -455,7 +455,7 @@ public class WebBox : IDisposable
 	}
 
 	/// <summary> ローディングの完了を受け取るメソッド</summary>
-	private void OnLoaded(string s)
+	private void OnLoaded(string url)
 	{
 		// Only the first result after LoadUrl counts. A later load or error is ignored until the
 		// next LoadUrl sets Loading again. Showing the view here undoes the hiding done for
@@ -466,14 +466,14 @@ public class WebBox : IDisposable
 			this.LoadingState = WebBox.LoadingStates.Success;
 			if (this.OnLoadSuccess != null)
 			{
-				this.OnLoadSuccess(s);
+				this.OnLoadSuccess(url);
 			}
 			SetVisible(true);
 		}
 	}
 
 	/// <summary> ローディングのエラーを受け取るメソッド</summary>
-	private void OnError(string s)
+	private void OnError(string url)
 	{
 		if (this.LoadingState == WebBox.LoadingStates.Loading)
 		{
@@ -481,27 +481,27 @@ public class WebBox : IDisposable
 			this.LoadingState = WebBox.LoadingStates.Failure;
 			if (this.OnLoadFailure != null)
 			{
-				this.OnLoadFailure(s);
+				this.OnLoadFailure(url);
 			}
 		}
 	}
 
-	private void OnJS(string s)
+	private void OnJS(string message)
 	{
 		// A message "key@value" whose key is "jump" in any case opens value in the external
 		// browser and is not forwarded. All other messages reach OnMessage unchanged, key
 		// included.
-		int index = s.IndexOf('@');
+		int index = message.IndexOf('@');
 		if(index == -1)
 		{
 			if(OnMessage != null)
 			{
-				OnMessage(s);
+				OnMessage(message);
 			}
 			return;
 		}
-		var key = s.Substring(0, index).ToLower();
-		var val = s.Substring(index + 1);
+		var key = message.Substring(0, index).ToLower();
+		var val = message.Substring(index + 1);
 		if(key == "jump")
 		{
 			Canvas.OpenBrowser(val);
@@ -509,7 +509,7 @@ public class WebBox : IDisposable
 		}
 		if(OnMessage != null)
 		{
-			OnMessage(s);
+			OnMessage(message);
 		}
 	}
 	
