@@ -83,13 +83,13 @@ public class Id : ISerializable {
 		return id.Value;
 	}
 	public override string ToString() {
-		string n = this.Name + "(" + this.Value + ")";
+		string text = this.Name + "(" + this.Value + ")";
 		if( this.Type != null ) {
-			int p = this.Type.LastIndexOf( '.' );
-			if( p != -1 ) {
+			int dot = this.Type.LastIndexOf( '.' );
+			if( dot != -1 ) {
 				// For example, Type "a.b.Foo", name "Bar" and value 3 give "Foo.Bar(3)".
-				n = this.Type.Substring( p + 1 ) + "." + n; } }
-		return n;
+				text = this.Type.Substring( dot + 1 ) + "." + text; } }
+		return text;
 	}
 	/// <summary>
 	/// Field order must match Deserialize.
@@ -112,9 +112,9 @@ public class Id : ISerializable {
 	/// </summary>
 	private static string Regist( string s ) {
 		if( s == null ) return null;
-		int a = cache_.IndexOf( s );
-		if( a != -1 ) {
-			s = cache_[a];
+		int index = cache_.IndexOf( s );
+		if( index != -1 ) {
+			s = cache_[index];
 		} else {
 			cache_.Add( s );
 		}
