@@ -72,14 +72,14 @@ namespace bririlin.unity.form
 		public void RunUiQueue()
 		{
 			while (true) {
-				Action a;
+				Action work;
 				lock (uiQueue_) {
 					if (uiQueue_.Count == 0) {
 						return;
 					}
-					a = uiQueue_.Dequeue();
+					work = uiQueue_.Dequeue();
 				}
-				a();
+				work();
 			}
 		}
 	}

@@ -32,10 +32,10 @@ namespace bririlin.unity.panel {
 		public FepPanel() {
 		}
 		
-		public void SetLayoutManager(System.Object obj) {
+		public void SetLayoutManager(System.Object layout) {
 		}
 
-		public void SetComponentListener(System.Object obj) {
+		public void SetComponentListener(System.Object listener) {
 		}
 
 		public void SetSoftLabel(int key,string text) {
