@@ -110,7 +110,7 @@ namespace bririlin.unity.ui
 	    /// </summary>
 	    public float GetFloat(string key)
 	    {
-			string s = this.GetString(key);
+			string s = GetString(key);
 			float val;
 			if (s != null && float.TryParse(s, out val))
 			{
@@ -121,7 +121,7 @@ namespace bririlin.unity.ui
 
 	    public float GetFloat(string key, float defaultValue)
 	    {
-			string s = this.GetString(key, null);
+			string s = GetString(key, null);
 			float val;
 			if (s != null && float.TryParse(s, out val))
 			{
@@ -132,7 +132,7 @@ namespace bririlin.unity.ui
 
 	    public int GetInt(string key)
 	    {
-			string s = this.GetString(key);
+			string s = GetString(key);
 			int val;
 			if (s != null && int.TryParse(s, out val))
 			{
@@ -143,7 +143,7 @@ namespace bririlin.unity.ui
 
 	    public int GetInt(string key, int defaultValue)
 	    {
-			string s = this.GetString(key, null);
+			string s = GetString(key, null);
 			int val;
 			if (s != null && int.TryParse(s, out val))
 			{
@@ -154,7 +154,7 @@ namespace bririlin.unity.ui
 	    
 	    public long GetLong(string key)
 	    {
-			string s = this.GetString(key);
+			string s = GetString(key);
 			long val;
 			if (s != null && long.TryParse(s, out val))
 			{
@@ -165,7 +165,7 @@ namespace bririlin.unity.ui
 
 	    public long GetLong(string key, long defaultValue)
 	    {
-			string s = this.GetString(key, null);
+			string s = GetString(key, null);
 			long val;
 			if (s != null && long.TryParse(s, out val))
 			{
@@ -177,7 +177,7 @@ namespace bririlin.unity.ui
 	    public string GetString(string key)
 	    {
 	        string val;
-	        if (this.data_.TryGetValue(key, out val))
+	        if (data_.TryGetValue(key, out val))
 	        {
 	            return val;
 	        }
@@ -187,7 +187,7 @@ namespace bririlin.unity.ui
 	    public string GetString(string key, string defaultValue)
 	    {
 	        string val;
-	        if (this.data_.TryGetValue(key, out val))
+	        if (data_.TryGetValue(key, out val))
 	        {
 	            return val;
 	        }
@@ -196,12 +196,12 @@ namespace bririlin.unity.ui
 	    
 	    public bool ContainsKey(string key)
 	    {
-	        return this.data_.ContainsKey(key);
+	        return data_.ContainsKey(key);
 	    }
 
 		public bool IsEmpty()
 		{
-			return this.data_.Count <= 0;
+			return data_.Count <= 0;
 		}
 	}
 }
