@@ -22,11 +22,11 @@ namespace form
 
             errLine_ = 12;
 
-            errLine_ = MODE_SIGNAL;
+            errLine_ = 13;
             apdat_.resCom_.seb[0].Frame();
             apdat_.resCom_.seb[1].Frame();
 
-            errLine_ = MODE_WCHAMPCELEMONY;
+            errLine_ = 15;
             errLine_ = 133;
             game.map.Map mapRace = apdat_.mapRace_;
             Util.ArrayInit(mapRace.onMap_, false);
@@ -56,17 +56,14 @@ namespace form
                     }
                 }
             }
-            long num = java.lang.JSystem.CurrentTimeMillis();
-            int num2 = -1;
-            int num3;
+            long now = java.lang.JSystem.CurrentTimeMillis();
+            int index = -1;
             if (focusGoal_)
             {
-                num3 = focusGoalWait_;
-                focusGoalWait_ = num3 + 1;
-                if (((num3 + 1) > 80) && (players_.Length >= 2))
+                if ((++focusGoalWait_ > 80) && (players_.Length >= 2))
                 {
-                    Human human2 = players_[(focusIndex_ + 1) % players_.Length];
-                    if (!human2.goal_ && !human2.destroy_)
+                    Human nextPlayer = players_[(focusIndex_ + 1) % players_.Length];
+                    if (!nextPlayer.goal_ && !nextPlayer.destroy_)
                     {
                         focusIndex_ = (focusIndex_ + 1) % players_.Length;
                         int[] cameraPos = GetCameraPos();
@@ -84,9 +81,9 @@ namespace form
             {
                 errLine_ = 134;
                 //順位を整える
-                for (num2 = apdat_.allHumans_.Size() - 1; num2 >= 0; num2--)
+                for (index = apdat_.allHumans_.Size() - 1; index >= 0; index--)
                 {
-                    Human human = (Human)apdat_.allHumans_.ElementAt(num2);
+                    Human human = (Human)apdat_.allHumans_.ElementAt(index);
 
                     rankCars_[human.rank_] = human;
 
@@ -100,22 +97,22 @@ namespace form
                         human.betweenDistance_ = 40 + Util.Random(41);
                     }
                 }
-                int num4 = 0;
+                int rankedCount = 0;
                 for (int k = 0; k < rankCars_.Length; k++)
                 {
                     if (rankCars_[k] == null || rankCars_[k].dataRank_ == -1)
                     {
                         break;
                     }
-                    num4++;
+                    rankedCount++;
                 }
-                // This builds a doubly linked chain in race order over the num4 ranked cars before
+                // This builds a doubly linked chain in race order over the rankedCount cars before
                 // the first empty or unranked slot. The leader has no front car and the last of
                 // them has no back car.
-                for (int l = 0; l < num4; l++)
+                for (int l = 0; l < rankedCount; l++)
                 {
                     rankCars_[l].frontCar_ = ((l != 0) ? rankCars_[l - 1] : null);
-                    rankCars_[l].backCar_ = ((l != num4 - 1) ? rankCars_[l + 1] : null);
+                    rankCars_[l].backCar_ = ((l != rankedCount - 1) ? rankCars_[l + 1] : null);
                 }
                 // Pacing for non-player cars. Each car looks at the nearest still-racing
                 // non-player car behind it and adjusts only against that one car, because of the
@@ -125,128 +122,126 @@ namespace form
                     Human human = rankCars_[m];
                     if (human != null && human.team_ != 0 && !human.goal_ && !human.destroy_)
                     {
-                        int num5 = 0;
+                        int corneringLevel = 0;
                         if (human.startCornering_)
                         {
-                            num5 = 4;
+                            corneringLevel = 4;
                         }
-                        for (Human backCar_ = human.backCar_; backCar_ != null; backCar_ = backCar_.backCar_)
+                        for (Human backCar = human.backCar_; backCar != null; backCar = backCar.backCar_)
                         {
-                            if (backCar_.team_ != 0 && !backCar_.goal_ && !backCar_.destroy_)
+                            if (backCar.team_ != 0 && !backCar.goal_ && !backCar.destroy_)
                             {
                                 // A stronger car (lower dataRank_) that is stuck behind halves its
                                 // own pace and doubles the pace of the car in front, so they swap.
                                 // It also forces that car's cornering level to 4.
-                                if (human.dataRank_ > backCar_.dataRank_)
+                                if (human.dataRank_ > backCar.dataRank_)
                                 {
                                     human.betweenRevision_ /= 2f;
-                                    backCar_.betweenRevision_ *= 2f;
-                                    if (backCar_.corneringRevision_ < 4)
+                                    backCar.betweenRevision_ *= 2f;
+                                    if (backCar.corneringRevision_ < 4)
                                     {
-                                        backCar_.ChangeCorneringRevision(4);
+                                        backCar.ChangeCorneringRevision(4);
                                     }
                                 }
                                 else
                                 {
                                     // Here the car ahead eases its pace toward a factor that
                                     // depends on its dataRank_, scaled by the gap. At half of
-                                    // betweenDistance_ the factor is num6. As the gap shrinks
+                                    // betweenDistance_ the factor is rankFactor. As the gap shrinks
                                     // toward zero the factor moves toward 1. Cornering is raised
                                     // only while the follower is within betweenDistance_.
-                                    float distDifference = backCar_.GetDistDifference(human);
-                                    float num6 = Graph.Easing(3f, 3f, (float)(apdat_.mapRace_.entry_.entries_ + 1), human.dataRank_, 0f);
-                                    float num7 = Graph.Easing(num6, 1f, (float)(backCar_.betweenDistance_ / 2), distDifference - (float)(backCar_.betweenDistance_ / 2), 0f);
-                                    human.betweenRevision_ *= num7;
-                                    if (distDifference < (float)backCar_.betweenDistance_)
+                                    float distDifference = backCar.GetDistDifference(human);
+                                    float rankFactor = Graph.Easing(3f, 3f, (float)(apdat_.mapRace_.entry_.entries_ + 1), human.dataRank_, 0f);
+                                    float paceFactor = Graph.Easing(rankFactor, 1f, (float)(backCar.betweenDistance_ / 2), distDifference - (float)(backCar.betweenDistance_ / 2), 0f);
+                                    human.betweenRevision_ *= paceFactor;
+                                    if (distDifference < (float)backCar.betweenDistance_)
                                     {
-                                        int num8 = backCar_.corneringRevision_;
+                                        int demandedLevel = backCar.corneringRevision_;
                                         // The cornering level cycles: level 4 wraps back to 1, and
                                         // levels 0 to 3 step up but are capped at 3. The car keeps
                                         // the highest level demanded, starting from 4 if it has
                                         // startCornering_ set.
-                                        if (num8 == 4)
+                                        if (demandedLevel == 4)
                                         {
-                                            num8 = 1;
+                                            demandedLevel = 1;
                                         }
                                         else
                                         {
-                                            num8 = AppData.ClampMax(num8 + 1, 3);
+                                            demandedLevel = AppData.ClampMax(demandedLevel + 1, 3);
                                         }
-                                        if (num5 < num8)
+                                        if (corneringLevel < demandedLevel)
                                         {
-                                            num5 = num8;
+                                            corneringLevel = demandedLevel;
                                         }
                                     }
                                 }
                                 break;
                             }
                         }
-                        human.ChangeCorneringRevision(num5);
+                        human.ChangeCorneringRevision(corneringLevel);
                     }
                 }
-                for (num2 = apdat_.allHumans_.Size() - 1; num2 >= 0; num2--)
+                for (index = apdat_.allHumans_.Size() - 1; index >= 0; index--)
                 {
-                    Human human3 = (Human)apdat_.allHumans_.ElementAt(num2);
+                    Human human = (Human)apdat_.allHumans_.ElementAt(index);
 
-                    if (human3.brakeLamp_)
+                    if (human.brakeLamp_)
                     {
-                        num3 = human3.brakeLampFrame_;
-                        human3.brakeLampFrame_ = num3 + 1;
                         // The brake lamp stays lit for 5 frames after SetBrakeLamp. Keep this
                         // value in step with whatever resets brakeLampFrame_.
-                        if ((num3 + 1) >= 5)
+                        if (++human.brakeLampFrame_ >= 5)
                         {
-                            human3.brakeLamp_ = false;
+                            human.brakeLamp_ = false;
                         }
                     }
                     // Snapshot of the speed before Control runs. The brake-lamp and KERS passes
                     // compare against it, so it must be taken before the control loop.
-                    human3.oldRapid_ = human3.rapid_;
+                    human.oldRapid_ = human.rapid_;
 
-                    human3.isWind_ = false;
-                    human3.checkBrake_ = false;
+                    human.isWind_ = false;
+                    human.checkBrake_ = false;
 
-                    float rankDiffRevision = human3.GetRankDiffRevision();
+                    float rankDiffRevision = human.GetRankDiffRevision();
 
                     // A value of 0.1 or below is treated as uninitialised, so the target is taken
                     // at once with no smoothing.
-                    if (human3.rankDiffRevision_ <= 0.1f)
+                    if (human.rankDiffRevision_ <= 0.1f)
                     {
-                        human3.rankDiffRevision_ = rankDiffRevision;
+                        human.rankDiffRevision_ = rankDiffRevision;
                     }
-                    else if (rankDiffRevision != human3.rankDiffRevision_)
+                    else if (rankDiffRevision != human.rankDiffRevision_)
                     {
-                        human3.rankDifRevChange_++;
-                        if (rankDiffRevision < human3.rankDiffRevision_)
+                        human.rankDifRevChange_++;
+                        if (rankDiffRevision < human.rankDiffRevision_)
                         {//戻る時
                             // When returning toward a lower target, the gap is closed by 1/5 per
                             // frame. When drifting to a higher target, nothing happens for the
                             // first 40 frames of change. After that the divisor eases from 20
                             // toward 40 over the next 60 frames, so the value follows more slowly
                             // the longer the change has lasted.
-                            human3.rankDiffRevision_ += (rankDiffRevision - human3.rankDiffRevision_) / 5f;
+                            human.rankDiffRevision_ += (rankDiffRevision - human.rankDiffRevision_) / 5f;
                         }
-                        else if (rankDiffRevision > human3.rankDiffRevision_)
+                        else if (rankDiffRevision > human.rankDiffRevision_)
                         {//離れる時
-                            if (human3.rankDifRevChange_ > 40)
+                            if (human.rankDifRevChange_ > 40)
                             {
-                                float num5 = Graph.Easing(20f, 40f, 60f, human3.rankDifRevChange_ - 40, 0f);
-                                human3.rankDiffRevision_ += (rankDiffRevision - human3.rankDiffRevision_) / num5;
+                                float divisor = Graph.Easing(20f, 40f, 60f, human.rankDifRevChange_ - 40, 0f);
+                                human.rankDiffRevision_ += (rankDiffRevision - human.rankDiffRevision_) / divisor;
                             }
                         }
                     }
                     else
                     {
-                        human3.rankDifRevChange_ = 0;
+                        human.rankDifRevChange_ = 0;
                     }
 
-                    human3.oldPaintX_ = human3.x_;
+                    human.oldPaintX_ = human.x_;
 
-                    human3.oldPaintY_ = human3.y_;
+                    human.oldPaintY_ = human.y_;
                 }
-                for (num2 = apdat_.allHumans_.Size() - 1; num2 >= 0; num2--)
+                for (index = apdat_.allHumans_.Size() - 1; index >= 0; index--)
                 {
-                    Human controlHuman = (Human)apdat_.allHumans_.ElementAt(num2);
+                    Human controlHuman = (Human)apdat_.allHumans_.ElementAt(index);
                     if (!controlHuman.destroy_)
                     {
                         // An ArithmeticException in one car's control is swallowed, so the car
@@ -262,57 +257,57 @@ namespace form
                         }
                     }
                 }
-                for (num2 = apdat_.allHumans_.Size() - 1; num2 >= 0; num2--)
+                for (index = apdat_.allHumans_.Size() - 1; index >= 0; index--)
                 {
-                    Human human4 = (Human)apdat_.allHumans_.ElementAt(num2);
-                    float maxRapid = human4.GetMaxRapid();
+                    Human human = (Human)apdat_.allHumans_.ElementAt(index);
+                    float maxRapid = human.GetMaxRapid();
                     // The lamp lights only when speed falls by more than 0.01 and both the old and
                     // new speeds are below the car's maximum. The second condition keeps a speed
                     // clamp above the maximum from counting as braking.
-                    if (human4.rapid_ < human4.oldRapid_ - 0.01f && human4.rapid_ < maxRapid && human4.oldRapid_ < maxRapid)
+                    if (human.rapid_ < human.oldRapid_ - 0.01f && human.rapid_ < maxRapid && human.oldRapid_ < maxRapid)
                     {
-                        human4.SetBrakeLamp();
+                        human.SetBrakeLamp();
                     }
                 }
                 //KERS
-                for (num2 = apdat_.allHumans_.Size() - 1; num2 >= 0; num2--)
+                for (index = apdat_.allHumans_.Size() - 1; index >= 0; index--)
                 {
-                    Human human5 = (Human)apdat_.allHumans_.ElementAt(num2);
-                    float maxRapid2 = human5.GetMaxRapid();
+                    Human human = (Human)apdat_.allHumans_.ElementAt(index);
+                    float maxRapid = human.GetMaxRapid();
                     // KERS is charged for non-player cars always, and for player cars only when
                     // save flag 1048576 is set. chargeKers_ is reset every frame, so it holds only
                     // this frame's charge.
-                    if (human5.team_ != 0 || apdat_.Check(1048576))
+                    if (human.team_ != 0 || apdat_.Check(1048576))
                     {
-                        human5.chargeKers_ = 0f;
-                        if (human5.rapid_ < human5.oldRapid_)
+                        human.chargeKers_ = 0f;
+                        if (human.rapid_ < human.oldRapid_)
                         {
-                            if (human5.userBrake_ || (human5.rapid_ < maxRapid2 && human5.oldRapid_ < maxRapid2))
+                            if (human.userBrake_ || (human.rapid_ < maxRapid && human.oldRapid_ < maxRapid))
                             {
                                 // The charge is proportional to the speed lost times the previous
                                 // speed, and doubled when the user brakes. For example, dropping
                                 // from 20 to 15 gives 5 × 20 / 10 = 10, or 20 with the user brake.
-                                float num9 = (human5.oldRapid_ - human5.rapid_) * human5.oldRapid_ / 10f;
-                                if (human5.userBrake_)
+                                float charge = (human.oldRapid_ - human.rapid_) * human.oldRapid_ / 10f;
+                                if (human.userBrake_)
                                 {
-                                    num9 *= 2f;
+                                    charge *= 2f;
                                 }
-                                human5.chargeKers_ = num9;
-                                human5.AddKers(num9);
+                                human.chargeKers_ = charge;
+                                human.AddKers(charge);
                             }
                         }
                     }
                 }
                 //車同士の衝突判定
-                for (num2 = apdat_.allHumans_.Size() - 1; num2 >= 0; num2--)
+                for (index = apdat_.allHumans_.Size() - 1; index >= 0; index--)
                 {
-                    Human human6 = (Human)apdat_.allHumans_.ElementAt(num2);
+                    Human human = (Human)apdat_.allHumans_.ElementAt(index);
 
-                    if (!human6.destroy_)
+                    if (!human.destroy_)
                     {
                         try
                         {
-                            human6.CollisionCar(speedRevision);
+                            human.CollisionCar(speedRevision);
                         }
                         catch (ArithmeticException)
                         {
@@ -320,14 +315,14 @@ namespace form
                     }
                 }
                 //車同士の反発
-                for (num2 = apdat_.allHumans_.Size() - 1; num2 >= 0; num2--)
+                for (index = apdat_.allHumans_.Size() - 1; index >= 0; index--)
                 {
-                    Human human7 = (Human)apdat_.allHumans_.ElementAt(num2);
-                    if (!human7.destroy_)
+                    Human human = (Human)apdat_.allHumans_.ElementAt(index);
+                    if (!human.destroy_)
                     {
                         try
                         {
-                            human7.Rejected();
+                            human.Rejected();
                         }
                         catch (ArithmeticException)
                         {
@@ -335,14 +330,14 @@ namespace form
                     }
                 }
                 //壁&格子衝突判定
-                for (num2 = apdat_.allHumans_.Size() - 1; num2 >= 0; num2--)
+                for (index = apdat_.allHumans_.Size() - 1; index >= 0; index--)
                 {
-                    Human human8 = (Human)apdat_.allHumans_.ElementAt(num2);
-                    if (!human8.destroy_)
+                    Human human = (Human)apdat_.allHumans_.ElementAt(index);
+                    if (!human.destroy_)
                     {
                         try
                         {
-                            human8.CollisionWall(speedRevision);
+                            human.CollisionWall(speedRevision);
                         }
                         catch (ArithmeticException)
                         {
@@ -350,30 +345,30 @@ namespace form
                     }
                 }
                 //移動
-                for (num2 = apdat_.allHumans_.Size() - 1; num2 >= 0; num2--)
+                for (index = apdat_.allHumans_.Size() - 1; index >= 0; index--)
                 {
-                    Human human9 = (Human)apdat_.allHumans_.ElementAt(num2);
+                    Human human = (Human)apdat_.allHumans_.ElementAt(index);
 
-                    if (!human9.destroy_)
+                    if (!human.destroy_)
                     {
                         // The goal flag is captured before Move so that the transition to
                         // goalReserve_ can be detected and counted exactly once, in the frame it
                         // happens.
-                        bool flag = human9.goalReserve_;
+                        bool wasGoalReserved = human.goalReserve_;
                         try
                         {
-                            human9.Move(speedRevision);
-                            human9.startFrames_++;
+                            human.Move(speedRevision);
+                            human.startFrames_++;
                         }
                         catch (ArithmeticException e)
                         {
                         }
-                        if (human9.goalReserve_ && !flag)
+                        if (human.goalReserve_ && !wasGoalReserved)
                         {
                             // One entry is queued per car that reserves its goal this frame. If
                             // that car is the focused player, the camera switch countdown starts.
                             controlTower_.AddElement(new int[1]);
-                            if (human9 == players_[focusIndex_])
+                            if (human == players_[focusIndex_])
                             {
                                 focusGoal_ = true;
                                 focusGoalWait_ = 0;
@@ -384,24 +379,23 @@ namespace form
                 errLine_ = 135;
             }
             //retire
-            java.util.Vector vector = null;
+            java.util.Vector retired = null;
             // Update returning false marks a car for removal. Removal is collected and done after
             // the loop, so allHumans_ is not modified while it is being iterated. Check positions
             // for players are cleared whenever the car is finished, destroyed or the state is not
-            // 2.
+            // STATE_RACE.
             for (int j = apdat_.allHumans_.Size() - 1; j >= 0; j--)
             {
                 Human human = (Human)apdat_.allHumans_.ElementAt(j);
                 try
                 {
-                    bool flag2 = human.Update(-1);
-                    if (!flag2)
+                    if (!human.Update(-1))
                     {
-                        if (vector == null)
+                        if (retired == null)
                         {
-                            vector = new java.util.Vector();
+                            retired = new java.util.Vector();
                         }
-                        vector.AddElement(human);
+                        retired.AddElement(human);
                     }
                     else
                     {
@@ -409,7 +403,7 @@ namespace form
                         if (human.team_ == 0)
                         {
                             human.AddCheckPosition();
-                            if (human.goal_ || human.destroy_ || state_ != 2)
+                            if (human.goal_ || human.destroy_ || state_ != STATE_RACE)
                             {
                                 human.ResetCheckPosition();
                             }
@@ -420,13 +414,13 @@ namespace form
                 {
                 }
             }
-            if (vector != null)
+            if (retired != null)
             {
-                for (int l = 0; l < vector.Size(); l++)
+                for (int l = 0; l < retired.Size(); l++)
                 {
                     try
                     {
-                        apdat_.RemoveHuman((Human)vector.ElementAt(l));
+                        apdat_.RemoveHuman((Human)retired.ElementAt(l));
                     }
                     catch (Exception ex2)
                     {
@@ -471,543 +465,543 @@ namespace form
             {
                 Bullet bullet = bulltes_[n];
                 // dir_ is mapped to a whole-degree angle in 45° steps. The x component is doubled
-                // before normalising, so the unit vector (num11, num12) follows the stretched
+                // before normalising, so the unit vector (dirX, dirY) follows the stretched
                 // on-screen direction rather than the raw angle.
-                int num10 = bullet.dir_ * 45 + 45;
-                float num11 = FastMath.Sin(num10) * 2f;
-                float num12 = -FastMath.Cos(num10) / 1f;
-                float num13 = FastMath.Sqrt(num11 * num11 + num12 * num12);
-                num11 /= num13;
-                num12 /= num13;
-                float num14 = num11 * bullet.speed_;
-                float num15 = num12 * bullet.speed_;
-                float num16 = FastMath.Sqrt(num14 * num14 + num15 * num15);
+                int angle = bullet.dir_ * 45 + 45;
+                float dirX = FastMath.Sin(angle) * 2f;
+                float dirY = -FastMath.Cos(angle) / 1f;
+                float dirLength = FastMath.Sqrt(dirX * dirX + dirY * dirY);
+                dirX /= dirLength;
+                dirY /= dirLength;
+                float stepX = dirX * bullet.speed_;
+                float stepY = dirY * bullet.speed_;
+                float stepLength = FastMath.Sqrt(stepX * stepX + stepY * stepY);
                 // Scenery is probed in sub-steps of about 5 units, with at least 1 step. For
                 // example, a step length of 23 gives 4 probes.
-                int num17 = AppData.ClampMin((int)(num16 / 5f), 1);
-                bool flag3 = false;
-                float x_ = 0f;
-                float y_ = 0f;
-                Vector3D vector2 = new Vector3D(bullet.x_, 0f, bullet.y_);
-                Vector3D vector3 = new Vector3D(bullet.x_ + num14, 0f, bullet.y_ + num15);
+                int probes = AppData.ClampMin((int)(stepLength / 5f), 1);
+                bool hit = false;
+                float hitX = 0f;
+                float hitY = 0f;
+                Vector3D segmentStart = new Vector3D(bullet.x_, 0f, bullet.y_);
+                Vector3D segmentEnd = new Vector3D(bullet.x_ + stepX, 0f, bullet.y_ + stepY);
                 // On the bullet's first frame the hit segment is extended 25 units back along its
                 // path, so cars overlapping the muzzle are still caught.
                 if (bullet.frame_ == 0)
                 {
-                    vector2.Set(vector2.GetX() - num11 * 25f, 0f, vector2.GetZ() - num12 * 25f);
+                    segmentStart.Set(segmentStart.GetX() - dirX * 25f, 0f, segmentStart.GetZ() - dirY * 25f);
                 }
-                Human human10 = null;
-                float num18 = float.MaxValue;
-                int num19;
-                for (num19 = 0; num19 < apdat_.allHumans_.Size(); num19++)
+                Human hitCar = null;
+                float nearestDistSq = float.MaxValue;
+                int j;
+                for (j = 0; j < apdat_.allHumans_.Size(); j++)
                 {
-                    Human human11 = (Human)apdat_.allHumans_.ElementAt(num19);
+                    Human target = (Human)apdat_.allHumans_.ElementAt(j);
                     // Only cars of type 1 that have a car model, belong to another team and are
                     // not already blown can be hit. Height must lie within 18 units above the
                     // car's base.
-                    if (human11.type_ == 1 && human11.car_ != null && bullet.team_ != human11.team_ && human11.blow_ <= 0)
+                    if (target.type_ == 1 && target.car_ != null && bullet.team_ != target.team_ && target.blow_ <= 0)
                     {
-                        float num20 = 13f;
-                        Vector3D a = new Vector3D(human11.x_, 0f, human11.y_);
-                        if (human11.h_ <= bullet.h_ && bullet.h_ <= human11.h_ + 18f)
+                        float hitRadius = 13f;
+                        Vector3D carPos = new Vector3D(target.x_, 0f, target.y_);
+                        if (target.h_ <= bullet.h_ && bullet.h_ <= target.h_ + 18f)
                         {
                             Vector3D crossVector = new Vector3D();
-                            if (BririlinMath.CheckHitLineCircle(vector2, vector3 - vector2, a, num20, crossVector))
+                            if (BririlinMath.CheckHitLineCircle(segmentStart, segmentEnd - segmentStart, carPos, hitRadius, crossVector))
                             {
-                                float num21 = crossVector.GetX() - vector2.GetX();
-                                float num22 = crossVector.GetZ() - vector2.GetZ();
-                                float num23 = num21 * num21 + num22 * num22;
+                                float dx = crossVector.GetX() - segmentStart.GetX();
+                                float dz = crossVector.GetZ() - segmentStart.GetZ();
+                                float distSq = dx * dx + dz * dz;
                                 // The nearest hit along the segment wins, compared by squared
                                 // distance from the segment start. Endpoint-only hits are measured
                                 // to the car centre instead.
-                                if (num18 > num23)
+                                if (nearestDistSq > distSq)
                                 {
-                                    num18 = num23;
-                                    human10 = human11;
+                                    nearestDistSq = distSq;
+                                    hitCar = target;
                                 }
                             }
-                            else if (BririlinMath.CheckHitPointCircle(a, vector3, num20) || BririlinMath.CheckHitPointCircle(a, vector2, num20))
+                            else if (BririlinMath.CheckHitPointCircle(carPos, segmentEnd, hitRadius) || BririlinMath.CheckHitPointCircle(carPos, segmentStart, hitRadius))
                             {
-                                float num24 = human11.x_ - vector2.GetX();
-                                float num25 = human11.y_ - vector2.GetZ();
-                                float num26 = num24 * num24 + num25 * num25;
-                                if (num18 > num26)
+                                float dx = target.x_ - segmentStart.GetX();
+                                float dz = target.y_ - segmentStart.GetZ();
+                                float distSq = dx * dx + dz * dz;
+                                if (nearestDistSq > distSq)
                                 {
-                                    num18 = num26;
-                                    human10 = human11;
+                                    nearestDistSq = distSq;
+                                    hitCar = target;
                                 }
                             }
                         }
                     }
                 }
-                if (human10 != null)
+                if (hitCar != null)
                 {
-                    apdat_.AddEffectBomb(human10.x_, human10.y_, bullet.h_);
+                    apdat_.AddEffectBomb(hitCar.x_, hitCar.y_, bullet.h_);
                     apdat_.PlaySe(75);
-                    x_ = human10.x_;
-                    y_ = human10.y_;
-                    human10.blow_ = 1;
-                    human10.blowScale_ = 40;
-                    human10.blowTime_ = MODE_RESULT_RIVAL;
-                    human10.blowSpin_ = true;
+                    hitX = hitCar.x_;
+                    hitY = hitCar.y_;
+                    hitCar.blow_ = 1;
+                    hitCar.blowScale_ = 40;
+                    hitCar.blowTime_ = 20;
+                    hitCar.blowSpin_ = true;
                     // A hit car spins out and keeps only 10% of its speed. blow_ > 0 then shields
                     // it from further bullets.
-                    human10.rapid_ *= 0.1f;
-                    flag3 = true;
+                    hitCar.rapid_ *= 0.1f;
+                    hit = true;
                 }
-                if (!flag3)
+                if (!hit)
                 {
-                    int[] cellLocation = apdat_.mapRace_.GetCellLocation((int)vector3.GetX(), (int)vector3.GetZ());
+                    int[] cellLocation = apdat_.mapRace_.GetCellLocation((int)segmentEnd.GetX(), (int)segmentEnd.GetZ());
                     // The bullet ends when its next position leaves the map grid, or once it has
                     // flown 100 frames.
                     if (cellLocation[0] < 0 || cellLocation[1] < 0 || cellLocation[0] >= apdat_.mapRace_.GetWidthNum() || cellLocation[1] >= apdat_.mapRace_.GetHeightNum() || bullet.frame_ >= 100)
                     {
-                        flag3 = true;
-                        x_ = vector3.GetX();
-                        y_ = vector3.GetZ();
-                        apdat_.AddEffectBomb(vector3.GetX(), vector3.GetZ(), bullet.h_);
+                        hit = true;
+                        hitX = segmentEnd.GetX();
+                        hitY = segmentEnd.GetZ();
+                        apdat_.AddEffectBomb(segmentEnd.GetX(), segmentEnd.GetZ(), bullet.h_);
                         apdat_.PlaySe(75);
                     }
                 }
-                if (!flag3)
+                if (!hit)
                 {
-                    System.Collections.Generic.List<MapChip> list = new System.Collections.Generic.List<MapChip>();
-                    for (num19 = 0; num19 < num17; num19++)
+                    System.Collections.Generic.List<MapChip> testedChips = new System.Collections.Generic.List<MapChip>();
+                    for (j = 0; j < probes; j++)
                     {
-                        float num27 = bullet.x_ + Graph.Easing(0f, num14, (float)num17, (float)(num19 + 1), 0f);
-                        float num28 = bullet.y_ + Graph.Easing(0f, num15, (float)num17, (float)(num19 + 1), 0f);
-                        MapChip mapChip2 = apdat_.mapRace_.GetMapChip(num27, num28, true);
-                        if (mapChip2 != null)
+                        float probeX = bullet.x_ + Graph.Easing(0f, stepX, (float)probes, (float)(j + 1), 0f);
+                        float probeY = bullet.y_ + Graph.Easing(0f, stepY, (float)probes, (float)(j + 1), 0f);
+                        MapChip chip = apdat_.mapRace_.GetMapChip(probeX, probeY, true);
+                        if (chip != null)
                         {
-                            int collisionType_ = mapChip2.GetModel().collisionType_;
+                            int collisionType = chip.GetModel().collisionType_;
                             // Each chip is tested once, even if several sub-steps land on it. The
                             // first confirmed hit stops probing, so the bullet hits at most one
                             // chip per frame.
-                            if (collisionType_ != -1 && !list.Contains(mapChip2))
+                            if (collisionType != -1 && !testedChips.Contains(chip))
                             {
-                                list.Add(mapChip2);
-                                Vector3D vector4 = new Vector3D(num27, 0f, num28);
-                                int frame = mapChip2.GetFrame();
-                                flag3 = true;
-                                float drawX = mapChip2.GetDrawX();
-                                float drawY = mapChip2.GetDrawY();
-                                if (collisionType_ == 1)
+                                testedChips.Add(chip);
+                                Vector3D hitPoint = new Vector3D(probeX, 0f, probeY);
+                                int frame = chip.GetFrame();
+                                hit = true;
+                                float drawX = chip.GetDrawX();
+                                float drawY = chip.GetDrawY();
+                                if (collisionType == 1)
                                 {
-                                    flag3 = BririlinMath.CheckHitLineCircle(vector2, vector3 - vector2, new Vector3D(drawX + 30f, 0f, drawY + 15f), 8f, vector4);
+                                    hit = BririlinMath.CheckHitLineCircle(segmentStart, segmentEnd - segmentStart, new Vector3D(drawX + 30f, 0f, drawY + 15f), 8f, hitPoint);
                                 }
-                                else if (collisionType_ == 2)
+                                else if (collisionType == 2)
                                 {
-                                    flag3 = false;
+                                    hit = false;
                                     float[] crossResult = new float[2];
                                     // Type 2 chips use one line segment per frame value. Frames 2
                                     // and 6 and any other value have no segment, so the bullet
                                     // passes through them.
                                     if (frame == 0)
                                     {
-                                        flag3 = BririlinMath.CheckHitLine(drawX, drawY + 15f, drawX + 30f, drawY + 30f, vector2.GetX(), vector2.GetZ(), vector3.GetX(), vector3.GetZ(), crossResult);
+                                        hit = BririlinMath.CheckHitLine(drawX, drawY + 15f, drawX + 30f, drawY + 30f, segmentStart.GetX(), segmentStart.GetZ(), segmentEnd.GetX(), segmentEnd.GetZ(), crossResult);
                                     }
                                     if (frame == 1)
                                     {
-                                        flag3 = BririlinMath.CheckHitLine(drawX + 30f, drawY + 30f, drawX + 60f, drawY + 15f, vector2.GetX(), vector2.GetZ(), vector3.GetX(), vector3.GetZ(), crossResult);
+                                        hit = BririlinMath.CheckHitLine(drawX + 30f, drawY + 30f, drawX + 60f, drawY + 15f, segmentStart.GetX(), segmentStart.GetZ(), segmentEnd.GetX(), segmentEnd.GetZ(), crossResult);
                                     }
                                     if (frame == 3)
                                     {
-                                        flag3 = BririlinMath.CheckHitLine(drawX, drawY + 15f, drawX + 60f, drawY + 15f, vector2.GetX(), vector2.GetZ(), vector3.GetX(), vector3.GetZ(), crossResult);
+                                        hit = BririlinMath.CheckHitLine(drawX, drawY + 15f, drawX + 60f, drawY + 15f, segmentStart.GetX(), segmentStart.GetZ(), segmentEnd.GetX(), segmentEnd.GetZ(), crossResult);
                                     }
                                     if (frame == 4)
                                     {
-                                        flag3 = BririlinMath.CheckHitLine(drawX + 30f, drawY, drawX + 60f, drawY + 15f, vector2.GetX(), vector2.GetZ(), vector3.GetX(), vector3.GetZ(), crossResult);
+                                        hit = BririlinMath.CheckHitLine(drawX + 30f, drawY, drawX + 60f, drawY + 15f, segmentStart.GetX(), segmentStart.GetZ(), segmentEnd.GetX(), segmentEnd.GetZ(), crossResult);
                                     }
                                     if (frame == 5)
                                     {
-                                        flag3 = BririlinMath.CheckHitLine(drawX, drawY + 15f, drawX + 30f, drawY, vector2.GetX(), vector2.GetZ(), vector3.GetX(), vector3.GetZ(), crossResult);
+                                        hit = BririlinMath.CheckHitLine(drawX, drawY + 15f, drawX + 30f, drawY, segmentStart.GetX(), segmentStart.GetZ(), segmentEnd.GetX(), segmentEnd.GetZ(), crossResult);
                                     }
                                     if (frame == 7)
                                     {
-                                        flag3 = BririlinMath.CheckHitLine(drawX, drawY + 15f, drawX + 60f, drawY + 15f, vector2.GetX(), vector2.GetZ(), vector3.GetX(), vector3.GetZ(), crossResult);
+                                        hit = BririlinMath.CheckHitLine(drawX, drawY + 15f, drawX + 60f, drawY + 15f, segmentStart.GetX(), segmentStart.GetZ(), segmentEnd.GetX(), segmentEnd.GetZ(), crossResult);
                                     }
-                                    if (flag3)
+                                    if (hit)
                                     {
-                                        vector4.Set(crossResult[0], 0f, crossResult[1]);
+                                        hitPoint.Set(crossResult[0], 0f, crossResult[1]);
                                     }
                                 }
-                                else if (collisionType_ == 3)
+                                else if (collisionType == 3)
                                 {
-                                    flag3 = false;
-                                    float[] crossResult2 = new float[2];
+                                    hit = false;
+                                    float[] crossResult = new float[2];
                                     if (frame < 50)
                                     {
-                                        flag3 = BririlinMath.CheckHitLine(drawX + 30f, drawY, drawX + 60f, drawY + 15f, vector2.GetX(), vector2.GetZ(), vector3.GetX(), vector3.GetZ(), crossResult2);
+                                        hit = BririlinMath.CheckHitLine(drawX + 30f, drawY, drawX + 60f, drawY + 15f, segmentStart.GetX(), segmentStart.GetZ(), segmentEnd.GetX(), segmentEnd.GetZ(), crossResult);
                                     }
                                     else if (frame < 100)
                                     {
-                                        flag3 = BririlinMath.CheckHitLine(drawX + 30f, drawY, drawX, drawY + 15f, vector2.GetX(), vector2.GetZ(), vector3.GetX(), vector3.GetZ(), crossResult2);
+                                        hit = BririlinMath.CheckHitLine(drawX + 30f, drawY, drawX, drawY + 15f, segmentStart.GetX(), segmentStart.GetZ(), segmentEnd.GetX(), segmentEnd.GetZ(), crossResult);
                                     }
                                     else if (frame < 150)
                                     {
-                                        flag3 = BririlinMath.CheckHitLine(drawX, drawY + 15f, drawX + 60f, drawY + 15f, vector2.GetX(), vector2.GetZ(), vector3.GetX(), vector3.GetZ(), crossResult2);
+                                        hit = BririlinMath.CheckHitLine(drawX, drawY + 15f, drawX + 60f, drawY + 15f, segmentStart.GetX(), segmentStart.GetZ(), segmentEnd.GetX(), segmentEnd.GetZ(), crossResult);
                                     }
-                                    if (flag3)
+                                    if (hit)
                                     {
-                                        vector4.Set(crossResult2[0], 0f, crossResult2[1]);
+                                        hitPoint.Set(crossResult[0], 0f, crossResult[1]);
                                     }
                                 }
-                                else if (collisionType_ == 4)
+                                else if (collisionType == 4)
                                 {
-                                    flag3 = false;
-                                    float[] crossResult3 = new float[2];
+                                    hit = false;
+                                    float[] crossResult = new float[2];
                                     if (frame < 50)
                                     {
-                                        flag3 = BririlinMath.CheckHitLine(drawX + 15f, drawY + 7f, drawX + 45f, drawY + 22f, vector2.GetX(), vector2.GetZ(), vector3.GetX(), vector3.GetZ(), crossResult3);
+                                        hit = BririlinMath.CheckHitLine(drawX + 15f, drawY + 7f, drawX + 45f, drawY + 22f, segmentStart.GetX(), segmentStart.GetZ(), segmentEnd.GetX(), segmentEnd.GetZ(), crossResult);
                                     }
                                     else if (frame < 100)
                                     {
-                                        flag3 = BririlinMath.CheckHitLine(drawX + 45f, drawY + 7f, drawX + 15f, drawY + 22f, vector2.GetX(), vector2.GetZ(), vector3.GetX(), vector3.GetZ(), crossResult3);
+                                        hit = BririlinMath.CheckHitLine(drawX + 45f, drawY + 7f, drawX + 15f, drawY + 22f, segmentStart.GetX(), segmentStart.GetZ(), segmentEnd.GetX(), segmentEnd.GetZ(), crossResult);
                                     }
                                     else if (frame < 150)
                                     {
-                                        flag3 = BririlinMath.CheckHitLine(drawX, drawY + 15f, drawX + 60f, drawY + 15f, vector2.GetX(), vector2.GetZ(), vector3.GetX(), vector3.GetZ(), crossResult3);
+                                        hit = BririlinMath.CheckHitLine(drawX, drawY + 15f, drawX + 60f, drawY + 15f, segmentStart.GetX(), segmentStart.GetZ(), segmentEnd.GetX(), segmentEnd.GetZ(), crossResult);
                                     }
-                                    if (flag3)
+                                    if (hit)
                                     {
-                                        vector4.Set(crossResult3[0], 0f, crossResult3[1]);
+                                        hitPoint.Set(crossResult[0], 0f, crossResult[1]);
                                     }
                                 }
-                                if (flag3)
+                                if (hit)
                                 {
                                     // Chips flagged 256 are destructible and are destroyed by the
                                     // hit. Other chips only stop the bullet.
-                                    if (mapChip2.Check(256))
+                                    if (chip.Check(256))
                                     {
-                                        apdat_.mapRace_.Destruct(mapChip2, true, true, false);
+                                        apdat_.mapRace_.Destruct(chip, true, true, false);
                                     }
-                                    apdat_.AddEffectBomb(vector4.GetX(), vector4.GetZ(), bullet.h_);
+                                    apdat_.AddEffectBomb(hitPoint.GetX(), hitPoint.GetZ(), bullet.h_);
                                     apdat_.PlaySe(75);
-                                    x_ = vector4.GetX();
-                                    y_ = vector4.GetZ();
+                                    hitX = hitPoint.GetX();
+                                    hitY = hitPoint.GetZ();
                                     break;
                                 }
                             }
                         }
                     }
                 }
-                if (flag3)
+                if (hit)
                 {
                     // On impact the bullet is projected onto its own direction line at the hit
                     // point. This keeps the smoke trail straight even when the hit point was a car
                     // centre that lies off the line.
-                    float num29 = BririlinMath.DotProduct(num11, num12, x_ - bullet.x_, y_ - bullet.y_);
-                    bullet.x_ = bullet.x_ + num11 * num29;
-                    bullet.y_ = bullet.y_ + num12 * num29;
+                    float along = BririlinMath.DotProduct(dirX, dirY, hitX - bullet.x_, hitY - bullet.y_);
+                    bullet.x_ = bullet.x_ + dirX * along;
+                    bullet.y_ = bullet.y_ + dirY * along;
                 }
                 else
                 {
-                    bullet.x_ = bullet.x_ + num14;
-                    bullet.y_ = bullet.y_ + num15;
+                    bullet.x_ = bullet.x_ + stepX;
+                    bullet.y_ = bullet.y_ + stepY;
                 }
                 // The trail is drawn from the last trail point up to 30 units behind the bullet,
                 // with one smoke puff every 6 units.
-                float num30 = bullet.x_ - num11 * 30f;
-                float num31 = bullet.y_ - num12 * 30f;
-                float h_ = bullet.h_;
-                float num32 = num30 - bullet.locusX_;
-                float num33 = num31 - bullet.locusY_;
-                float num34 = FastMath.Sqrt(num32 * num32 + num33 * num33);
-                num32 /= num34;
-                num33 /= num34;
-                for (int num35 = 0; num35 < num34; num35 += 6)
+                float tailX = bullet.x_ - dirX * 30f;
+                float tailY = bullet.y_ - dirY * 30f;
+                float height = bullet.h_;
+                float trailDirX = tailX - bullet.locusX_;
+                float trailDirY = tailY - bullet.locusY_;
+                float trailLength = FastMath.Sqrt(trailDirX * trailDirX + trailDirY * trailDirY);
+                trailDirX /= trailLength;
+                trailDirY /= trailLength;
+                for (int offset = 0; offset < trailLength; offset += 6)
                 {
-                    apdat_.AddEffectLocusSmoke(bullet.locusX_ + num32 * num35, bullet.locusY_ + num33 * num35, bullet.locusH_, 0f, 0f);
+                    apdat_.AddEffectLocusSmoke(bullet.locusX_ + trailDirX * offset, bullet.locusY_ + trailDirY * offset, bullet.locusH_, 0f, 0f);
                 }
-                bullet.locusX_ = num30;
-                bullet.locusY_ = num31;
-                bullet.locusH_ = h_;
+                bullet.locusX_ = tailX;
+                bullet.locusY_ = tailY;
+                bullet.locusH_ = height;
                 bullet.frame_++;
-                if (flag3)
+                if (hit)
                 {
                     bulltes_.RemoveAt(n);
                 }
             }
-            bool flag4 = false;
-            for (num2 = apdat_.allHumans_.Size() - 1; num2 >= 0; num2--)
+            bool needRestart = false;
+            for (index = apdat_.allHumans_.Size() - 1; index >= 0; index--)
             {
-                Human human12 = (Human)apdat_.allHumans_.ElementAt(num2);
+                Human human = (Human)apdat_.allHumans_.ElementAt(index);
                 // A player car that has been irregular for 40 or more counts, or any car in an
                 // irregular position, asks for a restart. Clearing that condition during the
                 // slide-in or hold reverses the transition.
-                if ((human12.team_ == 0 && human12.irregularCount_ >= 40) || human12.CheckIrregularPosition())
+                if ((human.team_ == 0 && human.irregularCount_ >= 40) || human.CheckIrregularPosition())
                 {
-                    flag4 = true;
+                    needRestart = true;
                 }
             }
             // Restart modes: 0 idle, 1 banner sliding in, 3 held at centre, 2 sliding out. The
             // slide-in moves 1/5 of the remaining distance per frame, clamped to between 0.2 and 5
             // units.
-            if (flag4)
+            if (needRestart)
             {
-                if (restartMode_ == 0 || restartMode_ == 2)
+                if (restartMode_ == RESTARTMODE_NONE || restartMode_ == RESTARTMODE_OUT)
                 {
-                    SetRestartMode(1);
+                    SetRestartMode(RESTARTMODE_IN);
                 }
             }
-            else if (restartMode_ == 1 || restartMode_ == 3)
+            else if (restartMode_ == RESTARTMODE_IN || restartMode_ == RESTARTMODE_RUN)
             {
-                SetRestartMode(2);
+                SetRestartMode(RESTARTMODE_OUT);
             }
-            if (restartMode_ == 1)
+            if (restartMode_ == RESTARTMODE_IN)
             {
-                float num36 = view_.GetGameWidth() / 2;
-                if (num36 < restartX_)
+                float centerX = view_.GetGameWidth() / 2;
+                if (centerX < restartX_)
                 {
-                    restartX_ += AppData.Clamp((num36 - restartX_) / 5f, -5f, -0.2f);
+                    restartX_ += AppData.Clamp((centerX - restartX_) / 5f, -5f, -0.2f);
                 }
                 else
                 {
-                    SetRestartMode(3);
+                    SetRestartMode(RESTARTMODE_RUN);
                 }
             }
-            else if (restartMode_ == 2)
+            else if (restartMode_ == RESTARTMODE_OUT)
             {
                 restartX_ += Graph.Easing(0f, 10f, 10f, restartFrame_, 0f);
                 if (restartX_ > view_.GetGameWidth() + 30)
                 {
-                    SetRestartMode(0);
+                    SetRestartMode(RESTARTMODE_NONE);
                 }
             }
-            else if (restartMode_ == 3 && restartFrame_ > 40)
+            else if (restartMode_ == RESTARTMODE_RUN && restartFrame_ > 40)
             {
                 restore();
                 isRetry_ = true;
                 Init();
                 apdat_.AutoSave();
-                restartMode_ = 0;
+                restartMode_ = RESTARTMODE_NONE;
                 return;
             }
-            if (restartMode_ != 0)
+            if (restartMode_ != RESTARTMODE_NONE)
             {
                 restartFrame_++;
             }
             audienceMan_.Update();
-            if (state_ == 2 || state_ == 3)
+            if (state_ == STATE_RACE || state_ == STATE_RESULT)
             {
-                for (int num37 = 0; num37 < apdat_.allHumans_.Size(); num37++)
+                for (int i = 0; i < apdat_.allHumans_.Size(); i++)
                 {
-                    Human human13 = (Human)apdat_.allHumans_.ElementAt(num37);
-                    if (human13.team_ == 0 && !human13.destroy_ && !human13.goal_)
+                    Human human = (Human)apdat_.allHumans_.ElementAt(i);
+                    if (human.team_ == 0 && !human.destroy_ && !human.goal_)
                     {
-                        audienceMan_.Attention(human13, GetFocusCar() == human13);
+                        audienceMan_.Attention(human, GetFocusCar() == human);
                     }
                 }
             }
-            if (state_ != 3)
+            if (state_ != STATE_RESULT)
             {
                 // Ranks are recalculated with a bubble sort. Finished cars (goalTime_ not -1) come
                 // first, ordered by earlier goal time. Unfinished cars follow, ordered by greater
                 // total distance. Distance is clamped to fit a long. calcRankBuf_ must not be
                 // longer than humans_[1].
-                for (int num38 = 0; num38 < calcRankBuf_.Length; num38++)
+                for (int i = 0; i < calcRankBuf_.Length; i++)
                 {
-                    Human human14 = (Human)apdat_.humans_[1].ElementAt(num38);
-                    calcRankBuf_[num38][0] = num38;
-                    calcRankBuf_[num38][1] = human14.goalTime_;
-                    calcRankBuf_[num38][2] = (long)AppData.ClampMax(human14.movingTotalPosition_, 9.223372E+18f);
+                    Human human = (Human)apdat_.humans_[1].ElementAt(i);
+                    calcRankBuf_[i][0] = i;
+                    calcRankBuf_[i][1] = human.goalTime_;
+                    calcRankBuf_[i][2] = (long)AppData.ClampMax(human.movingTotalPosition_, 9.223372E+18f);
                 }
-                for (int num39 = 0; num39 < calcRankBuf_.Length - 1; num39++)
+                for (int i = 0; i < calcRankBuf_.Length - 1; i++)
                 {
-                    for (int num40 = calcRankBuf_.Length - 1; num40 > num39; num40--)
+                    for (int j = calcRankBuf_.Length - 1; j > i; j--)
                     {
-                        long[] array = calcRankBuf_[num40 - 1];
-                        long[] array2 = calcRankBuf_[num40];
-                        bool flag5 = false;
-                        if (array[1] == -1 && array2[1] == -1)
+                        long[] ahead = calcRankBuf_[j - 1];
+                        long[] behind = calcRankBuf_[j];
+                        bool swap = false;
+                        if (ahead[1] == -1 && behind[1] == -1)
                         {
-                            if (array[2] < array2[2])
+                            if (ahead[2] < behind[2])
                             {
-                                flag5 = true;
+                                swap = true;
                             }
                         }
-                        else if (array[1] == -1 && array2[1] != -1)
+                        else if (ahead[1] == -1 && behind[1] != -1)
                         {
-                            flag5 = true;
+                            swap = true;
                         }
-                        else if (array[1] != -1 && array2[1] != -1 && array[1] > array2[1])
+                        else if (ahead[1] != -1 && behind[1] != -1 && ahead[1] > behind[1])
                         {
-                            flag5 = true;
+                            swap = true;
                         }
-                        if (flag5)
+                        if (swap)
                         {
-                            long[] array7 = calcRankBuf_[num40];
-                            calcRankBuf_[num40] = calcRankBuf_[num40 - 1];
-                            calcRankBuf_[num40 - 1] = array7;
+                            long[] temp = calcRankBuf_[j];
+                            calcRankBuf_[j] = calcRankBuf_[j - 1];
+                            calcRankBuf_[j - 1] = temp;
                         }
                     }
                 }
-                for (int num43 = 0; num43 < calcRankBuf_.Length; num43++)
+                for (int rank = 0; rank < calcRankBuf_.Length; rank++)
                 {
-                    Human human15 = (Human)apdat_.humans_[1].ElementAt((int)calcRankBuf_[num43][0]);
-                    // A player who moved up from rank_ to num43 earns one overtake award per car
+                    Human human = (Human)apdat_.humans_[1].ElementAt((int)calcRankBuf_[rank][0]);
+                    // A player who moved up from rank_ to rank earns one overtake award per car
                     // passed. Each award names that car's index in racers_, or -1 if the car is
                     // not there.
-                    if (human15.rank_ != -1 && human15.rank_ > num43 && human15.team_ == 0)
+                    if (human.rank_ != -1 && human.rank_ > rank && human.team_ == 0)
                     {
-                        for (int num44 = num43 + 1; num44 <= human15.rank_; num44++)
+                        for (int passedRank = rank + 1; passedRank <= human.rank_; passedRank++)
                         {
-                            Human human17 = (Human)apdat_.humans_[1].ElementAt((int)calcRankBuf_[num44][0]);
-                            num2 = -1;
-                            for (int num45 = 0; num45 < apdat_.mapRace_.racers_.Count; num45++)
+                            Human passed = (Human)apdat_.humans_[1].ElementAt((int)calcRankBuf_[passedRank][0]);
+                            index = -1;
+                            for (int j = 0; j < apdat_.mapRace_.racers_.Count; j++)
                             {
-                                if (apdat_.mapRace_.racers_[num45] == human17)
+                                if (apdat_.mapRace_.racers_[j] == passed)
                                 {
-                                    num2 = num45;
+                                    index = j;
                                 }
                             }
-                            human15.AddAcquireExpValue(Human.AcquireExpType.Overtake, new int[]
+                            human.AddAcquireExpValue(Human.AcquireExpType.Overtake, new int[]
 						{
-							num2
+							index
 						});
                         }
                     }
                 }
-                for (int num46 = 0; num46 < calcRankBuf_.Length; num46++)
+                for (int rank = 0; rank < calcRankBuf_.Length; rank++)
                 {
-                    Human human18 = (Human)apdat_.humans_[1].ElementAt((int)calcRankBuf_[num46][0]);
-                    if (human18.rank_ != -1 && human18.rank_ != num46)
+                    Human human = (Human)apdat_.humans_[1].ElementAt((int)calcRankBuf_[rank][0]);
+                    if (human.rank_ != -1 && human.rank_ != rank)
                     {
                         if (showAllRankWait_ == 0)
                         {
-                            human18.showRankWait_ = 30;
+                            human.showRankWait_ = 30;
                         }
                         // On a rank change, a car that is not already boosting may, on a
                         // skill-based roll, trigger skill 129 when it gains places or skill 124
                         // when it loses places, unless that boost is on cooldown.
-                        if (!human18.CheckNitro() && !human18.CheckAura() && !human18.CheckAdrenerigicBoost())
+                        if (!human.CheckNitro() && !human.CheckAura() && !human.CheckAdrenerigicBoost())
                         {
-                            if (human18.rank_ < num46 && human18.escapeWait_ <= 0 && human18.escapeBoost_ <= 0 && Util.Random(100) < human18.GetSkillValue(apdat_.skillData_[129]))
+                            if (human.rank_ < rank && human.escapeWait_ <= 0 && human.escapeBoost_ <= 0 && Util.Random(100) < human.GetSkillValue(apdat_.skillData_[129]))
                             {
-                                human18.escapeBoost_ = 1;
-                                human18.SetFukidashi(45, MODE_RESULT_RIVAL, 0, 129);
+                                human.escapeBoost_ = 1;
+                                human.SetFukidashi(45, 20, 0, 129);
                             }
-                            if (human18.rank_ > num46 && human18.adrenergicWait_ <= 0 && human18.adrenergicBoost_ <= 0 && Util.Random(100) < human18.GetSkillValue(apdat_.skillData_[124]))
+                            if (human.rank_ > rank && human.adrenergicWait_ <= 0 && human.adrenergicBoost_ <= 0 && Util.Random(100) < human.GetSkillValue(apdat_.skillData_[124]))
                             {
-                                human18.adrenergicBoost_ = 1;
-                                human18.SetFukidashi(45, MODE_RESULT_RIVAL, 0, 124);
+                                human.adrenergicBoost_ = 1;
+                                human.SetFukidashi(45, 20, 0, 124);
                             }
                         }
                     }
                     // rank_ is overwritten after the comparisons above, so those comparisons still
                     // see last frame's rank.
-                    human18.rank_ = num46;
+                    human.rank_ = rank;
                 }
-                for (int num47 = 0; num47 < apdat_.humans_[1].Size(); num47++)
+                for (int i = 0; i < apdat_.humans_[1].Size(); i++)
                 {
-                    Human human19 = (Human)apdat_.humans_[1].ElementAt(num47);
-                    if (human19.team_ == 0)
+                    Human player = (Human)apdat_.humans_[1].ElementAt(i);
+                    if (player.team_ == 0)
                     {
-                        if (human19.acquireExpFrame_ > 0)
+                        if (player.acquireExpFrame_ > 0)
                         {
                             // Pending experience is moved over in chunks of 1/5 of the remainder,
                             // at least 1, every 4 frames until none is left. The counter then
                             // idles until frame 40 and resets. For example, 23 pending moves 4,
                             // then 3, then 3, and so on.
-                            if (human19.acquireExpFrame_ == 1 && human19.acquireExpAdd_ > 0)
+                            if (player.acquireExpFrame_ == 1 && player.acquireExpAdd_ > 0)
                             {
-                                int num48 = AppData.ClampMin(human19.acquireExpAdd_ / 5, 1);
-                                human19.acquireExpAdd_ -= num48;
-                                human19.acquireExp_ += num48;
-                                human19.acquireExpTotal_ += num48;
+                                int amount = AppData.ClampMin(player.acquireExpAdd_ / 5, 1);
+                                player.acquireExpAdd_ -= amount;
+                                player.acquireExp_ += amount;
+                                player.acquireExpTotal_ += amount;
                             }
-                            human19.acquireExpFrame_++;
-                            if (human19.acquireExpFrame_ > 4 && human19.acquireExpAdd_ > 0)
+                            player.acquireExpFrame_++;
+                            if (player.acquireExpFrame_ > 4 && player.acquireExpAdd_ > 0)
                             {
-                                human19.acquireExpFrame_ = 1;
+                                player.acquireExpFrame_ = 1;
                             }
-                            if (human19.acquireExpFrame_ > 40)
+                            if (player.acquireExpFrame_ > 40)
                             {
-                                human19.acquireExpFrame_ = 0;
+                                player.acquireExpFrame_ = 0;
                             }
                         }
-                        if (state_ == 2)
+                        if (state_ == STATE_RACE)
                         {
-                            bool flag6 = false;
-                            int num49 = int.MaxValue; for (int num50 = 0; num50 < apdat_.humans_[1].Size(); num50++)
+                            bool rivalAlongside = false;
+                            int nearestDist = int.MaxValue; for (int j = 0; j < apdat_.humans_[1].Size(); j++)
                             {
-                                Human human20 = (Human)apdat_.humans_[1].ElementAt(num50);
-                                if (human20.team_ != 0)
+                                Human rival = (Human)apdat_.humans_[1].ElementAt(j);
+                                if (rival.team_ != 0)
                                 {
-                                    float num51 = human19.x_ - human20.x_;
-                                    float num52 = human19.y_ - human20.y_;
-                                    float num53 = FastMath.Sqrt(num51 * num51 + num52 * num52);
-                                    if (num53 < 80f && human19.rank_ > human20.rank_ && System.Math.Abs(human19.rapid_ - human20.rapid_) < 5f)
+                                    float dx = player.x_ - rival.x_;
+                                    float dy = player.y_ - rival.y_;
+                                    float dist = FastMath.Sqrt(dx * dx + dy * dy);
+                                    if (dist < 80f && player.rank_ > rival.rank_ && System.Math.Abs(player.rapid_ - rival.rapid_) < 5f)
                                     {
-                                        if (num49 > num53)
+                                        if (nearestDist > dist)
                                         {
-                                            num49 = (int)num53;
+                                            nearestDist = (int)dist;
                                         }
-                                        flag6 = true;
+                                        rivalAlongside = true;
                                     }
                                 }
                             }
-                            if (flag6)
+                            if (rivalAlongside)
                             {
-                                human19.circleTime_ += 1;
-                                int num54 = Graph.Easing(5, MODE_RESULT_RIVAL, 60, num49 - MODE_RESULT_RIVAL, 0);
-                                if (human19.circleTime_ > 10 && human19.circleTime_ % num54 == 0)
+                                player.circleTime_ += 1;
+                                int interval = Graph.Easing(5, 20, 60, nearestDist - 20, 0);
+                                if (player.circleTime_ > 10 && player.circleTime_ % interval == 0)
                                 {
                                 }
                             }
                             else
                             {
-                                human19.circleTime_ = 0;
+                                player.circleTime_ = 0;
                             }
                         }
                     }
                 }
             }
-            for (int num55 = 0; num55 < apdat_.humans_[1].Size(); num55++)
+            for (int i = 0; i < apdat_.humans_[1].Size(); i++)
             {
-                Human human21 = (Human)apdat_.humans_[1].ElementAt(num55);
-                if (human21.team_ == 0)
+                Human player = (Human)apdat_.humans_[1].ElementAt(i);
+                if (player.team_ == 0)
                 {
-                    if (human21.attentionFrame_ > 0)
+                    if (player.attentionFrame_ > 0)
                     {
                         // This works the same way as the experience transfer, but every 3 frames.
-                        if (human21.attentionFrame_ == 1 && human21.attentionAdd_ > 0)
+                        if (player.attentionFrame_ == 1 && player.attentionAdd_ > 0)
                         {
-                            int num56 = AppData.ClampMin(human21.attentionAdd_ / 5, 1);
-                            human21.attentionAdd_ -= num56;
-                            human21.attention_ += num56;
+                            int amount = AppData.ClampMin(player.attentionAdd_ / 5, 1);
+                            player.attentionAdd_ -= amount;
+                            player.attention_ += amount;
                         }
-                        human21.attentionFrame_++;
-                        if (human21.attentionFrame_ > 3 && human21.attentionAdd_ > 0)
+                        player.attentionFrame_++;
+                        if (player.attentionFrame_ > 3 && player.attentionAdd_ > 0)
                         {
-                            human21.attentionFrame_ = 1;
+                            player.attentionFrame_ = 1;
                         }
-                        if (human21.attentionFrame_ > 40)
+                        if (player.attentionFrame_ > 40)
                         {
-                            human21.attentionFrame_ = 0;
+                            player.attentionFrame_ = 0;
                         }
                     }
                 }
             }
-            for (num2 = apdat_.allHumans_.Size() - 1; num2 >= 0; num2--)
+            for (index = apdat_.allHumans_.Size() - 1; index >= 0; index--)
             {
-                Human human22 = (Human)apdat_.allHumans_.ElementAt(num2);
+                Human human = (Human)apdat_.allHumans_.ElementAt(index);
                 // goalReserve_ set during movement becomes goal_ only here, after ranking. This
                 // lets the ranking pass still treat the car as racing this frame.
-                if (human22.goalReserve_)
+                if (human.goalReserve_)
                 {
-                    human22.goal_ = true;
-                    human22.goalReserve_ = false;
-                    human22.userBrake_ = false;
-                    human22.useKers_ = false;
+                    human.goal_ = true;
+                    human.goalReserve_ = false;
+                    human.userBrake_ = false;
+                    human.useKers_ = false;
                     if (electricBuillboard_ != null)
                     {
-                        electricBuillboard_[4] = 2;
-                        electricBuillboard_[5] = 0;
+                        electricBuillboard_[ELBOARD_MODE] = 2;
+                        electricBuillboard_[ELBOARD_FRAME] = 0;
                     }
-                    if (human22.nitroSwitch_)
+                    if (human.nitroSwitch_)
                     {
-                        human22.NitroBoost(false);
+                        human.NitroBoost(false);
                     }
                 }
             }
@@ -1016,10 +1010,10 @@ namespace form
                 showAllRankWait_--;
                 if (showAllRankWait_ == 0)
                 {
-                    for (int num57 = 0; num57 < apdat_.humans_[1].Size(); num57++)
+                    for (int i = 0; i < apdat_.humans_[1].Size(); i++)
                     {
-                        Human human23 = (Human)apdat_.humans_[1].ElementAt(num57);
-                        human23.showRankWait_ = 40;
+                        Human human = (Human)apdat_.humans_[1].ElementAt(i);
+                        human.showRankWait_ = 40;
                     }
                 }
             }
@@ -1028,47 +1022,47 @@ namespace form
             {
                 focus_ = null;
             }
-            errLine_ = MODE_RESULT_LICENSE;
+            errLine_ = 22;
             if (tracking_)
             {
-                Human human24 = players_[focusIndex_];
-                if (!human24.goal_)
+                Human focusPlayer = players_[focusIndex_];
+                if (!focusPlayer.goal_)
                 {
                     int[] cameraPos = GetCameraPos();
                     SetCursor(cameraPos[0], cameraPos[1]);
                 }
                 else
                 {
-                    SetCursor((int)human24.goalCamX_, (int)human24.goalCamY_);
+                    SetCursor((int)focusPlayer.goalCamX_, (int)focusPlayer.goalCamY_);
                 }
             }
-            if (state_ == 2)
+            if (state_ == STATE_RACE)
             {
                 // The race ends when every player has either reached the goal or has been
                 // destroyed for at least 24 frames.
-                bool flag7 = true;
-                for (int num58 = 0; num58 < players_.Length; num58++)
+                bool allDone = true;
+                for (int i = 0; i < players_.Length; i++)
                 {
-                    if (!players_[num58].goal_ && (!players_[num58].destroy_ || players_[num58].destroyFrame_ < 24))
+                    if (!players_[i].goal_ && (!players_[i].destroy_ || players_[i].destroyFrame_ < 24))
                     {
-                        flag7 = false;
+                        allDone = false;
                     }
                 }
-                if (flag7)
+                if (allDone)
                 {
                     Goal(false);
                 }
                 else
                 {
-                    int num59 = 0;
-                    for (int num60 = 0; num60 < players_.Length; num60++)
+                    int outCount = 0;
+                    for (int i = 0; i < players_.Length; i++)
                     {
-                        if (players_[num60].destroy_ && players_[num60].destroyFrame_ >= 24)
+                        if (players_[i].destroy_ && players_[i].destroyFrame_ >= 24)
                         {
-                            num59++;
+                            outCount++;
                         }
                     }
-                    if (num59 >= players_.Length)
+                    if (outCount >= players_.Length)
                     {
                         Goal(false);
                     }
@@ -1076,28 +1070,28 @@ namespace form
             }
             if (electricBuillboard_ != null)
             {
-                if (electricBuillboard_[4] == 0)
+                if (electricBuillboard_[ELBOARD_MODE] == 0)
                 {
-                    for (int num61 = 0; num61 < apdat_.allHumans_.Size(); num61++)
+                    for (int i = 0; i < apdat_.allHumans_.Size(); i++)
                     {
-                        Human human25 = (Human)apdat_.allHumans_.ElementAt(num61);
+                        Human human = (Human)apdat_.allHumans_.ElementAt(i);
                         // The billboard switches to state 1 once any car is within 500 units of
                         // the total race distance. After a goal it shows state 2 for
-                        // MODE_WCHAMPCELEMONY frames and then returns to state 1.
-                        float num62 = human25.movingTotalPosition_ - apdat_.mapRace_.totalDistance_;
-                        if (-500f <= num62)
+                        // 15 frames and then returns to state 1.
+                        float pastFinish = human.movingTotalPosition_ - apdat_.mapRace_.totalDistance_;
+                        if (-500f <= pastFinish)
                         {
-                            electricBuillboard_[4] = 1;
+                            electricBuillboard_[ELBOARD_MODE] = 1;
                         }
                     }
                 }
-                else if (electricBuillboard_[4] == 2)
+                else if (electricBuillboard_[ELBOARD_MODE] == 2)
                 {
-                    electricBuillboard_[5]++;
-                    if (electricBuillboard_[5] >= MODE_WCHAMPCELEMONY)
+                    electricBuillboard_[ELBOARD_FRAME]++;
+                    if (electricBuillboard_[ELBOARD_FRAME] >= 15)
                     {
-                        electricBuillboard_[4] = 1;
-                        electricBuillboard_[5] = 0;
+                        electricBuillboard_[ELBOARD_MODE] = 1;
+                        electricBuillboard_[ELBOARD_FRAME] = 0;
                     }
                 }
             }
