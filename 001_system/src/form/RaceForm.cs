@@ -315,8 +315,8 @@ namespace form {
 					// Only the ceremony path fills this. Every racer with a car gets a single
 					// random preliminary time from 165320 to 175319. Racers without a car are
 					// skipped, so the list can be shorter than the human list.
-					for (int i = 0; i < ((java.util.Vector<object>)apdat_.humans_[1]).Size(); i++) {
-						var h = (Human)((java.util.Vector<object>)apdat_.humans_[1]).ElementAt(i);
+					for (int i = 0; i < apdat_.humans_[1].Size(); i++) {
+						var h = (Human)apdat_.humans_[1].ElementAt(i);
 						if (h.car_ == null) {
 							continue;
 						}
@@ -324,7 +324,7 @@ namespace form {
 						var time = new long[1] {
 											165320 + Util.Random(10000)
 										};
-						((java.util.Vector<object>)prelimRacers_).AddElement(time);
+						prelimRacers_.AddElement(time);
 					}
 					japple.AppPanel.SetAlignX(10);
 					apdat_.CreateMap(AppData.MAPID_RACE2, true);
@@ -355,8 +355,8 @@ namespace form {
 
 			{
 				safetyRace_ = false;
-				for (int i = 0; i < ((java.util.Vector<object>)apdat_.allHumans_).Size(); i++) {
-					var h = (Human)((java.util.Vector<object>)apdat_.allHumans_).ElementAt(i);
+				for (int i = 0; i < apdat_.allHumans_.Size(); i++) {
+					var h = (Human)apdat_.allHumans_.ElementAt(i);
 					// Any car with feature 74 marks the whole race, and the search stops at the
 					// first match.
 					if (h.car_ != null && h.car_.GetData().feature_ == 74) {
@@ -370,31 +370,31 @@ namespace form {
 				if (apdat_.GetCollabo() != AppData.Collabos.None) {
 					var remain = apdat_.GetRemainCollaboPoint();
 
-					bool cond = true;
+					bool canPlace = true;
 					// A collaboration still needs its opening event to have happened before any
 					// pickups appear. Both this check and the one below block placement when the
 					// event is missing.
-					if ((int)apdat_.GetCollabo() == 0 && !apdat_.CheckAlreadyEvent(495)) {
-						cond = false;
+					if (apdat_.GetCollabo() == AppData.Collabos.Funya && !apdat_.CheckAlreadyEvent(495)) {
+						canPlace = false;
 					}
 					// ガムボールコラボ.
 					if (apdat_.GetCollabo() == AppData.Collabos.Gumball && !apdat_.CheckAlreadyEvent(502)) {
-						cond = false;
+						canPlace = false;
 					}
 
-					if (cond) {
+					if (canPlace) {
 						// 今期何回目かのチェック.
-						var cnt = apdat_.save_.ints[152];
+						var racesThisPeriod = apdat_.save_.ints[152];
 						int percent = 0;
 						// The chance falls with each race already run this period, from 100 down
 						// to 30 from the fifth race on.
-						if (cnt == 0) {
+						if (racesThisPeriod == 0) {
 							percent = 100;
-						} else if (cnt == 1) {
+						} else if (racesThisPeriod == 1) {
 							percent = 80;
-						} else if (cnt == 2) {
+						} else if (racesThisPeriod == 2) {
 							percent = 60;
-						} else if (cnt == 3) {
+						} else if (racesThisPeriod == 3) {
 							percent = 40;
 						} else {
 							percent = 30;
@@ -408,10 +408,10 @@ namespace form {
 						// a second race this period (80 percent) gives 8 or 9 pickups, or 16 or 17
 						// when the one-in-ten doubling hits. The count is then capped by the
 						// remaining collaboration points.
-						var num = (10 * percent) / 100 + Util.Random(2);
-						num = AppData.ClampMax(num, remain);
+						var pickups = (10 * percent) / 100 + Util.Random(2);
+						pickups = AppData.ClampMax(pickups, remain);
 
-						for (int i = 0; i < num; ++i) {
+						for (int i = 0; i < pickups; ++i) {
 							MakeAub(null, -1);
 						}
 
@@ -438,55 +438,55 @@ namespace form {
 				return;
 			}
 
-			List<Image> need_images = new List<Image>();
-			List<Seb> need_sebs = new List<Seb>();
+			List<Image> needImages = new List<Image>();
+			List<Seb> needSebs = new List<Seb>();
 			if (apdat_.save_.ints[113] == 1 || apdat_.save_.ints[113] == 3) {
 				// レースフォームで使われる画像のアトラス作成.
 				// あらかじめ使われる画像リストを作成する.
-				need_sebs.Add(apdat_.resRace_.seb[23]);
-				need_sebs.Add(apdat_.resRace_.seb[179]);
-				need_sebs.Add(apdat_.resCom_.seb[74]);
-				need_sebs.Add(apdat_.resCom_.seb[114]);
-				need_sebs.Add(apdat_.resCom_.seb[104]);
-				need_sebs.Add(apdat_.resRace_.seb[2]);
-				need_sebs.Add(apdat_.resRace_.seb[25]);
-				need_sebs.Add(apdat_.resCom_.seb[105]);
-				need_sebs.Add(apdat_.resCom_.seb[103]); // 観衆.
-				need_sebs.Add(apdat_.resRace_.seb[28]); // ミラー掲示板.
-				need_sebs.Add(apdat_.resRace_.seb[66]);
-				need_sebs.Add(apdat_.resRace_.seb[67]);
-				need_sebs.Add(apdat_.resRace_.seb[68]);
-				need_sebs.Add(apdat_.resRace_.seb[26]); // ランキング.
-				need_sebs.Add(apdat_.resRace_.seb[27]); // ランキング簡易版.
-				need_sebs.Add(apdat_.resCom_.seb[106]); // 今回のスポンサーフォーム.
-				need_sebs.Add(apdat_.resCom_.seb[107]);
-				need_sebs.Add(apdat_.resCom_.seb[161]);
-				need_sebs.Add(apdat_.resCom_.seb[171]);
-				need_sebs.Add(apdat_.resRace_.seb[16]);
-				need_sebs.Add(apdat_.resCom_.seb[144]); // TVカメラ.
-				need_sebs.Add(apdat_.resCom_.seb[22]); // 画面関係.
-				need_sebs.Add(apdat_.resCom_.seb[172]);
-				need_sebs.Add(apdat_.resCom_.seb[79]);
-				need_sebs.Add(apdat_.resRace_.seb[7]); // カーレポート.
-				need_sebs.Add(apdat_.resRace_.seb[8]); // ファンクラブアート.
-				need_sebs.Add(apdat_.resRace_.seb[6]);  // 取り付けられている広告.
-				need_sebs.Add(apdat_.resRace_.seb[44]);
-				need_sebs.Add(apdat_.resCom_.seb[47]);
-				need_sebs.Add(apdat_.resCom_.seb[114]);
-				need_sebs.Add(apdat_.resRace_.seb[19]);
-				need_sebs.Add(apdat_.resRace_.seb[37]); // 時限のドレスカード.
-				need_sebs.Add(apdat_.resRace_.seb[39]);
-				need_sebs.Add(apdat_.resRace_.seb[51]);
-				need_sebs.Add(apdat_.resRace_.seb[10]); // テロップ関係.
-				need_sebs.Add(apdat_.resRace_.seb[22]);
-				need_sebs.Add(apdat_.resRace_.seb[56]);
+				needSebs.Add(apdat_.resRace_.seb[23]);
+				needSebs.Add(apdat_.resRace_.seb[179]);
+				needSebs.Add(apdat_.resCom_.seb[74]);
+				needSebs.Add(apdat_.resCom_.seb[114]);
+				needSebs.Add(apdat_.resCom_.seb[104]);
+				needSebs.Add(apdat_.resRace_.seb[2]);
+				needSebs.Add(apdat_.resRace_.seb[25]);
+				needSebs.Add(apdat_.resCom_.seb[105]);
+				needSebs.Add(apdat_.resCom_.seb[103]); // 観衆.
+				needSebs.Add(apdat_.resRace_.seb[28]); // ミラー掲示板.
+				needSebs.Add(apdat_.resRace_.seb[66]);
+				needSebs.Add(apdat_.resRace_.seb[67]);
+				needSebs.Add(apdat_.resRace_.seb[68]);
+				needSebs.Add(apdat_.resRace_.seb[26]); // ランキング.
+				needSebs.Add(apdat_.resRace_.seb[27]); // ランキング簡易版.
+				needSebs.Add(apdat_.resCom_.seb[106]); // 今回のスポンサーフォーム.
+				needSebs.Add(apdat_.resCom_.seb[107]);
+				needSebs.Add(apdat_.resCom_.seb[161]);
+				needSebs.Add(apdat_.resCom_.seb[171]);
+				needSebs.Add(apdat_.resRace_.seb[16]);
+				needSebs.Add(apdat_.resCom_.seb[144]); // TVカメラ.
+				needSebs.Add(apdat_.resCom_.seb[22]); // 画面関係.
+				needSebs.Add(apdat_.resCom_.seb[172]);
+				needSebs.Add(apdat_.resCom_.seb[79]);
+				needSebs.Add(apdat_.resRace_.seb[7]); // カーレポート.
+				needSebs.Add(apdat_.resRace_.seb[8]); // ファンクラブアート.
+				needSebs.Add(apdat_.resRace_.seb[6]);  // 取り付けられている広告.
+				needSebs.Add(apdat_.resRace_.seb[44]);
+				needSebs.Add(apdat_.resCom_.seb[47]);
+				needSebs.Add(apdat_.resCom_.seb[114]);
+				needSebs.Add(apdat_.resRace_.seb[19]);
+				needSebs.Add(apdat_.resRace_.seb[37]); // 時限のドレスカード.
+				needSebs.Add(apdat_.resRace_.seb[39]);
+				needSebs.Add(apdat_.resRace_.seb[51]);
+				needSebs.Add(apdat_.resRace_.seb[10]); // テロップ関係.
+				needSebs.Add(apdat_.resRace_.seb[22]);
+				needSebs.Add(apdat_.resRace_.seb[56]);
 				for (int i = 0; i < AppData.EFF3DSPLASH.Length; i++) {
 					if (AppData.EFF3DSPLASH[i] != -1) {
-						need_sebs.Add(apdat_.resRace_.seb[AppData.EFF3DSPLASH[i]]);
+						needSebs.Add(apdat_.resRace_.seb[AppData.EFF3DSPLASH[i]]);
 					}
 				}
 
-				foreach (var seb in need_sebs) {
+				foreach (var seb in needSebs) {
 					for (int i = 0; i < seb.GetMaxFrame(); i++) {
 						foreach (var sprite in seb.GetSprites(i)) {
 							// A negative image index marks a sprite with no image, and indexing
@@ -495,8 +495,8 @@ namespace form {
 								continue;
 							}
 							var img = seb.GetManager().img[sprite[1]];
-							if (!need_images.Contains(img)) {
-								need_images.Add(img);
+							if (!needImages.Contains(img)) {
+								needImages.Add(img);
 							}
 						}
 					}
@@ -504,12 +504,12 @@ namespace form {
 				
 				// Duplicates are filtered before packing because several sebs share images, and
 				// resCom_ seb 114 appears twice in the list.
-				manager.ImageToAtlas(0, 1024, need_images.ToArray(), apdat_.atlasHintRace_);
+				manager.ImageToAtlas(0, 1024, needImages.ToArray(), apdat_.atlasHintRace_);
 				
 				// 車のアトラス.
-				need_images = new List<Image>();
-				for (int i = 0; i < ((java.util.Vector<object>)apdat_.humans_[1]).Size(); i++) {
-					var h = (Human)((java.util.Vector<object>)apdat_.humans_[1]).ElementAt(i);
+				needImages = new List<Image>();
+				for (int i = 0; i < apdat_.humans_[1].Size(); i++) {
+					var h = (Human)apdat_.humans_[1].ElementAt(i);
 					var car = h.car_;
 					var driver = h.driver_;
 					// A racer with no car has nothing to put in the car atlas.
@@ -524,40 +524,40 @@ namespace form {
 						// atlas.
 						if (20 <= sprite[1] && sprite[1] < 30) {
 							img = apdat_.resVehicle_.img[sprite[1]];
-							if (!need_images.Contains(img)) {
-								need_images.Add(img);
+							if (!needImages.Contains(img)) {
+								needImages.Add(img);
 							}
 						}
 					}
 
 					// 車本体.
 					img = car.GetImage();
-					if (!need_images.Contains(img)) {
-						need_images.Add(img);
+					if (!needImages.Contains(img)) {
+						needImages.Add(img);
 					}
 
 					// タイヤ.
-					int ii = car.tire_;
+					int tire = car.tire_;
 					// A tire of -1 means it is taken from the car. The resolved index is also used
 					// for the shadow below.
 					if (car.tire_ == -1) {
-						ii = car.GetTire();
+						tire = car.GetTire();
 					}
-					img = apdat_.resVehicle_.img[ii];
-					if (!need_images.Contains(img)) {
-						need_images.Add(img);
+					img = apdat_.resVehicle_.img[tire];
+					if (!needImages.Contains(img)) {
+						needImages.Add(img);
 					}
 
 					// 顔.
 					img = apdat_.resHead_.img[driver.head_];
-					if (!need_images.Contains(img)) {
-						need_images.Add(img);
+					if (!needImages.Contains(img)) {
+						needImages.Add(img);
 					}
 
 					// 体.
 					img = apdat_.resHead_.img[driver.head_];
-					if (!need_images.Contains(img)) {
-						need_images.Add(img);
+					if (!needImages.Contains(img)) {
+						needImages.Add(img);
 					}
 					// Body values below 100 index a fixed body image offset by 10. Values of 100
 					// and above choose a generated image by the remainder, colour and gender. For
@@ -567,35 +567,35 @@ namespace form {
 					} else {
 						img = apdat_.imgBody_[driver.body_[0] % 100][driver.GetColor()][driver.gender_];
 					}
-					if (!need_images.Contains(img)) {
-						need_images.Add(img);
+					if (!needImages.Contains(img)) {
+						needImages.Add(img);
 					}
 
 					// 影.
-					int uu = 40 + ii / 3;
-					img = apdat_.resVehicle_.img[uu];
-					if (!need_images.Contains(img)) {
-						need_images.Add(img);
+					int shadow = 40 + tire / 3;
+					img = apdat_.resVehicle_.img[shadow];
+					if (!needImages.Contains(img)) {
+						needImages.Add(img);
 					}
 
 					// ランプ.
 					if (car.GetData().lamp_ != -1) {
 						img = apdat_.imgCarLamp_[car.GetData().lamp_];
-						if (!need_images.Contains(img)) {
-							need_images.Add(img);
+						if (!needImages.Contains(img)) {
+							needImages.Add(img);
 						}
 					}
 
 					// ブレーキランプ.
 					if (car.GetData().lamp_ != -1) {
 						img = apdat_.imgBreakeLamp_[car.GetData().lamp_];
-						if (!need_images.Contains(img)) {
-							need_images.Add(img);
+						if (!needImages.Contains(img)) {
+							needImages.Add(img);
 						}
 					}
 				}
 				
-				manager.ImageToAtlas(5, 4, 1024, need_images.ToArray(), null);
+				manager.ImageToAtlas(5, 4, 1024, needImages.ToArray(), null);
 			}
 
 			// マップアトラスの作成.
@@ -634,34 +634,34 @@ namespace form {
 		public int[] GetFirstScript() {
 			// Returns null on an empty queue, so callers must check the size first, as Script
 			// does.
-			if (((java.util.Vector<object>)script_).Size() == 0) {
+			if (script_.Size() == 0) {
 				return null;
 			}
-			return (int[])((java.util.Vector<object>)script_).FirstElement();
+			return (int[])script_.FirstElement();
 		}
 		
 		// スクリプトをクリアする.
 		public void ClearScript() {
-			((java.util.Vector<object>)script_).RemoveAllElements();
+			script_.RemoveAllElements();
 		}
 		
 		// 時間待ちのコマンドを追加する.
 		public void AddCommandWait(int wait) {
-			((java.util.Vector<object>)script_).AddElement(new int[] {
+			script_.AddElement(new int[] {
 							SCR_WAIT, wait
 						});
 		}
 		
 		// イベントのコマンドを追加する.
 		public void AddCommandEvent(int evtId) {
-			((java.util.Vector<object>)script_).AddElement(new int[] {
+			script_.AddElement(new int[] {
 							SCR_EVENT, evtId
 						});
 		}
 		
 		// シーンのコマンドを追加する.
 		public void AddCommandScene(int on) {
-			((java.util.Vector<object>)script_).AddElement(new int[] {
+			script_.AddElement(new int[] {
 							SCR_SCENE, on
 						});
 		}
@@ -680,7 +680,7 @@ namespace form {
 			if (arg.Length > 0) {
 				Array.Copy(arg, 0, cmd, 1, arg.Length);
 			}
-			((java.util.Vector<object>)script_).AddElement(cmd);
+			script_.AddElement(cmd);
 		}
 		
 		// スクリプトの継続.
@@ -689,26 +689,26 @@ namespace form {
 			// straight to the next command, while a wait, an event or a special command removes
 			// itself and stops the loop, so each later call resumes at the next command. An empty
 			// queue returns at once.
-			while (((java.util.Vector<object>)script_).Size() > 0) {
+			while (script_.Size() > 0) {
 				int[] cmd = GetFirstScript();
 				int type = cmd[0];
 				if (type == SCR_WAIT) {
 					// 一定時間のスクリプト実行停止.
 					Push(SubForm.MakeWait(cmd[1]));
-					((java.util.Vector<object>)script_).RemoveElementAt(0);
+					script_.RemoveElementAt(0);
 				} else if (type == SCR_EVENT) {
 					// イベントの実行.
 					apdat_.ExecEvent(cmd[1], apdat_.save_.strs[0], null);
-					((java.util.Vector<object>)script_).RemoveElementAt(0);
+					script_.RemoveElementAt(0);
 				} else if (type == SCR_SCENE) {
 					// シーンモードの切り替え.
 					sceneMode_ = (cmd[1] == 1);
-					((java.util.Vector<object>)script_).RemoveElementAt(0);
+					script_.RemoveElementAt(0);
 					// Only the scene switch falls through to the next command, so a run of scene
 					// toggles followed by a wait is applied within one call.
 					continue;
 				} else if (type == SCR_SPECIAL) {
-					((java.util.Vector<object>)script_).RemoveElementAt(0);
+					script_.RemoveElementAt(0);
 				}
 				// Wait, event and special commands end this call. Without the break a wait pushed
 				// above would be followed at once by later commands instead of pausing them.
