@@ -105,7 +105,7 @@ namespace form
 			signalFrame_ = 0;
 			signalMode_ = 0;
 			bulltes_.Clear();
-			((java.util.Vector<object>)controlTower_).RemoveAllElements();
+			controlTower_.RemoveAllElements();
 			int[] cam = GetCameraPos();
 			SetCursor(cam[0], cam[1]);
 		}
@@ -156,7 +156,7 @@ namespace form
 					return Push(menu_);
 				}
 				if (state_ == STATE_RESULT && apdat_.IsPushSoftLabel(5)) {
-					if (((java.util.Vector<object>)resultRacers_).IndexOf(players_[0]) == 0 && !players_[0].destroy_) {
+					if (resultRacers_.IndexOf(players_[0]) == 0 && !players_[0].destroy_) {
 						state_ = STATE_CELEMONY;
 						return true;
 					}
@@ -209,14 +209,14 @@ namespace form
 			resultRacers_ = new java.util.Vector();
 			for (int place = 0; place < order.Count; place++) {
 				Human h = order[place];
-				((java.util.Vector<object>)resultRacers_).AddElement(h);
+				resultRacers_.AddElement(h);
 				int[] info = racerInfo_[apdat_.humans_[1].IndexOf(h)];
-				bool out_ = h.destroy_;
+				bool isOut = h.destroy_;
 				info[RACERINFO_RESULT_TIME] = (int)h.goalTime_;
-				info[RACERINFO_RESULT_RANK] = out_ ? -1 : place;
-				info[RACERINFO_RESULT_POINT] = out_ || place >= POINTS.Length ? 0 : POINTS[place];
-				info[RACERINFO_RESULT_PRIZE] = out_ || place >= PRIZES.Length ? 0 : PRIZES[place];
-				if (h.team_ == 0 && !out_) {
+				info[RACERINFO_RESULT_RANK] = isOut ? -1 : place;
+				info[RACERINFO_RESULT_POINT] = isOut || place >= POINTS.Length ? 0 : POINTS[place];
+				info[RACERINFO_RESULT_PRIZE] = isOut || place >= PRIZES.Length ? 0 : PRIZES[place];
+				if (h.team_ == 0 && !isOut) {
 					apdat_.save_.lngs[0] += info[RACERINFO_RESULT_PRIZE];
 					apdat_.sysSave_.lngs[0] += info[RACERINFO_RESULT_POINT];
 					if (entry_.highRank_ == -1 || place < entry_.highRank_) {
@@ -348,8 +348,8 @@ namespace form
 			} else if (state_ == STATE_CELEMONY) {
 				g.SetColor(255, 255, 0);
 				g.DrawString(LT("表彰式"), w / 2, 60, Graphics.HCENTER);
-				for (int i = 0; i < 3 && i < ((java.util.Vector<object>)resultRacers_).Size(); i++) {
-					Human c = (Human)((java.util.Vector<object>)resultRacers_).ElementAt(i);
+				for (int i = 0; i < 3 && i < resultRacers_.Size(); i++) {
+					Human c = (Human)resultRacers_.ElementAt(i);
 					g.DrawString(LT("<0>位 <1>", (i + 1) + "\t" + c.driver_.name_), w / 2, 100 + i * 20, Graphics.HCENTER);
 				}
 			} else {
@@ -410,8 +410,8 @@ namespace form
 		{
 			g.SetColor(255, 255, 255);
 			g.DrawString(LT("レース結果"), w / 2, 40, Graphics.HCENTER);
-			for (int i = 0; i < ((java.util.Vector<object>)resultRacers_).Size(); i++) {
-				Human c = (Human)((java.util.Vector<object>)resultRacers_).ElementAt(i);
+			for (int i = 0; i < resultRacers_.Size(); i++) {
+				Human c = (Human)resultRacers_.ElementAt(i);
 				int[] info = racerInfo_[apdat_.humans_[1].IndexOf(c)];
 				string place = info[RACERINFO_RESULT_RANK] < 0 ? LT("棄権") : LT("<0>位", info[RACERINFO_RESULT_RANK] + 1);
 				g.SetColor(c.team_ == 0 ? Graphics.GetColorOfRGB(255, 255, 0) : Graphics.GetColorOfRGB(255, 255, 255));
