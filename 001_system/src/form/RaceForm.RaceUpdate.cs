@@ -28,7 +28,7 @@ namespace form
 
             errLine_ = 15;
             errLine_ = 133;
-            game.map.Map mapRace = apdat_.mapRace_;
+            Map mapRace = apdat_.mapRace_;
             Util.ArrayInit(mapRace.onMap_, false);
             for (int i = 0; i < apdat_.allHumans_.Size(); i++)
             {
@@ -931,7 +931,7 @@ namespace form
                                     float dx = player.x_ - rival.x_;
                                     float dy = player.y_ - rival.y_;
                                     float dist = FastMath.Sqrt(dx * dx + dy * dy);
-                                    if (dist < 80f && player.rank_ > rival.rank_ && System.Math.Abs(player.rapid_ - rival.rapid_) < 5f)
+                                    if (dist < 80f && player.rank_ > rival.rank_ && Math.Abs(player.rapid_ - rival.rapid_) < 5f)
                                     {
                                         if (nearestDist > dist)
                                         {
