@@ -12,7 +12,7 @@ namespace game.paint
 			direction_ = direction;
 		}
 
-		public PaintCar(data.CarData car, int direction, int color, int grade, bool a, int b, int c, int d, int e)
+		public PaintCar(data.CarData car, int direction, int color, int grade, bool damage, int tire, int frame, int frame2, int e)
 		{
 			bodyStyle_ = car.bodyStyle_;
 			direction_ = direction;
