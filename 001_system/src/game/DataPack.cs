@@ -68,7 +68,7 @@ namespace game
 
 		public static DataPack Read(InputStream s)
 		{
-			main.AppData a = main.AppData.GetInstance();
+			main.AppData app = main.AppData.GetInstance();
 			int type = StreamUtil.ReadInt(s);
 			int num = StreamUtil.ReadInt(s);
 			int[] opt = StreamUtil.ReadBoolean(s) ? main.SaveData.ReadInts(s) : null;
@@ -77,10 +77,10 @@ namespace game
 			else if (type == TYPE_CARKIT) {
 				bool locked = StreamUtil.ReadBoolean(s);
 				data = new CarKit(Car.Read(s)) { lock_ = locked };
-			} else if (type == TYPE_CHARACTER) data = a.characters_[StreamUtil.ReadInt(s)];
-			else if (type == TYPE_ITEM) data = a.itemData_[StreamUtil.ReadInt(s)];
-			else if (type == TYPE_TRAINING) data = a.trainingData_[StreamUtil.ReadInt(s)];
-			else if (type == TYPE_LIMITED_LOTTERY) data = a.limitedLotData_[StreamUtil.ReadInt(s)];
+			} else if (type == TYPE_CHARACTER) data = app.characters_[StreamUtil.ReadInt(s)];
+			else if (type == TYPE_ITEM) data = app.itemData_[StreamUtil.ReadInt(s)];
+			else if (type == TYPE_TRAINING) data = app.trainingData_[StreamUtil.ReadInt(s)];
+			else if (type == TYPE_LIMITED_LOTTERY) data = app.limitedLotData_[StreamUtil.ReadInt(s)];
 			else if (type == TYPE_INT) data = StreamUtil.ReadInt(s);
 			DataPack pack = data == null ? new DataPack() : new DataPack(data);
 			pack.type_ = type;

@@ -107,10 +107,10 @@ namespace game
 			if (mecWork_ == MEC_REPAIR && repair_ != null && lastTime_ > 0) {
 				mecTime_ += now - lastTime_;
 				if (mecTime_ >= GetRepairTime(repair_)) {
-					main.AppData a = main.AppData.GetInstance();
-					a.SubMoney(GetRepairCost(repair_), true);
+					main.AppData app = main.AppData.GetInstance();
+					app.SubMoney(GetRepairCost(repair_), true);
 					repair_.durability_ = repair_.GetSpeck(0);
-					a.AddPopupMessage(0, form.MyFormBase.LT("<co=000080><0></co>の修理が終わりました", repair_.name_));
+					app.AddPopupMessage(0, form.MyFormBase.LT("<co=000080><0></co>の修理が終わりました", repair_.name_));
 					repair_ = null;
 					SetMechanicWork(0, 0, false);
 				}
