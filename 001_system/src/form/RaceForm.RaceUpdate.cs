@@ -499,7 +499,7 @@ namespace form
                     // Only cars of type 1 that have a car model, belong to another team and are
                     // not already blown can be hit. Height must lie within 18 units above the
                     // car's base.
-                    if (target.type_ == 1 && target.car_ != null && bullet.team_ != target.team_ && target.blow_ <= 0)
+                    if (target.type_ == Human.TYPE_RACER && target.car_ != null && bullet.team_ != target.team_ && target.blow_ <= 0)
                     {
                         float hitRadius = 13f;
                         Vector3D carPos = new Vector3D(target.x_, 0f, target.y_);
