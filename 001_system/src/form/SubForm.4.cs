@@ -23,7 +23,7 @@ namespace form
             {
                 if (dialog_.result_ == 0)
                 {
-                    if (dialog_.dialogId_ == TYPE_DESIGNER_SELECT)
+                    if (dialog_.dialogId_ == 237)
                     {
                         dialog_ = null;
                         Canvas.OpenBrowser(Config.URL_SITE);
@@ -35,20 +35,19 @@ namespace form
                 }
                 dialog_ = null;
             }
-            int[] res = FrameMenu();
-            if (res != null)
+            int[] chosen = FrameMenu();
+            if (chosen != null)
             {
-                int v = res[0];
-                int n2 = res[1];
-                if (v == 1)
+                int item = chosen[0];
+                if (item == 1)
                 {
                     Push(new SubForm(11));
                 }
-                else if (v == 2)
+                else if (item == 2)
                 {
                     Push(new SubForm(9));
                 }
-                else if (v == 3)
+                else if (item == 3)
                 {
                     string url = "http://game-guide.example/" + (AppData.GetPlatform() == 2 ? "android" : "iphone");
                     string langCode = bririlin.unity.util.Language.GetLanguageCode().ToLower();
@@ -80,24 +79,24 @@ namespace form
                 }
                 else
                 {
-                    if (v == 5)
+                    if (item == 5)
                     {
                         dialog_ = MakeDialog(LT("ゲームを終了します"), BUTTONSTR_HAI_IIE, 1);
                         return Push(dialog_);
                     }
-                    if (v == 9)
+                    if (item == 9)
                     {
                         return formMan_.ChangeCurrentForm(apdat_.frmTitle_, false);
                     }
-                    if (v == 30)
+                    if (item == 30)
                     {
                         Push(FriendData.GetInstance().GetCurrentForm());
                     }
-                    else if (v == 33)
+                    else if (item == 33)
                     {
                         Push(new SpForm());
                     }
-                    else if (v == 34)
+                    else if (item == 34)
                     {
                         Canvas.OpenBrowser("https://twitter.com/example_studio");
                         apdat_.SaveGame(false, true);
@@ -115,19 +114,17 @@ namespace form
 
         private bool TYPE_GRANDPRIX_MENU_Update()
         {
-            int[] va = FrameMenu();
-            if (va != null)
+            int[] chosen = FrameMenu();
+            if (chosen != null)
             {
-                int n = va[0];
-                int select = va[1];
-                if (n == 14)
+                int item = chosen[0];
+                if (item == 14)
                 {
                     apdat_.frmGame_.ProgramMode();
                 }
-                else if (n == 15)
+                else if (item == 15)
                 {
-                    SubForm res2 = new SubForm(21);
-                    Push(res2);
+                    Push(new SubForm(21));
                 }
                 return apdat_.RemoveAllMenuForms();
             }
@@ -136,35 +133,33 @@ namespace form
 
         private bool TYPE_OFFICE_MENU_Update()
         {
-            int[] va = FrameMenu();
-            if (va != null)
+            int[] chosen = FrameMenu();
+            if (chosen != null)
             {
-                int n = va[0];
-                int select = va[1];
-                if (n == 19)
+                int item = chosen[0];
+                if (item == 19)
                 {
-                    SubForm res = new SubForm(TYPE_MEMBERLIST);
-                    res.arg1_ = -1;
-                    Push(res);
+                    SubForm memberList = new SubForm(TYPE_MEMBERLIST);
+                    memberList.arg1_ = -1;
+                    Push(memberList);
                 }
-                else if (n == 29)
+                else if (item == 29)
                 {
-                    SubForm cF = new SubForm(TYPE_BUILD_LIST);
-                    Push(cF);
+                    Push(new SubForm(TYPE_BUILD_LIST));
                 }
-                else if (n == 22)
+                else if (item == 22)
                 {
                     Push(new SubForm(22));
                 }
-                else if (n == 28)
+                else if (item == 28)
                 {
                     Push(new SubForm(107));
                 }
-                else if (n == 31)
+                else if (item == 31)
                 {
                     Push(new SubForm(TYPE_FRIENDAUB_EDIT));
                 }
-                else if (n == 4)
+                else if (item == 4)
                 {
                     Push(new SubForm(14));
                 }
@@ -184,29 +179,29 @@ namespace form
                 }
                 dialog_ = null;
             }
-            int[] va = FrameMenu();
-            if (va != null)
+            int[] chosen = FrameMenu();
+            if (chosen != null)
             {
-                int n = va[0];
-                int select = va[1];
-                if (n == 2)
+                int item = chosen[0];
+                int enabled = chosen[1];
+                if (item == 2)
                 {
                     Push(new SubForm(9));
                 }
-                else if (n == 3)
+                else if (item == 3)
                 {
                     Canvas.OpenBrowser("http://game-guide.example/" + (AppData.GetPlatform() == 2 ? "android" : "iphone") + "/howto/howto_gm" + Config.PID + ".html");
                 }
                 else
                 {
-                    if (n == 21)
+                    if (item == 21)
                     {
                         dialog_ = MakeDialog(LT("レースを棄権します"), BUTTONSTR_HAI_IIE, 1);
                         return Push(dialog_);
                     }
-                    if (n == 32)
+                    if (item == 32)
                     {
-                        if (select == 0)
+                        if (enabled == 0)
                         {
                             return Push(LT("優勝済みのレースだけ\n早送り出来ます"));
                         }
@@ -215,7 +210,7 @@ namespace form
                 }
                 return apdat_.RemoveAllMenuForms();
             }
-            if (canvas_.CheckKeyPulse(1))
+            if (canvas_.CheckKeyPulse(KeyCode.NUM0))
             {
                 return Push(new DebugForm());
             }
@@ -226,38 +221,37 @@ namespace form
         {
             if (dialog_ != null)
             {
-                int res = dialog_.result_;
+                int result = dialog_.result_;
                 dialog_ = null;
-                if (res == -1)
+                if (result == -1)
                 {
                     return apdat_.RemoveAllMenuForms();
                 }
             }
-            int[] va = FrameMenu();
-            if (va != null)
+            int[] chosen = FrameMenu();
+            if (chosen != null)
             {
-                int n = va[0];
-                int select = va[1];
-                if (n == 26)
+                int item = chosen[0];
+                int enabled = chosen[1];
+                if (item == 26)
                 {
                     Push(new SubForm(TYPE_BUILD));
                 }
-                else if (n == 14)
+                else if (item == 14)
                 {
                     return Pop();
                 }
-                else if (n == 15)
+                else if (item == 15)
                 {
-                    SubForm res2 = new SubForm(21);
-                    Push(res2);
+                    Push(new SubForm(21));
                 }
-                else if (n == 11)
+                else if (item == 11)
                 {
-                    return Push(new SubForm(6, x_ + TYPE_DUMMY2, y_ + 28 * select_));
+                    return Push(new SubForm(TYPE_OFFICE_MENU, x_ + 24, y_ + MENU_ROW_H * select_));
                 }
-                else if (n == 16)
+                else if (item == 16)
                 {
-                    if (select == 0)
+                    if (enabled == 0)
                     {
                         return Push(MakeDialog(LT("開催予定のレースが\nありません")));
                     }
@@ -301,27 +295,25 @@ namespace form
                         apdat_.frmGame_.ProgramMode();
                     }
                 }
-                else if (n == 10)
+                else if (item == 10)
                 {
-                    if (select == 0)
+                    if (enabled == 0)
                     {
                         return Push(MakeDialog(LT("研究出来る物がありません")));
                     }
-                    SubForm res3 = new SubForm(29);
-                    Push(res3);
+                    Push(new SubForm(TYPE_RESEARCH));
                 }
-                else if (n == 17)
+                else if (item == 17)
                 {
-                    SubForm res5 = new SubForm(TYPE_GARAGE_LIST);
-                    Push(res5);
+                    Push(new SubForm(TYPE_GARAGE_LIST));
                 }
-                else if (n == 18)
+                else if (item == 18)
                 {
-                    return Push(new SubForm(TYPE_TALENT_MENU, x_ + TYPE_DUMMY2, y_ + 28 * select_));
+                    return Push(new SubForm(TYPE_TALENT_MENU, x_ + 24, y_ + MENU_ROW_H * select_));
                 }
-                else if (n == 0)
+                else if (item == 0)
                 {
-                    return Push(new SubForm(4, x_ + TYPE_DUMMY2, y_ + 28 * select_));
+                    return Push(new SubForm(TYPE_SYSTEM_MENU, x_ + 24, y_ + MENU_ROW_H * select_));
                 }
                 return apdat_.RemoveAllMenuForms();
             }
@@ -356,8 +348,6 @@ namespace form
                 {
                     textLay_.Frame();
                 }
-                ItemData itemA = apdat_.itemData_[2];
-                ItemData itemB = apdat_.itemData_[itemId];
                 if (canvas_.CheckKeyRepeat(KeyCode.RIGHT))
                 {
                     select_ = (select_ + 1) % 2;
@@ -374,9 +364,9 @@ namespace form
                     {
                         if (select_ == 0)
                         {
-                            SubForm res2 = new SubForm(TYPE_TREASURE_SHOP);
-                            res2.arg1_ = 1;
-                            Push(res2);
+                            SubForm shop = new SubForm(TYPE_TREASURE_SHOP);
+                            shop.arg1_ = 1;
+                            Push(shop);
                         }
                         else
                         {
@@ -394,9 +384,9 @@ namespace form
                         return Push(dialog_);
                     }
                     apdat_.SubMedal(value2_, 19, 4, new int[0]);
-                    SubForm res3 = new SubForm(TYPE_WAIRO_GIFT);
-                    res3.data_ = new DataPack(apdat_.itemData_[itemId]).SetOption(value1_);
-                    Push(res3);
+                    SubForm gift = new SubForm(TYPE_WAIRO_GIFT);
+                    gift.data_ = new DataPack(apdat_.itemData_[itemId]).SetOption(value1_);
+                    Push(gift);
                     return Pop(0);
                 }
                 else if (apdat_.IsPushSoftLabel(3))
@@ -446,7 +436,6 @@ namespace form
                 }
                 dialog_ = null;
             }
-            int oldMode = mode_;
             chara_.UpdateEnergy();
             if (mode_ == 0)
             {
@@ -473,10 +462,10 @@ namespace form
                     }
                     else if (!apdat_.CheckAlreadyEvent(442))
                     {
-                        EntryData entryD = apdat_.entryData_[22];
-                        if (entryD.state_ == 1 && entryD.highRank_ != 0)
+                        EntryData entry = apdat_.entryData_[22];
+                        if (entry.state_ == 1 && entry.highRank_ != 0)
                         {
-                            apdat_.ExecEvent(442, entryD.GetName(false, -1), null);
+                            apdat_.ExecEvent(442, entry.GetName(false, -1), null);
                         }
                     }
                     if (canvas_.CheckKeyPulse(KeyCode.A))
@@ -497,7 +486,7 @@ namespace form
                             if (chara_.energy_ < training.stamina_)
                             {
                                 apdat_.save_.ints[8] = chara_.id_;
-                                apdat_.ExecEvent(TYPE_EVOLUTION_WINDOW, null, null);
+                                apdat_.ExecEvent(180, null, null);
                                 return true;
                             }
                             if (0 < training.cost_)
@@ -511,11 +500,11 @@ namespace form
                             bool bigBonus = false;
                             if (training.cost_ > 0)
                             {
-                                if (apdat_.save_.ints[TYPE_TUNE_MACHINE] == 2)
+                                if (apdat_.save_.ints[34] == 2)
                                 {
                                     bigBonus = true;
                                 }
-                                int entryCount = apdat_.save_.ints[TYPE_ENTRY_RACE];
+                                int entryCount = apdat_.save_.ints[35];
                                 int per = 0;
                                 if (entryCount >= 5)
                                 {
@@ -562,7 +551,6 @@ namespace form
                             if (chara_.useAuraType_ != 0)
                             {
                                 game.Group group = apdat_.groups_[chara_.GetGroup()];
-                                SkillData sData = apdat_.skillData_[114];
                                 System.Collections.Generic.List<data.Character> list = new System.Collections.Generic.List<data.Character>();
                                 foreach (data.Character member in group.GetMembers())
                                 {
@@ -602,7 +590,7 @@ namespace form
                             }
                             if (training.cost_ > 0)
                             {
-                                apdat_.save_.ints[TYPE_TUNE_MACHINE] = AppData.ClampMax(apdat_.save_.ints[TYPE_TUNE_MACHINE] + 1, int.MaxValue - 1);
+                                apdat_.save_.ints[34] = AppData.ClampMax(apdat_.save_.ints[34] + 1, int.MaxValue - 1);
                                 apdat_.ClearTouchGuide(11);
                             }
                             ReserveTask reserveTask = new ReserveTask(ReserveTask.Type.Training, null);
@@ -660,21 +648,21 @@ namespace form
                 {
                     frame_ = 50;
                 }
-                if (mode_ == 2 && frame_ < TYPE_TUNEUPD_PARTS && canvas_.CheckKeyPulse(KeyCode.A))
+                if (mode_ == 2 && frame_ < 20 && canvas_.CheckKeyPulse(KeyCode.A))
                 {
-                    frame_ = TYPE_TUNEUPD_PARTS;
+                    frame_ = 20;
                 }
                 if (mode_ == 1 && frame_ >= 34 && chara_.useAuraType_ == 0)
                 {
                     chara_.useAuraType_ = -1;
                 }
-                if (mode_ == 1 && frame_ >= TYPE_MEMBER_MENU)
+                if (mode_ == 1 && frame_ >= 45)
                 {
                     mode_ = 2;
                     frame_ = 5;
                     if (value2_ == 0)
                     {
-                        frame_ = TYPE_GETITEM;
+                        frame_ = 15;
                     }
                     if (type_ == TYPE_TRAINING && apdat_.trainingData_[list1_[select_]].cost_ < 0)
                     {
@@ -693,18 +681,17 @@ namespace form
                     }
                     else
                     {
-                        data.TrainingData data2 = apdat_.trainingData_[list1_[select_]];
-                        if (value2_ > 0 || data2.cost_ < 0)
+                        data.TrainingData training = apdat_.trainingData_[list1_[select_]];
+                        if (value2_ > 0 || training.cost_ < 0)
                         {
                             apdat_.PlaySe(7);
                         }
                     }
                 }
-                if (mode_ == 2 && TYPE_TUNEUPD_PARTS < frame_ && canvas_.CheckKeyPulse(KeyCode.A))
+                if (mode_ == 2 && 20 < frame_ && canvas_.CheckKeyPulse(KeyCode.A))
                 {
                     if (type_ == TYPE_TRAINING)
                     {
-                        data.TrainingData data2 = apdat_.trainingData_[list1_[select_]];
                         apdat_.ProcessReserveTask();
                         apdat_.AutoSave();
                         mode_ = 0;
@@ -714,8 +701,8 @@ namespace form
                     }
                     else
                     {
-                        int[] paramAry = (int[])((java.util.Vector<object>)ary1_).ElementAt(page_);
-                        chara_.level_ += paramAry[1];
+                        int[] levelUp = (int[])ary1_.ElementAt(page_);
+                        chara_.level_ += levelUp[1];
                         if (chara_.energy_ < chara_.GetEnergyMax())
                         {
                             chara_.energy_ = chara_.GetEnergyMax();
@@ -753,8 +740,7 @@ namespace form
             }
             if (canvas_.CheckKeyPulse(KeyCode.A))
             {
-                int num = list1_[page_];
-                Car car = apdat_.garage_[num];
+                Car car = apdat_.garage_[list1_[page_]];
                 for (int i = 0; i < apdat_.groups_.Length; i++)
                 {
                     if (apdat_.groups_[i].repair_ == car)
@@ -769,15 +755,10 @@ namespace form
                 }
                 group.SetCar(car);
                 group.SetMechanicWork(3, 0, true);
-                data.Character character = null;
-                if (group.driver_ != -1)
-                {
-                    character = apdat_.characters_[group.driver_];
-                }
                 apdat_.ResetRoomObjects(group.id_);
                 result_ = 0;
                 apdat_.RemovePopupMessages(100);
-                apdat_.AddPopupMessage(0, LT("<co=000080><0></co>の修理を指示しました", car.name_), 100, 3, TYPE_TALENT_MENU, 0);
+                apdat_.AddPopupMessage(0, LT("<co=000080><0></co>の修理を指示しました", car.name_), 100, 3, 40, 0);
                 return Pop();
             }
             if (apdat_.IsPushSoftLabel(3))
