@@ -70,15 +70,15 @@ namespace form
                 {
                     // Keep the live tables, because ResetStoreWindow overwrites dataTable_ with
                     // fresh ones.
-                    List<DataTable> ary = dataTable_;
+                    List<DataTable> liveTables = dataTable_;
                     ResetStoreWindow();
-                    List<DataTable> aryDest = dataTable_;
-                    dataTable_ = ary;
+                    List<DataTable> freshTables = dataTable_;
+                    dataTable_ = liveTables;
 
                     for (int i = 0; i < dataTable_.Count; i++)
                     {
                         DataTable dt = null;
-                        foreach (DataTable t in aryDest)
+                        foreach (DataTable t in freshTables)
                         {
                             if (t.Id == dataTable_[i].Id)
                             {
@@ -102,7 +102,7 @@ namespace form
                     }
 
                     // 削除したパーツをリストから外す
-                    List<Parts> st = new List<Parts>();
+                    List<Parts> held = new List<Parts>();
                     // A part is kept if it is still held somewhere: as a type 1 entry in the store
                     // stock, or fitted to any garage car. Anything else was deleted in the parts
                     // info screen.
@@ -110,7 +110,7 @@ namespace form
                     {
                         if (dp != null && dp.type_ == 1)
                         {
-                            st.Add(dp.Get<Parts>());
+                            held.Add(dp.Get<Parts>());
                         }
                     }
                     foreach (Car car in apdat_.garage_)
@@ -119,7 +119,7 @@ namespace form
                         {
                             if (p != null)
                             {
-                                st.Add(p);
+                                held.Add(p);
                             }
                         }
                     }
@@ -135,7 +135,7 @@ namespace form
                             continue;
                         }
 
-                        if (!st.Contains(p))
+                        if (!held.Contains(p))
                         {
                             // リストから外します
                             for (int j = 0; j < dataTable_.Count; j++)
@@ -222,7 +222,7 @@ namespace form
 
             ScrollControl(dataTable_[this.page_].List.Count, 6);
 
-            if (canvas_.CheckKeyPulse(1048576) &&
+            if (canvas_.CheckKeyPulse(KeyCode.A) &&
                 content != null)
             {
                 // In evolution-select mode, confirming opens the evolution window on a copy of the
@@ -246,22 +246,22 @@ namespace form
                 if (content.type_ == 1)
                 {
                     int page = 0;
-                    Vector v = new Vector();
+                    Vector parts = new Vector();
                     foreach (DataPack p in contents)
                     {
                         if (p.type_ != 1)
                         {
                             continue;
                         }
-                        v.Add(p.Get<Parts>());
+                        parts.Add(p.Get<Parts>());
                         if (contents[select_] == p)
                         {
-                            page = v.Size() - 1;
+                            page = parts.Size() - 1;
                         }
                     }
 
                     this.dialog_ = new SubForm(TYPE_PARTS_INFO);
-                    this.dialog_.ary1_ = v;
+                    this.dialog_.ary1_ = parts;
                     this.dialog_.page_ = page;
                     return Push(dialog_);
                 }
@@ -275,38 +275,35 @@ namespace form
             {
                 return Pop();
             }
-            else if (canvas_.CheckKeyPulse(33554432) &&
+            else if (canvas_.CheckKeyPulse(KeyCode.E) &&
                      content != null &&
                      content.type_ == 4)
             {
                 ItemData item = content.Get<ItemData>();
 
-                // Nothing happens for items that are out of stock or not usable. time is read but
-                // not used in the branches below.
+                // Nothing happens for items that are out of stock or not usable.
                 if (item.GetStock() > 0 && item.IsUsable())
                 {
-                    long time = item.useTime_;
-
                     // Race level-up items need at least one entered race whose levelupPossible_ is
                     // set. Negative entry indices are skipped before entryData_ is indexed.
-                    if (item.id_ == TYPE_RIVALRACE_RESULT)
+                    if (item.id_ == 82)
                     {
                         apdat_.ClearTouchGuide(19);
-                        List<int> fields = new List<int>();
+                        List<int> entries = new List<int>();
                         foreach (int i in apdat_.GetNormalEntries())
                         {
                             if (i >= 0 &&
                                 apdat_.entryData_[i].levelupPossible_)
                             {
-                                fields.Add(i);
+                                entries.Add(i);
                             }
                         }
-                        if (fields.Count <= 0)
+                        if (entries.Count <= 0)
                         {
                             return Push(LT("優勝済みのレースがありません"));
                         }
                         this.dialog_ = new SubForm(TYPE_LVUP_RACE_LIST);
-                        this.dialog_.list1_ = fields.ToArray();
+                        this.dialog_.list1_ = entries.ToArray();
                         return Push(dialog_);
                     }
                     
@@ -339,7 +336,7 @@ namespace form
                     if (item.useType_ == 0 ||
                         item.useType_ == 2)
                     {
-                        List<int> list = new List<int>();
+                        List<int> charaIds = new List<int>();
                         if (item.useType_ == 0)
                         {
                             // メンバー
@@ -347,7 +344,7 @@ namespace form
                             {
                                 foreach (Character c in g.GetMembers())
                                 {
-                                    list.Add(c.id_);
+                                    charaIds.Add(c.id_);
                                 }
                             }
                         }
@@ -358,12 +355,12 @@ namespace form
                             {
                                 if (g.driver_ != -1)
                                 {
-                                    list.Add(g.driver_);
+                                    charaIds.Add(g.driver_);
                                 }
                             }
                         }
                         dialog_ = new SubForm(TYPE_USE_TOOL_CHARA);
-                        dialog_.list1_ = list.ToArray();
+                        dialog_.list1_ = charaIds.ToArray();
                         dialog_.itemData_ = item;
                         dialog_.chara_ = chara_;
                         if (chara_ != null)
@@ -406,7 +403,7 @@ namespace form
                 {
                     long cost = building_.GetUpgradeCost(-1);
                     apdat_.SubMoney(cost, true);
-                    apdat_.PlaySe(TYPE_RECONTRACT);
+                    apdat_.PlaySe(226);
                     building_.StartUpgrade();
                     apdat_.AddPopupMessage(0, LT("<co=60,100,200><0></co>のｱｯﾌﾟｸﾞﾚｰﾄﾞを開始", building_.GetName()));
 
@@ -471,7 +468,7 @@ namespace form
                         // Example: 2 hours is 7,200,000.
                         f.building_.speedUpTime_ = f.building_.GetSpeedUpHour() * (60L * 60L * 1000L);
                         f.building_.speedUpLastTime_ = AppData.GetTimeMillis();
-                        apdat_.PlaySe(TYPE_RESEARCH_GROUP);
+                        apdat_.PlaySe(42);
                         Toast.Add(LT("<0>のスピードがアップ!!", f.building_.GetName()),
                                   Toast.COLOR_AQUA);
                         apdat_.AutoSave();
@@ -484,23 +481,23 @@ namespace form
                 else if (dialog_.type_ == TYPE_MEC_TRAINING_MEMBER && dialog_.result_ != -1)
                 {
                     // Slots holding -1 are empty. Each filled slot adds one trainee and one
-                    // training cost. The total is charged after Task.Start.
-                    int[] list = dialog_.list2_;
-                    LaboTask Task = building_.laboTask_;
-                    Task.Init(1, new DataPack());
+                    // training cost. The total is charged after task.Start.
+                    int[] trainees = dialog_.list2_;
+                    LaboTask task = building_.laboTask_;
+                    task.Init(1, new DataPack());
                     long cost = 0;
 
-                    for (int i = 0; i < list.Length; i++)
+                    for (int i = 0; i < trainees.Length; i++)
                     {
-                        if (list[i] != -1)
+                        if (trainees[i] != -1)
                         {
-                            Task.AddWorkTaskTraining(apdat_.characters_[list[i]]);
+                            task.AddWorkTaskTraining(apdat_.characters_[trainees[i]]);
                             cost += building_.GetTrainingCost();
                         }
                     }
-                    Task.Start();
+                    task.Start();
                     apdat_.SubMoney(cost, true);
-                    apdat_.PlaySe(TYPE_RESEARCH_GROUP);
+                    apdat_.PlaySe(42);
                     apdat_.AddPopupMessage(0, LT("ﾒｶﾆｯｸの教育を開始します"));
 
                     return Pop(1);
@@ -516,11 +513,11 @@ namespace form
                 {
                     if (dialog_.result_ == 1)
                     {
-                        apdat_.PlaySe(TYPE_EVOLUTION_GROUP);
+                        apdat_.PlaySe(227);
                         return Pop();
                     }
                 }
-                else if (dialog_.type_ == 1 &&
+                else if (dialog_.type_ == TYPE_DIALOG &&
                          dialog_.result_ == 0 &&
                          building_ != null &&
                          building_.Check(33554432))
@@ -546,7 +543,7 @@ namespace form
                             }
                         }
                     }
-                    apdat_.PlaySe(TYPE_RESEARCH_GROUP);
+                    apdat_.PlaySe(42);
                 }
                 // Any dialog not handled above is dropped without effect.
                 dialog_ = null;
@@ -563,19 +560,19 @@ namespace form
                     return true;
                 }
 
-                if (canvas_.CheckKeyRepeat(65536))
+                if (canvas_.CheckKeyRepeat(KeyCode.LEFT))
                 {
                     // Adding Length before the modulo keeps the index from going negative.
                     // Example: page 0 of 5 goes left to 4.
                     page_ = (((page_ - 1) + list1_.Length) % list1_.Length);
                 }
-                else if (canvas_.CheckKeyRepeat(262144))
+                else if (canvas_.CheckKeyRepeat(KeyCode.RIGHT))
                 {
                     page_ = (((page_ + 1) + list1_.Length) % list1_.Length);
                 }
                 chipModel_ = apdat_.chipModels_[list1_[page_]];
                 model = chipModel_;
-                if (canvas_.CheckKeyPulse(1048576))
+                if (canvas_.CheckKeyPulse(KeyCode.A))
                 {
                     if (arg1_ == 0)
                     {
@@ -611,11 +608,11 @@ namespace form
 
                 // Buildings flagged 0x800000 act only when linkedGate_ is set. All other buildings
                 // always act.
-                bool flag = this.building_ == null ||
+                bool canAct = this.building_ == null ||
                             !this.building_.Check(0x800000) ||
                             this.building_.linkedGate_;
 
-                if (canvas_.CheckKeyPulse(1048576))
+                if (canvas_.CheckKeyPulse(KeyCode.A))
                 {
                     // A building that is constructing or running a lab task can only be finished
                     // early. Construction takes priority for the price, as in the confirmation.
@@ -639,7 +636,7 @@ namespace form
                         return Push(dialog_);
                     }
 
-                    if (flag)
+                    if (canAct)
                     {
                         if (model.id_ == 204 &&
                             !building_.isUpgrade_)
@@ -671,35 +668,35 @@ namespace form
                         else if (model.id_ == 221 &&
                                  !building_.isUpgrade_)
                         {
-                            data.SponsorData going = building_.GetSponsor();
+                            data.SponsorData current = building_.GetSponsor();
                             apdat_.EndEvent(426);
-                            List<int> list = new List<int>();
-                            if (going != null)
+                            List<int> sponsorIds = new List<int>();
+                            if (current != null)
                             {
-                                list.Add(going.id_);
+                                sponsorIds.Add(current.id_);
                             }
-                            foreach (data.SponsorData lead in apdat_.sponsorData_)
+                            foreach (data.SponsorData sponsor in apdat_.sponsorData_)
                             {
                                 // The list holds the current sponsor first, then each other enabled
                                 // sponsor in state 1 whose office level this building meets.
-                                if (lead != null && lead != going && lead.CheckEnable() && lead.state_ == 1 && lead.officeLevel_ <= building_.level_)
+                                if (sponsor != null && sponsor != current && sponsor.CheckEnable() && sponsor.state_ == 1 && sponsor.officeLevel_ <= building_.level_)
                                 {
-                                    list.Add(lead.id_);
+                                    sponsorIds.Add(sponsor.id_);
                                 }
                             }
-                            if (list.Count == 0)
+                            if (sponsorIds.Count == 0)
                             {
                                 apdat_.ExecEvent(159, null, null);
                                 return true;
                             }
-                            if (going == null)
+                            if (current == null)
                             {
                                 // The event receives the number of available sponsors, as a
                                 // string.
-                                apdat_.ExecEvent(116, java.lang.JString.ValueOf(list.Count), null);
+                                apdat_.ExecEvent(116, java.lang.JString.ValueOf(sponsorIds.Count), null);
                             }
                             dialog_ = new SubForm(27);
-                            dialog_.list1_ = list.ToArray();
+                            dialog_.list1_ = sponsorIds.ToArray();
                             dialog_.building_ = building_;
                             return Push(dialog_);
                         }
@@ -769,8 +766,8 @@ namespace form
                         {
                             if (select_ == 0)
                             {
-                                List<Car> car = apdat_.GetParkingCarList(null);
-                                if (car.Count > 0)
+                                List<Car> cars = apdat_.GetParkingCarList(null);
+                                if (cars.Count > 0)
                                 {
                                     dialog_ = new SubForm(TYPE_PARKING_SELECT);
                                     dialog_.building_ = building_;
@@ -785,18 +782,18 @@ namespace form
                         }
                         else if (model.id_ == 241)
                         {
-                            List<Car> car = new List<Car>();
+                            List<Car> cars = new List<Car>();
                             for (int i = 0; i < apdat_.garage_.Count; i++)
                             {
                                 Car c = apdat_.garage_[i];
                                 if (c.state_ != 1)
                                 {
-                                    car.Add(c);
+                                    cars.Add(c);
                                 }
                             }
                             // The car choice is offered only when some garage car is not in state
                             // 1 and entry 9 has no winning record.
-                            if (car.Count > 0 &&
+                            if (cars.Count > 0 &&
                                 apdat_.entryData_[9].winningRecord_ == null)
                             {
                                 dialog_ = new SubForm(TYPE_PARKING_SELECT);
@@ -821,7 +818,7 @@ namespace form
                         }
                     }
                 }
-                else if (canvas_.CheckKeyPulse(33554432))
+                else if (canvas_.CheckKeyPulse(KeyCode.E))
                 {
                     // The second button either finishes a running upgrade with medals or asks to
                     // start the next level, within money and the model's level cap.
@@ -921,7 +918,7 @@ namespace form
             {
                 ScrollControl(ary1_.Size(), 5);
 
-                if (canvas_.CheckKeyPulse(1048576))
+                if (canvas_.CheckKeyPulse(KeyCode.A))
                 {
                     // ary1_ is indexed with select_ without a range check, so ScrollControl must
                     // keep select_ inside the list.
@@ -952,11 +949,11 @@ namespace form
                         car_.SetEquip(arg1_, p);
                         if (p != null)
                         {
-                      		apdat_.PlaySe(TYPE_RACE_MACHINE);
+                      		apdat_.PlaySe(228);
                       	}
                       	else
                       	{
-                        	apdat_.PlaySe(TYPE_MEMBERLIST);
+                        	apdat_.PlaySe(225);
                         }
                         AppData.Vibrator(10);
                         apdat_.ClearTouchGuide(16);
@@ -964,7 +961,7 @@ namespace form
 
                     return Pop();
                 }
-                else if (canvas_.CheckKeyPulse(33554432) && ary1_.ElementAt(select_) != null)
+                else if (canvas_.CheckKeyPulse(KeyCode.E) && ary1_.ElementAt(select_) != null)
                 {
                     DataPack data = (DataPack)ary1_.ElementAt(select_);
                     dialog_ = new SubForm(TYPE_COMPOSE_MATERIAL);
