@@ -173,8 +173,8 @@ namespace form
 
                 // The list may have shrunk. Clamping to Count-1 and then to 0 leaves select_ at 0
                 // when the list is empty.
-                select_ = main.AppData.ClampMax(select_, dataTable_[page_].List.Count - 1);
-                select_ = main.AppData.ClampMin(select_, 0);
+                select_ = AppData.ClampMax(select_, dataTable_[page_].List.Count - 1);
+                select_ = AppData.ClampMin(select_, 0);
                 // 6 is the number of rows visible at once, the same value ScrollControl receives
                 // below.
                 ScrollUpdate(dataTable_[page_].List.Count, 6);
@@ -194,49 +194,49 @@ namespace form
             {
                 frame2_ = ((frame2_ + 1) % 5);
             }
-            this.frame_++;
+            frame_++;
 
             // A swipe decision changes the page. It resets scroll and cursor to the top and is
             // cancelled at once, so it is handled only once.
-            if (this.swipeBox_ != null &&
-                this.swipeBox_.GetDecide() != -1)
+            if (swipeBox_ != null &&
+                swipeBox_.GetDecide() != -1)
             {
-                this.page_ = this.swipeBox_.GetDecide();
-                this.frame2_ = 1;
+                page_ = swipeBox_.GetDecide();
+                frame2_ = 1;
                 scrollValue_ = 0;
-                this.select_ = 0;
-                this.swipeBox_.CancelDecide();
+                select_ = 0;
+                swipeBox_.CancelDecide();
 
                 GameView.ClearMarker();
             }
 
             // content is null when the list is empty or select_ is out of range. All actions that
             // need an entry check for that null.
-            List<DataPack> contents = dataTable_[this.page_].List;
+            List<DataPack> contents = dataTable_[page_].List;
             DataPack content = null;
-            if (0 <= this.select_ &&
-                this.select_ < contents.Count)
+            if (0 <= select_ &&
+                select_ < contents.Count)
             {
-                content = contents[this.select_];
+                content = contents[select_];
             }
 
-            ScrollControl(dataTable_[this.page_].List.Count, 6);
+            ScrollControl(dataTable_[page_].List.Count, 6);
 
             if (canvas_.CheckKeyPulse(KeyCode.A) &&
                 content != null)
             {
                 // In evolution-select mode, confirming opens the evolution window on a copy of the
                 // whole page. page_ carries the starting index.
-                if (this.type_ == TYPE_EVOLUTION_SELECT)
+                if (type_ == TYPE_EVOLUTION_SELECT)
                 {
-                    this.dialog_ = new SubForm(TYPE_EVOLUTION_WINDOW);
-                    this.dialog_.data_ = content;
-                    this.dialog_.ary1_ = new Vector();
+                    dialog_ = new SubForm(TYPE_EVOLUTION_WINDOW);
+                    dialog_.data_ = content;
+                    dialog_.ary1_ = new Vector();
                     foreach (DataPack p in contents)
                     {
-                        this.dialog_.ary1_.Add(p);
+                        dialog_.ary1_.Add(p);
                     }
-                    this.dialog_.page_ = select_;
+                    dialog_.page_ = select_;
                     return Push(dialog_);
                 }
 
@@ -260,16 +260,16 @@ namespace form
                         }
                     }
 
-                    this.dialog_ = new SubForm(TYPE_PARTS_INFO);
-                    this.dialog_.ary1_ = parts;
-                    this.dialog_.page_ = page;
+                    dialog_ = new SubForm(TYPE_PARTS_INFO);
+                    dialog_.ary1_ = parts;
+                    dialog_.page_ = page;
                     return Push(dialog_);
                 }
             }
             else if (apdat_.IsPushSoftLabel(30))
             {
                 // Toggles between two display modes, 0 and 1.
-                this.mode_ = ((this.mode_ + 1) % 2);
+                mode_ = ((mode_ + 1) % 2);
             }
             else if (apdat_.IsPushSoftLabel(3))
             {
@@ -302,8 +302,8 @@ namespace form
                         {
                             return Push(LT("優勝済みのレースがありません"));
                         }
-                        this.dialog_ = new SubForm(TYPE_LVUP_RACE_LIST);
-                        this.dialog_.list1_ = entries.ToArray();
+                        dialog_ = new SubForm(TYPE_LVUP_RACE_LIST);
+                        dialog_.list1_ = entries.ToArray();
                         return Push(dialog_);
                     }
                     
@@ -608,9 +608,9 @@ namespace form
 
                 // Buildings flagged 0x800000 act only when linkedGate_ is set. All other buildings
                 // always act.
-                bool canAct = this.building_ == null ||
-                            !this.building_.Check(0x800000) ||
-                            this.building_.linkedGate_;
+                bool canAct = building_ == null ||
+                            !building_.Check(0x800000) ||
+                            building_.linkedGate_;
 
                 if (canvas_.CheckKeyPulse(KeyCode.A))
                 {
@@ -668,14 +668,14 @@ namespace form
                         else if (model.id_ == 221 &&
                                  !building_.isUpgrade_)
                         {
-                            data.SponsorData current = building_.GetSponsor();
+                            SponsorData current = building_.GetSponsor();
                             apdat_.EndEvent(426);
                             List<int> sponsorIds = new List<int>();
                             if (current != null)
                             {
                                 sponsorIds.Add(current.id_);
                             }
-                            foreach (data.SponsorData sponsor in apdat_.sponsorData_)
+                            foreach (SponsorData sponsor in apdat_.sponsorData_)
                             {
                                 // The list holds the current sponsor first, then each other enabled
                                 // sponsor in state 1 whose office level this building meets.
@@ -693,7 +693,7 @@ namespace form
                             {
                                 // The event receives the number of available sponsors, as a
                                 // string.
-                                apdat_.ExecEvent(116, java.lang.JString.ValueOf(sponsorIds.Count), null);
+                                apdat_.ExecEvent(116, JString.ValueOf(sponsorIds.Count), null);
                             }
                             dialog_ = new SubForm(27);
                             dialog_.list1_ = sponsorIds.ToArray();
@@ -804,12 +804,12 @@ namespace form
                         else if (model.id_ == 351 ||
                                  model.id_ == 352)
                         {
-                            apdat_.OpenCollaboWeb(main.AppData.Collabos.Funya);
+                            apdat_.OpenCollaboWeb(AppData.Collabos.Funya);
                         }
                         else if (model.id_ == 353 ||
                                  model.id_ == 354)
                         {
-                            apdat_.OpenCollaboWeb(main.AppData.Collabos.Gumball);
+                            apdat_.OpenCollaboWeb(AppData.Collabos.Gumball);
                         }
                         else
                         {
