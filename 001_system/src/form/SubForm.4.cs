@@ -50,7 +50,7 @@ namespace form
                 else if (item == 3)
                 {
                     string url = "http://game-guide.example/" + (AppData.GetPlatform() == 2 ? "android" : "iphone");
-                    string langCode = bririlin.unity.util.Language.GetLanguageCode().ToLower();
+                    string langCode = Language.GetLanguageCode().ToLower();
                     if (langCode == null || langCode.Length <= 0 || langCode.StartsWith("ja"))
                     {
                         url += ("/howto/howto_gm" + Config.PID);
@@ -472,7 +472,7 @@ namespace form
                     {
                         if (list1_[select_] != -1)
                         {
-                            data.TrainingData training = apdat_.trainingData_[list1_[select_]];
+                            TrainingData training = apdat_.trainingData_[list1_[select_]];
                             if (!apdat_.CheckMoney(training.GetCost(chara_)))
                             {
                                 return Push(LT("お金が足りません"), 0, training.GetCost(chara_));
@@ -538,7 +538,7 @@ namespace form
                                 {
                                     per = per * 150 / 100;
                                 }
-                                if (main.Util.Random(100) < per)
+                                if (Util.Random(100) < per)
                                 {
                                     bigBonus = true;
                                 }
@@ -550,9 +550,9 @@ namespace form
                             }
                             if (chara_.useAuraType_ != 0)
                             {
-                                game.Group group = apdat_.groups_[chara_.GetGroup()];
-                                System.Collections.Generic.List<data.Character> list = new System.Collections.Generic.List<data.Character>();
-                                foreach (data.Character member in group.GetMembers())
+                                Group group = apdat_.groups_[chara_.GetGroup()];
+                                System.Collections.Generic.List<Character> list = new System.Collections.Generic.List<Character>();
+                                foreach (Character member in group.GetMembers())
                                 {
                                     if (member != chara_)
                                     {
@@ -577,7 +577,7 @@ namespace form
                                     {
                                         level = 0;
                                     }
-                                    value3_ = value3_ * data.Character.AURAPARAM[level][2] / 100;
+                                    value3_ = value3_ * Character.AURAPARAM[level][2] / 100;
                                 }
                             }
                             value2_ = 0;
@@ -609,7 +609,7 @@ namespace form
                             {
                                 continue;
                             }
-                            data.TrainingData td = apdat_.trainingData_[list1_[i]];
+                            TrainingData td = apdat_.trainingData_[list1_[i]];
                             td.new_ = false;
                         }
                         return Pop();
@@ -681,7 +681,7 @@ namespace form
                     }
                     else
                     {
-                        data.TrainingData training = apdat_.trainingData_[list1_[select_]];
+                        TrainingData training = apdat_.trainingData_[list1_[select_]];
                         if (value2_ > 0 || training.cost_ < 0)
                         {
                             apdat_.PlaySe(7);
