@@ -551,15 +551,15 @@ namespace form
                             if (chara_.useAuraType_ != 0)
                             {
                                 Group group = apdat_.groups_[chara_.GetGroup()];
-                                System.Collections.Generic.List<Character> list = new System.Collections.Generic.List<Character>();
+                                System.Collections.Generic.List<Character> others = new System.Collections.Generic.List<Character>();
                                 foreach (Character member in group.GetMembers())
                                 {
                                     if (member != chara_)
                                     {
-                                        list.Add(member);
+                                        others.Add(member);
                                     }
                                 }
-                                trainingCheer_ = apdat_.SetPutSkillTrigger(group, list.ToArray(), new int[] { 114 });
+                                trainingCheer_ = apdat_.SetPutSkillTrigger(group, others.ToArray(), new int[] { 114 });
                                 if (trainingCheer_ != null)
                                 {
                                     bigBonus = false;

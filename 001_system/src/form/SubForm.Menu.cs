@@ -9,12 +9,6 @@ namespace form
 		// The system and office menus are the sub-menus the main menu opens as 4 and 6.
 		public const int TYPE_SYSTEM_MENU = 4;
 		public const int TYPE_OFFICE_MENU = 6;
-		/// <summary>Frame of the training result after which decide ends it.</summary>
-		private const int TYPE_GETITEM = 15;
-		private const int TYPE_TUNEUPD_PARTS = 20;
-		/// <summary>Save slots: the paid trainings taken, and the races entered.</summary>
-		private const int TYPE_TUNE_MACHINE = 34;
-		private const int TYPE_ENTRY_RACE = 35;
 		public const int TYPE_STATUS_HINT = 233;
 		public const int TYPE_BUILD_LIST = 234;
 		public const int TYPE_GARAGE_LIST = 235;
@@ -179,13 +173,13 @@ namespace form
 		/// <summary>Training, the repair of a car, or an item used on the team's first member.</summary>
 		private bool TYPE_TALENT_MENU_Update()
 		{
-			int[] va = FrameMenu();
-			if (va != null) {
-				if (va[0] == 6) {
+			int[] chosen = FrameMenu();
+			if (chosen != null) {
+				if (chosen[0] == 6) {
 					Push(new SubForm(TYPE_TRAINING));
-				} else if (va[0] == 7) {
+				} else if (chosen[0] == 7) {
 					Push(new SubForm(TYPE_REPAIR_CAR));
-				} else if (va[0] == 8) {
+				} else if (chosen[0] == 8) {
 					SubForm f = new SubForm(TYPE_USE_CHARA_TOOL);
 					foreach (game.Group group in apdat_.groups_) {
 						if (f.chara_ == null && group.GetMemberNum() > 0) {
