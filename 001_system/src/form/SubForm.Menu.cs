@@ -3,7 +3,7 @@ using bririlin.unity.ui;
 
 namespace form
 {
-	/// <summary>The menus, training and car repair (their Update is in SubForm.4.cs), the garage and research: rows, dispatch and drawing.</summary>
+	/// <summary>The menus, training and car repair (their Update is in SubForm.MenuUpdate.cs), the garage and research: rows, dispatch and drawing.</summary>
 	public partial class SubForm
 	{
 		// The system and office menus are the sub-menus the main menu opens as 4 and 6.
