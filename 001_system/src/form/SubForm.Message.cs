@@ -35,8 +35,8 @@ namespace form
 		/// <summary>An event script "speaker&amp;words": the speaker is a character index.</summary>
 		public static SubForm MakeEvent(string script, string p2)
 		{
-			string[] s = script.Split('&', 2);
-			return MakeTalkForm(int.Parse(s[0]), s[1], p2);
+			string[] parts = script.Split('&', 2);
+			return MakeTalkForm(int.Parse(parts[0]), parts[1], p2);
 		}
 
 		/// <summary>Whether the screen is still open.</summary>
