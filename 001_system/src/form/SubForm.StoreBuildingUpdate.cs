@@ -56,7 +56,7 @@ namespace form
                     // because the child dialog may have used some up.
                     for (int i = dt.List.Count - 1; i >= 0; i--)
                     {
-                        if (dt.List[i].type_ == 4)
+                        if (dt.List[i].type_ == DataPack.TYPE_ITEM)
                         {
                             dt.List[i].num_ = dt.List[i].Get<ItemData>().GetStock();
                         }
@@ -108,7 +108,7 @@ namespace form
                     // info screen.
                     foreach (DataPack dp in store_.stock_)
                     {
-                        if (dp != null && dp.type_ == 1)
+                        if (dp != null && dp.type_ == DataPack.TYPE_PARTS)
                         {
                             held.Add(dp.Get<Parts>());
                         }
@@ -243,13 +243,13 @@ namespace form
                 // For parts, the info dialog pages through the parts on this page only. page is
                 // the chosen part's index among those parts, not its index in contents. Example:
                 // contents [item, part A, part B], cursor on B gives page 1.
-                if (content.type_ == 1)
+                if (content.type_ == DataPack.TYPE_PARTS)
                 {
                     int page = 0;
                     Vector parts = new Vector();
                     foreach (DataPack p in contents)
                     {
-                        if (p.type_ != 1)
+                        if (p.type_ != DataPack.TYPE_PARTS)
                         {
                             continue;
                         }
@@ -277,7 +277,7 @@ namespace form
             }
             else if (canvas_.CheckKeyPulse(KeyCode.E) &&
                      content != null &&
-                     content.type_ == 4)
+                     content.type_ == DataPack.TYPE_ITEM)
             {
                 ItemData item = content.Get<ItemData>();
 
