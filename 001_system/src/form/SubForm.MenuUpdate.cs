@@ -749,12 +749,12 @@ namespace form
                     }
                 }
                 group.repair_ = car;
-                if (group.mecWork_ == 3)
+                if (group.mecWork_ == Group.MEC_REPAIR)
                 {
                     group.mecTime_ = 0;
                 }
                 group.SetCar(car);
-                group.SetMechanicWork(3, 0, true);
+                group.SetMechanicWork(Group.MEC_REPAIR, 0, true);
                 apdat_.ResetRoomObjects(group.id_);
                 result_ = 0;
                 apdat_.RemovePopupMessages(100);

@@ -520,7 +520,7 @@ namespace form
                 else if (dialog_.type_ == TYPE_DIALOG &&
                          dialog_.result_ == 0 &&
                          building_ != null &&
-                         building_.Check(33554432))
+                         building_.Check(Building.FLAG_POWERUP_LABO))
                 {
                     if (select2_ == 0)
                     {
@@ -705,7 +705,7 @@ namespace form
                         {
                             building_.Crop();
                         }
-                        else if (model.Check(33554432) &&
+                        else if (model.Check(Building.FLAG_POWERUP_LABO) &&
                                  !building_.isUpgrade_)
                         {
                             int cost = 0;
