@@ -118,7 +118,7 @@ namespace form
 		public int[] eventIds_;
 		public ResourceManager[] resEvents_;
 		public List<int[]> ropeShines_ = new List<int[]>();
-		public int[][] GetGroupAssignInfo_tmp;
+		public int[][] groupAssignCounts_;
 		public Image[][] imgCircuits_;
 		public TextLayout textLay_;
 		public game.DataPack data_;

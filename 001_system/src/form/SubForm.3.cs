@@ -26,33 +26,33 @@ namespace form
             float outlineWidth = bririlin.unity.ui.Graphics.GetOutlineWidth();
             bririlin.unity.ui.Graphics.SetOutlineWidth(.5f);
             int windowWidth = 224;
-            int windowHeight = TYPE_BUILD_INFO;
-            int x = TYPE_PARTS_INFO - windowWidth / 2;
+            int windowHeight = 110;
+            int x = 120 - windowWidth / 2;
             int top = y;
-            int bannerX = x + TYPE_RESEARCH_GROUP;
+            int bannerX = x + 42;
             int bannerY = top + windowHeight - 0xf;
-            int textX = x + TYPE_BUILD;
+            int textX = x + 90;
             int textY = top + 20 - 2;
             int size = 20;
 
             if (pack.type_ == 17)
             {
-                data.LimitedLotteryData lim_data = pack.Get<data.LimitedLotteryData>();
-                lim_data.read_ = true;
+                data.LimitedLotteryData lottery = pack.Get<data.LimitedLotteryData>();
+                lottery.read_ = true;
                 string names = string.Empty;
                 var service = system.BririlinService.GetInstance();
-                bool output = service.GetUserIdInt() % 2 == 0;
+                bool showMovie = service.GetUserIdInt() % 2 == 0;
 
-                if (main.AppData.GetTimeMillis() - lim_data.startDate_ >= 3 * 24 * 3600 * 1000L)
+                if (main.AppData.GetTimeMillis() - lottery.startDate_ >= 3 * 24 * 3600 * 1000L)
                 {
-                    output = true;
+                    showMovie = true;
                 }
 
-                if (lim_data.banner_[0].type_ == 0 && (int) lim_data.banner_[0].contents_ == TYPE_GARAGE && this.movieWait_ <= 0 && output)
+                if (lottery.banner_[0].type_ == 0 && lottery.banner_[0].contents_ == 52 && this.movieWait_ <= 0 && showMovie)
                 {
-                    this.apdat_.resGame_.DrawSeb(g, x, top, TYPE_SPONSOR_REWARDS, 2);
-                    data.CarData carData_ = this.apdat_.carData_[(int) lim_data.banner_[0].contents_];
-                    names = carData_.GetName(0);
+                    this.apdat_.resGame_.DrawSeb(g, x, top, 83, 2);
+                    data.CarData carData = this.apdat_.carData_[lottery.banner_[0].contents_];
+                    names = carData.GetName(0);
 
                     if (this.movie_ == null)
                     {
@@ -66,30 +66,30 @@ namespace form
                         this.movieWait_ = 1;
                     }
 
-                    if (!carData_.acquired_)
+                    if (!carData.acquired_)
                     {
-                        this.apdat_.DrawNew(g, x + 18, top + TYPE_LEVELUP_MACHINE_PARTS, 2, 1.005f);
+                        this.apdat_.DrawNew(g, x + 18, top + 12, 2, 1.005f);
                     }
                 }
                 else
                 {
-                    if (lim_data.banner_[0].type_ == 0 && (int) lim_data.banner_[0].contents_ == TYPE_GARAGE)
+                    if (lottery.banner_[0].type_ == 0 && lottery.banner_[0].contents_ == 52)
                     {
-                        this.movieWait_ = (this.movieWait_ + 1) % TYPE_PARTS_INFO;
+                        this.movieWait_ = (this.movieWait_ + 1) % 120;
                     }
 
-                    int sebFrame = (lim_data.banner_[0].type_ == 3) ? 1 : 0;
-                    this.apdat_.resGame_.DrawSeb(g, x, top, TYPE_SPONSOR_REWARDS, sebFrame);
+                    int sebFrame = (lottery.banner_[0].type_ == 3) ? 1 : 0;
+                    this.apdat_.resGame_.DrawSeb(g, x, top, 83, sebFrame);
                     int balloonX = bannerX;
-                    int balloonY = bannerY - TYPE_MEMBER_MENU;
+                    int balloonY = bannerY - 45;
 
-                    for (int m = 0; m < lim_data.banner_.Length; m++)
+                    for (int m = 0; m < lottery.banner_.Length; m++)
                     {
-                        data.LimitedLotteryData.Banner banner = lim_data.banner_[m];
+                        data.LimitedLotteryData.Banner banner = lottery.banner_[m];
 
                         if (banner.type_ == 0)
                         {
-                            data.CarData car = this.apdat_.carData_[(int) banner.contents_];
+                            data.CarData car = this.apdat_.carData_[banner.contents_];
                             game.paint.PaintChara chara = new game.paint.PaintChara();
 
                             if (banner.chara_ != -1)
@@ -121,7 +121,7 @@ namespace form
                         }
                         else if (banner.type_ == 3)
                         {
-                            data.ItemData itemData = this.apdat_.itemData_[(int) banner.contents_];
+                            data.ItemData itemData = this.apdat_.itemData_[banner.contents_];
                             data.ChipModel chipModel = null;
 
                             if (itemData.category_ == 12)
@@ -182,18 +182,18 @@ namespace form
                         }
                         else if (banner.type_ == 2)
                         {
-                            bririlin.unity.ui.Balloon balloon = new bririlin.unity.ui.Balloon(lim_data.fukidashi_, -15972869);
+                            bririlin.unity.ui.Balloon balloon = new bririlin.unity.ui.Balloon(lottery.fukidashi_, -15972869);
                             balloon.Scale = banner.scale_ / 100f;
                             balloon.Draw(g, balloonX + banner.x_, balloonY + banner.y_);
                         }
                     }
 
-                    if (lim_data.max_ != -1)
+                    if (lottery.max_ != -1)
                     {
-                        if (lim_data.banner_[0].type_ == 3)
+                        if (lottery.banner_[0].type_ == 3)
                         {
-                            data.ItemData limitedItem = this.apdat_.itemData_[(int) lim_data.banner_[0].contents_];
-                            int remaining = lim_data.max_ - limitedItem.stock_;
+                            data.ItemData limitedItem = this.apdat_.itemData_[lottery.banner_[0].contents_];
+                            int remaining = lottery.max_ - limitedItem.stock_;
                             bririlin.unity.ui.Balloon stockBalloon;
 
                             if (remaining > 0)
@@ -212,14 +212,14 @@ namespace form
 
                 string text = MyFormBase.LT("あの<0>が<br>期間限定で登場!!");
 
-                if (lim_data.banner_[0].type_ == 3)
+                if (lottery.banner_[0].type_ == 3)
                 {
                     text = MyFormBase.LT("<0>が<br>お宝くじに登場!!");
                 }
 
-                if (lim_data.text_.Length > 0)
+                if (lottery.text_.Length > 0)
                 {
-                    text = lim_data.text_;
+                    text = lottery.text_;
                 }
 
                 string[] lines = bririlin.unity.util.StringUtil.Split(text, "<br>");
@@ -229,10 +229,10 @@ namespace form
                     string line = MyFormBase.LT(lines[0], names);
                     g.PushFont(0x10);
                     int spacing = size - 16;
-                    int layoutWidth = TYPE_LOGIN_BONUS;
-                    int layoutHeight = TYPE_TALENT_MENU;
-                    bririlin.unity.ui.TextLayout.Draw(g, line, textX + 2, textY - 5 + 1, (float) layoutWidth, (float) layoutHeight, bririlin.unity.ui.Graphics.GetColorOfRGB(0, 0, 0), spacing, 0x20);
-                    bririlin.unity.ui.TextLayout.Draw(g, line, textX + 2, textY - 5, (float) layoutWidth, (float) layoutHeight, bririlin.unity.ui.Graphics.GetColorOfRGB(0xe6, 0, 0x12), spacing, 0x20);
+                    int layoutWidth = 125;
+                    int layoutHeight = 40;
+                    bririlin.unity.ui.TextLayout.Draw(g, line, textX + 2, textY - 5 + 1, layoutWidth, layoutHeight, bririlin.unity.ui.Graphics.GetColorOfRGB(0, 0, 0), spacing, 0x20);
+                    bririlin.unity.ui.TextLayout.Draw(g, line, textX + 2, textY - 5, layoutWidth, layoutHeight, bririlin.unity.ui.Graphics.GetColorOfRGB(0xe6, 0, 0x12), spacing, 0x20);
                     g.PopFont();
                 }
                 else
@@ -267,17 +267,17 @@ namespace form
                     g.PopFont();
                 }
 
-                int[] calendar = this.apdat_.GetCalendar(lim_data.lastDate_, false);
+                int[] calendar = this.apdat_.GetCalendar(lottery.lastDate_, false);
                 g.PushFont(9);
                 g.SetColor(0, 0, 0);
                 g.DrawStringBold(MyFormBase.LT("抽選期間:<0>年<1>月<2>日まで", calendar[0] + "\t" + calendar[1] + "\t" + calendar[2]), textX + 5, top + windowHeight - 20, bririlin.unity.ui.Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
                 g.PopFont();
-                surface.GameView.AddTouch(g, TYPE_SCRAP, x, top, windowWidth, windowHeight, lim_data.id_, bririlin.unity.surface.TouchOption.Create(0x800));
+                surface.GameView.AddTouch(g, 54, x, top, windowWidth, windowHeight, lottery.id_, bririlin.unity.surface.TouchOption.Create(0x800));
             }
             else if (pack.type_ == 4)
             {
                 data.ItemData saleItem = pack.Get<data.ItemData>();
-                this.apdat_.resGame_.DrawSeb(g, x, top, TYPE_SPONSOR_REWARDS, 1);
+                this.apdat_.resGame_.DrawSeb(g, x, top, 83, 1);
 
                 if (saleItem.id_ == 0x67)
                 {
@@ -296,35 +296,35 @@ namespace form
                     g.DrawString(title, textX + 2, textY + 2);
                     g.DrawString(subtitle, textX + 2, textY + size + 2);
                     g.SetColor(0xe6, 0, 0x12);
-                    g.DrawStringBold(title, textX, textY, bririlin.unity.ui.Graphics.GetColorOfRGB(250, 0xf5, TYPE_OWNER_INFO));
-                    g.DrawStringBold(subtitle, textX, textY + size, bririlin.unity.ui.Graphics.GetColorOfRGB(250, 0xf5, TYPE_OWNER_INFO));
+                    g.DrawStringBold(title, textX, textY, bririlin.unity.ui.Graphics.GetColorOfRGB(250, 0xf5, 100));
+                    g.DrawStringBold(subtitle, textX, textY + size, bririlin.unity.ui.Graphics.GetColorOfRGB(250, 0xf5, 100));
                     g.PopFont();
                     g.PushFont(8);
                     g.SetColor(0, 0, 0);
-                    g.DrawStringBold(MyFormBase.LT("※買うとカイロ社が立派になる"), (x + windowWidth) - 8, (top + windowHeight) - 5, bririlin.unity.ui.Graphics.GetColorOfRGB(0xff, 0xff, 0xff), TYPE_DEVELOPED_PARTS);
+                    g.DrawStringBold(MyFormBase.LT("※買うとカイロ社が立派になる"), (x + windowWidth) - 8, (top + windowHeight) - 5, bririlin.unity.ui.Graphics.GetColorOfRGB(0xff, 0xff, 0xff), 68);
                     g.PopFont();
                 }
                 else
                 {
-                    this.apdat_.resGame_.DrawSeb(g, x + 0x16, top + 0x11, TYPE_RIVALRACE_ENTRY);
-                    this.apdat_.resGame_.DrawSeb(g, x + 0x66, top + 10, TYPE_RIVALRACE_RESULT);
+                    this.apdat_.resGame_.DrawSeb(g, x + 0x16, top + 0x11, 81);
+                    this.apdat_.resGame_.DrawSeb(g, x + 0x66, top + 10, 82);
 
                     if (MyFormBase.Jp())
                     {
                         g.PushMatrix(bririlin.unity.ui.Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f));
-                        this.apdat_.resGame_.DrawSeb(g, x + TYPE_TRAINING, top + 0x13, TYPE_LICENSE_ACQUIRE);
+                        this.apdat_.resGame_.DrawSeb(g, x + 46, top + 0x13, 148);
                         g.PopMatrix();
                     }
                     else
                     {
                         g.PushFont(0x12);
-                        int labelX = x + TYPE_GROUPINFO;
+                        int labelX = x + 172;
                         int labelY = top - 2;
                         string limitedText = MyFormBase.LT("限定１個！");
-                        g.SetColor(TYPE_MATCH_GIFT, TYPE_MATCH_GIFT, TYPE_MATCH_GIFT);
+                        g.SetColor(64, 64, 64);
                         g.DrawText(limitedText, labelX - 50, labelY + 2, 100f, 2);
-                        g.SetColor(0xff, 0xff, TYPE_RIVALRACE_RESULT);
-                        g.DrawTextBold(limitedText, labelX - 50, labelY, 100f, bririlin.unity.ui.Graphics.GetColorOfRGB(TYPE_BUILD_INFO, 8, 8), 2);
+                        g.SetColor(0xff, 0xff, 82);
+                        g.DrawTextBold(limitedText, labelX - 50, labelY, 100f, bririlin.unity.ui.Graphics.GetColorOfRGB(110, 8, 8), 2);
                         g.PopFont();
                     }
 
@@ -347,38 +347,38 @@ namespace form
                     {
                         string valueText = MyFormBase.LT(string.Empty, (long) value);
                         string discountText = MyFormBase.LT("８割引!!");
-                        textX = (x + windowWidth) - TYPE_ENTRY_MENU;
-                        textY = top + TYPE_TRAINING;
+                        textX = (x + windowWidth) - 62;
+                        textY = top + 46;
                         g.PushFont(14);
-                        g.SetColor(TYPE_LICENSE_ACQUIRE, TYPE_RIVALRACE_ENTRY, TYPE_OWNER_INFO);
+                        g.SetColor(148, 81, 100);
                         g.DrawString(valueText, textX + 2, textY + 2, 2);
                         g.SetColor(0, 0, 0);
                         g.DrawStringBold(valueText, textX, textY, bririlin.unity.ui.Graphics.GetColorOfRGB(0xf5, 0xf5, 0xf5), 2);
                         g.PopFont();
-                        textY = top + TYPE_SALE_CAR;
-                        this.apdat_.DrawMedal(g, textX - TYPE_DUMMY5, textY - 5, 0.9f);
+                        textY = top + 150;
+                        this.apdat_.DrawMedal(g, textX - 28, textY - 5, 0.9f);
                         g.PushFont(0x16);
                         g.SetColor(0, 0, 0);
                         g.DrawString(discountText, textX + 2, textY + 2, 2);
                         g.SetColor(0xe6, 0, 0x12);
-                        g.DrawStringBold(discountText, textX, textY, bririlin.unity.ui.Graphics.GetColorOfRGB(250, 0xf5, TYPE_OWNER_INFO), 2);
+                        g.DrawStringBold(discountText, textX, textY, bririlin.unity.ui.Graphics.GetColorOfRGB(250, 0xf5, 100), 2);
                         g.PopFont();
                     }
                     else
                     {
                         string giftValueText = MyFormBase.LT(string.Empty, (long) value);
-                        textX = (x + windowWidth) - TYPE_ENTRY_MENU - TYPE_SALE_CAR;
-                        textY = (top + TYPE_TRAINING) + 2;
+                        textX = (x + windowWidth) - 62 - 150;
+                        textY = (top + 46) + 2;
                         int giftTextX = textX + 20;
                         int width = (view_.GetGameWidth() - 15) - giftTextX;
                         this.apdat_.DrawMedal(g, textX, textY - 1, 0.5f);
                         g.PushFont(14);
-                        g.SetColor(TYPE_LICENSE_ACQUIRE, TYPE_RIVALRACE_ENTRY, TYPE_OWNER_INFO);
-                        g.DrawText(giftValueText, giftTextX + 2, textY + 2, (float) width, 0);
+                        g.SetColor(148, 81, 100);
+                        g.DrawText(giftValueText, giftTextX + 2, textY + 2, width, 0);
                         g.SetColor(0, 0, 0);
-                        g.DrawTextBold(giftValueText, giftTextX, textY, (float) width, bririlin.unity.ui.Graphics.GetColorOfRGB(0xf5, 0xf5, 0xf5), 0);
+                        g.DrawTextBold(giftValueText, giftTextX, textY, width, bririlin.unity.ui.Graphics.GetColorOfRGB(0xf5, 0xf5, 0xf5), 0);
                         g.PopFont();
-                        textY = (top + TYPE_SALE_CAR) + 4;
+                        textY = (top + 150) + 4;
 
                         for (int n = 0; n < billingGift.Length; n++)
                         {
@@ -396,10 +396,10 @@ namespace form
                                 }
 
                                 g.PushFont(14);
-                                g.SetColor(TYPE_LICENSE_ACQUIRE, TYPE_RIVALRACE_ENTRY, TYPE_OWNER_INFO);
-                                g.DrawText(giftName, giftTextX + 2, textY + 2, (float) width, 0);
+                                g.SetColor(148, 81, 100);
+                                g.DrawText(giftName, giftTextX + 2, textY + 2, width, 0);
                                 g.SetColor(0, 0, 0);
-                                g.DrawTextBold(giftName, giftTextX, textY, (float) width, bririlin.unity.ui.Graphics.GetColorOfRGB(0xf5, 0xf5, 0xf5), 0);
+                                g.DrawTextBold(giftName, giftTextX, textY, width, bririlin.unity.ui.Graphics.GetColorOfRGB(0xf5, 0xf5, 0xf5), 0);
                                 g.PopFont();
                                 textY += 0x10;
                             }
@@ -407,7 +407,7 @@ namespace form
                     }
                 }
 
-                surface.GameView.AddTouch(g, TYPE_MEMBER, x, top, windowWidth, windowHeight, saleItem.id_, bririlin.unity.surface.TouchOption.Create(0x800));
+                surface.GameView.AddTouch(g, 53, x, top, windowWidth, windowHeight, saleItem.id_, bririlin.unity.surface.TouchOption.Create(0x800));
             }
             else if (pack.type_ == 6)
             {
@@ -417,7 +417,7 @@ namespace form
                     this.apdat_.resLottery_.Load(bririlin.unity.io.RecordStore.ReadRecord(1, 0x18), 3);
                 }
 
-                this.apdat_.resGame_.DrawSeb(g, x, top, TYPE_SPONSOR_REWARDS, 1);
+                this.apdat_.resGame_.DrawSeb(g, x, top, 83, 1);
                 data.PartsData goldParts = null;
 
                 foreach (data.PartsData parts in this.apdat_.partsData_)
@@ -462,7 +462,7 @@ namespace form
                         int shineX = shine[2];
                         int shineY = shine[3] - shine[4];
                         float scale = main.Util.Easing2(0f, 1f, 8f, time, 40f);
-                        int alpha = main.Util.Easing2(0, 0xff, 8, time, TYPE_TRAINING);
+                        int alpha = main.Util.Easing2(0, 0xff, 8, time, 46);
                         g.PushMatrix(bririlin.unity.ui.Matrix.Scale(scale, scale, 0f, 0f));
                         g.SetRenderMode(1, alpha, 0xff);
                         this.apdat_.resLottery_.DrawSeb(g, shineX, shineY, 6, 0);
@@ -471,14 +471,14 @@ namespace form
                     }
                 }
 
-                g.SetRenderMode(1, TYPE_MATCHRACE_RESULT, TYPE_MATCHRACE_ENTRY);
-                this.apdat_.resLottery_.DrawSeb(g, x + TYPE_SALE_CAR, top + TYPE_SPONSOR_PAY, 11);
+                g.SetRenderMode(1, 128, 200);
+                this.apdat_.resLottery_.DrawSeb(g, x + 150, top + 33, 11);
                 g.SetRenderMode();
-                this.apdat_.resLottery_.DrawSeb(g, x + TYPE_SALE_CAR, top + TYPE_SPONSOR_PAY, 14, 2);
-                this.apdat_.DrawParts(g, x + TYPE_SALE_CAR, (top + TYPE_SPONSOR_PAY) - 6, goldParts, 0, TYPE_RIVALRACE_RESULT, this.apdat_.GetDrawParts(false, false, true, false, true), true, false, -1);
-                this.apdat_.resGame_.DrawSeb(g, x + 0x66, top + 10, TYPE_RIVALRACE_RESULT);
+                this.apdat_.resLottery_.DrawSeb(g, x + 150, top + 33, 14, 2);
+                this.apdat_.DrawParts(g, x + 150, (top + 33) - 6, goldParts, 0, 82, this.apdat_.GetDrawParts(false, false, true, false, true), true, false, -1);
+                this.apdat_.resGame_.DrawSeb(g, x + 0x66, top + 10, 82);
                 g.PushMatrix(bririlin.unity.ui.Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f));
-                this.apdat_.resLottery_.DrawSebAnchor(g, (x + windowWidth) - TYPE_SPONSOR_PAY, top + 5, 0x18, 2, 2);
+                this.apdat_.resLottery_.DrawSebAnchor(g, (x + windowWidth) - 33, top + 5, 0x18, 2, 2);
                 g.PopMatrix();
                 textX += 20;
                 textY += 20;
@@ -524,7 +524,7 @@ namespace form
                     g.PopFont();
                 }
 
-                surface.GameView.AddTouch(g, TYPE_SCRAP, x, top, windowWidth, windowHeight, 0x3e8, bririlin.unity.surface.TouchOption.Create(0x800));
+                surface.GameView.AddTouch(g, 54, x, top, windowWidth, windowHeight, 0x3e8, bririlin.unity.surface.TouchOption.Create(0x800));
             }
 
             if (dataList != null)
@@ -533,8 +533,8 @@ namespace form
 
                 if (index != -1 && dataList.Count > 1)
                 {
-                    surface.GameView.AddTouch(g, 0x18, ((x - 10) + 10) - (((loopCounter_ % 20) / 5)), top + TYPE_TRAINING, apdat_.resCom_.seb[5], 3, 0x1a);
-                    surface.GameView.AddTouch(g, 0x19, (x + 10) + windowWidth - 14 + (((loopCounter_ % 20) / 5)), top + TYPE_TRAINING, apdat_.resCom_.seb[5], 1, 0x1b);
+                    surface.GameView.AddTouch(g, 0x18, ((x - 10) + 10) - (((loopCounter_ % 20) / 5)), top + 46, apdat_.resCom_.seb[5], 3, 0x1a);
+                    surface.GameView.AddTouch(g, 0x19, (x + 10) + windowWidth - 14 + (((loopCounter_ % 20) / 5)), top + 46, apdat_.resCom_.seb[5], 1, 0x1b);
                 }
             }
 
@@ -566,23 +566,23 @@ namespace form
 
         private void DrawTable(bririlin.unity.ui.Graphics g, int x, int y, int row, int column, int[] widths, int[] columnColors)
         {
-            this.DrawTable(g, x, y, row, column, widths, columnColors, bririlin.unity.ui.Graphics.GetColorOfRGB(250, 220, TYPE_EVOLUTION_WINDOW));
+            this.DrawTable(g, x, y, row, column, widths, columnColors, bririlin.unity.ui.Graphics.GetColorOfRGB(250, 220, 180));
         }
 
         private int[][] GetGroupAssignInfo()
         {
-            if (this.GetGroupAssignInfo_tmp == null)
+            if (this.groupAssignCounts_ == null)
             {
-                this.GetGroupAssignInfo_tmp = new int[apdat_.groups_.Length][] ;
+                this.groupAssignCounts_ = new int[apdat_.groups_.Length][] ;
 
-                for (int i = 0; i < this.GetGroupAssignInfo_tmp.Length; i++)
+                for (int i = 0; i < this.groupAssignCounts_.Length; i++)
                 {
-                    this.GetGroupAssignInfo_tmp[i] = new int[2];
+                    this.groupAssignCounts_[i] = new int[2];
                 }
             }
 
-            main.Util.ArrayInit(this.GetGroupAssignInfo_tmp, 0);
-            int[][] counts = this.GetGroupAssignInfo_tmp;
+            main.Util.ArrayInit(this.groupAssignCounts_, 0);
+            int[][] counts = this.groupAssignCounts_;
 
             for (int j = 0; j < list2_.Length; j++)
             {
@@ -615,21 +615,21 @@ namespace form
 
         private void TYPE_MARKET_RIREKI_Init()
         {
-            system.coin.MyCoin service = system.coin.MyCoin.GetInstance();
+            system.coin.MyCoin coin = system.coin.MyCoin.GetInstance();
             system.billing.MyBilling billing = system.billing.MyBilling.GetInstance();
-            System.Collections.Generic.List<system.coin.ui.CoinSet> coinList = service.GetCoinList();
+            System.Collections.Generic.List<system.coin.ui.CoinSet> coinList = coin.GetCoinList();
             ary1_ = new java.util.Vector();
 
             for (int i = 0; i < coinList.Count; i++)
             {
                 system.coin.ui.CoinSet set = coinList[i];
 
-                if ((int) set.ItemId == -1)
+                if (set.ItemId == -1)
                 {
                     continue;
                 }
 
-                system.billing.ui.BillingItem item = billing.GetItem((int) set.ItemId);
+                system.billing.ui.BillingItem item = billing.GetItem(set.ItemId);
                 value1_ += (int) set.Num;
                 value2_ += item.GetProvisionValue(0);
                 ary1_.Add(coinList[i]);
@@ -667,31 +667,29 @@ namespace form
 
         private bool TYPE_MARKET_NOTES_Init()
         {
-            string str2 = (bririlin.common.cfg.Config.DEBUG) ? "http://test.portal.example/" : "http://portal.example/";
+            string url = (bririlin.common.cfg.Config.DEBUG) ? "http://test.portal.example/" : "http://portal.example/";
 
             if (main.AppData.GetPlatform() == 3)
             {
                 if (bririlin.unity.util.Language.Japanese())
                 {
-                    str2 = str2 + "iphone/policy/app_gm" + bririlin.common.cfg.Config.PID + "_kiyaku.html";
+                    url = url + "iphone/policy/app_gm" + bririlin.common.cfg.Config.PID + "_kiyaku.html";
                 }
                 else
                 {
-                    str2 = str2 + "iphone/en/policy/app_gm" + bririlin.common.cfg.Config.PID + "_kiyaku.html";
+                    url = url + "iphone/en/policy/app_gm" + bririlin.common.cfg.Config.PID + "_kiyaku.html";
                 }
             }
             else if (bririlin.unity.util.Language.Japanese())
             {
-                str2 = str2 + "android/policy/app_gm" + bririlin.common.cfg.Config.PID + "_kiyaku.html";
+                url = url + "android/policy/app_gm" + bririlin.common.cfg.Config.PID + "_kiyaku.html";
             }
             else
             {
-                str2 = str2 + "android/en/policy/app_gm" + bririlin.common.cfg.Config.PID + "_kiyaku.html";
+                url = url + "android/en/policy/app_gm" + bririlin.common.cfg.Config.PID + "_kiyaku.html";
             }
 
-            bool flag = bririlin.unity.ui.Canvas.OpenBrowser(str2);
-
-            if (!flag)
+            if (!bririlin.unity.ui.Canvas.OpenBrowser(url))
             {
                 base.Push(MakeDialog(system.BririlinText.LT("通信に失敗しました")));
             }
@@ -719,17 +717,17 @@ namespace form
         private void TYPE_FRIENDAUB_EDIT_Init()
         {
             this.apdat_.ClearTouchGuide(0x17);
-            java.util.Vector vector = new java.util.Vector();
+            java.util.Vector bonusIds = new java.util.Vector();
 
             for (int i = 0; i < this.apdat_.aubBonusData_.Length; i++)
             {
                 if (this.apdat_.aubBonusData_[i] != null)
                 {
-                    vector.Add(new java.lang.JInteger(i));
+                    bonusIds.Add(new java.lang.JInteger(i));
                 }
             }
 
-            this.list1_ = main.Util.IntegerVectorToIntAry(vector);
+            this.list1_ = main.Util.IntegerVectorToIntAry(bonusIds);
             this.list2_ = new int[this.apdat_.aubItemData_.Length];
 
             for (int j = 0; j < this.list2_.Length; j++)
@@ -782,7 +780,7 @@ namespace form
 
         private void TYPE_USE_CHARA_TOOL_Init()
         {
-            java.util.Vector vector = new java.util.Vector();
+            java.util.Vector itemIds = new java.util.Vector();
 
             foreach (data.ItemData item in this.apdat_.useItemData_)
             {
@@ -797,16 +795,16 @@ namespace form
                     continue;
                 }
 
-                vector.Add(new java.lang.JInteger(item.id_));
+                itemIds.Add(new java.lang.JInteger(item.id_));
             }
 
-            this.list1_ = main.Util.IntegerVectorToIntAry(vector);
+            this.list1_ = main.Util.IntegerVectorToIntAry(itemIds);
             this.itemData_ = this.apdat_.itemData_[this.list1_[this.page_]];
         }
 
         private void TYPE_TECH_UPGRADE_Init()
         {
-            java.util.Vector vector = new java.util.Vector();
+            java.util.Vector techIds = new java.util.Vector();
 
             foreach (data.TechnologyData tech in this.apdat_.technologyData_)
             {
@@ -815,17 +813,17 @@ namespace form
                     continue;
                 }
 
-                vector.Add(new java.lang.JInteger(tech.id_));
+                techIds.Add(new java.lang.JInteger(tech.id_));
 
                 if ((object) this.technology_ != tech)
                 {
                     continue;
                 }
 
-                this.page_ = vector.Size() - 1;
+                this.page_ = techIds.Size() - 1;
             }
 
-            this.list1_ = main.Util.IntegerVectorToIntAry(vector);
+            this.list1_ = main.Util.IntegerVectorToIntAry(techIds);
         }
     }
 }
