@@ -8,7 +8,7 @@ namespace form
 {
     public partial class SubForm : MyFormBase, java.lang.JRunnable
     {
-        private void DrawFlier(bririlin.unity.ui.Graphics g, int y, game.DataPack pack, int frame, System.Collections.Generic.List<game.DataPack> dataList = null)
+        private void DrawFlier(Graphics g, int y, game.DataPack pack, int frame, System.Collections.Generic.List<game.DataPack> dataList = null)
         {
             if (pack == null)
             {
@@ -23,8 +23,8 @@ namespace form
                 }
             }
 
-            float outlineWidth = bririlin.unity.ui.Graphics.GetOutlineWidth();
-            bririlin.unity.ui.Graphics.SetOutlineWidth(.5f);
+            float outlineWidth = Graphics.GetOutlineWidth();
+            Graphics.SetOutlineWidth(.5f);
             int windowWidth = 224;
             int windowHeight = 110;
             int x = 120 - windowWidth / 2;
@@ -48,38 +48,38 @@ namespace form
                     showMovie = true;
                 }
 
-                if (lottery.banner_[0].type_ == 0 && lottery.banner_[0].contents_ == 52 && this.movieWait_ <= 0 && showMovie)
+                if (lottery.banner_[0].type_ == 0 && lottery.banner_[0].contents_ == 52 && movieWait_ <= 0 && showMovie)
                 {
-                    this.apdat_.resGame_.DrawSeb(g, x, top, 83, 2);
-                    data.CarData carData = this.apdat_.carData_[lottery.banner_[0].contents_];
+                    apdat_.resGame_.DrawSeb(g, x, top, 83, 2);
+                    data.CarData carData = apdat_.carData_[lottery.banner_[0].contents_];
                     names = carData.GetName(0);
 
-                    if (this.movie_ == null)
+                    if (movie_ == null)
                     {
-                        this.movie_ = new game.Movie();
+                        movie_ = new game.Movie();
                     }
 
-                    bool finished = this.movie_.Draw(g, x + 2 + 3, top + 9);
+                    bool finished = movie_.Draw(g, x + 2 + 3, top + 9);
 
                     if (finished)
                     {
-                        this.movieWait_ = 1;
+                        movieWait_ = 1;
                     }
 
                     if (!carData.acquired_)
                     {
-                        this.apdat_.DrawNew(g, x + 18, top + 12, 2, 1.005f);
+                        apdat_.DrawNew(g, x + 18, top + 12, 2, 1.005f);
                     }
                 }
                 else
                 {
                     if (lottery.banner_[0].type_ == 0 && lottery.banner_[0].contents_ == 52)
                     {
-                        this.movieWait_ = (this.movieWait_ + 1) % 120;
+                        movieWait_ = (movieWait_ + 1) % 120;
                     }
 
                     int sebFrame = (lottery.banner_[0].type_ == 3) ? 1 : 0;
-                    this.apdat_.resGame_.DrawSeb(g, x, top, 83, sebFrame);
+                    apdat_.resGame_.DrawSeb(g, x, top, 83, sebFrame);
                     int balloonX = bannerX;
                     int balloonY = bannerY - 45;
 
@@ -89,24 +89,24 @@ namespace form
 
                         if (banner.type_ == 0)
                         {
-                            data.CarData car = this.apdat_.carData_[banner.contents_];
+                            data.CarData car = apdat_.carData_[banner.contents_];
                             game.paint.PaintChara chara = new game.paint.PaintChara();
 
                             if (banner.chara_ != -1)
                             {
-                                chara = new game.paint.PaintChara(this.apdat_.characters_[banner.chara_], 5, -1, 0, -1);
+                                chara = new game.paint.PaintChara(apdat_.characters_[banner.chara_], 5, -1, 0, -1);
                             }
 
                             float carScale = 1.5f * banner.scale_ / 100f;
                             int carX = bannerX + banner.x_;
                             int carY = bannerY + banner.y_;
-                            g.PushMatrix(bririlin.unity.ui.Matrix.ScaleTemporary(carScale, carScale, 0f, 0f));
+                            g.PushMatrix(Matrix.ScaleTemporary(carScale, carScale, 0f, 0f));
                             g.BeginLocalCoordination(ref carX, ref carY);
-                            this.apdat_.DrawCar(g, carX, carY, new game.paint.PaintCar(car, 4, -1, -1, false, 0, 0, 0, 0), chara, 0, -1);
+                            apdat_.DrawCar(g, carX, carY, new game.paint.PaintCar(car, 4, -1, -1, false, 0, 0, 0, 0), chara, 0, -1);
 
                             if (!car.acquired_)
                             {
-                                this.apdat_.DrawNew(g, carX - 5, carY, 2, 0.67f);
+                                apdat_.DrawNew(g, carX - 5, carY, 2, 0.67f);
                             }
 
                             g.EndLocalCoordination();
@@ -121,12 +121,12 @@ namespace form
                         }
                         else if (banner.type_ == 3)
                         {
-                            data.ItemData itemData = this.apdat_.itemData_[banner.contents_];
+                            data.ItemData itemData = apdat_.itemData_[banner.contents_];
                             data.ChipModel chipModel = null;
 
                             if (itemData.category_ == 12)
                             {
-                                chipModel = this.apdat_.chipModels_[itemData.execsScript_[0][1]];
+                                chipModel = apdat_.chipModels_[itemData.execsScript_[0][1]];
                             }
 
                             float itemScale = 1.5f * banner.scale_ / 100f;
@@ -151,17 +151,17 @@ namespace form
                                 }
                             }
 
-                            g.PushMatrix(bririlin.unity.ui.Matrix.ScaleTemporary(itemScale, itemScale, 0f, 0f));
-                            g.PushMatrix(bririlin.unity.ui.Matrix.TranslateTemporary(-15, -20));
+                            g.PushMatrix(Matrix.ScaleTemporary(itemScale, itemScale, 0f, 0f));
+                            g.PushMatrix(Matrix.TranslateTemporary(-15, -20));
                             g.BeginLocalCoordination(ref itemX, ref itemY);
 
                             if (chipModel != null)
                             {
-                                this.apdat_.DrawChipModel(g, chipModel, itemX, itemY, false, chipModel.frame_, false, false);
+                                apdat_.DrawChipModel(g, chipModel, itemX, itemY, false, chipModel.frame_, false, false);
                             }
                             else
                             {
-                                this.apdat_.DrawIcon(g, itemX, itemY, itemData, true, false);
+                                apdat_.DrawIcon(g, itemX, itemY, itemData, true, false);
                             }
 
                             g.EndLocalCoordination();
@@ -170,7 +170,7 @@ namespace form
 
                             if (chipModel != null && chipModel.state_ == 0)
                             {
-                                this.apdat_.DrawNew(g, bannerX + 11, bannerY, 2, 1f);
+                                apdat_.DrawNew(g, bannerX + 11, bannerY, 2, 1f);
                             }
 
                             if (names.Length > 0)
@@ -182,7 +182,7 @@ namespace form
                         }
                         else if (banner.type_ == 2)
                         {
-                            bririlin.unity.ui.Balloon balloon = new bririlin.unity.ui.Balloon(lottery.fukidashi_, -15972869);
+                            Balloon balloon = new Balloon(lottery.fukidashi_, -15972869);
                             balloon.Scale = banner.scale_ / 100f;
                             balloon.Draw(g, balloonX + banner.x_, balloonY + banner.y_);
                         }
@@ -192,17 +192,17 @@ namespace form
                     {
                         if (lottery.banner_[0].type_ == 3)
                         {
-                            data.ItemData limitedItem = this.apdat_.itemData_[lottery.banner_[0].contents_];
+                            data.ItemData limitedItem = apdat_.itemData_[lottery.banner_[0].contents_];
                             int remaining = lottery.max_ - limitedItem.stock_;
-                            bririlin.unity.ui.Balloon stockBalloon;
+                            Balloon stockBalloon;
 
                             if (remaining > 0)
                             {
-                                stockBalloon = new bririlin.unity.ui.Balloon(MyFormBase.LT(string.Empty, (long) remaining), -15972869);
+                                stockBalloon = new Balloon(LT(string.Empty, (long) remaining), -15972869);
                             }
                             else
                             {
-                                stockBalloon = new bririlin.unity.ui.Balloon(MyFormBase.LT("品切れ"), bririlin.unity.ui.Graphics.GetColorOfRGB(0xff, 0, 0));
+                                stockBalloon = new Balloon(LT("品切れ"), Graphics.GetColorOfRGB(0xff, 0, 0));
                             }
 
                             stockBalloon.Draw(g, balloonX + 11, balloonY + 6);
@@ -210,11 +210,11 @@ namespace form
                     }
                 }
 
-                string text = MyFormBase.LT("あの<0>が<br>期間限定で登場!!");
+                string text = LT("あの<0>が<br>期間限定で登場!!");
 
                 if (lottery.banner_[0].type_ == 3)
                 {
-                    text = MyFormBase.LT("<0>が<br>お宝くじに登場!!");
+                    text = LT("<0>が<br>お宝くじに登場!!");
                 }
 
                 if (lottery.text_.Length > 0)
@@ -222,23 +222,23 @@ namespace form
                     text = lottery.text_;
                 }
 
-                string[] lines = bririlin.unity.util.StringUtil.Split(text, "<br>");
+                string[] lines = StringUtil.Split(text, "<br>");
 
                 if (lines.Length == 1)
                 {
-                    string line = MyFormBase.LT(lines[0], names);
+                    string line = LT(lines[0], names);
                     g.PushFont(0x10);
                     int spacing = size - 16;
                     int layoutWidth = 125;
                     int layoutHeight = 40;
-                    bririlin.unity.ui.TextLayout.Draw(g, line, textX + 2, textY - 5 + 1, layoutWidth, layoutHeight, bririlin.unity.ui.Graphics.GetColorOfRGB(0, 0, 0), spacing, 0x20);
-                    bririlin.unity.ui.TextLayout.Draw(g, line, textX + 2, textY - 5, layoutWidth, layoutHeight, bririlin.unity.ui.Graphics.GetColorOfRGB(0xe6, 0, 0x12), spacing, 0x20);
+                    TextLayout.Draw(g, line, textX + 2, textY - 5 + 1, layoutWidth, layoutHeight, Graphics.GetColorOfRGB(0, 0, 0), spacing, 0x20);
+                    TextLayout.Draw(g, line, textX + 2, textY - 5, layoutWidth, layoutHeight, Graphics.GetColorOfRGB(0xe6, 0, 0x12), spacing, 0x20);
                     g.PopFont();
                 }
                 else
                 {
-                    string line1 = MyFormBase.LT(lines[0], names);
-                    string line2 = (1 < lines.Length) ? MyFormBase.LT(lines[1], names) : null;
+                    string line1 = LT(lines[0], names);
+                    string line2 = (1 < lines.Length) ? LT(lines[1], names) : null;
                     g.PushFont(0x10);
                     g.SetColor(0, 0, 0);
 
@@ -256,63 +256,63 @@ namespace form
 
                     if (line1 != null)
                     {
-                        g.DrawStringBold(line1, textX, textY, bririlin.unity.ui.Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
+                        g.DrawStringBold(line1, textX, textY, Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
                     }
 
                     if (line2 != null)
                     {
-                        g.DrawStringBold(line2, textX, textY + size, bririlin.unity.ui.Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
+                        g.DrawStringBold(line2, textX, textY + size, Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
                     }
 
                     g.PopFont();
                 }
 
-                int[] calendar = this.apdat_.GetCalendar(lottery.lastDate_, false);
+                int[] calendar = apdat_.GetCalendar(lottery.lastDate_, false);
                 g.PushFont(9);
                 g.SetColor(0, 0, 0);
-                g.DrawStringBold(MyFormBase.LT("抽選期間:<0>年<1>月<2>日まで", calendar[0] + "\t" + calendar[1] + "\t" + calendar[2]), textX + 5, top + windowHeight - 20, bririlin.unity.ui.Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
+                g.DrawStringBold(LT("抽選期間:<0>年<1>月<2>日まで", calendar[0] + "\t" + calendar[1] + "\t" + calendar[2]), textX + 5, top + windowHeight - 20, Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
                 g.PopFont();
                 surface.GameView.AddTouch(g, 54, x, top, windowWidth, windowHeight, lottery.id_, bririlin.unity.surface.TouchOption.Create(0x800));
             }
             else if (pack.type_ == 4)
             {
                 data.ItemData saleItem = pack.Get<data.ItemData>();
-                this.apdat_.resGame_.DrawSeb(g, x, top, 83, 1);
+                apdat_.resGame_.DrawSeb(g, x, top, 83, 1);
 
                 if (saleItem.id_ == 0x67)
                 {
                     int dollX = bannerX + 12;
                     int dollY = bannerY - 0x1a;
-                    this.apdat_.DrawChipModel(g, this.apdat_.chipModels_[0xfc], dollX - 0x16, dollY - 8, true, 0, true, true);
-                    this.apdat_.DrawChipModel(g, this.apdat_.chipModels_[0xfd], dollX + 0x16, dollY - 8, true, 0, true, true);
-                    this.apdat_.DrawChipModel(g, this.apdat_.chipModels_[0xfb], dollX, dollY + 6, true, 0, true, true);
+                    apdat_.DrawChipModel(g, apdat_.chipModels_[0xfc], dollX - 0x16, dollY - 8, true, 0, true, true);
+                    apdat_.DrawChipModel(g, apdat_.chipModels_[0xfd], dollX + 0x16, dollY - 8, true, 0, true, true);
+                    apdat_.DrawChipModel(g, apdat_.chipModels_[0xfb], dollX, dollY + 6, true, 0, true, true);
                     textX += 0x11;
                     textY += 4;
                     size += 2;
-                    string title = MyFormBase.LT("情熱のﾀﾞﾝｽ人形");
+                    string title = LT("情熱のﾀﾞﾝｽ人形");
                     string subtitle = "NOW ON SALE!!";
                     g.PushFont(0x10);
                     g.SetColor(0, 0, 0);
                     g.DrawString(title, textX + 2, textY + 2);
                     g.DrawString(subtitle, textX + 2, textY + size + 2);
                     g.SetColor(0xe6, 0, 0x12);
-                    g.DrawStringBold(title, textX, textY, bririlin.unity.ui.Graphics.GetColorOfRGB(250, 0xf5, 100));
-                    g.DrawStringBold(subtitle, textX, textY + size, bririlin.unity.ui.Graphics.GetColorOfRGB(250, 0xf5, 100));
+                    g.DrawStringBold(title, textX, textY, Graphics.GetColorOfRGB(250, 0xf5, 100));
+                    g.DrawStringBold(subtitle, textX, textY + size, Graphics.GetColorOfRGB(250, 0xf5, 100));
                     g.PopFont();
                     g.PushFont(8);
                     g.SetColor(0, 0, 0);
-                    g.DrawStringBold(MyFormBase.LT("※買うとカイロ社が立派になる"), (x + windowWidth) - 8, (top + windowHeight) - 5, bririlin.unity.ui.Graphics.GetColorOfRGB(0xff, 0xff, 0xff), 68);
+                    g.DrawStringBold(LT("※買うとカイロ社が立派になる"), (x + windowWidth) - 8, (top + windowHeight) - 5, Graphics.GetColorOfRGB(0xff, 0xff, 0xff), 68);
                     g.PopFont();
                 }
                 else
                 {
-                    this.apdat_.resGame_.DrawSeb(g, x + 0x16, top + 0x11, 81);
-                    this.apdat_.resGame_.DrawSeb(g, x + 0x66, top + 10, 82);
+                    apdat_.resGame_.DrawSeb(g, x + 0x16, top + 0x11, 81);
+                    apdat_.resGame_.DrawSeb(g, x + 0x66, top + 10, 82);
 
-                    if (MyFormBase.Jp())
+                    if (Jp())
                     {
-                        g.PushMatrix(bririlin.unity.ui.Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f));
-                        this.apdat_.resGame_.DrawSeb(g, x + 46, top + 0x13, 148);
+                        g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f));
+                        apdat_.resGame_.DrawSeb(g, x + 46, top + 0x13, 148);
                         g.PopMatrix();
                     }
                     else
@@ -320,20 +320,20 @@ namespace form
                         g.PushFont(0x12);
                         int labelX = x + 172;
                         int labelY = top - 2;
-                        string limitedText = MyFormBase.LT("限定１個！");
+                        string limitedText = LT("限定１個！");
                         g.SetColor(64, 64, 64);
                         g.DrawText(limitedText, labelX - 50, labelY + 2, 100f, 2);
                         g.SetColor(0xff, 0xff, 82);
-                        g.DrawTextBold(limitedText, labelX - 50, labelY, 100f, bririlin.unity.ui.Graphics.GetColorOfRGB(110, 8, 8), 2);
+                        g.DrawTextBold(limitedText, labelX - 50, labelY, 100f, Graphics.GetColorOfRGB(110, 8, 8), 2);
                         g.PopFont();
                     }
 
                     game.DataPack[] billingGift = saleItem.GetBillingGift();
-                    int[] saleCalendar = this.apdat_.GetCalendar(saleItem.saleLastDate_, false);
+                    int[] saleCalendar = apdat_.GetCalendar(saleItem.saleLastDate_, false);
                     g.PushFont(9);
                     g.SetColor(0xff, 0xff, 0xff);
                     g.DrawString(saleItem.name_, x + 110, top + 14);
-                    g.DrawString(MyFormBase.LT("<0>年<1>月<2>日まで", saleCalendar[0] + "\t" + saleCalendar[1] + "\t" + saleCalendar[2]), x + 210, top + 0x18, 4);
+                    g.DrawString(LT("<0>年<1>月<2>日まで", saleCalendar[0] + "\t" + saleCalendar[1] + "\t" + saleCalendar[2]), x + 210, top + 0x18, 4);
                     g.PopFont();
                     system.billing.ui.BillingItem billingItem = system.billing.MyBilling.GetInstance().GetItem(saleItem.productId_);
                     int value = billingItem.GetProvisionValue(0);
@@ -345,38 +345,38 @@ namespace form
 
                     if (billingGift.Length == 0)
                     {
-                        string valueText = MyFormBase.LT(string.Empty, (long) value);
-                        string discountText = MyFormBase.LT("８割引!!");
+                        string valueText = LT(string.Empty, (long) value);
+                        string discountText = LT("８割引!!");
                         textX = (x + windowWidth) - 62;
                         textY = top + 46;
                         g.PushFont(14);
                         g.SetColor(148, 81, 100);
                         g.DrawString(valueText, textX + 2, textY + 2, 2);
                         g.SetColor(0, 0, 0);
-                        g.DrawStringBold(valueText, textX, textY, bririlin.unity.ui.Graphics.GetColorOfRGB(0xf5, 0xf5, 0xf5), 2);
+                        g.DrawStringBold(valueText, textX, textY, Graphics.GetColorOfRGB(0xf5, 0xf5, 0xf5), 2);
                         g.PopFont();
                         textY = top + 150;
-                        this.apdat_.DrawMedal(g, textX - 28, textY - 5, 0.9f);
+                        apdat_.DrawMedal(g, textX - 28, textY - 5, 0.9f);
                         g.PushFont(0x16);
                         g.SetColor(0, 0, 0);
                         g.DrawString(discountText, textX + 2, textY + 2, 2);
                         g.SetColor(0xe6, 0, 0x12);
-                        g.DrawStringBold(discountText, textX, textY, bririlin.unity.ui.Graphics.GetColorOfRGB(250, 0xf5, 100), 2);
+                        g.DrawStringBold(discountText, textX, textY, Graphics.GetColorOfRGB(250, 0xf5, 100), 2);
                         g.PopFont();
                     }
                     else
                     {
-                        string giftValueText = MyFormBase.LT(string.Empty, (long) value);
+                        string giftValueText = LT(string.Empty, (long) value);
                         textX = (x + windowWidth) - 62 - 150;
                         textY = (top + 46) + 2;
                         int giftTextX = textX + 20;
                         int width = (view_.GetGameWidth() - 15) - giftTextX;
-                        this.apdat_.DrawMedal(g, textX, textY - 1, 0.5f);
+                        apdat_.DrawMedal(g, textX, textY - 1, 0.5f);
                         g.PushFont(14);
                         g.SetColor(148, 81, 100);
                         g.DrawText(giftValueText, giftTextX + 2, textY + 2, width, 0);
                         g.SetColor(0, 0, 0);
-                        g.DrawTextBold(giftValueText, giftTextX, textY, width, bririlin.unity.ui.Graphics.GetColorOfRGB(0xf5, 0xf5, 0xf5), 0);
+                        g.DrawTextBold(giftValueText, giftTextX, textY, width, Graphics.GetColorOfRGB(0xf5, 0xf5, 0xf5), 0);
                         g.PopFont();
                         textY = (top + 150) + 4;
 
@@ -387,7 +387,7 @@ namespace form
                             if (gift.type_ == 4)
                             {
                                 data.ItemData giftItem = gift.Get<data.ItemData>();
-                                this.apdat_.DrawIcon(g, textX, textY - 1, giftItem, false, false);
+                                apdat_.DrawIcon(g, textX, textY - 1, giftItem, false, false);
                                 string giftName = giftItem.name_;
 
                                 if (gift.num_ > 1)
@@ -399,7 +399,7 @@ namespace form
                                 g.SetColor(148, 81, 100);
                                 g.DrawText(giftName, giftTextX + 2, textY + 2, width, 0);
                                 g.SetColor(0, 0, 0);
-                                g.DrawTextBold(giftName, giftTextX, textY, width, bririlin.unity.ui.Graphics.GetColorOfRGB(0xf5, 0xf5, 0xf5), 0);
+                                g.DrawTextBold(giftName, giftTextX, textY, width, Graphics.GetColorOfRGB(0xf5, 0xf5, 0xf5), 0);
                                 g.PopFont();
                                 textY += 0x10;
                             }
@@ -411,16 +411,16 @@ namespace form
             }
             else if (pack.type_ == 6)
             {
-                if (this.apdat_.resLottery_ == null)
+                if (apdat_.resLottery_ == null)
                 {
-                    this.apdat_.resLottery_ = new bririlin.unity.ui.ResourceManager(null, null, null, null, null, null, null);
-                    this.apdat_.resLottery_.Load(bririlin.unity.io.RecordStore.ReadRecord(1, 0x18), 3);
+                    apdat_.resLottery_ = new ResourceManager(null, null, null, null, null, null, null);
+                    apdat_.resLottery_.Load(bririlin.unity.io.RecordStore.ReadRecord(1, 0x18), 3);
                 }
 
-                this.apdat_.resGame_.DrawSeb(g, x, top, 83, 1);
+                apdat_.resGame_.DrawSeb(g, x, top, 83, 1);
                 data.PartsData goldParts = null;
 
-                foreach (data.PartsData parts in this.apdat_.partsData_)
+                foreach (data.PartsData parts in apdat_.partsData_)
                 {
                     if (parts != null && parts.rare_ == 1 && parts.type_ == 1)
                     {
@@ -446,8 +446,8 @@ namespace form
 
                 for (int rope = 0; rope < 3; rope++)
                 {
-                    this.apdat_.resLottery_.DrawSeb(g, ((x + 10) + (rope * 10)), top, 13, 5);
-                    this.AddShineRopeEffect((x + 10) + (rope * 10), top + 5, windowHeight - 10, false);
+                    apdat_.resLottery_.DrawSeb(g, ((x + 10) + (rope * 10)), top, 13, 5);
+                    AddShineRopeEffect((x + 10) + (rope * 10), top + 5, windowHeight - 10, false);
                 }
 
                 g.PopClip();
@@ -463,33 +463,33 @@ namespace form
                         int shineY = shine[3] - shine[4];
                         float scale = main.Util.Easing2(0f, 1f, 8f, time, 40f);
                         int alpha = main.Util.Easing2(0, 0xff, 8, time, 46);
-                        g.PushMatrix(bririlin.unity.ui.Matrix.Scale(scale, scale, 0f, 0f));
+                        g.PushMatrix(Matrix.Scale(scale, scale, 0f, 0f));
                         g.SetRenderMode(1, alpha, 0xff);
-                        this.apdat_.resLottery_.DrawSeb(g, shineX, shineY, 6, 0);
+                        apdat_.resLottery_.DrawSeb(g, shineX, shineY, 6, 0);
                         g.SetRenderMode();
                         g.PopMatrix();
                     }
                 }
 
                 g.SetRenderMode(1, 128, 200);
-                this.apdat_.resLottery_.DrawSeb(g, x + 150, top + 33, 11);
+                apdat_.resLottery_.DrawSeb(g, x + 150, top + 33, 11);
                 g.SetRenderMode();
-                this.apdat_.resLottery_.DrawSeb(g, x + 150, top + 33, 14, 2);
-                this.apdat_.DrawParts(g, x + 150, (top + 33) - 6, goldParts, 0, 82, this.apdat_.GetDrawParts(false, false, true, false, true), true, false, -1);
-                this.apdat_.resGame_.DrawSeb(g, x + 0x66, top + 10, 82);
-                g.PushMatrix(bririlin.unity.ui.Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f));
-                this.apdat_.resLottery_.DrawSebAnchor(g, (x + windowWidth) - 33, top + 5, 0x18, 2, 2);
+                apdat_.resLottery_.DrawSeb(g, x + 150, top + 33, 14, 2);
+                apdat_.DrawParts(g, x + 150, (top + 33) - 6, goldParts, 0, 82, apdat_.GetDrawParts(false, false, true, false, true), true, false, -1);
+                apdat_.resGame_.DrawSeb(g, x + 0x66, top + 10, 82);
+                g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f));
+                apdat_.resLottery_.DrawSebAnchor(g, (x + windowWidth) - 33, top + 5, 0x18, 2, 2);
                 g.PopMatrix();
                 textX += 20;
                 textY += 20;
-                string goldText = MyFormBase.LT("金色のくじが<br>増えてます!!");
-                string[] goldLines = bririlin.unity.util.StringUtil.Split(goldText, "<br>");
+                string goldText = LT("金色のくじが<br>増えてます!!");
+                string[] goldLines = StringUtil.Split(goldText, "<br>");
 
                 if (goldLines.Length <= 1)
                 {
                     g.PushFont(0x10);
-                    bririlin.unity.ui.TextLayout.Draw(g, goldText, textX, textY + 1, ((x + windowWidth) - 10 - textX), size + 0x10, bririlin.unity.ui.Graphics.GetColorOfRGB(0, 0, 0), size - 16, 0);
-                    bririlin.unity.ui.TextLayout.Draw(g, goldText, textX, textY, ((x + windowWidth) - 10 - textX), size + 0x10, bririlin.unity.ui.Graphics.GetColorOfRGB(0xe6, 0, 0x12), size - 16, 0);
+                    TextLayout.Draw(g, goldText, textX, textY + 1, ((x + windowWidth) - 10 - textX), size + 0x10, Graphics.GetColorOfRGB(0, 0, 0), size - 16, 0);
+                    TextLayout.Draw(g, goldText, textX, textY, ((x + windowWidth) - 10 - textX), size + 0x10, Graphics.GetColorOfRGB(0xe6, 0, 0x12), size - 16, 0);
                     g.PopFont();
                 }
                 else
@@ -513,12 +513,12 @@ namespace form
 
                     if (goldLine1 != null)
                     {
-                        g.DrawStringBold(goldLine1, textX, textY, bririlin.unity.ui.Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
+                        g.DrawStringBold(goldLine1, textX, textY, Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
                     }
 
                     if (goldLine2 != null)
                     {
-                        g.DrawStringBold(goldLine2, textX, textY + size, bririlin.unity.ui.Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
+                        g.DrawStringBold(goldLine2, textX, textY + size, Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
                     }
 
                     g.PopFont();
@@ -538,10 +538,10 @@ namespace form
                 }
             }
 
-            bririlin.unity.ui.Graphics.SetOutlineWidth(outlineWidth);
+            Graphics.SetOutlineWidth(outlineWidth);
         }
 
-        private void DrawTable(bririlin.unity.ui.Graphics g, int x, int y, int row, int column, int[] widths, int[] columnColors, int lineColor)
+        private void DrawTable(Graphics g, int x, int y, int row, int column, int[] widths, int[] columnColors, int lineColor)
         {
             int height = 18;
             int offsetX = 0;
@@ -564,25 +564,25 @@ namespace form
             }
         }
 
-        private void DrawTable(bririlin.unity.ui.Graphics g, int x, int y, int row, int column, int[] widths, int[] columnColors)
+        private void DrawTable(Graphics g, int x, int y, int row, int column, int[] widths, int[] columnColors)
         {
-            this.DrawTable(g, x, y, row, column, widths, columnColors, bririlin.unity.ui.Graphics.GetColorOfRGB(250, 220, 180));
+            DrawTable(g, x, y, row, column, widths, columnColors, Graphics.GetColorOfRGB(250, 220, 180));
         }
 
         private int[][] GetGroupAssignInfo()
         {
-            if (this.groupAssignCounts_ == null)
+            if (groupAssignCounts_ == null)
             {
-                this.groupAssignCounts_ = new int[apdat_.groups_.Length][] ;
+                groupAssignCounts_ = new int[apdat_.groups_.Length][] ;
 
-                for (int i = 0; i < this.groupAssignCounts_.Length; i++)
+                for (int i = 0; i < groupAssignCounts_.Length; i++)
                 {
-                    this.groupAssignCounts_[i] = new int[2];
+                    groupAssignCounts_[i] = new int[2];
                 }
             }
 
-            main.Util.ArrayInit(this.groupAssignCounts_, 0);
-            int[][] counts = this.groupAssignCounts_;
+            main.Util.ArrayInit(groupAssignCounts_, 0);
+            int[][] counts = groupAssignCounts_;
 
             for (int j = 0; j < list2_.Length; j++)
             {
@@ -592,7 +592,7 @@ namespace form
                 }
 
                 int group = list2_[j];
-                data.Character chara = this.apdat_.characters_[list1_[j]];
+                data.Character chara = apdat_.characters_[list1_[j]];
 
                 if (chara.Check(4L))
                 {
@@ -610,7 +610,7 @@ namespace form
 
         private void TYPE_CHINDON_Init()
         {
-            this.process_ = new Process(new Process.Init(this.InitChindon), new Process.Update(this.ProChindon), new Process.Draw(this.DrawChindon));
+            process_ = new Process(new Process.Init(InitChindon), new Process.Update(ProChindon), new Process.Draw(DrawChindon));
         }
 
         private void TYPE_MARKET_RIREKI_Init()
@@ -650,19 +650,19 @@ namespace form
 
             if (bririlin.common.cfg.Config.APPLI_TYPE == 0)
             {
-                text = MyFormBase.LT("通信を許可し電波を確認して再起動してください。") + "\n" + MyFormBase.LT("おまかせロック等をご利用の方は解除をご確認ください。") + "\n" + MyFormBase.LT("ｷｯｽﾞiﾓｰﾄﾞﾌｨﾙﾀ設定中は一部機能がご利用頂けません。");
+                text = LT("通信を許可し電波を確認して再起動してください。") + "\n" + LT("おまかせロック等をご利用の方は解除をご確認ください。") + "\n" + LT("ｷｯｽﾞiﾓｰﾄﾞﾌｨﾙﾀ設定中は一部機能がご利用頂けません。");
             }
             else
             {
                 text = system.BririlinText.LT("通信を許可し電波を確認して再起動してください。\n通信OFFの場合は一部の機能がご利用頂けない場合がございます。");
             }
 
-            this.textLay_ = new TextLayout();
-            this.textLay_.SetSize(166f, 124f);
-            this.textLay_.SetLineSpace(6);
-            this.textLay_.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-            this.textLay_.SetText(text);
-            this.textLay_.Flush();
+            textLay_ = new TextLayout();
+            textLay_.SetSize(166f, 124f);
+            textLay_.SetLineSpace(6);
+            textLay_.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
+            textLay_.SetText(text);
+            textLay_.Flush();
         }
 
         private bool TYPE_MARKET_NOTES_Init()
@@ -671,7 +671,7 @@ namespace form
 
             if (main.AppData.GetPlatform() == 3)
             {
-                if (bririlin.unity.util.Language.Japanese())
+                if (Language.Japanese())
                 {
                     url = url + "iphone/policy/app_gm" + bririlin.common.cfg.Config.PID + "_kiyaku.html";
                 }
@@ -680,7 +680,7 @@ namespace form
                     url = url + "iphone/en/policy/app_gm" + bririlin.common.cfg.Config.PID + "_kiyaku.html";
                 }
             }
-            else if (bririlin.unity.util.Language.Japanese())
+            else if (Language.Japanese())
             {
                 url = url + "android/policy/app_gm" + bririlin.common.cfg.Config.PID + "_kiyaku.html";
             }
@@ -689,7 +689,7 @@ namespace form
                 url = url + "android/en/policy/app_gm" + bririlin.common.cfg.Config.PID + "_kiyaku.html";
             }
 
-            if (!bririlin.unity.ui.Canvas.OpenBrowser(url))
+            if (!Canvas.OpenBrowser(url))
             {
                 base.Push(MakeDialog(system.BririlinText.LT("通信に失敗しました")));
             }
@@ -699,97 +699,97 @@ namespace form
 
         private void TYPE_BOX_OPEN_Init()
         {
-            this.apdat_.PlayJingle(5, 20);
+            apdat_.PlayJingle(5, 20);
         }
 
         private void TYPE_NEW_ENTRY_Init()
         {
-            this.circuit_ = this.entry_.GetCircuit(-1);
-            this.imgCircuits_ = new bririlin.unity.ui.Image[1][] ;
-            this.imgCircuits_[0] = new Image[] { this.circuit_.GetChart(false) };
-            this.resEvents_ = new bririlin.unity.ui.ResourceManager[6];
-            this.eventIds_ = new int[] { 2 };
-            this.SetEvent(0);
-            this.jingle_ = 5;
-            this.GetDefaultCarDriver(out this.car_, out this.chara_);
+            circuit_ = entry_.GetCircuit(-1);
+            imgCircuits_ = new Image[1][] ;
+            imgCircuits_[0] = new Image[] { circuit_.GetChart(false) };
+            resEvents_ = new ResourceManager[6];
+            eventIds_ = new int[] { 2 };
+            SetEvent(0);
+            jingle_ = 5;
+            GetDefaultCarDriver(out car_, out chara_);
         }
 
         private void TYPE_FRIENDAUB_EDIT_Init()
         {
-            this.apdat_.ClearTouchGuide(0x17);
+            apdat_.ClearTouchGuide(0x17);
             java.util.Vector bonusIds = new java.util.Vector();
 
-            for (int i = 0; i < this.apdat_.aubBonusData_.Length; i++)
+            for (int i = 0; i < apdat_.aubBonusData_.Length; i++)
             {
-                if (this.apdat_.aubBonusData_[i] != null)
+                if (apdat_.aubBonusData_[i] != null)
                 {
                     bonusIds.Add(new java.lang.JInteger(i));
                 }
             }
 
-            this.list1_ = main.Util.IntegerVectorToIntAry(bonusIds);
-            this.list2_ = new int[this.apdat_.aubItemData_.Length];
+            list1_ = main.Util.IntegerVectorToIntAry(bonusIds);
+            list2_ = new int[apdat_.aubItemData_.Length];
 
-            for (int j = 0; j < this.list2_.Length; j++)
+            for (int j = 0; j < list2_.Length; j++)
             {
-                this.list2_[j] = this.apdat_.save_.ints[0x65 + j];
+                list2_[j] = apdat_.save_.ints[0x65 + j];
             }
 
-            this.flist1_ = new float[this.apdat_.aubBonusData_.Length];
+            flist1_ = new float[apdat_.aubBonusData_.Length];
 
-            for (int k = 0; k < this.apdat_.aubBonusData_.Length; k++)
+            for (int k = 0; k < apdat_.aubBonusData_.Length; k++)
             {
-                if (this.apdat_.aubBonusData_[k] != null)
+                if (apdat_.aubBonusData_[k] != null)
                 {
-                    this.flist1_[k] = this.apdat_.aubBonusData_[k].GetValue();
+                    flist1_[k] = apdat_.aubBonusData_[k].GetValue();
                 }
             }
 
-            this.selects_ = new int[] { 0, 0 };
+            selects_ = new int[] { 0, 0 };
             ary1_ = new java.util.Vector();
 
-            if (!this.apdat_.CheckAlreadyEvent(0x1a2))
+            if (!apdat_.CheckAlreadyEvent(0x1a2))
             {
-                this.apdat_.ExecEvent(0x1a2, null, null);
+                apdat_.ExecEvent(0x1a2, null, null);
             }
         }
 
         private void TYPE_FRIENDAUB_GET_Init()
         {
-            this.resEvents_ = new bririlin.unity.ui.ResourceManager[6];
-            this.eventIds_ = new int[] { 2 };
-            this.SetEvent(0);
-            this.jingle_ = 5;
+            resEvents_ = new ResourceManager[6];
+            eventIds_ = new int[] { 2 };
+            SetEvent(0);
+            jingle_ = 5;
         }
 
         private void TYPE_LICENSE_ACQUIRE_Init()
         {
-            if (this.license_.Check(2L))
+            if (license_.Check(2L))
             {
-                this.apdat_.resSociety_ = new bririlin.unity.ui.ResourceManager("img0.inf", null, null, null, null, null, null).SetRecordNameBits(0);
-                this.apdat_.resSociety_.Load(bririlin.unity.io.RecordStore.ReadRecord(1, 0x1c), 3);
+                apdat_.resSociety_ = new ResourceManager("img0.inf", null, null, null, null, null, null).SetRecordNameBits(0);
+                apdat_.resSociety_.Load(bririlin.unity.io.RecordStore.ReadRecord(1, 0x1c), 3);
             }
             else
             {
-                this.apdat_.resSociety_ = new bririlin.unity.ui.ResourceManager("img1.inf", null, null, null, null, null, null).SetRecordNameBits(0);
-                this.apdat_.resSociety_.Load(bririlin.unity.io.RecordStore.ReadRecord(1, 0x1c), 3);
+                apdat_.resSociety_ = new ResourceManager("img1.inf", null, null, null, null, null, null).SetRecordNameBits(0);
+                apdat_.resSociety_.Load(bririlin.unity.io.RecordStore.ReadRecord(1, 0x1c), 3);
             }
 
-            this.apdat_.PlayJingle(5, 20);
+            apdat_.PlayJingle(5, 20);
         }
 
         private void TYPE_USE_CHARA_TOOL_Init()
         {
             java.util.Vector itemIds = new java.util.Vector();
 
-            foreach (data.ItemData item in this.apdat_.useItemData_)
+            foreach (data.ItemData item in apdat_.useItemData_)
             {
                 if (item == null)
                 {
                     continue;
                 }
 
-                if (((item.useType_ != 0) && ((item.useType_ != 2) || !this.chara_.Check(4L))) ||
+                if (((item.useType_ != 0) && ((item.useType_ != 2) || !chara_.Check(4L))) ||
                     (item.GetStock() <= 0))
                 {
                     continue;
@@ -798,15 +798,15 @@ namespace form
                 itemIds.Add(new java.lang.JInteger(item.id_));
             }
 
-            this.list1_ = main.Util.IntegerVectorToIntAry(itemIds);
-            this.itemData_ = this.apdat_.itemData_[this.list1_[this.page_]];
+            list1_ = main.Util.IntegerVectorToIntAry(itemIds);
+            itemData_ = apdat_.itemData_[list1_[page_]];
         }
 
         private void TYPE_TECH_UPGRADE_Init()
         {
             java.util.Vector techIds = new java.util.Vector();
 
-            foreach (data.TechnologyData tech in this.apdat_.technologyData_)
+            foreach (data.TechnologyData tech in apdat_.technologyData_)
             {
                 if (tech == null || tech.level_ >= tech.GetLevelLimit(null))
                 {
@@ -815,15 +815,15 @@ namespace form
 
                 techIds.Add(new java.lang.JInteger(tech.id_));
 
-                if ((object) this.technology_ != tech)
+                if ((object) technology_ != tech)
                 {
                     continue;
                 }
 
-                this.page_ = techIds.Size() - 1;
+                page_ = techIds.Size() - 1;
             }
 
-            this.list1_ = main.Util.IntegerVectorToIntAry(techIds);
+            list1_ = main.Util.IntegerVectorToIntAry(techIds);
         }
     }
 }
