@@ -6,10 +6,7 @@ namespace form
 	/// <summary>The game's sub screens, menus and dialogs (form id 5), one partial part per group of screens.</summary>
 	public partial class SubForm : MyFormBase, java.lang.JRunnable
 	{
-		// No line shows the numbers of the named types. The ones that other parts also use as a
-		// pixel offset, colour part, sprite, sound or touch id are picked to fit that use, and none
-		// equals a literal type that names another screen (4, 6, 9, 11, 14, 16, 19, 21, 22, 27, 29,
-		// 30, 60, 84, 86, 92-95, 97, 107, 122, 124, 142, 148, 159, 163, 164, 175-178).
+		// The screen types that type_ holds; SubForm.Message.cs and SubForm.Menu.cs declare those of their own screens.
 		public const int TYPE_MAIN_MENU = 3;
 		public const int TYPE_LEVELUP_MACHINE_PARTS = 12;
 		public const int TYPE_NEW_ENTRY = 19;

@@ -7,7 +7,7 @@ using game.map;
 
 namespace form
 {
-	/// <summary>The parts of the screens whose first commit holds only some of their Init, Update and Draw.</summary>
+	/// <summary>Each screen type's opening, frame and drawing (InitScreen, UpdateScreen, DrawScreen), and the screens' code that is not kept elsewhere.</summary>
 	public partial class SubForm
 	{
 		private const int REVEAL_FRAMES = 10;
@@ -498,9 +498,9 @@ namespace form
 
 		private void DrawChindon(Graphics g)
 		{
-			apdat_.resGame_.DrawSeb(g, view_.GetGameWidth() - frame_ * 4, TYPE_CHINDON, 0, frame_ % 4);
+			apdat_.resGame_.DrawSeb(g, view_.GetGameWidth() - frame_ * 4, 167, 0, frame_ % 4);
 			g.SetColor(255, 255, 255);
-			g.DrawString(LT("ちんどん屋がやって来た!"), view_.GetGameWidth() / 2, TYPE_CHINDON - 40, Graphics.HCENTER);
+			g.DrawString(LT("ちんどん屋がやって来た!"), view_.GetGameWidth() / 2, 167 - 40, Graphics.HCENTER);
 			global::surface.GameView.AddTouch(2);
 		}
 

@@ -10,7 +10,7 @@ namespace form
 	public partial class SubForm
 	{
 		private const int SHOP_ROWS = 8;
-		/// <summary>The treasure shop's two buttons press these keys (SubForm.2's touch options).</summary>
+		/// <summary>The treasure shop's two buttons press these keys (their touch options in TYPE_CAR_SHOP_Draw).</summary>
 		private const int KEY_RIREKI = 67108864;
 		private const int KEY_NOT_ARRIVED = 134217728;
 		/// <summary>Coin log reason of a treasure shop purchase (MyCoin.LOGTYPENAMES).</summary>
