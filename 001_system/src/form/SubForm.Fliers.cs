@@ -231,8 +231,8 @@ namespace form
                     int spacing = size - 16;
                     int layoutWidth = 125;
                     int layoutHeight = 40;
-                    TextLayout.Draw(g, line, textX + 2, textY - 5 + 1, layoutWidth, layoutHeight, Graphics.GetColorOfRGB(0, 0, 0), spacing, 0x20);
-                    TextLayout.Draw(g, line, textX + 2, textY - 5, layoutWidth, layoutHeight, Graphics.GetColorOfRGB(0xe6, 0, 0x12), spacing, 0x20);
+                    TextLayout.Draw(g, line, textX + 2, textY - 5 + 1, layoutWidth, layoutHeight, Graphics.GetColorOfRGB(0, 0, 0), spacing, Graphics.VCENTER);
+                    TextLayout.Draw(g, line, textX + 2, textY - 5, layoutWidth, layoutHeight, Graphics.GetColorOfRGB(0xe6, 0, 0x12), spacing, Graphics.VCENTER);
                     g.PopFont();
                 }
                 else
@@ -301,7 +301,7 @@ namespace form
                     g.PopFont();
                     g.PushFont(8);
                     g.SetColor(0, 0, 0);
-                    g.DrawStringBold(LT("※買うとカイロ社が立派になる"), (x + windowWidth) - 8, (top + windowHeight) - 5, Graphics.GetColorOfRGB(0xff, 0xff, 0xff), 68);
+                    g.DrawStringBold(LT("※買うとカイロ社が立派になる"), (x + windowWidth) - 8, (top + windowHeight) - 5, Graphics.GetColorOfRGB(0xff, 0xff, 0xff), Graphics.BOTTOM | Graphics.RIGHT);
                     g.PopFont();
                 }
                 else
@@ -322,9 +322,9 @@ namespace form
                         int labelY = top - 2;
                         string limitedText = LT("限定１個！");
                         g.SetColor(64, 64, 64);
-                        g.DrawText(limitedText, labelX - 50, labelY + 2, 100f, 2);
+                        g.DrawText(limitedText, labelX - 50, labelY + 2, 100f, Graphics.HCENTER);
                         g.SetColor(0xff, 0xff, 82);
-                        g.DrawTextBold(limitedText, labelX - 50, labelY, 100f, Graphics.GetColorOfRGB(110, 8, 8), 2);
+                        g.DrawTextBold(limitedText, labelX - 50, labelY, 100f, Graphics.GetColorOfRGB(110, 8, 8), Graphics.HCENTER);
                         g.PopFont();
                     }
 
@@ -333,7 +333,7 @@ namespace form
                     g.PushFont(9);
                     g.SetColor(0xff, 0xff, 0xff);
                     g.DrawString(saleItem.name_, x + 110, top + 14);
-                    g.DrawString(LT("<0>年<1>月<2>日まで", saleCalendar[0] + "\t" + saleCalendar[1] + "\t" + saleCalendar[2]), x + 210, top + 0x18, 4);
+                    g.DrawString(LT("<0>年<1>月<2>日まで", saleCalendar[0] + "\t" + saleCalendar[1] + "\t" + saleCalendar[2]), x + 210, top + 0x18, Graphics.RIGHT);
                     g.PopFont();
                     system.billing.ui.BillingItem billingItem = system.billing.MyBilling.GetInstance().GetItem(saleItem.productId_);
                     int value = billingItem.GetProvisionValue(0);
@@ -351,17 +351,17 @@ namespace form
                         textY = top + 46;
                         g.PushFont(14);
                         g.SetColor(148, 81, 100);
-                        g.DrawString(valueText, textX + 2, textY + 2, 2);
+                        g.DrawString(valueText, textX + 2, textY + 2, Graphics.HCENTER);
                         g.SetColor(0, 0, 0);
-                        g.DrawStringBold(valueText, textX, textY, Graphics.GetColorOfRGB(0xf5, 0xf5, 0xf5), 2);
+                        g.DrawStringBold(valueText, textX, textY, Graphics.GetColorOfRGB(0xf5, 0xf5, 0xf5), Graphics.HCENTER);
                         g.PopFont();
                         textY = top + 150;
                         apdat_.DrawMedal(g, textX - 28, textY - 5, 0.9f);
                         g.PushFont(0x16);
                         g.SetColor(0, 0, 0);
-                        g.DrawString(discountText, textX + 2, textY + 2, 2);
+                        g.DrawString(discountText, textX + 2, textY + 2, Graphics.HCENTER);
                         g.SetColor(0xe6, 0, 0x12);
-                        g.DrawStringBold(discountText, textX, textY, Graphics.GetColorOfRGB(250, 0xf5, 100), 2);
+                        g.DrawStringBold(discountText, textX, textY, Graphics.GetColorOfRGB(250, 0xf5, 100), Graphics.HCENTER);
                         g.PopFont();
                     }
                     else
@@ -478,7 +478,7 @@ namespace form
                 apdat_.DrawParts(g, x + 150, (top + 33) - 6, goldParts, 0, 82, apdat_.GetDrawParts(false, false, true, false, true), true, false, -1);
                 apdat_.resGame_.DrawSeb(g, x + 0x66, top + 10, 82);
                 g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f));
-                apdat_.resLottery_.DrawSebAnchor(g, (x + windowWidth) - 33, top + 5, 0x18, 2, 2);
+                apdat_.resLottery_.DrawSebAnchor(g, (x + windowWidth) - 33, top + 5, 0x18, 2, Graphics.HCENTER);
                 g.PopMatrix();
                 textX += 20;
                 textY += 20;

@@ -1,8 +1,9 @@
 using System.Text;
+using bririlin.unity.ui;
 
 namespace form {
     public partial class SubForm : MyFormBase, java.lang.JRunnable {
-        private void TYPE_CAR_SHOP_Draw(bririlin.unity.ui.Graphics g) {
+        private void TYPE_CAR_SHOP_Draw(Graphics g) {
             string title = string.Empty;
             if (type_ == TYPE_CAR_SHOP) {
                 title = LT("\u30ab\u30fc\u30b7\u30e7\u30c3\u30d7");
@@ -75,7 +76,7 @@ namespace form {
                 game.DataPack pack = rows[row];
                 bool selected = select_ == row;
                 int rightX = win[7] - 10;
-                int textColor = (selected ? main.AppData.COLOR_SELECT_TEXT : bririlin.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
+                int textColor = (selected ? main.AppData.COLOR_SELECT_TEXT : Graphics.GetColorOfRGB(30, 30, 30));
                 if (selected) {
                     selX = rowX + 20;
                     g.SetColor(main.AppData.COLOR_SELECT_BG);
@@ -103,7 +104,7 @@ namespace form {
                     apdat_.resGame_.DrawSeb(g, rowX - 4, y - 1, 80);
                     g.SetColor(textColor);
                     g.DrawString(LT("\u6301\u3061\u7269\u306e\u58f2\u5374"), rowX + 20, y);
-                    g.DrawString(LT("<0>/<1>\u500b", new StringBuilder().Append(apdat_.store_.GetTotal()).Append("\t").Append(apdat_.store_.GetMax()).ToString()), win[7] - 10, y, 4);
+                    g.DrawString(LT("<0>/<1>\u500b", new StringBuilder().Append(apdat_.store_.GetTotal()).Append("\t").Append(apdat_.store_.GetMax()).ToString()), win[7] - 10, y, Graphics.RIGHT);
                 } else if (pack.type_ == game.DataPack.TYPE_INT && pack.Get<int>() == 1) {
                     apdat_.resCom_.DrawSeb(g, rowX, y - 1, 8, 65);
                     g.SetColor(textColor);
@@ -124,7 +125,7 @@ namespace form {
                             spreadX = 2.5f;
                             spreadY = 1f;
                         }
-                        g.PushMatrix(bririlin.unity.ui.Matrix.ScaleTemporary(0.75f, 0.75f, 0f, 0f));
+                        g.PushMatrix(Matrix.ScaleTemporary(0.75f, 0.75f, 0f, 0f));
                         if (item.data_[0][0] < 50) {
                             apdat_.DrawIcon(g, rowX + 2, y, item, false, false);
                         } else if (item.data_[0][0] < 100) {
@@ -144,18 +145,18 @@ namespace form {
                         string medalLabel = LT("\u30e1\u30c0\u30eb");
                         g.DrawString(medalLabel, rowX + 20, y + 1);
                         int numX = rowX + 20 + g.StringWidth(medalLabel) + apdat_.resCom_.seb[92].GetBoundingRect()[2] * 5;
-                        system.form.FormUtil.DrawNumMedal(g, numX, y, billingItem.GetProvisionValue(0) + billingItem.GetProvisionValue(1), 4);
+                        system.form.FormUtil.DrawNumMedal(g, numX, y, billingItem.GetProvisionValue(0) + billingItem.GetProvisionValue(1), Graphics.RIGHT);
                         if (bririlin.unity.util.Language.Japanese()) {
                             apdat_.resCom_.DrawSeb(g, numX + 1, y, 92, 10);
                         }
                     } else if (item.category_ == 5) {
                         medals = apdat_.GetMedalOfPoint(item.execsScript_[0][2]);
                         g.DrawString(item.name_, rowX + 20, y + 1);
-                        apdat_.DrawNumImage(g, 139, item.execsScript_[0][2], rowX + 130, y, 0, 4);
+                        apdat_.DrawNumImage(g, 139, item.execsScript_[0][2], rowX + 130, y, 0, Graphics.RIGHT);
                     } else if (item.category_ == 4) {
                         medals = apdat_.GetMedalOfMoney(item.execsScript_[0][2]);
                         g.DrawString(item.name_, rowX + 20, y + 1);
-                        g.DrawString(YEN(item.execsScript_[0][2]), rowX + 130, y + 1, 4);
+                        g.DrawString(YEN(item.execsScript_[0][2]), rowX + 130, y + 1, Graphics.RIGHT);
                     } else if (item.category_ == 6) {
                         // The refill is a percentage of the maximum, capped at the room left, and
                         // the medal cost is computed from that capped amount. For example, 30% of
@@ -180,7 +181,7 @@ namespace form {
                         // set on the item, or when the entry's count is negative.
                         if (!soldOut && !item.Check(4096L) && pack.num_ >= 0) {
                             g.SetColor(textColor);
-                            g.DrawString(item.GetNumText(pack.num_), rowX + 130, y + 1, 4);
+                            g.DrawString(item.GetNumText(pack.num_), rowX + 130, y + 1, Graphics.RIGHT);
                         }
                     }
                     if (markRead) {
@@ -235,9 +236,9 @@ namespace form {
                         }
                     }
                     g.SetColor(textColor);
-                    g.DrawString(LT("<0>\u500b", Format(ownedCount, 2)), rowX + 130, y + 1, 4);
+                    g.DrawString(LT("<0>\u500b", Format(ownedCount, 2)), rowX + 130, y + 1, Graphics.RIGHT);
                     g.SetColor(60, 100, 200);
-                    g.DrawString(LT("\u6240\u6301"), rowX + 130 - 22, y + 1, 4);
+                    g.DrawString(LT("\u6240\u6301"), rowX + 130 - 22, y + 1, Graphics.RIGHT);
                 }
                 // Only one price form is drawn, in this order: billing item, lock mark, points,
                 // medals, then money. A locked entry therefore never shows its price.
@@ -251,34 +252,34 @@ namespace form {
                     }
                     if (soldOut) {
                         g.SetColor(255, 0, 0);
-                        g.DrawString(system.BririlinText.LT("\u58f2\u308a\u5207\u308c"), win[7] - 10, y + 1, 4);
+                        g.DrawString(system.BririlinText.LT("\u58f2\u308a\u5207\u308c"), win[7] - 10, y + 1, Graphics.RIGHT);
                     } else {
                         g.SetColor(255, 255, 255);
                         // The three-dot placeholder appears while the billing price text is still
                         // empty.
                         if (java.lang.StringEx.Length(billingItem.GetPrice()) > 0) {
-                            g.DrawStringBold(billingItem.GetPrice(), win[7] - 10, y + 1, bririlin.unity.ui.Graphics.GetColorOfRGB(29, 73, 156), 4);
+                            g.DrawStringBold(billingItem.GetPrice(), win[7] - 10, y + 1, Graphics.GetColorOfRGB(29, 73, 156), Graphics.RIGHT);
                         } else {
-                            g.DrawStringBold("\uff65\uff65\uff65", win[7] - 10, y + 1, bririlin.unity.ui.Graphics.GetColorOfRGB(29, 73, 156), 4);
+                            g.DrawStringBold("\uff65\uff65\uff65", win[7] - 10, y + 1, Graphics.GetColorOfRGB(29, 73, 156), Graphics.RIGHT);
                         }
                     }
                 } else if (locked) {
-                    apdat_.DrawLock(g, win[7] - 10, y + 1, 4);
+                    apdat_.DrawLock(g, win[7] - 10, y + 1, Graphics.RIGHT);
                 } else if (points > 0) {
-                    g.PushMatrix(bririlin.unity.ui.Matrix.ScaleTemporary(0.84f, 0.84f, 0f, 0f));
+                    g.PushMatrix(Matrix.ScaleTemporary(0.84f, 0.84f, 0f, 0f));
                     // The icon is offset by `priceDigits` digits of 8 px so that all rows line up with the
                     // widest price.
-                    apdat_.resCom_.DrawSebAnchor(g, win[7] - 10 - priceDigits * 8 - 14, y + 6, 45, 34);
+                    apdat_.resCom_.DrawSebAnchor(g, win[7] - 10 - priceDigits * 8 - 14, y + 6, 45, Graphics.HCENTER | Graphics.VCENTER);
                     g.PopMatrix();
                     // The number image depends on whether `points` is within `save_.ints[21]`: 139 if
                     // it is, 63 if not.
                     int numImage = ((points <= apdat_.save_.ints[21]) ? 139 : 63);
-                    apdat_.DrawNumImage(g, numImage, points, win[7] - 10, y, 0, 4);
+                    apdat_.DrawNumImage(g, numImage, points, win[7] - 10, y, 0, Graphics.RIGHT);
                 } else if (medals > 0) {
-                    g.PushMatrix(bririlin.unity.ui.Matrix.ScaleTemporary(0.84f, 0.84f, 0f, 0f));
-                    apdat_.resCom_.DrawSebAnchor(g, win[7] - 10 - priceDigits * 8 - 10, y + 6, 91, 34);
+                    g.PushMatrix(Matrix.ScaleTemporary(0.84f, 0.84f, 0f, 0f));
+                    apdat_.resCom_.DrawSebAnchor(g, win[7] - 10 - priceDigits * 8 - 10, y + 6, 91, Graphics.HCENTER | Graphics.VCENTER);
                     g.PopMatrix();
-                    apdat_.DrawNumImage(g, 92, medals, win[7] - 10, y, 0, 4);
+                    apdat_.DrawNumImage(g, 92, medals, win[7] - 10, y, 0, Graphics.RIGHT);
                 } else if (money > 0L) {
                     g.SetColor(textColor);
                     // The money price turns red when it cannot be paid, except in buy-back, where
@@ -286,7 +287,7 @@ namespace form {
                     if (type_ != 95 && !apdat_.CheckMoney(money)) {
                         g.SetColor(255, 0, 0);
                     }
-                    g.DrawText(YEN(money), win[7] - 10 - 48, y + 1, 48f, 4);
+                    g.DrawText(YEN(money), win[7] - 10 - 48, y + 1, 48f, Graphics.RIGHT);
                 }
                 g.PopFont();
                 if (apdat_.CheckWorkEvolution(pack)) {
@@ -328,26 +329,26 @@ namespace form {
                             g.SetColor(60, 100, 200);
                             g.DrawString((kind == 0) ? "\u6709\u511f" : "\u7121\u511f", column[0], y);
                             g.SetColor(30, 30, 30);
-                            g.DrawString(billingItem.GetProvisionValue(kind) + "\u679a", column[1], y, 4);
+                            g.DrawString(billingItem.GetProvisionValue(kind) + "\u679a", column[1], y, Graphics.RIGHT);
                             if (kind == 0) {
                                 g.SetColor(60, 100, 200);
-                                g.DrawString("+", column[1] + 10, y, 2);
+                                g.DrawString("+", column[1] + 10, y, Graphics.HCENTER);
                             }
                         }
                     } else {
                         g.SetColor(60, 100, 200);
-                        g.DrawText(bririlin.unity.ui.TextLayout.RemovePositionTag(item.GetExplain()), win[3] + 5, GetBoxFooterY(win[8]), win[4] - 10, 2);
+                        g.DrawText(TextLayout.RemovePositionTag(item.GetExplain()), win[3] + 5, GetBoxFooterY(win[8]), win[4] - 10, Graphics.HCENTER);
                     }
                 } else if (rows[select_].type_ == game.DataPack.TYPE_PARTS) {
                     game.Parts parts = rows[select_].Get<game.Parts>();
                     DrawPartsInfo(g, win[9] + 5, y, win[10] - 10, parts, null, false, 10);
                     g.SetColor(60, 100, 200);
-                    g.DrawText(parts.GetExplain(), win[3] + 5, GetBoxFooterY(win[8]), win[4] - 10, 2);
+                    g.DrawText(parts.GetExplain(), win[3] + 5, GetBoxFooterY(win[8]), win[4] - 10, Graphics.HCENTER);
                 } else if (rows[select_].type_ == game.DataPack.TYPE_CARKIT) {
                     game.CarKit kit = rows[select_].Get<game.CarKit>();
                     DrawCarKitInfo(g, win[9] + 5, y, win[10] - 10, kit, 5);
                     g.SetColor(60, 100, 200);
-                    g.DrawString2(LT("\u30ad\u30c3\u30c8\u3092\u4f7f\u3063\u3066\u65b0\u8eca\u3092\u4f5c\u308c\u307e\u3059"), 120f, GetBoxFooterY(win[8]), 2);
+                    g.DrawString2(LT("\u30ad\u30c3\u30c8\u3092\u4f7f\u3063\u3066\u65b0\u8eca\u3092\u4f5c\u308c\u307e\u3059"), 120f, GetBoxFooterY(win[8]), Graphics.HCENTER);
                 }
             }
             if (type_ == TYPE_TREASURE_SHOP) {
@@ -361,7 +362,7 @@ namespace form {
                 g.PushFont(10);
                 apdat_.DrawRirekiBox(g, buttonX, y, buttonWidth);
                 g.SetColor(0, 0, 0);
-                g.DrawString(LT("<pic=medal>\u30e1\u30c0\u30eb\u306e\u8cfc\u5165\u5c65\u6b74"), buttonX + buttonWidth / 2, labelY, 2);
+                g.DrawString(LT("<pic=medal>\u30e1\u30c0\u30eb\u306e\u8cfc\u5165\u5c65\u6b74"), buttonX + buttonWidth / 2, labelY, Graphics.HCENTER);
                 // Touch ids 1310720 and 1310721 tell the two buttons apart, and each also carries
                 // its own key flag.
                 surface.GameView.AddTouch(g, 2, buttonX + 3, y + 3, buttonWidth - 6, buttonHeight - 6, 1310720, bririlin.unity.surface.TouchOption.Create(256).Keys(KEY_RIREKI));
@@ -369,7 +370,7 @@ namespace form {
                 buttonWidth = win[1] - buttonX;
                 apdat_.DrawRirekiBox(g, buttonX, y, buttonWidth);
                 g.SetColor(60, 60, 0);
-                g.DrawString(LT("\u5c4a\u304b\u306a\u3044\u5834\u5408\u306f\u30b3\u30c1\u30e9"), buttonX + buttonWidth / 2, labelY, 2);
+                g.DrawString(LT("\u5c4a\u304b\u306a\u3044\u5834\u5408\u306f\u30b3\u30c1\u30e9"), buttonX + buttonWidth / 2, labelY, Graphics.HCENTER);
                 surface.GameView.AddTouch(g, 2, buttonX + 3, y + 3, buttonWidth - 6, buttonHeight - 6, 1310721, bririlin.unity.surface.TouchOption.Create(256).Keys(KEY_NOT_ARRIVED));
                 g.PopFont();
                 // The connecting overlay is drawn last, on top of the shop, for as long as

@@ -78,19 +78,19 @@ namespace form {
 				if (i == -1) {
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					g.PushFont(10);
-					g.DrawString(LT("設計"), 88, py, 2);
+					g.DrawString(LT("設計"), 88, py, Graphics.HCENTER);
 					g.PopFont();
-					g.DrawString(LT("開発結果"), 158, py, 2);
+					g.DrawString(LT("開発結果"), 158, py, Graphics.HCENTER);
 				} else {
 					int spec = specs[i];
 					g.PushFont(11);
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString(data.CarData.SPECKNAMES[spec], 52, py, 2);
+					g.DrawString(data.CarData.SPECKNAMES[spec], 52, py, Graphics.HCENTER);
 					g.PopFont();
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString((long)list5_[spec], 100, py, 4);
+					g.DrawString((long)list5_[spec], 100, py, Graphics.RIGHT);
 					int numX = 140;
-					apdat_.DrawNumImage(g, 23, list1_[i], numX, py + 1, 0, 4);
+					apdat_.DrawNumImage(g, 23, list1_[i], numX, py + 1, 0, Graphics.RIGHT);
 					if (cd.highRecord_[i] > 0 && cd.highRecord_[i] < list1_[i]) {
 						apdat_.resCom_.DrawSeb(g, 201, py + 2, 64);
 					}
@@ -144,11 +144,11 @@ namespace form {
 					g.DrawString((long)value1_, r[9] + 40, y);
 				}
 				g.SetColor(60, 100, 200);
-				g.DrawString(BririlinText.LT("購入日"), r[7] - 10, y, 4);
+				g.DrawString(BririlinText.LT("購入日"), r[7] - 10, y, Graphics.RIGHT);
 				iNumLog = ary1_.Size();
 			} else {
 				g.SetColor(60, 100, 200);
-				g.DrawString(LT("直近のﾒﾀﾞﾙの取得・使用履歴"), 120, y, 2);
+				g.DrawString(LT("直近のﾒﾀﾞﾙの取得・使用履歴"), 120, y, Graphics.HCENTER);
 				iNumLog = AppData.ClampMax(logCoin.Count, 100);
 			}
 			DrawScroll(g, r, iNumLog, 7, 0, VALUE_SELECT);
@@ -177,14 +177,14 @@ namespace form {
 						string[] nameParts = StringUtil.Split(item.GetName(), "|");
 						int px = r[3] + 20 + 16;
 						int w = g.StringWidth(nameParts[0]);
-						g.DrawString(LF(",+40,"), nameParts[0] + " " + item.GetProvisionValue(0) + nameParts[1], px, y, 1);
+						g.DrawString(LF(",+40,"), nameParts[0] + " " + item.GetProvisionValue(0) + nameParts[1], px, y, Graphics.LEFT);
 						int[] date = apdat_.GetCalendar((long)set.PurchaseTime, false);
-						g.DrawString("" + date[0] + "/" + Format(date[1], 2, '0') + "/" + Format(date[2], 2, '0'), r[7] - 10, y, 4);
+						g.DrawString("" + date[0] + "/" + Format(date[1], 2, '0') + "/" + Format(date[2], 2, '0'), r[7] - 10, y, Graphics.RIGHT);
 					} else {
 						apdat_.DrawIcon(g, r[3] + 20 - 2, y - 2, prod, false, false);
-						g.DrawString(prod.name_, r[3] + 20 + 16, y, 1);
+						g.DrawString(prod.name_, r[3] + 20 + 16, y, Graphics.LEFT);
 						int[] date = apdat_.GetCalendar((long)set.PurchaseTime, false);
-						g.DrawString("" + date[0] + "/" + Format(date[1], 2, '0') + "/" + Format(date[2], 2, '0'), r[7] - 10, y, 4);
+						g.DrawString("" + date[0] + "/" + Format(date[1], 2, '0') + "/" + Format(date[2], 2, '0'), r[7] - 10, y, Graphics.RIGHT);
 					}
 				} else {
 					system.coin.ui.CoinLogRecord record = logCoin[logCoin.Count - 1 - i];
@@ -216,7 +216,7 @@ namespace form {
 			if (page_ == 0) {
 				if (ary1_.Size() == 0) {
 					g.SetColor(60, 100, 200);
-					g.DrawString(LT("メダルの購入履歴はありません"), 120, y, 2);
+					g.DrawString(LT("メダルの購入履歴はありません"), 120, y, Graphics.HCENTER);
 				} else {
 					system.coin.ui.CoinSet set = (system.coin.ui.CoinSet)ary1_.ElementAt(select_);
 					system.billing.ui.BillingItem item = billing.GetItem(set.ItemId);
@@ -236,7 +236,7 @@ namespace form {
 					}
 					if (set.RemainDays > 0 && (int)set.Num > 0) {
 						g.SetColor(30, 30, 30);
-						g.DrawString(LT("有効期間 <0>日", "" + set.RemainDays), r[7] - 10, y, 4);
+						g.DrawString(LT("有効期間 <0>日", "" + set.RemainDays), r[7] - 10, y, Graphics.RIGHT);
 					}
 				}
 			} else {
@@ -244,12 +244,12 @@ namespace form {
 				g.SetColor(60, 100, 200);
 				g.DrawString(LF(",-20"), LT("有償"), r[9] + 15, y);
 				g.SetColor(30, 30, 30);
-				g.DrawString(LF(",+5"), LT("", (long)payCoin), 105, y, 4);
+				g.DrawString(LF(",+5"), LT("", (long)payCoin), 105, y, Graphics.RIGHT);
 				int freeCoin = coin.GetFreeCoin();
 				g.SetColor(60, 100, 200);
 				g.DrawString(LF(",-5"), LT("無償"), 135, y);
 				g.SetColor(30, 30, 30);
-				g.DrawString(LF(",+20"), LT("", (long)freeCoin), r[7] - 15, y, 4);
+				g.DrawString(LF(",+20"), LT("", (long)freeCoin), r[7] - 15, y, Graphics.RIGHT);
 			}
 		}
 
@@ -259,16 +259,16 @@ namespace form {
 			g.SetRenderMode(1, alpha, 255 - alpha);
 			int[] caption = FillCaption4(g, 6, captionY, 228, 144, Graphics.GetColorOfRGB(133, 133, 209), Graphics.GetColorOfRGB(133, 133, 209), Graphics.GetColorOfRGB(152, 152, 252), Graphics.GetColorOfRGB(152, 152, 252));
 			g.SetColor(255, 255, 255);
-			g.DrawString(LT("ゲームの前に…"),caption[0] + caption[2] / 2, caption[1] + 15, 2);
-			g.DrawString(LT("利用規約を読んで同意してね。"), caption[0] + caption[2] / 2, caption[1] + 35, 2);
+			g.DrawString(LT("ゲームの前に…"),caption[0] + caption[2] / 2, caption[1] + 15, Graphics.HCENTER);
+			g.DrawString(LT("利用規約を読んで同意してね。"), caption[0] + caption[2] / 2, caption[1] + 35, Graphics.HCENTER);
 			int[] area = FillCaption(g, caption[0] + (caption[2] - 146) / 2, caption[1] + 58, 146, 22, Graphics.GetColorOfRGB(54, 54, 212));
 			AppData.FillGradientRect(g, area[0] + 1, area[1] + 1, area[2] - 2, area[3] - 2, Graphics.GetColorOfRGB(199, 199, 248), Graphics.GetColorOfRGB(143, 143, 241), 0);
-			TextLayout.Draw(g, LT("確認する"), area[0], area[1], area[2], area[3], Graphics.GetColorOfRGB(255, 255, 255), 0, 34);
+			TextLayout.Draw(g, LT("確認する"), area[0], area[1], area[2], area[3], Graphics.GetColorOfRGB(255, 255, 255), 0, Graphics.HCENTER | Graphics.VCENTER);
 			GameView.AddTouch(g, 52, area[0], area[1], area[2], area[3], VALUE_SELECT | 100, bririlin.unity.surface.TouchOption.Create(2048).Margin(0, 0, 0, 0));
 			area = FillCaption(g, caption[0] + caption[2] / 2-52, caption[1] + 58 + 31, 105, 42, Graphics.GetColorOfRGB(115, 115, 115));
 			AppData.FillGradientRect(g, area[0] + 1, area[1] + 1, area[2] - 2, area[3] - 2, Graphics.GetColorOfRGB(178, 206, 255), Graphics.GetColorOfRGB(93, 152, 255), 0);
 			g.SetColor(255, 255, 255);
-			g.DrawStringBold(LT("同意してスタート"), area[0] + area[2] / 2, area[1] + area[3] / 2, Graphics.GetColorOfRGB(1, 43, 113), 34);
+			g.DrawStringBold(LT("同意してスタート"), area[0] + area[2] / 2, area[1] + area[3] / 2, Graphics.GetColorOfRGB(1, 43, 113), Graphics.HCENTER | Graphics.VCENTER);
 			GameView.AddTouch(g, 52, area[0], area[1], area[2], area[3], VALUE_SELECT | 101, bririlin.unity.surface.TouchOption.Create(2048).Margin(0, 0, 0, 0));
 			g.SetRenderMode(0, 255, 0);
 		}
@@ -328,14 +328,14 @@ namespace form {
 							name = name + LT("<0>個", (long)data_.opt_[0]);
 						}
 					}
-					g.DrawString(name, 167 + ox, y, 2);
+					g.DrawString(name, 167 + ox, y, Graphics.HCENTER);
 				}
 				else {
 					string[] nameParts = StringUtil.Split(SecureString.ToString(applyTask_.name_), "|");
 					if(nameParts.Length == 1)
-						g.DrawString(nameParts[0], 167 + ox, y, 2);
+						g.DrawString(nameParts[0], 167 + ox, y, Graphics.HCENTER);
 					else {
-						g.DrawString(BririlinText.LT(nameParts[0]) + applyTask_.provisionValueI_ + BririlinText.LT(nameParts[1]), 167 + ox, y, 2);
+						g.DrawString(BririlinText.LT(nameParts[0]) + applyTask_.provisionValueI_ + BririlinText.LT(nameParts[1]), 167 + ox, y, Graphics.HCENTER);
 					}
 					if(Jp()) {
 						if(applyTask_.GetProvisionValue(1) > 0 && frame_ >= 10) {
@@ -346,7 +346,7 @@ namespace form {
 					}
 				}
 			} else {
-				g.DrawString(apdat_.itemData_[2].name_ + value1_ + BririlinText.LT("枚"), 167 + ox, y, 2);
+				g.DrawString(apdat_.itemData_[2].name_ + value1_ + BririlinText.LT("枚"), 167 + ox, y, Graphics.HCENTER);
 			}
 			g.ClearClip();
 			int plusHeight = 0;
@@ -385,7 +385,7 @@ namespace form {
 					revealHeight = view_.GetGameHeight() - y;
 				}
 				g.SetClip(0, y, view_.GetGameWidth(), revealHeight);
-				TextLayout.Draw(g, text, win[9] + 102 - 4, y, 100, maxHeight, Graphics.GetColorOfRGB(150, 55, 55), 4, 1);
+				TextLayout.Draw(g, text, win[9] + 102 - 4, y, 100, maxHeight, Graphics.GetColorOfRGB(150, 55, 55), 4, Graphics.LEFT);
 				g.ClearClip();
 				if (type_ == TYPE_RECEIVED_MARKET && mode_ == 1 && system.form.TapjoyForm.AlreadyTapjoyForm(3)) {
 					g.PushFont(10);
@@ -394,7 +394,7 @@ namespace form {
 					int boxWidth = win[7] - win[9];
 					apdat_.DrawRirekiBox(g, px, py, boxWidth);
 					g.SetColor(0, 0, 0);
-					g.DrawString(LT("この後、動画広告が表示されるよ"), px + boxWidth / 2, py + 7, 2);
+					g.DrawString(LT("この後、動画広告が表示されるよ"), px + boxWidth / 2, py + 7, Graphics.HCENTER);
 					g.PopFont();
 				}
 			}
