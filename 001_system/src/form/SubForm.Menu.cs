@@ -13,8 +13,6 @@ namespace form
 		public const int TYPE_BUILD_LIST = 234;
 		public const int TYPE_GARAGE_LIST = 235;
 		public const int TYPE_WAIRO_GIFT = 236;
-		/// <summary>Id of a dialog asking to open the official site.</summary>
-		public const int TYPE_DESIGNER_SELECT = 237;
 		public const int TYPE_GRANDPRIX_MENU = 238;
 		public const int TYPE_REPAIR_CAR = 239;
 		/// <summary>The technologies that can be researched (main menu row 10).</summary>
