@@ -12,7 +12,6 @@ namespace bririlin.unity.form
 	{
 		/// <summary>Touch value type that selects the row in the low 16 bits.</summary>
 		public const int VALUE_SELECT = 131072;
-		public const int VALUE_SCROLL = 65536;
 
 		public int id_;
 		public int select_;
