@@ -56,7 +56,6 @@ namespace form
                     }
                 }
             }
-            long now = java.lang.JSystem.CurrentTimeMillis();
             int index = -1;
             if (focusGoal_)
             {
